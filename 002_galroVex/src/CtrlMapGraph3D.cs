@@ -1,0 +1,321 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows.Forms;
+
+internal class CtrlMapGraph3D : UserControl
+{
+	private IContainer components;
+
+	private Graphics bufferGraphics;
+
+	private BackBuffer backBuffer;
+
+	private SurfacePoint[,] points;
+
+	private EcuDataStore dataStore;
+
+	private AppConfig config;
+
+	private CtrlGrid ctrlGrid;
+
+	private FrmGridChart frmGridChart;
+
+	private PathGradientBrush gradientBrush;
+
+	private SolidBrush solidBrush;
+
+	private float averageValue;
+
+	private Color cornerColor0;
+
+	private Color cornerColor1;
+
+	private Color cornerColor2;
+
+	private Color cornerColor3;
+
+	private float padding;
+
+	private float marginX;
+
+	private float marginY;
+
+	private float maxAxisValue;
+
+	private float maxValue;
+
+	private float originX;
+
+	private float originY;
+
+	private float leftX;
+
+	private float leftY;
+
+	private float rightX;
+
+	private float rightY;
+
+	private float rowStepX;
+
+	private float rowStepY;
+
+	private float columnStepX;
+
+	private float columnStepY;
+
+	private float rowFraction;
+
+	private float columnFraction;
+
+	private float heightScale;
+
+	private PointF[] polygon;
+
+	private float valueFraction;
+
+	private float depthFactor;
+
+	private float slopeFactor;
+
+	public CtrlMapGraph3D()
+	{
+		InitializeComponent();
+		padding = 8f;
+		marginX = 30f;
+		marginY = 30f;
+		polygon = new PointF[4];
+		backBuffer = new BackBuffer();
+		depthFactor = 0.5f;
+		slopeFactor = 0.5f;
+	}
+
+	protected override void Dispose(bool disposing)
+	{
+		if (disposing && components != null)
+		{
+			components.Dispose();
+		}
+		base.Dispose(disposing);
+	}
+
+	private void InitializeComponent()
+	{
+		SuspendLayout();
+		base.AutoScaleDimensions = new SizeF(6f, 13f);
+		base.AutoScaleMode = AutoScaleMode.Font;
+		base.Name = "CtrlMapGraph3D";
+		base.Load += CtrlMapGraph3D_Load;
+		base.Resize += CtrlMapGraph3D_Resize;
+		ResumeLayout(false);
+	}
+
+	internal void Bind(ref EcuDataStore store, ref AppConfig appConfig, ref CtrlGrid grid, FrmGridChart gridChart)
+	{
+		dataStore = store;
+		dataStore.Event_4 += OnConnectionChanged;
+		config = appConfig;
+		ctrlGrid = grid;
+		frmGridChart = gridChart;
+	}
+
+	private void OnConnectionChanged()
+	{
+		if (dataStore != null)
+		{
+			if (dataStore.method_30())
+			{
+				// The array is indexed [row, col], and it is rebuilt only when method_30 is true.
+				// The old points are dropped and remade on the next paint.
+				points = new SurfacePoint[dataStore.method_33(), dataStore.method_32()];
+			}
+			Invalidate();
+		}
+	}
+
+	private void CtrlMapGraph3D_Load(object sender, EventArgs e)
+	{
+		backBuffer.method_1(null, base.ClientRectangle.Width, base.ClientRectangle.Height);
+		points = new SurfacePoint[dataStore.method_33(), dataStore.method_32()];
+	}
+
+	private void CtrlMapGraph3D_Resize(object sender, EventArgs e)
+	{
+		// The back buffer is resized to the new client area before the repaint.
+		backBuffer.method_1(CreateGraphics(), base.ClientRectangle.Width, base.ClientRectangle.Height);
+		Invalidate();
+	}
+
+	protected override void OnPaint(PaintEventArgs pe)
+	{
+		if (backBuffer.method_0())
+		{
+			bufferGraphics = backBuffer.method_3();
+			bufferGraphics.SmoothingMode = SmoothingMode.AntiAlias;
+			// Only the invalidated area is cleared to black before the surface is redrawn over it.
+			bufferGraphics.FillRectangle(new SolidBrush(Color.Black), pe.ClipRectangle.X, pe.ClipRectangle.Y, pe.ClipRectangle.Width, pe.ClipRectangle.Height);
+			DrawSurface();
+			backBuffer.method_2(pe.Graphics);
+		}
+	}
+
+	private void DrawSurface()
+	{
+		// These replace the constructor's 0.5 values on every paint, so the constructor values
+		// never reach the drawing.
+		depthFactor = 0.3f;
+		slopeFactor = 0.3f;
+		maxValue = GetMaxValue();
+		maxAxisValue = GetRoundedMaxAxisValue();
+		// The origin sits depthFactor of the width in from the left margin. Example: width 400
+		// gives 30 + 0.3 * 400 = 150.
+		originX = marginX + (float)base.ClientRectangle.Width * depthFactor;
+		originY = (float)base.ClientRectangle.Height - marginY - padding;
+		leftX = marginX;
+		// The left axis rises by slopeFactor for every pixel it runs left of the origin. Example:
+		// originX 150 gives a 45 px rise.
+		leftY = (float)base.ClientRectangle.Height - marginY - padding - originX * slopeFactor;
+		rightX = (float)base.ClientRectangle.Width - marginX - padding;
+		rightY = (float)base.ClientRectangle.Height - marginY - padding - (rightX - originX) * slopeFactor;
+		bufferGraphics.DrawLine(new Pen(Color.White), originX, originY, leftX, leftY);
+		bufferGraphics.DrawLine(new Pen(Color.White), originX, originY, rightX, rightY);
+		rowStepX = leftX - originX;
+		rowStepY = leftY - originY;
+		columnStepX = rightX - originX;
+		columnStepY = rightY - originY;
+		for (int row = 0; row < config.method_11(); row++)
+		{
+			for (int col = 0; col < dataStore.method_32(); col++)
+			{
+				// The fraction is 0 for the first row and about 1 for the last, placing the row
+				// along the left axis.
+				rowFraction = (float)(dataStore.method_163((byte)row) - dataStore.method_163(0)) / (float)(dataStore.method_163((byte)(config.method_11() - 1)) - dataStore.method_165(0));
+				columnFraction = (float)(dataStore.method_159((byte)col) - dataStore.method_159(0)) / (float)(dataStore.method_159((byte)(dataStore.method_32() - 1)) - dataStore.method_159(0));
+				if (points[row, col] == null)
+				{
+					points[row, col] = new SurfacePoint();
+				}
+				// The position is cut to whole pixels before the value lift is added to Y.
+				points[row, col].LocalX = (int)(originX + rowStepX * rowFraction + columnStepX * columnFraction);
+				points[row, col].LocalY = (int)(originY + rowStepY * rowFraction + columnStepY * columnFraction);
+				points[row, col].Value = (float)dataStore.method_174((byte)row, (byte)col);
+			}
+		}
+		// Screen Y grows downward, so this is negative while the far corner sits below marginY.
+		// Adding heightScale times a value fraction lifts a point, and the largest value reaches
+		// the height of marginY. Example: far corner at y=200 and marginY=30 gives -170, so half
+		// the maximum lifts a point by 85 px.
+		heightScale = marginY - points[config.method_11() - 1, dataStore.method_32() - 1].LocalY;
+		bufferGraphics.DrawLine(new Pen(Color.White), leftX, leftY, leftX, points[config.method_11() - 1, 0].LocalY + heightScale);
+		bufferGraphics.DrawLine(new Pen(Color.White), rightX, rightY, rightX, points[config.method_11() - 1, 0].LocalY + heightScale);
+		for (int row = 0; row < config.method_11(); row++)
+		{
+			for (int col = 0; col < dataStore.method_32(); col++)
+			{
+				valueFraction = (float)dataStore.method_174((byte)row, (byte)col) / maxValue;
+				SurfacePoint point = points[row, col];
+				point.LocalY = point.LocalY + heightScale * valueFraction;
+			}
+		}
+		// Cells are painted from the highest row and column down to index 0, so cells nearer the
+		// origin paint over cells behind them. The loops stop above 0 because each cell also uses
+		// row-1 and col-1. A 4x5 grid of points gives 3x4 cells.
+		for (int row = config.method_11() - 1; row > 0; row--)
+		{
+			for (int col = dataStore.method_32() - 1; col > 0; col--)
+			{
+				polygon[0].X = points[row, col].LocalX;
+				polygon[0].Y = points[row, col].LocalY;
+				polygon[1].X = points[row - 1, col].LocalX;
+				polygon[1].Y = points[row - 1, col].LocalY;
+				polygon[2].X = points[row - 1, col - 1].LocalX;
+				polygon[2].Y = points[row - 1, col - 1].LocalY;
+				polygon[3].X = points[row, col - 1].LocalX;
+				polygon[3].Y = points[row, col - 1].LocalY;
+				cornerColor0 = dataStore.method_236(points[row, col].Value / dataStore.method_49());
+				cornerColor1 = dataStore.method_236(points[row - 1, col].Value / dataStore.method_49());
+				cornerColor2 = dataStore.method_236(points[row - 1, col - 1].Value / dataStore.method_49());
+				cornerColor3 = dataStore.method_236(points[row, col - 1].Value / dataStore.method_49());
+				// The centre colour uses the mean of the four corners, so the cell shades toward
+				// its average value.
+				averageValue = (points[row, col].Value + points[row - 1, col].Value + points[row - 1, col - 1].Value + points[row, col - 1].Value) / 4f;
+				gradientBrush = new PathGradientBrush(polygon);
+				gradientBrush.SurroundColors = new Color[4]
+				{
+					cornerColor0,
+					cornerColor1,
+					cornerColor2,
+					cornerColor3
+				};
+				gradientBrush.CenterColor = dataStore.method_236(averageValue / dataStore.method_49());
+				solidBrush = new SolidBrush(cornerColor0);
+				bufferGraphics.FillPolygon(gradientBrush, polygon, FillMode.Winding);
+				// The white outline is drawn after the fill so it stays visible on the gradient.
+				bufferGraphics.DrawPolygon(new Pen(Color.White), polygon);
+				// A new brush is made for each cell and disposed here, so brushes do not build up
+				// while painting.
+				if (gradientBrush != null)
+				{
+					gradientBrush.Dispose();
+				}
+				if (solidBrush != null)
+				{
+					solidBrush.Dispose();
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// This is left empty so the base class does not erase the control. OnPaint clears the buffer
+	/// itself, which avoids a flash between erase and draw.
+	/// </summary>
+	protected override void OnPaintBackground(PaintEventArgs pe)
+	{
+	}
+
+	private float GetMaxValue()
+	{
+		// The search starts at 0, so a table with no positive value returns 0.
+		double num = 0.0;
+		for (int i = 0; i < config.method_11(); i++)
+		{
+			for (int j = 0; j < dataStore.method_32(); j++)
+			{
+				if (dataStore.method_174((byte)i, (byte)j) > num)
+				{
+					num = dataStore.method_174((byte)i, (byte)j);
+				}
+			}
+		}
+		return (float)num;
+	}
+
+	private float GetRoundedMaxAxisValue()
+	{
+		int num = 0;
+		for (int i = 0; i < dataStore.method_32(); i++)
+		{
+			if (dataStore.method_159((byte)i) > num)
+			{
+				num = dataStore.method_159((byte)i);
+			}
+		}
+		// Rounds the largest axis value to the nearest thousand, with halves going up. Example:
+		// 2499 gives 2000 and 2500 gives 3000.
+		double num2 = num % 1000;
+		double num3;
+		if (num2 < 500.0)
+		{
+			num3 = Math.Floor((double)num / 1000.0);
+		}
+		else
+		{
+			num3 = Math.Ceiling((double)num / 1000.0);
+		}
+		num = (int)(num3 * 1000.0);
+		return num;
+	}
+}

@@ -1,0 +1,1139 @@
+using System;
+using System.ComponentModel;
+using System.IO.Ports;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using galroVex.Data;
+using System.Drawing.Imaging;
+
+namespace galroVex
+{
+    internal partial class FrmMain : Form
+    {
+
+        /// <summary>
+        /// Only one sensor grid child exists at a time; a second click just brings the existing one
+        /// to the front.
+        /// </summary>
+        private void sensorToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.DataGridForm != null)
+            {
+                this.DataGridForm.Focus();
+                GC.Collect();
+            }
+            else
+            {
+                // MdiParent is set before method_0 and Show, so the child opens inside the main
+                // window.
+                this.DataGridForm = new frmDataGrid();
+                this.DataGridForm.MdiParent = this;
+                this.DataGridForm.method_0(ref this.TuneManager, ref this.AppSettings, ref this.ViewController, this);
+                this.DataGridForm.Show();
+            }
+        }
+
+        /// <summary>
+        /// The setup dialog is modal. Any leftover instance is disposed first, and the field is
+        /// null again once the dialog closes, so every open starts from a new form.
+        /// </summary>
+        public void sensorsSetupToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.SensorSetupForm != null)
+            {
+                this.SensorSetupForm.Dispose();
+                this.SensorSetupForm = null;
+            }
+            this.SensorSetupForm = new frmSensorSetup();
+            this.SensorSetupForm.method_0(ref this.TuneManager, ref this.AppSettings);
+            this.SensorSetupForm.ShowDialog();
+            this.SensorSetupForm.Dispose();
+            this.SensorSetupForm = null;
+        }
+
+        private void RefreshDataGrid()
+        {
+            if (this.DataGridForm != null)
+            {
+                this.DataGridForm.method_2();
+            }
+        }
+
+        public void errorToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.ErrorCodesForm != null)
+            {
+                this.ErrorCodesForm.Focus();
+            }
+            else
+            {
+                this.ErrorCodesForm = new frmErrorCodes();
+                this.ErrorCodesForm.method_0(ref this.TuneManager, ref this.ViewController, this);
+                this.ErrorCodesForm.MdiParent = this;
+                this.ErrorCodesForm.Show();
+            }
+        }
+
+        private void toolStripButton1_Click(object sender, EventArgs e)
+        {
+            if (this.SettingsForm != null)
+            {
+                this.SettingsForm.Dispose();
+                this.SettingsForm = null;
+            }
+            this.SettingsForm = new frmSettings();
+            this.SettingsForm.method_0(ref this.TuneManager, ref this.AppSettings, ref this.ViewController, ref this.EmulatorController);
+            this.SettingsForm.ShowDialog();
+            this.SettingsForm.Dispose();
+            this.SettingsForm = null;
+            GC.Collect();
+        }
+
+        private void toolDtConnect_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_36();
+        }
+
+        private void toolDtRec_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_53();
+        }
+
+        private void toolDtSave_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_55();
+        }
+
+        private void emuConnectToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.EmulatorController.method_1(true);
+        }
+
+        private void emuGetRomToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.EmulatorController.Get_rom();
+        }
+
+        private void commErrorToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.CommErrorsForm != null)
+            {
+                this.CommErrorsForm.Focus();
+            }
+            else
+            {
+                this.CommErrorsForm = new frmCommErrors();
+                this.CommErrorsForm.MdiParent = this;
+                this.CommErrorsForm.method_0(ref this.SharedState, this);
+                this.CommErrorsForm.Show();
+            }
+        }
+
+        /// <summary>
+        /// Acts as a toggle: a click while the parameters child is open closes it, and the next
+        /// click creates a new one.
+        /// </summary>
+        private void parametersToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.ParametersForm != null)
+            {
+                this.ParametersForm.Close();
+            }
+            else
+            {
+                this.ParametersForm = new frmParameters();
+                this.ParametersForm.MdiParent = this;
+                this.ParametersForm.method_0(ref this.TuneManager, this);
+                this.ParametersForm.Show();
+            }
+        }
+
+        private void FrmMain_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// The menu item's caption is used directly as the path to open.
+        /// </summary>
+        private void OpenRecentRomMenuItemClick(object sender, EventArgs e)
+        {
+            this.TuneManager.method_62(((ToolStripMenuItem)sender).Text);
+        }
+
+        /// <summary>
+        /// Opens the first recent-file entry only when it is non-empty; with an empty first slot
+        /// nothing happens.
+        /// </summary>
+        private void openLastToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.AppSettings.string_0[0] != string.Empty)
+            {
+                this.TuneManager.method_62(this.AppSettings.string_0[0]);
+            }
+        }
+
+        /// <summary>
+        /// Menu items act as a radio group: clicking the item that is already checked does nothing.
+        /// Otherwise all four items are cleared, the clicked one is checked, and its Tag is parsed
+        /// as a byte and stored. A Tag that is not a number from 0 to 255 throws here.
+        /// </summary>
+        private void show3barToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ToolStripMenuItem item = (ToolStripMenuItem)sender;
+            if (!item.Checked)
+            {
+                this.showNATablesToolStripMenuItem.Checked = false;
+                this.show17barTablesToolStripMenuItem.Checked = false;
+                this.show25BarTablesToolStripMenuItem.Checked = false;
+                this.show3barToolStripMenuItem.Checked = false;
+                item.Checked = true;
+                // The setting is stored first, then saved, and only then are the tables refreshed,
+                // so the refresh sees the new choice.
+                this.AppSettings.method_12(byte.Parse(item.Tag.ToString()));
+                this.AppSettings.method_2();
+                this.TuneManager.method_52();
+            }
+        }
+
+        private void undoToolStripDorpDown_DropDownOpening(object sender, EventArgs e)
+        {
+            // The returned list decides the order of the dropdown items; an empty list leaves the
+            // dropdown with no items.
+            List<HistoryEntry> list = this.LoggerService.method_13();
+            this.undoToolStripDorpDown.DropDownItems.Clear();
+            for (int i = 0; i < list.Count; i++)
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem();
+                item.Text = list[i].string_0;
+                item.Tag = list[i].int_0;
+                this.undoToolStripDorpDown.DropDownItems.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// After an undo step, both the toolbar dropdown and the menu item are enabled or disabled
+        /// from the same query, so they stay in step with each other.
+        /// </summary>
+        private void undoToolStripDorpDown_ButtonClick(object sender, EventArgs e)
+        {
+            this.LoggerService.method_4();
+            this.undoToolStripDorpDown.Enabled = this.LoggerService.method_1();
+            this.undoToolStripMenuItem.Enabled = this.LoggerService.method_1();
+        }
+
+        private void redoToolStripDorpDown_ButtonClick(object sender, EventArgs e)
+        {
+            this.LoggerService.method_7();
+        }
+
+        /// <summary>
+        /// Rebuilds the redo dropdown from the history in the same way as the undo dropdown, with
+        /// caption from the entry text and Tag from the entry number.
+        /// </summary>
+        private void redoToolStripDorpDown_DropDownOpening(object sender, EventArgs e)
+        {
+            List<HistoryEntry> list = this.LoggerService.method_14();
+            this.redoToolStripDorpDown.DropDownItems.Clear();
+            for (int i = 0; i < list.Count; i++)
+            {
+                ToolStripMenuItem item = new ToolStripMenuItem();
+                item.Text = list[i].string_0;
+                item.Tag = list[i].int_0;
+                this.redoToolStripDorpDown.DropDownItems.Add(item);
+            }
+        }
+
+        private void emuRealTimeUpdateToolStripMenuItem_CheckedChanged(object sender, EventArgs e)
+        {
+            this.AppSettings.bool_32 = this.emuRealTimeUpdateToolStripMenuItem.Checked;
+        }
+
+        private void emuPutRomToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.EmulatorController.method_17();
+        }
+
+        /// <summary>
+        /// When the grid/chart child has focus, it handles copy itself. Otherwise the selected text
+        /// is taken from a fixed chain of nested controls: SplitContainer, then UserControl, then
+        /// TextBox. Any child with a different layout fails one of the casts, the exception is
+        /// swallowed, and nothing is copied.
+        /// </summary>
+        private void copyToolStripButton_Click(object sender, EventArgs e)
+        {
+            if ((this.GridChartForm != null) && this.GridChartForm.ContainsFocus)
+            {
+                this.GridChartForm.method_9();
+            }
+            else
+            {
+                Form activeMdiChild = base.ActiveMdiChild;
+                if (activeMdiChild != null)
+                {
+                    try
+                    {
+                        // Casts through object so the conversion is checked at runtime. A wrong
+                        // type throws InvalidCastException, which the empty catch absorbs.
+                        SplitContainer activeControl1 = (SplitContainer)(object)activeMdiChild.ActiveControl;
+                        UserControl activeControl2 = (UserControl)(object)activeControl1.ActiveControl;
+                        TextBox activeControl = (TextBox)(object)activeControl2.ActiveControl;
+                        if (activeControl != null)
+                        {
+                            // SetDataObject is given the selected text; an empty selection passes
+                            // an empty string.
+                            Clipboard.SetDataObject(activeControl.SelectedText);
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Mirrors copy: the focused grid/chart child pastes itself. Otherwise clipboard text
+        /// replaces the selection in the TextBox reached through the same nested chain, and a
+        /// layout mismatch is silently ignored.
+        /// </summary>
+        private void pasteToolStripButton_Click(object sender, EventArgs e)
+        {
+            if ((this.GridChartForm != null) && this.GridChartForm.ContainsFocus)
+            {
+                this.GridChartForm.method_10();
+            }
+            else
+            {
+                Form activeMdiChild = base.ActiveMdiChild;
+                if (activeMdiChild != null)
+                {
+                    try
+                    {
+                        SplitContainer activeControl1 = (SplitContainer)(object)activeMdiChild.ActiveControl;
+                        UserControl activeControl2 = (UserControl)(object)activeControl1.ActiveControl;
+                        TextBox activeControl = (TextBox)(object)activeControl2.ActiveControl;
+                        if (activeControl != null)
+                        {
+                            activeControl.SelectedText = Clipboard.GetText();
+                        }
+                    }
+                    catch
+                    {
+                    }
+                }
+            }
+        }
+
+        private void saveToolStripButton_Click(object sender, EventArgs e)
+        {
+            this.TuneManager.method_69();
+        }
+
+        /// <summary>
+        /// These file actions run only when method_30 returns true. The flag passed to method_70
+        /// selects the menu's binary save (true) against the normal save-as (false).
+        /// </summary>
+        private void saveAsToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.TuneManager.method_30())
+            {
+                this.TuneManager.method_70(false);
+            }
+        }
+
+        private void saveAsBinToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.TuneManager.method_30())
+            {
+                this.TuneManager.method_70(true);
+            }
+        }
+
+        private void closeRomToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.TuneManager.method_30())
+            {
+                this.TuneManager.method_68();
+            }
+        }
+
+        private void toolDtOpen_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_66();
+        }
+
+        private void toolDtPlay_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_70();
+        }
+
+        private void toolDtStop_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_71();
+        }
+
+        private void toolDtPause_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_72();
+        }
+
+        private void toolDtClose_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_75();
+        }
+
+        private void followVtecToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.AppSettings.bool_42 = this.followVtecToolStripMenuItem.Checked;
+        }
+
+        private void toolStripButton_0_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_73();
+        }
+
+        private void toolDtPlayBack_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_74();
+        }
+
+        /// <summary>
+        /// The check marks are refreshed from the settings on every open, so changes made elsewhere
+        /// show up here.
+        /// </summary>
+        private void optionsToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            this.followVtecToolStripMenuItem.Checked = this.AppSettings.bool_42;
+            this.followSecondaryMenuItem.Checked = this.AppSettings.bool_44;
+            this.smartTrackTool.Checked = this.AppSettings.bool_45;
+            this.TrialEnableToolStripMenuItem.Checked = this.AppSettings.bool_43;
+        }
+
+        private void emulatorToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            this.emuRealTimeUpdateToolStripMenuItem.Checked = this.AppSettings.bool_32;
+        }
+
+        private void calExportToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.TuneManager.method_30())
+            {
+                this.TuneManager.method_72();
+            }
+        }
+
+        private void calImportToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.TuneManager.method_30())
+            {
+                this.TuneManager.read_cal();
+            }
+        }
+
+        private void emuUploadCalToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.EmulatorController.method_19();
+        }
+
+        private void emuVerifyRomToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.EmulatorController.method_20();
+        }
+
+        /// <summary>
+        /// The save item is enabled from the same query used when the mouse enters the save toolbar
+        /// button.
+        /// </summary>
+        private void datalogToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            this.dlSaveToolStripMenuItem.Enabled = this.ViewController.method_54();
+            this.dlTableToolStripMenuItem.Checked = this.AppSettings.method_8() == DataloggingTable.tableMinimal;
+        }
+
+        /// <summary>
+        /// Smart track also drives the same setting as follow-VTEC, so turning smart track on or
+        /// off changes both.
+        /// </summary>
+        private void smartTrackTool_CheckedChanged(object sender, EventArgs e)
+        {
+            this.AppSettings.bool_45 = this.smartTrackTool.Checked;
+            this.AppSettings.bool_42 = this.smartTrackTool.Checked;
+        }
+
+        private void graphsToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.DatalogGraphsForm != null)
+            {
+                this.DatalogGraphsForm.Focus();
+            }
+            else
+            {
+                this.DatalogGraphsForm = new galroVex.frmDatalogGraphs();
+                this.DatalogGraphsForm.method_1(ref this.TuneManager, ref this.AppSettings, ref this.ViewController, this);
+                this.DatalogGraphsForm.MdiParent = this;
+                this.DatalogGraphsForm.Show();
+            }
+        }
+
+        public void graphsSetupToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.ChartTemplatesForm != null)
+            {
+                this.ChartTemplatesForm.Dispose();
+                this.ChartTemplatesForm = null;
+            }
+            this.ChartTemplatesForm = new frmChartTemplates();
+            this.ChartTemplatesForm.method_0(ref this.TuneManager, ref this.AppSettings);
+            this.ChartTemplatesForm.ShowDialog();
+            this.ChartTemplatesForm.Dispose();
+            this.ChartTemplatesForm = null;
+        }
+
+        private void aboutToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            frmAboutBox box = new frmAboutBox(this);
+            box.ShowDialog();
+            box.Dispose();
+            box = null;
+        }
+
+        private void registerToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            frmRegister register = new frmRegister(this.LicenseManager, true);
+            register.ShowDialog();
+            register.Dispose();
+            register = null;
+        }
+
+        private void followSecondaryMenuItem_Click(object sender, EventArgs e)
+        {
+            this.AppSettings.bool_44 = this.followSecondaryMenuItem.Checked;
+        }
+
+        /// <summary>
+        /// ShowDialog blocks, so the field is only non-null while the dialog is open. The field is
+        /// disposed and cleared straight after it closes.
+        /// </summary>
+        private void tPSCalibrationToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.TpsCalcForm != null)
+            {
+                this.TpsCalcForm.Focus();
+            }
+            else
+            {
+                this.TpsCalcForm = new frmTpsCalc();
+                this.TpsCalcForm.method_0(ref this.TuneManager, ref this.ViewController);
+                this.TpsCalcForm.ShowDialog();
+                this.TpsCalcForm.Dispose();
+                this.TpsCalcForm = null;
+            }
+        }
+
+        /// <summary>
+        /// The action only runs when the flag address is non-zero; a zero address means nothing is
+        /// written and no undo entry is made. The undo label is recorded before the byte is
+        /// written, and the step is closed afterwards.
+        /// </summary>
+        private void killInjectorsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.TuneManager.class10_0.long_88 != 0L)
+            {
+                this.TuneManager.method_155("Kill injector setting");
+                if (this.killInjectorsToolStripMenuItem.Checked)
+                {
+                    // The flag byte is set to 0xff when the item is checked and to 0 when it is
+                    // not; the toolbar state is read back by comparing with 0xff.
+                    this.TuneManager.method_149(this.TuneManager.class10_0.long_88, 0xff);
+                }
+                else
+                {
+                    this.TuneManager.method_149(this.TuneManager.class10_0.long_88, 0);
+                }
+                this.TuneManager.method_153();
+            }
+        }
+
+        private void tpsScalarToolStripItem_Click(object sender, EventArgs e)
+        {
+            if (this.MapScalarTpsForm != null)
+            {
+                this.MapScalarTpsForm.Dispose();
+                this.MapScalarTpsForm = null;
+            }
+            this.MapScalarTpsForm = new frmMapScalarTPS();
+            this.MapScalarTpsForm.method_0(ref this.TuneManager);
+            this.MapScalarTpsForm.ShowDialog();
+            this.MapScalarTpsForm.Close();
+            this.MapScalarTpsForm.Dispose();
+            this.MapScalarTpsForm = null;
+        }
+
+        private void gearLearnToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.GearLearnForm != null)
+            {
+                this.GearLearnForm.Focus();
+            }
+            else
+            {
+                this.GearLearnForm = new frmGearLearn();
+                this.GearLearnForm.method_0(ref this.TuneManager, ref this.ViewController);
+                this.GearLearnForm.ShowDialog();
+                this.GearLearnForm.Dispose();
+                this.GearLearnForm = null;
+            }
+        }
+
+        /// <summary>
+        /// Kill and drain share one flag byte: kill writes 0xfe and drain writes 0xff. Checking one
+        /// of them overwrites the other, and unchecking either one writes 0. Unlike the injector
+        /// flag, this address is not tested for zero first.
+        /// </summary>
+        private void killFPtoolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.TuneManager.method_155("FP setting");
+            if (this.killFPtoolStripMenuItem.Checked)
+            {
+                this.TuneManager.method_149(this.TuneManager.class10_0.long_78, 0xfe);
+            }
+            else
+            {
+                this.TuneManager.method_149(this.TuneManager.class10_0.long_78, 0);
+            }
+            this.TuneManager.method_153();
+        }
+
+        private void drainFPtoolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.TuneManager.method_155("FP setting");
+            if (this.drainFPtoolStripMenuItem.Checked)
+            {
+                this.TuneManager.method_149(this.TuneManager.class10_0.long_78, 0xff);
+            }
+            else
+            {
+                this.TuneManager.method_149(this.TuneManager.class10_0.long_78, 0);
+            }
+            this.TuneManager.method_153();
+        }
+
+        /// <summary>
+        /// Check states are read back from the calibration image only when the guard passes. For
+        /// the fuel pump flag, 0xff shows as "drain" and 0xfe as "kill". Because both items read
+        /// the same byte, at most one of them appears checked.
+        /// </summary>
+        private void toolsToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            if (this.TuneManager.method_30())
+            {
+                this.killInjectorsToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_88) == 0xff;
+                this.drainFPtoolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_78) == 0xff;
+                this.killFPtoolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_78) == 0xfe;
+                this.useSecMapsToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_25) == 0xff;
+                this.useHighCamToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_24) == 0xff;
+            }
+        }
+
+        /// <summary>
+        /// Tables are refreshed after the sync dialog closes and before it is disposed, so edits
+        /// made in the dialog are shown.
+        /// </summary>
+        private void ignitionSyncToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.IgnitionSyncForm != null)
+            {
+                this.IgnitionSyncForm.Focus();
+            }
+            else
+            {
+                this.IgnitionSyncForm = new frmIgnitionSync();
+                this.IgnitionSyncForm.method_0(ref this.TuneManager);
+                this.IgnitionSyncForm.ShowDialog();
+                this.TuneManager.method_53();
+                this.IgnitionSyncForm.Dispose();
+                this.IgnitionSyncForm = null;
+            }
+        }
+
+        private void dlExporttoolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_56();
+        }
+
+        /// <summary>
+        /// Follows the same write pattern as the other flag items: record an undo label, write 0xff
+        /// or 0 to the flag byte, then close the step.
+        /// </summary>
+        private void useSecMapsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.TuneManager.method_155("Secondary Maps Only setting");
+            if (this.useSecMapsToolStripMenuItem.Checked)
+            {
+                this.TuneManager.method_149(this.TuneManager.class10_0.long_25, 0xff);
+            }
+            else
+            {
+                this.TuneManager.method_149(this.TuneManager.class10_0.long_25, 0);
+            }
+            this.TuneManager.method_153();
+        }
+
+        private void useHighCamToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.TuneManager.method_155("Use High Cam Only setting");
+            if (this.useHighCamToolStripMenuItem.Checked)
+            {
+                this.TuneManager.method_149(this.TuneManager.class10_0.long_24, 0xff);
+            }
+            else
+            {
+                this.TuneManager.method_149(this.TuneManager.class10_0.long_24, 0);
+            }
+            this.TuneManager.method_153();
+        }
+
+        /// <summary>
+        /// Radio-style group for the fuel display mode. Clicking the checked item again changes
+        /// nothing. The Tag text is parsed as an int and cast to FuelDisplayMode. A non-numeric Tag
+        /// throws; a number with no matching enum member is still passed on.
+        /// </summary>
+        private void estDutyCylceToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            ToolStripMenuItem item = (ToolStripMenuItem)sender;
+            if (!item.Checked)
+            {
+                this.rawFuelValueToolStripMenuItem.Checked = false;
+                this.estDutyCylceToolStripMenuItem.Checked = false;
+                this.injectorDurationToolStripMenuItem.Checked = false;
+                item.Checked = true;
+                this.TuneManager.method_7((FuelDisplayMode)int.Parse(item.Tag.ToString()));
+            }
+        }
+
+        /// <summary>
+        /// The check marks are rebuilt from the stored mode each time the menu opens. A mode
+        /// outside the three handled cases leaves all three items unchecked.
+        /// </summary>
+        private void fueldisplayToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            this.rawFuelValueToolStripMenuItem.Checked = false;
+            this.estDutyCylceToolStripMenuItem.Checked = false;
+            this.injectorDurationToolStripMenuItem.Checked = false;
+            switch (this.TuneManager.method_6())
+            {
+                case FuelDisplayMode.fuelDuty:
+                    this.estDutyCylceToolStripMenuItem.Checked = true;
+                    break;
+
+                case FuelDisplayMode.fuelInjDur:
+                    this.injectorDurationToolStripMenuItem.Checked = true;
+                    break;
+
+                case FuelDisplayMode.fuelRaw:
+                    this.rawFuelValueToolStripMenuItem.Checked = true;
+                    break;
+            }
+        }
+
+        private void InjectorCalToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.InjectorCalForm != null)
+            {
+                this.InjectorCalForm.Focus();
+            }
+            else
+            {
+                this.InjectorCalForm = new frmInjectorCal();
+                this.InjectorCalForm.method_0(ref this.TuneManager, ref this.ViewController);
+                this.InjectorCalForm.ShowDialog();
+                this.InjectorCalForm.Dispose();
+                this.InjectorCalForm = null;
+            }
+        }
+
+        private void bstTablesToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.BoostTableSetupForm != null)
+            {
+                this.BoostTableSetupForm.Focus();
+            }
+            else
+            {
+                this.BoostTableSetupForm = new frmBoostTableSetup();
+                this.BoostTableSetupForm.method_0(ref this.TuneManager);
+                this.BoostTableSetupForm.ShowDialog();
+                this.BoostTableSetupForm.Dispose();
+                this.BoostTableSetupForm = null;
+            }
+        }
+
+        private void boostScalarToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.MapScalarBstForm != null)
+            {
+                this.MapScalarBstForm.Focus();
+            }
+            else
+            {
+                this.MapScalarBstForm = new frmMapScalarBst();
+                this.MapScalarBstForm.method_0(ref this.TuneManager);
+                this.MapScalarBstForm.ShowDialog();
+                this.MapScalarBstForm.Dispose();
+                this.MapScalarBstForm = null;
+            }
+        }
+
+        private void shortCutKeysToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.ShortKeysForm = new frmShortKeys();
+            this.ShortKeysForm.ShowDialog();
+            this.ShortKeysForm.Dispose();
+            this.ShortKeysForm = null;
+        }
+
+        /// <summary>
+        /// Tag tells the shared copy dialog which direction to copy: 1 copies primary to secondary,
+        /// 2 copies secondary to primary.
+        /// </summary>
+        private void copyPrimaryMapsToSecondaryMapsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.CopyMapsForm != null)
+            {
+                this.CopyMapsForm.Focus();
+            }
+            else
+            {
+                this.CopyMapsForm = new frmCopyMaps();
+                this.CopyMapsForm.method_0(ref this.TuneManager);
+                this.CopyMapsForm.Tag = 1;
+                this.CopyMapsForm.ShowDialog();
+                this.CopyMapsForm.Dispose();
+                this.CopyMapsForm = null;
+            }
+        }
+
+        private void copySecondaryMapsToPrimaryMapsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.CopyMapsForm != null)
+            {
+                this.CopyMapsForm.Focus();
+            }
+            else
+            {
+                this.CopyMapsForm = new frmCopyMaps();
+                this.CopyMapsForm.method_0(ref this.TuneManager);
+                this.CopyMapsForm.Tag = 2;
+                this.CopyMapsForm.ShowDialog();
+                this.CopyMapsForm.Dispose();
+                this.CopyMapsForm = null;
+            }
+        }
+
+        /// <summary>
+        /// The worker is created once, with its handlers attached once, and then reused. A click
+        /// while a check is already running is ignored, so checks never overlap.
+        /// </summary>
+        private void checkUpdateToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.BackgroundLoader == null)
+            {
+                this.BackgroundLoader = new BackgroundWorker();
+                this.BackgroundLoader.WorkerReportsProgress = false;
+                this.BackgroundLoader.WorkerSupportsCancellation = false;
+                this.BackgroundLoader.DoWork += new DoWorkEventHandler(this.backgroundWorker_0_DoWork);
+                this.BackgroundLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.backgroundWorker_0_RunWorkerCompleted);
+            }
+            if (!this.BackgroundLoader.IsBusy)
+            {
+                this.BackgroundLoader.RunWorkerAsync();
+            }
+        }
+
+        private string GetVersionString()
+        {
+            return (base.GetType().Assembly.GetName().Version.ToString() + " r" + this.FirmwareRevision.ToString());
+        }
+
+        private void exportTableToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.TuneManager.method_30())
+            {
+                this.TuneManager.method_82();
+            }
+        }
+
+        private void importTablesToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.TuneManager.method_30())
+            {
+                this.TuneManager.method_83();
+            }
+        }
+
+        private void newToolStripButton_Click(object sender, EventArgs e)
+        {
+            this.BaseMapForm = new frmBaseMap();
+            this.BaseMapForm.method_0(ref this.TuneManager);
+            this.BaseMapForm.ShowDialog();
+            this.BaseMapForm.Dispose();
+            this.BaseMapForm = null;
+        }
+
+        /// <summary>
+        /// Tables are refreshed after the flag changes, so the display matches the new state.
+        /// </summary>
+        private void TrialEnableToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.AppSettings.bool_43 = this.TrialEnableToolStripMenuItem.Checked;
+            this.TuneManager.method_53();
+        }
+
+        private void clearToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.CalibrationController.method_5();
+        }
+
+        private void rpmScalarToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.RpmScalarForm != null)
+            {
+                this.RpmScalarForm.Focus();
+            }
+            else
+            {
+                this.RpmScalarForm = new frmRpmScalar();
+                this.RpmScalarForm.method_0(ref this.TuneManager);
+                this.RpmScalarForm.ShowDialog();
+                this.RpmScalarForm.Dispose();
+                this.RpmScalarForm = null;
+            }
+        }
+
+        /// <summary>
+        /// Any previous snapshot child is disposed and replaced, so at most one is shown as an MDI
+        /// child.
+        /// </summary>
+        private void SnapshotToolStripButton_Click(object sender, EventArgs e)
+        {
+            if (this.QuickSaveForm != null)
+            {
+                this.QuickSaveForm.Dispose();
+                this.QuickSaveForm = null;
+            }
+            this.QuickSaveForm = new frmQuickSave();
+            this.QuickSaveForm.MdiParent = this;
+            this.QuickSaveForm.method_0(ref this.ToolsHelper, ref this.TuneManager);
+            this.QuickSaveForm.Show();
+        }
+
+        /// <summary>
+        /// The snapshot is taken before the snapshot window is reopened, so the new window lists
+        /// the new entry.
+        /// </summary>
+        private void quickSaveToolStripButton_Click(object sender, EventArgs e)
+        {
+            this.ToolsHelper.method_2();
+            this.SnapshotToolStripButton_Click(null, null);
+        }
+
+        /// <summary>
+        /// The checked state picks the minimal table; unchecked falls back to the main table. The
+        /// dropdown shows the same choice when it opens.
+        /// </summary>
+        private void dlTableToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.dlTableToolStripMenuItem.Checked)
+            {
+                this.AppSettings.method_9(DataloggingTable.tableMinimal);
+            }
+            else
+            {
+                this.AppSettings.method_9(DataloggingTable.tableMain);
+            }
+        }
+
+        private void clearDtcToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.ViewController.method_30();
+        }
+
+        /// <summary>
+        /// Tag selects the scalar kind for the shared copy dialog: 1 for map scalars, 2 for RPM
+        /// scalars in the next handler.
+        /// </summary>
+        private void mapScalarsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.CopyScalarForm = new frmCopyScalar();
+            this.CopyScalarForm.Tag = 1;
+            this.CopyScalarForm.method_0(ref this.TuneManager);
+            this.CopyScalarForm.ShowDialog();
+            this.CopyScalarForm.Close();
+            this.CopyScalarForm.Dispose();
+            this.CopyScalarForm = null;
+        }
+
+        private void rpmScalarsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.CopyScalarForm = new frmCopyScalar();
+            this.CopyScalarForm.Tag = 2;
+            this.CopyScalarForm.method_0(ref this.TuneManager);
+            this.CopyScalarForm.ShowDialog();
+            this.CopyScalarForm.Close();
+            this.CopyScalarForm.Dispose();
+            this.CopyScalarForm = null;
+        }
+
+        /// <summary>
+        /// The sender's Tag is parsed as an int and passed to the burner dialog as its operation. A
+        /// non-numeric Tag throws before the dialog is shown.
+        /// </summary>
+        private void verifyChipToolStripMenuItem1_Click(object sender, EventArgs e)
+        {
+            this.BurnerForm = new frmBurner();
+            this.BurnerForm.method_0(ref this.DatalogController, ref this.TuneManager);
+            this.BurnerForm.Tag = int.Parse(((ToolStripMenuItem)sender).Tag.ToString());
+            this.BurnerForm.ShowDialog();
+            this.BurnerForm.Close();
+            this.BurnerForm.Dispose();
+            this.BurnerForm = null;
+        }
+
+        private void toolDtSave_MouseEnter(object sender, EventArgs e)
+        {
+            this.toolDtSave.Enabled = this.ViewController.method_54();
+        }
+
+        private void contentsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Help.ShowHelp(this.MainForm, this.HelpFilePath);
+        }
+
+        private void searchToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Help.ShowHelp(this, this.HelpFilePath, HelpNavigator.Find, string.Empty);
+        }
+
+        private void toolDtPeakMax_Click(object sender, EventArgs e)
+        {
+            if (this.DataDisplayForm != null)
+            {
+                this.DataDisplayForm.method_1();
+            }
+        }
+
+        private void toolDtPeakClear_Click(object sender, EventArgs e)
+        {
+            if (this.DataDisplayForm != null)
+            {
+                this.DataDisplayForm.method_2();
+            }
+        }
+
+        private void mdiTitleToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            base.LayoutMdi(MdiLayout.TileHorizontal);
+        }
+
+        private void mdiTitleVerticalToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            base.LayoutMdi(MdiLayout.TileVertical);
+        }
+
+        private void mdiCascadeToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            base.LayoutMdi(MdiLayout.Cascade);
+        }
+
+        private void alphanScalarMenuItem_Click(object sender, EventArgs e)
+        {
+            if (this.AlphanScalarForm != null)
+            {
+                this.AlphanScalarForm.Focus();
+            }
+            else
+            {
+                this.AlphanScalarForm = new frmAlphanScalar();
+                this.AlphanScalarForm.method_0(ref this.TuneManager);
+                this.AlphanScalarForm.ShowDialog();
+                this.AlphanScalarForm.Dispose();
+                this.AlphanScalarForm = null;
+            }
+        }
+
+        /// <summary>
+        /// The alpha-N and TPS scalar items follow their own checks. The boost scalar and NA items
+        /// are enabled only when both checks are false.
+        /// </summary>
+        private void loadScalarSetupToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
+        {
+            this.alphanScalarMenuItem.Enabled = this.TuneManager.method_41();
+            this.tpsScalarToolStripItem.Enabled = this.TuneManager.method_42();
+            this.boostScalarToolStripMenuItem.Enabled = ((this.TuneManager.method_41() == false) && (this.TuneManager.method_42() == false));
+            this.nATablesToolStripMenuItem.Enabled = ((this.TuneManager.method_41() == false) && (this.TuneManager.method_42() == false));
+        }
+
+        private void toolEmuOstrichInfo_Click(object sender, EventArgs e)
+        {
+            if (this.OstrichInfoForm != null)
+            {
+                this.OstrichInfoForm.Dispose();
+                this.OstrichInfoForm = null;
+            }
+            this.OstrichInfoForm = new frmOstrichInfo();
+            this.OstrichInfoForm.method_0(ref this.TuneManager, ref this.EmulatorController);
+            this.OstrichInfoForm.ShowDialog();
+            this.OstrichInfoForm.Dispose();
+            this.OstrichInfoForm = null;
+        }
+
+        /// <summary>
+        /// Unchecking turns auto-save off straight away. Checking instead opens the setup dialog,
+        /// and the check mark then reflects whether either auto-save mode ended up enabled, so
+        /// cancelling the dialog can leave it unchecked.
+        /// </summary>
+        private void toolDtAutoSave_Click(object sender, EventArgs e)
+        {
+            if (this.toolDtAutoSave.Checked)
+            {
+                this.toolDtAutoSave.Checked = false;
+                this.ViewController.method_24(false);
+            }
+            else
+            {
+                this.DatalogAutoSaveForm = new frmDatalogAutoSave();
+                this.DatalogAutoSaveForm.method_0(ref this.TuneManager, ref this.ViewController);
+                this.DatalogAutoSaveForm.ShowDialog();
+                this.DatalogAutoSaveForm.Close();
+                this.DatalogAutoSaveForm.Dispose();
+                this.DatalogAutoSaveForm = null;
+                this.toolDtAutoSave.Checked = this.ViewController.method_23() || this.ViewController.method_25();
+                this.dlAutoSave.Checked = this.ViewController.method_23() || this.ViewController.method_25();
+            }
+        }
+
+        private void nATablesToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            this.MapScalarNaForm = new frmMapScalarNa();
+            this.MapScalarNaForm.method_0(ref this.TuneManager);
+            this.MapScalarNaForm.ShowDialog();
+            this.MapScalarNaForm.Close();
+            this.MapScalarNaForm.Dispose();
+            this.MapScalarNaForm = null;
+        }
+
+        /// <summary>
+        /// Container components are disposed only on an explicit dispose, not from the finalizer
+        /// path. The base class runs in both cases.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (this.Components != null))
+            {
+                this.Components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+    }
+
+}
