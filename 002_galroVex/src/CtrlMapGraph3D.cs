@@ -125,7 +125,7 @@ internal class CtrlMapGraph3D : UserControl
 	{
 		if (dataStore != null)
 		{
-			if (dataStore.method_30())
+			if (dataStore.IsRomLoaded())
 			{
 				// The array is indexed [row, col], and it is rebuilt only when method_30 is true.
 				// The old points are dropped and remade on the next paint.

@@ -362,7 +362,7 @@ internal partial class EmulatorController
 				}
 				// The automatic upload and the realtime timer both start here, while the port is
 				// still open. They run before the failure result is returned.
-				if (this.config.bool_33 && this.ecuData.method_30())
+				if (this.config.bool_33 && this.ecuData.IsRomLoaded())
 				{
 					this.UploadData();
 				}
@@ -720,9 +720,9 @@ internal partial class EmulatorController
 			this.buff = null;
 			this.downloadWorker.Dispose();
 			this.downloadWorker = null;
-			if (this.ecuData.class6_0.method_5(FeatureFlag.Locked))
+			if (this.ecuData.class6_0.IsFeatureEnabled(FeatureFlag.Locked))
 			{
-				if (this.ecuData.method_30())
+				if (this.ecuData.IsRomLoaded())
 				{
 					this.ecuData.method_73(Application.StartupPath + "\\settings\\dt.cal");
 				}
@@ -1647,7 +1647,7 @@ internal partial class EmulatorController
 		int retries = 0;
 		if (!this.calibrationWorker.CancellationPending)
 		{
-			long address = this.ecuData.class10_0.long_89;
+			long address = this.ecuData.Definition.long_89;
 			retries = 0;
 			bool failed = false;
 			while (true)
@@ -1682,7 +1682,7 @@ internal partial class EmulatorController
 				}
 				// Progress is relative to the calibration start. Example: start 24576, address
 				// 28672 gives 4096 / 8192 = 50 percent.
-				this.calibrationWorker.ReportProgress((int)((double)(address - this.ecuData.class10_0.long_89) / (double)(32768L - this.ecuData.class10_0.long_89) * 100.0));
+				this.calibrationWorker.ReportProgress((int)((double)(address - this.ecuData.Definition.long_89) / (double)(32768L - this.ecuData.Definition.long_89) * 100.0));
 				if (this.config.emulatorMode_0 == EmulatorMode.Demon)
 				{
 					if (this.vendorId != 1 || !this.isLicensed)
@@ -2129,7 +2129,7 @@ internal partial class EmulatorController
 			this.licenseService.Timeout = 1;
 			try
 			{
-				if (this.ecuData.class6_0.method_5(FeatureFlag.const_1) || this.ecuData.class6_0.method_5(FeatureFlag.const_2) || this.ecuData.class6_0.method_5(FeatureFlag.const_3))
+				if (this.ecuData.class6_0.IsFeatureEnabled(FeatureFlag.const_1) || this.ecuData.class6_0.IsFeatureEnabled(FeatureFlag.const_2) || this.ecuData.class6_0.IsFeatureEnabled(FeatureFlag.const_3))
 				{
 					if (!this.isLicensed)
 					{
@@ -3238,6 +3238,10 @@ internal partial class EmulatorController
 		// Waits for the whole block first, so the single Read call returns all count bytes.
 		this.WaitForBytes(count);
 		this.serialPort.Read(data, 0, count);
+	}
+
+	private void method_34()
+	{
 	}
 
 	public delegate void EmulatorStateHandler(int progress);

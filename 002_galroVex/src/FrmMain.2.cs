@@ -62,7 +62,7 @@ partial class FrmMain : Form
 		this.AppSettings.ShowScatterPlot = false;
 		if (!this.LicenseManager.IsFeatureEnabled(FeatureFlag.SmartTrack))
 		{
-			this.AppSettings.SmartTrackEnabled = false;
+			this.AppSettings.bool_45 = false;
 		}
 		this.ApplyEmulatorMode();
 	}
@@ -70,7 +70,7 @@ partial class FrmMain : Form
 	private void UpdateUndoRedoStatus()
 	{
 		//Redo and undo item
-		if (this.LoggerService.CanUndo())
+		if (this.LoggerService.method_1())
 		{
 			this.undoToolStripDorpDown.Enabled = true;
 			this.undoToolStripMenuItem.Enabled = true;
@@ -124,9 +124,9 @@ partial class FrmMain : Form
 	private void UpdateWidebandStatus()
 	{
 		string text = "WB: ";
-		if (!this.AppSettings.UseSerialWideband)
+		if (!this.AppSettings.bool_25)
 		{
-			switch (this.AppSettings.WidebandType)
+			switch (this.AppSettings.int_8)
 			{
 				// WidebandType 1 means no wideband, which clears the label and returns before the
 				// input suffix is added.
@@ -163,7 +163,7 @@ partial class FrmMain : Form
                     break;
 			}
             // An input not listed here leaves the text ending in "on ".
-            switch (this.AppSettings.WidebandInput)
+            switch (this.AppSettings.wbinput_0)
 			{
                 case WBinput.o2Input:
 					text += "D14";
@@ -185,7 +185,7 @@ partial class FrmMain : Form
 		{
 			// With a serial wideband, the label shows only the serial setting and drops the "WB: "
 			// prefix.
-			text = this.TuneManager.Settings.SerialWideband.ToString();
+			text = this.TuneManager.class22_0.wideband_Serial_0.ToString();
 		}
 		this.statusWB.Text = text;
 	}
@@ -637,7 +637,7 @@ partial class FrmMain : Form
         this.ignitionSyncToolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.IgnitionSync));
         // A kill-injector address of zero means the ROM definition has none, so the item stays
         // disabled.
-        this.killInjectorsToolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.KillInjectors) && this.TuneManager.RomDefinition.KillInjectorAddress != 0L);
+        this.killInjectorsToolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.KillInjectors) && this.TuneManager.Definition.long_88 != 0L);
         this.killFPtoolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.KillFuelPump));
         this.drainFPtoolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.DrainFuelPump));
         this.useHighCamToolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.HighCam));
@@ -648,7 +648,7 @@ partial class FrmMain : Form
         this.loadScalarSetupToolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.ScalarSetup));
 		this.UpdateEmulatorMenuState();
 		this.UpdateWidebandStatus();
-		this.viewToolStrip.Visible = this.AppSettings.ShowViewToolStrip;
+		this.viewToolStrip.Visible = this.AppSettings.bool_4;
 		if (this.TuneManager.IsRomLoaded())
 		{
 			double num = 0.0;
@@ -744,16 +744,16 @@ partial class FrmMain : Form
 			// CloseRom returning false (for example, when the user declines to discard changes)
 			// cancels the close. Toolstrip positions are saved before that check, so they persist
 			// even when the close is cancelled.
-			bool flag = e.Cancel = !this.TuneManager.CloseRom();
+			bool flag = e.Cancel = !this.TuneManager.method_68();
 			if (flag)
 			{
 				return;
 			}
 			// Handlers are detached before the controllers are shut down so late events do not
 			// reach a closing form.
-			this.TuneManager.ConnectionChanged -= this.RefreshRomState;
-			this.TuneManager.RomFileNameChanged -= this.ApplyRomFileName;
-			this.TuneManager.RomTitleChanged -= this.ApplyRomTitle;
+			this.TuneManager.Event_4 -= this.RefreshRomState;
+			this.TuneManager.Event_3 -= this.ApplyRomFileName;
+			this.TuneManager.Event_2 -= this.ApplyRomTitle;
 		}
 		if (this.EmulatorController != null)
 		{
@@ -763,14 +763,14 @@ partial class FrmMain : Form
 		// state callbacks can still update the UI.
 		if (this.ViewController != null && this.ViewController.IsLogOpen())
 		{
-			this.ViewController.CloseLog();
+			this.ViewController.method_75();
 		}
 		if (this.ViewController != null)
 		{
-			this.ViewController.Disconnect();
-			this.ViewController.PlaybackPositionChanged -= this.ReportPlaybackPosition;
-			this.ViewController.DataloggingStateChanged -= this.ApplyDataloggingState;
-			this.ViewController.DurationChanged -= this.ApplyDurationChange;
+			this.ViewController.method_20();
+			this.ViewController.Event_1 -= this.ReportPlaybackPosition;
+			this.ViewController.Event_0 -= this.ApplyDataloggingState;
+			this.ViewController.Event_7 -= this.ApplyDurationChange;
 			this.ViewController = null;
 		}
 		if (this.DataGridForm != null)
@@ -784,7 +784,7 @@ partial class FrmMain : Form
 		if (this.AppSettings != null)
 		{
 			this.AppSettings.MainWindowState = (int)base.WindowState;
-			this.AppSettings.Save();
+			this.AppSettings.method_2();
 		}
         // Saved last so the dtPeakShown value and other Properties settings changed during
         // shutdown are persisted.
@@ -965,7 +965,7 @@ partial class FrmMain : Form
 
 	private void closeRomToolStripMenuItem_Click(object sender, EventArgs e)
 	{
-		this.TuneManager.CloseRom();
+		this.TuneManager.method_68();
 	}
 
 	private void exitToolStripMenuItem1_Click(object sender, EventArgs e)
@@ -975,6 +975,6 @@ partial class FrmMain : Form
 
 	private void saveAsToolStripMenuItem_Click(object sender, EventArgs e)
 	{
-		this.TuneManager.SaveAs(false);
+		this.TuneManager.method_70(false);
 	}
 }

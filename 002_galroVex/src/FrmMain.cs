@@ -514,10 +514,10 @@ internal partial class FrmMain : Form
         // application.
         if (dialogResult == DialogResult.OK)
         {
-            Text = "galroVex PRI edition(" + LicenseManager.GetVersionLabel() + ")";
+            Text = "galroVex PRI edition(" + LicenseManager.GetEditionInfo() + ")";
             // The datalogger version opens startup files without the license check. Other versions
             // open them only when ShouldCheckLicense returns true, and exit otherwise.
-            if (LicenseManager.GetCurrentVersion() == galroVexVersions.datalogger)
+            if (LicenseManager.GetVersion() == galroVexVersions.datalogger)
             {
                 OpenStartupFiles();
             }
@@ -657,7 +657,7 @@ internal partial class FrmMain : Form
             TimelineTrackBar.SmallChange = 2;
             TimelineTrackBar.LargeChange = 100;
             TimelineTrackBar.BackColor = SystemColors.ControlLightLight;
-            TimelineTrackBar.Scroll += trackBar_0_Scroll;
+            TimelineTrackBar.Scroll += TimelineTrackBar_Scroll;
             // The recent-files menus are built before the open-last item is enabled from slot 0.
             RebuildRecentFilesMenu();
             ToolStripControlHost toolStripControlHost = new ToolStripControlHost(TimelineTrackBar);
@@ -721,7 +721,7 @@ internal partial class FrmMain : Form
             {
                 // The prompt appears only for indexes above 23 and never in the datalogger
                 // version.
-                if (record.byte_9 > 23 && !OverflowWarningShown && TuneManager.class6_0.GetCurrentVersion() != galroVexVersions.datalogger)
+                if (record.byte_9 > 23 && !OverflowWarningShown && TuneManager.class6_0.GetVersion() != galroVexVersions.datalogger)
                 {
                     // If the current load is below column 1's load, the low end of the table is
                     // the cause. Otherwise the load is past the last column.
@@ -731,10 +731,10 @@ internal partial class FrmMain : Form
                         // The offered new column-1 value is three raw steps below the current
                         // load. For a raw byte_4 of 50, the value shown and written is
                         // method_206(47).
-                        DialogResult dialogResult = MessageBox.Show("Overflow happen on table lookup. Possible cause current mbar is lower then mbar column1." + Environment.NewLine + "Current mbar is " + TuneManager.method_206(record.byte_4) + " and colomn 1 load index is " + TuneManager.method_163(0) + Environment.NewLine + "Would like to lower column 1 mbar to " + TuneManager.method_206(record.byte_4 - 3) + "?", "galroVex", MessageBoxButtons.YesNo, MessageBoxIcon.Hand);
+                        DialogResult dialogResult = MessageBox.Show("Overflow happen on table lookup. Possible cause current mbar is lower then mbar column1." + Environment.NewLine + "Current mbar is " + TuneManager.GetMapLoad(record.byte_4) + " and colomn 1 load index is " + TuneManager.method_163(0) + Environment.NewLine + "Would like to lower column 1 mbar to " + TuneManager.GetMapLoad(record.byte_4 - 3) + "?", "galroVex", MessageBoxButtons.YesNo, MessageBoxIcon.Hand);
                         if (dialogResult == DialogResult.Yes)
                         {
-                            int value = TuneManager.method_206(record.byte_4 - 3);
+                            int value = TuneManager.GetMapLoad(record.byte_4 - 3);
                             TuneManager.method_173(0, value);
                             // After column 1 is changed, method_53 is called.
                             TuneManager.method_53();
@@ -791,11 +791,11 @@ internal partial class FrmMain : Form
         ApplyEmulatorMode();
         // The single & always calls both GetConnected and method_30. Every item also needs feature
         // const_15.
-        emuPutRomToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.method_30() && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));
-        emuRealTimeUpdateToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.method_30() && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));
+        emuPutRomToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.IsRomLoaded() && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));
+        emuRealTimeUpdateToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.IsRomLoaded() && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));
         // Calibration upload is also disabled while the emulator is in Realtime state.
-        emuUploadCalToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.method_30() && EmulatorController.GetState() != EmulatorState.Realtime && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));
-        emuVerifyRomToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.method_30() && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));
+        emuUploadCalToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.IsRomLoaded() && EmulatorController.GetState() != EmulatorState.Realtime && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));
+        emuVerifyRomToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.IsRomLoaded() && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));
     }
 
     /// <summary>

@@ -593,7 +593,7 @@ internal partial class frmSettings : Form
         // These handlers run for every tab, with suppressEvents still true, so the dependent
         // enable states are refreshed however the tab was filled.
         this.chkOvrl1_Enable_CheckedChanged(null, null);
-        this.chkSpecialSensor_CheckedChanged(null, null);
+        this.checkBox_6_CheckedChanged(null, null);
         this.suppressEvents = false;
     }
 }

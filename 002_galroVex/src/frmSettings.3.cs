@@ -412,7 +412,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
                     // In Locked mode the emulator is forced onto the datalogging port. The
                     // controls are set before chkEmuDtCommPort is read below, so bool_31 always
                     // ends up true here.
-                    if (this.conversionTools.class6_0.method_5(FeatureFlag.Locked))
+                    if (this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.Locked))
                     {
                         // emulator commPort = dataloggingCommPort
                         this.lstDtComm.SelectedIndex = this.lstDtComm.FindString(settingsStore.string_1);
@@ -562,14 +562,14 @@ internal partial class frmSettings : System.Windows.Forms.Form
                 this.ecuConnection.class12_0.method_0();
             }
             this.helpPath = this.tabControl1.SelectedTab.Name;
-            this.grpOvrl.Enabled = (this.conversionTools.class6_0.method_5(FeatureFlag.const_50) || this.conversionTools.class6_0.method_5(FeatureFlag.const_51) || this.conversionTools.class6_0.method_5(FeatureFlag.const_52));
-            this.grpOvrl1.Enabled = this.conversionTools.class6_0.method_5(FeatureFlag.const_50);
-            this.grpOvrl2.Enabled = this.conversionTools.class6_0.method_5(FeatureFlag.const_51);
-            this.grpOvrl3.Enabled = this.conversionTools.class6_0.method_5(FeatureFlag.const_52);
-            this.grpSpecialSensor.Enabled = this.conversionTools.class6_0.method_5(FeatureFlag.const_53);
+            this.grpOvrl.Enabled = (this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_50) || this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_51) || this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_52));
+            this.grpOvrl1.Enabled = this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_50);
+            this.grpOvrl2.Enabled = this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_51);
+            this.grpOvrl3.Enabled = this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_52);
+            this.grpSpecialSensor.Enabled = this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_53);
             // Without this feature, the special-sensor selections are reset to 0, so nothing from
             // an earlier licence stays active.
-            if (!this.conversionTools.class6_0.method_5(FeatureFlag.const_53))
+            if (!this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_53))
             {
                 this.settingsStore.int_55 = 0;
                 this.settingsStore.int_56 = 0;
@@ -584,7 +584,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
             // The branches are exclusive, and Locked takes precedence. Without const_1 and const_3
             // but with const_2, the emulator is fixed to Demon. With const_1 or const_3, it is
             // fixed to CobraRTP.
-            if (this.conversionTools.class6_0.method_5(FeatureFlag.Locked))
+            if (this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.Locked))
             {
                 #region Locked mode visible
                 this.lstEmulator.Enabled = false;
@@ -602,9 +602,9 @@ internal partial class frmSettings : System.Windows.Forms.Form
                 this.grpEmuRetries.Enabled = false;
                 #endregion
             }
-            else if ((!this.conversionTools.class6_0.method_5(FeatureFlag.const_1)) && (!this.conversionTools.class6_0.method_5(FeatureFlag.const_3)))
+            else if ((!this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_1)) && (!this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_3)))
             {
-                if (this.conversionTools.class6_0.method_5(FeatureFlag.const_2))
+                if (this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_2))
                 {
                     this.lstEmulator.Enabled = false;
                     this.settingsStore.emulatorMode_0 = galroVex.Data.EmulatorMode.Demon;
@@ -618,21 +618,21 @@ internal partial class frmSettings : System.Windows.Forms.Form
                 this.settingsStore.emulatorMode_0 = galroVex.Data.EmulatorMode.CobraRTP;
                 #endregion
             }
-            if (!this.conversionTools.class6_0.method_5(FeatureFlag.const_47))
+            if (!this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_47))
             {
                 this.chkAnalog1Enable.Enabled = false;
                 this.txtbAnalog1Val.Enabled = false;
                 this.gridAnalog1.Enabled = false;
                 this.chkAnalog1Temp.Enabled = false;
             }
-            if (!this.conversionTools.class6_0.method_5(FeatureFlag.const_48))
+            if (!this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_48))
             {
                 this.chkAnalog2Enable.Enabled = false;
                 this.txtbAnalog2Val.Enabled = false;
                 this.gridAnalog2.Enabled = false;
                 this.chkAnalog2Temp.Enabled = false;
             }
-            if (!this.conversionTools.class6_0.method_5(FeatureFlag.const_49))
+            if (!this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_49))
             {
                 this.chkAnalog3Enable.Enabled = false;
                 this.txtbAnalog3Val.Enabled = false;
@@ -641,11 +641,11 @@ internal partial class frmSettings : System.Windows.Forms.Form
             }
             
             // Only the Developer and Tuner versions can change this option.
-            this.chkBinSaveDefault.Enabled = this.conversionTools.class6_0.method_22() == galroVex.Data.galroVexVersions.Developer || this.conversionTools.class6_0.method_22() == galroVex.Data.galroVexVersions.Tuner;
+            this.chkBinSaveDefault.Enabled = this.conversionTools.class6_0.GetVersion() == galroVex.Data.galroVexVersions.Developer || this.conversionTools.class6_0.GetVersion() == galroVex.Data.galroVexVersions.Tuner;
 
             // Called after all the licence-based enabling, so it works on the final control
             // states.
-            this.method_1();
+            this.LoadTabSettings();
         }
 
         private void btnSave_Click(object sender, System.EventArgs e)
@@ -845,7 +845,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
             // rethrowing tab fails, helpPath is not updated and method_1 is not called.
             this.ApplyTabSettings();
             this.helpPath = this.tabControl1.SelectedTab.Name;
-            this.method_1();
+            this.LoadTabSettings();
         }
         #endregion
 

@@ -290,7 +290,7 @@ internal partial class frmSettings : Form
             
             // method_1 runs after every unit change so the dependent displays pick up the new
             // units.
-            method_1();
+            LoadTabSettings();
         }
 
         #region Dispaly Settings
@@ -588,7 +588,7 @@ internal partial class frmSettings : Form
             }
             settingsStore.int_9 = cmbGasType.SelectedIndex;
             settingsStore.double_3 = double.Parse(txtbGas.Text);
-            method_1();
+            LoadTabSettings();
             isDirty = false;
         }
 
@@ -682,7 +682,7 @@ internal partial class frmSettings : Form
         {
             // The analog grids are only toggled when feature const_49 is enabled; otherwise their
             // enabled state is left unchanged.
-            if (!this.conversionTools.class6_0.method_5(FeatureFlag.const_49)) return;
+            if (!this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_49)) return;
             this.gridAnalog1.Enabled = !this.chkAnalog1Temp.Checked;
             this.txtbAnalog1Dec.Enabled = !this.chkAnalog1Temp.Checked;
             this.txtbAnalog1Val.Enabled = !this.chkAnalog1Temp.Checked;
@@ -703,7 +703,7 @@ internal partial class frmSettings : Form
             // stored selection for ctrlSpecialSensor5 is not kept while that control is disabled.
             if (chkSpecialSensor.Checked) settingsStore.int_59 = 0;
             ApplyTabSettings();
-            method_1();
+            LoadTabSettings();
         }
 
         private void cmbWbDirectType_SelectedIndexChanged(object sender, EventArgs e)
@@ -713,6 +713,6 @@ internal partial class frmSettings : Form
             // After the direct wideband type is applied, class12_0.method_0 runs before method_1,
             // so that call sees the new type when the displays are refreshed.
             this.ecuConnection.class12_0.method_0();
-            this.method_1();
+            this.LoadTabSettings();
         }
     }

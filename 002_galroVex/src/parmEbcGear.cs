@@ -12,7 +12,7 @@ internal class parmEbcGear : UserControl
     {
         this.dataStore = rm;
 
-        dataStore.Event_7 += new EcuDataStore.DataChangedHandler(updateLabels);
+        dataStore.DataChanged += new EcuDataStore.DataChangedHandler(updateLabels);
         dataStore.Event_4 += new EcuDataStore.ConnectionChangedHandler(updateLabels);
 
         // InitializeComponent must run first: it creates both tables and the graph, and also
@@ -71,7 +71,7 @@ internal class parmEbcGear : UserControl
         // Graph axis limits are both passed through method_245, the same conversion used for
         // displayed cell values, so plotted points and axis agree.
         ctrlAdvGraph1.method_4(dataStore.method_245(dataStore.class22_0.int_6));
-        ctrlAdvGraph1.method_6(dataStore.method_245(dataStore.method_206(255)));
+        ctrlAdvGraph1.method_6(dataStore.method_245(dataStore.GetMapLoad(255)));
         ctrlAdvGraph1.method_8(ctrlAdvTableLo.string_1[1]);
         // Both tables feed one graph; any edit or selection change in either must invalidate it.
         ctrlAdvGraph1.method_2(new ctrlAdvTable[] { ctrlAdvTableLo, ctrlAdvTableHi });
@@ -102,7 +102,7 @@ private void dataGridView1_CellValuePushed(DataGridViewCellValueEventArgs e)
     // Only row 1 holds editable targets; row 0 is the gear number column header, so pushes to it
     // are ignored.
     if(e.RowIndex == 1)
-        dataStore.method_149(dataStore.class10_0.long_258 + e.ColumnIndex + 1L, dataStore.method_226(dataStore.method_250(float.Parse(e.Value.ToString()))));
+        dataStore.method_149(dataStore.Definition.long_258 + e.ColumnIndex + 1L, dataStore.method_226(dataStore.method_250(float.Parse(e.Value.ToString()))));
     
 
     dataStore.method_153();
@@ -116,7 +116,7 @@ private void dataGridView1_CellValueNeeded(DataGridViewCellValueEventArgs e)
     if (e.RowIndex == 0) e.Value = e.ColumnIndex + 1;
     // Gear labels are 1-based (column 0 shows 1), and the target read uses the same base + column
     // + 1 offset as the write.
-    if (e.RowIndex == 1) e.Value = dataStore.method_245(dataStore.method_206(dataStore.method_150(dataStore.class10_0.long_258 + e.ColumnIndex + 1L))).ToString("0.00");
+    if (e.RowIndex == 1) e.Value = dataStore.method_245(dataStore.GetMapLoad(dataStore.method_150(dataStore.Definition.long_258 + e.ColumnIndex + 1L))).ToString("0.00");
 }
 
 private void dataGridView1_CellValidating(DataGridViewCellValidatingEventArgs e)
@@ -145,7 +145,7 @@ void dataGridView2_CellValuePushed(DataGridViewCellValueEventArgs e)
     dataStore.method_155("Ebc Gear table Hi");
 
     if (e.RowIndex == 1)
-        dataStore.method_149(dataStore.class10_0.long_259 + e.ColumnIndex + 1L, dataStore.method_226(dataStore.method_250(float.Parse(e.Value.ToString()))));
+        dataStore.method_149(dataStore.Definition.long_259 + e.ColumnIndex + 1L, dataStore.method_226(dataStore.method_250(float.Parse(e.Value.ToString()))));
 
     dataStore.method_153();
 
@@ -156,7 +156,7 @@ private void dataGridView2_CellValueNeeded(DataGridViewCellValueEventArgs e)
 {
     // Pull the settings from the data store.
     if (e.RowIndex == 0) e.Value = e.ColumnIndex + 1;
-    if (e.RowIndex == 1) e.Value = dataStore.method_245(dataStore.method_206(dataStore.method_150(dataStore.class10_0.long_259 + e.ColumnIndex + 1L))).ToString("0.00");
+    if (e.RowIndex == 1) e.Value = dataStore.method_245(dataStore.GetMapLoad(dataStore.method_150(dataStore.Definition.long_259 + e.ColumnIndex + 1L))).ToString("0.00");
 }
 
 private void dataGridView2_CellValidating(DataGridViewCellValidatingEventArgs e)
@@ -180,7 +180,7 @@ private void updateLabels()
 {
 
     // Refresh only when method_30 reports true; otherwise the tables keep their current values.
-    if (!dataStore.method_30())
+    if (!dataStore.IsRomLoaded())
         return;
 
     // Reuses the Load handler with null arguments, so it must never depend on sender or e.

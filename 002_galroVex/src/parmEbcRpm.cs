@@ -11,12 +11,12 @@ class parmEbcRpm : UserControl
    public parmEbcRpm(ref EcuDataStore rm)
    {
       this.dataStore = rm;
-      this.dataStore.Event_7 += new EcuDataStore.DataChangedHandler(this.dataStore_Changed);
+      this.dataStore.DataChanged += new EcuDataStore.DataChangedHandler(this.dataStore_Changed);
       this.dataStore.Event_4 += new EcuDataStore.ConnectionChangedHandler(this.dataStore_Changed);
       this.InitializeComponent();
       // When either table base is zero, the constructor stops here, so neither table gets its
       // column count, row count, headers or cell handlers, and the graph is never bound to data.
-      if (this.dataStore.class10_0.long_260 == 0L || this.dataStore.class10_0.long_261 == 0L)
+      if (this.dataStore.Definition.long_260 == 0L || this.dataStore.Definition.long_261 == 0L)
       {
          return;
       }
@@ -57,7 +57,7 @@ class parmEbcRpm : UserControl
       // method_206(0xff). Its label is taken from the Lo table's second header, so both tables
       // share it.
       this.ctrlAdvGraph1.method_4(this.dataStore.method_245(this.dataStore.class22_0.int_6));
-      this.ctrlAdvGraph1.method_6(this.dataStore.method_245(this.dataStore.method_206(0xff)));
+      this.ctrlAdvGraph1.method_6(this.dataStore.method_245(this.dataStore.GetMapLoad(0xff)));
       this.ctrlAdvGraph1.method_8(this.ctrlAdvTableLo.string_1[1]);
       this.ctrlAdvGraph1.method_2(new ctrlAdvTable[] { this.ctrlAdvTableLo, this.ctrlAdvTableHi });
       this.ctrlAdvGraph1.method_0(ref this.dataStore, ref this.dataStore.class22_0);
@@ -131,7 +131,7 @@ class parmEbcRpm : UserControl
       this.groupBox3.TabIndex = 1;
       this.groupBox3.TabStop = false;
       this.groupBox3.Text = "High Boost Setting:";
-      this.ctrlAdvTableHi.method_13(1.0);
+      this.ctrlAdvTableHi.SetIncrementAmount(1.0);
       this.ctrlAdvTableHi.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
       this.ctrlAdvTableHi.method_4(0);
       this.ctrlAdvTableHi.method_21(false);
@@ -154,7 +154,7 @@ class parmEbcRpm : UserControl
       this.groupBox2.TabIndex = 0;
       this.groupBox2.TabStop = false;
       this.groupBox2.Text = "Low Boost Setting:";
-      this.ctrlAdvTableLo.method_13(1.0);
+      this.ctrlAdvTableLo.SetIncrementAmount(1.0);
       this.ctrlAdvTableLo.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
       this.ctrlAdvTableLo.method_4(0);
       this.ctrlAdvTableLo.method_21(false);
@@ -201,14 +201,14 @@ class parmEbcRpm : UserControl
          // Each column owns two adjacent calibration cells from long_260: the rpm key at base +
          // 2*column and the target at base + 2*column + 1. Example: column 3 writes its rpm at
          // base + 6 and its target at base + 7.
-         this.dataStore.method_149(this.dataStore.class10_0.long_260 + (e.ColumnIndex * 2L), this.dataStore.method_217(int.Parse(e.Value.ToString())));
+         this.dataStore.method_149(this.dataStore.Definition.long_260 + (e.ColumnIndex * 2L), this.dataStore.method_217(int.Parse(e.Value.ToString())));
       }
       else if (e.RowIndex == 1)
       {
          // The typed psi value passes through method_250 and method_226 on the way to the stored
          // cell. The read path in tableLoCellValueNeeded applies method_206 and method_245, so
          // changes to either chain should keep the two in step.
-         this.dataStore.method_149((this.dataStore.class10_0.long_260 + (e.ColumnIndex * 2L)) + 1L, this.dataStore.method_226(this.dataStore.method_250(float.Parse(e.Value.ToString()))));
+         this.dataStore.method_149((this.dataStore.Definition.long_260 + (e.ColumnIndex * 2L)) + 1L, this.dataStore.method_226(this.dataStore.method_250(float.Parse(e.Value.ToString()))));
       }
       this.dataStore.method_153();
       this.ctrlAdvGraph1.Invalidate();
@@ -220,11 +220,11 @@ class parmEbcRpm : UserControl
       {
          // Row 0 reads the rpm key at even offsets and row 1 reads the target at odd offsets,
          // matching the layout written in tableLoCellValuePushed.
-         e.Value = this.dataStore.method_187(this.dataStore.method_150(this.dataStore.class10_0.long_260 + (e.ColumnIndex * 2)));
+         e.Value = this.dataStore.method_187(this.dataStore.method_150(this.dataStore.Definition.long_260 + (e.ColumnIndex * 2)));
       }
       else if (e.RowIndex == 1)
       {
-         e.Value = this.dataStore.method_245(this.dataStore.method_206(this.dataStore.method_150((this.dataStore.class10_0.long_260 + (e.ColumnIndex * 2L)) + 1L)));
+         e.Value = this.dataStore.method_245(this.dataStore.GetMapLoad(this.dataStore.method_150((this.dataStore.Definition.long_260 + (e.ColumnIndex * 2L)) + 1L)));
       }
    }
 
@@ -258,11 +258,11 @@ class parmEbcRpm : UserControl
       if (e.RowIndex == 0)
       {
          // Same two-cells-per-column layout as the low table, but based on long_261.
-         this.dataStore.method_149(this.dataStore.class10_0.long_261 + (e.ColumnIndex * 2L), this.dataStore.method_217(int.Parse(e.Value.ToString())));
+         this.dataStore.method_149(this.dataStore.Definition.long_261 + (e.ColumnIndex * 2L), this.dataStore.method_217(int.Parse(e.Value.ToString())));
       }
       else if (e.RowIndex == 1)
       {
-         this.dataStore.method_149((this.dataStore.class10_0.long_261 + (e.ColumnIndex * 2L)) + 1L, this.dataStore.method_226(this.dataStore.method_250(float.Parse(e.Value.ToString()))));
+         this.dataStore.method_149((this.dataStore.Definition.long_261 + (e.ColumnIndex * 2L)) + 1L, this.dataStore.method_226(this.dataStore.method_250(float.Parse(e.Value.ToString()))));
       }
       this.dataStore.method_153();
       this.ctrlAdvGraph1.Invalidate();
@@ -272,11 +272,11 @@ class parmEbcRpm : UserControl
    {
       if (e.RowIndex == 0)
       {
-         e.Value = this.dataStore.method_187(this.dataStore.method_150(this.dataStore.class10_0.long_261 + (e.ColumnIndex * 2)));
+         e.Value = this.dataStore.method_187(this.dataStore.method_150(this.dataStore.Definition.long_261 + (e.ColumnIndex * 2)));
       }
       else if (e.RowIndex == 1)
       {
-         e.Value = this.dataStore.method_245(this.dataStore.method_206(this.dataStore.method_150((this.dataStore.class10_0.long_261 + (e.ColumnIndex * 2L)) + 1L)));
+         e.Value = this.dataStore.method_245(this.dataStore.GetMapLoad(this.dataStore.method_150((this.dataStore.Definition.long_261 + (e.ColumnIndex * 2L)) + 1L)));
       }
    }
 
@@ -307,7 +307,7 @@ class parmEbcRpm : UserControl
    /// </summary>
    private void dataStore_Changed()
    {
-      if (!this.dataStore.method_30())
+      if (!this.dataStore.IsRomLoaded())
       {
          return;
       }

@@ -34,10 +34,10 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         InitializeComponent();
         ecuData = rm;
         ecuData.DataChanged += new EcuDataStore.DataChangedHandler(OnDataChanged);
-        ecuData.ConnectionChanged += new EcuDataStore.ConnectionChangedHandler(OnDataChanged);
+        ecuData.Event_4 += new EcuDataStore.ConnectionChangedHandler(OnDataChanged);
         // The whole page stays disabled unless the calibration has both the output select and
         // solenoid type addresses.
-        groupBox1.Enabled = ecuData.HasAddresses(new long[]
+        groupBox1.Enabled = ecuData.AreAddressesSupported(new long[]
         {
             ecuData.Definition.EbcOutputSelect,
             ecuData.Definition.EbcSolenoidType
@@ -54,46 +54,46 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         {
             return;
         }
-        ecuData.BeginChange("Ebc Settings");
+        ecuData.method_155("Ebc Settings");
         // With a purge address present, the second block overrides the first: choosing purge
         // clears output select and sets purge select to 255.
         if (ecuData.Definition.EbcPurgeSelect != 0L)
         {
             if (rbEgr.Checked)
             {
-                ecuData.WriteByte(ecuData.Definition.EbcPurgeSelect, 0);
-                ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 0);
+                ecuData.method_149(ecuData.Definition.EbcPurgeSelect, 0);
+                ecuData.method_149(ecuData.Definition.EbcOutputSelect, 0);
             }
             else
             {
-                ecuData.WriteByte(ecuData.Definition.EbcPurgeSelect, 0);
-                ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 255);
+                ecuData.method_149(ecuData.Definition.EbcPurgeSelect, 0);
+                ecuData.method_149(ecuData.Definition.EbcOutputSelect, 255);
             }
             if (rbPurge.Checked)
             {
-                ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 0);
-                ecuData.WriteByte(ecuData.Definition.EbcPurgeSelect, 255);
+                ecuData.method_149(ecuData.Definition.EbcOutputSelect, 0);
+                ecuData.method_149(ecuData.Definition.EbcPurgeSelect, 255);
             }
             else
             {
-                ecuData.WriteByte(ecuData.Definition.EbcPurgeSelect, 0);
+                ecuData.method_149(ecuData.Definition.EbcPurgeSelect, 0);
             }
         }
         else if (rbEgr.Checked)
         {
-            ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 0);
+            ecuData.method_149(ecuData.Definition.EbcOutputSelect, 0);
         }
         else
         {
-            ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 255);
+            ecuData.method_149(ecuData.Definition.EbcOutputSelect, 255);
         }
         if (rbNC.Checked)
         {
-            ecuData.WriteByte(ecuData.Definition.EbcSolenoidType, 255);
+            ecuData.method_149(ecuData.Definition.EbcSolenoidType, 255);
         }
         else
         {
-            ecuData.WriteByte(ecuData.Definition.EbcSolenoidType, 0);
+            ecuData.method_149(ecuData.Definition.EbcSolenoidType, 0);
         }
         // An address of zero means the calibration lacks this setting, so it is skipped here and
         // its control is disabled on load.
@@ -101,19 +101,19 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         {
             // The text is parsed with double.Parse, so it must already have passed Validating or
             // this throws.
-            ecuData.WriteByte(ecuData.Definition.EbcMaxDuty, ecuData.PercentToByte(double.Parse(txtbMaxDuty.Text)));
+            ecuData.method_149(ecuData.Definition.EbcMaxDuty, ecuData.PercentToByte(double.Parse(txtbMaxDuty.Text)));
         }
         if (ecuData.Definition.EbcMinDuty != 0L)
         {
-            ecuData.WriteByte(ecuData.Definition.EbcMinDuty, ecuData.PercentToByte(double.Parse(txtbMinDuty.Text)));
+            ecuData.method_149(ecuData.Definition.EbcMinDuty, ecuData.PercentToByte(double.Parse(txtbMinDuty.Text)));
         }
         if (ecuData.Definition.EbcFrequency != 0L)
         {
             // The word stored is the table value from GetFrequencyValue, not the Hz shown in the
             // list.
-            ecuData.WriteWord(ecuData.Definition.EbcFrequency, GetFrequencyValue());
+            ecuData.WriteBuf(ecuData.Definition.EbcFrequency, GetFrequencyValue());
         }
-        ecuData.EndChange();
+        ecuData.method_153();
         // Reloading after the write shows the values as stored, after byte rounding.
         parmEbcSolenoid_Load(null, null);
     }
@@ -123,7 +123,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
     /// </summary>
     private void OnDataChanged()
     {
-        if (!ecuData.IsTuneLoaded())
+        if (!ecuData.IsRomLoaded())
         {
             return;
         }
@@ -137,7 +137,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         {
             // Any nonzero output select byte reads as the A17 choice, so 255 and every other
             // nonzero byte map to it.
-            if (ecuData.ReadByte(ecuData.Definition.EbcOutputSelect) == 0)
+            if (ecuData.method_150(ecuData.Definition.EbcOutputSelect) == 0)
             {
                 rbEgr.Checked = true;
                 rbAtlock.Checked = false;
@@ -148,7 +148,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
                 rbEgr.Checked = false;
             }
             rbPurge.Enabled = true;
-            if (ecuData.ReadByte(ecuData.Definition.EbcPurgeSelect) == 0)
+            if (ecuData.method_150(ecuData.Definition.EbcPurgeSelect) == 0)
             {
                 rbPurge.Checked = false;
             }
@@ -159,7 +159,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         }
         else
         {
-            if (ecuData.ReadByte(ecuData.Definition.EbcOutputSelect) == 0)
+            if (ecuData.method_150(ecuData.Definition.EbcOutputSelect) == 0)
             {
                 rbEgr.Checked = true;
                 rbAtlock.Checked = false;
@@ -173,7 +173,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         }
         // Zero means normally open; any other byte means normally closed, and 255 is written for
         // it.
-        if (ecuData.ReadByte(ecuData.Definition.EbcSolenoidType) == 0)
+        if (ecuData.method_150(ecuData.Definition.EbcSolenoidType) == 0)
         {
             rbNC.Checked = false;
             rbNO.Checked = true;
@@ -186,18 +186,18 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         txtbMaxDuty.Enabled = ecuData.Definition.EbcMaxDuty != 0L;
         if (ecuData.Definition.EbcMaxDuty != 0L)
         {
-            txtbMaxDuty.Text = ecuData.ByteToPercent(ecuData.ReadByte(ecuData.Definition.EbcMaxDuty)).ToString();
+            txtbMaxDuty.Text = ecuData.ByteToPercent(ecuData.method_150(ecuData.Definition.EbcMaxDuty)).ToString();
         }
         txtbMinDuty.Enabled = ecuData.Definition.EbcMinDuty != 0L;
         if (ecuData.Definition.EbcMinDuty != 0L)
         {
-            txtbMinDuty.Text = ecuData.ByteToPercent(ecuData.ReadByte(ecuData.Definition.EbcMinDuty)).ToString();
+            txtbMinDuty.Text = ecuData.ByteToPercent(ecuData.method_150(ecuData.Definition.EbcMinDuty)).ToString();
         }
         cmbHz.Enabled = ecuData.Definition.EbcFrequency != 0L;
         if (ecuData.Definition.EbcFrequency != 0L)
         {
             // An unknown stored word shows as index 2, which the next save writes back as 244.
-            cmbHz.SelectedIndex = GetFrequencyIndex(ecuData.ReadWord(ecuData.Definition.EbcFrequency));
+            cmbHz.SelectedIndex = GetFrequencyIndex(ecuData.ReadBuf16(ecuData.Definition.EbcFrequency));
         }
         isLoading = false;
     }
@@ -223,12 +223,12 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
     private void txtbMaxDuty_Validating(object sender, System.ComponentModel.CancelEventArgs e)
     {
         // With the locked feature present, validation is skipped entirely and no error is set.
-        if (ecuData.LicenseManager.HasFeature(FeatureFlag.Locked))
+        if (ecuData.class6_0.IsFeatureEnabled(FeatureFlag.Locked))
         {
             return;
         }
         System.Windows.Forms.TextBox textBox = (System.Windows.Forms.TextBox)sender;
-        if (!ecuData.IsNumber(textBox.Text.ToString()))
+        if (!ecuData.method_252(textBox.Text.ToString()))
         {
             errorProvider.SetError(textBox, "Invalid input, integer required");
             e.Cancel = true;

@@ -30,7 +30,7 @@ internal class parmVeCorrection : UserControl
         // Both data reloads and connection changes go to the same handler, which re-reads every
         // control from the image.
         this.manager.DataChanged += new EcuDataStore.DataChangedHandler(manager_DataLoaded);
-        this.manager.ConnectionChanged += new EcuDataStore.ConnectionChangedHandler(manager_DataLoaded);
+        this.manager.Event_4 += new EcuDataStore.ConnectionChangedHandler(manager_DataLoaded);
         // The table setup below runs after InitializeComponent, so it replaces the designer's
         // values (zero rows and columns, rpm axis, no graph, no merging).
         InitializeComponent();        
@@ -38,18 +38,18 @@ internal class parmVeCorrection : UserControl
         ctrlAdvTableVEFuel.SetMergeColumns(true);
         // Two rows by six columns: row 0 holds the coolant temperatures and row 1 the matching
         // fuel corrections.
-        ctrlAdvTableVEFuel.SetRowCount(2);
-        ctrlAdvTableVEFuel.SetColumnCount(6);
-        ctrlAdvTableVEFuel.OutputId = 38;
-        ctrlAdvTableVEFuel.RowNames = new string[] { "ECT (" + this.manager.Settings.temperatureUnits.ToString() + ")", "Fuel Correction" };
-        ctrlAdvTableVEFuel.UpdateGridValue += new ctrlAdvTable.CellValueNeededHandler(ctrlAdvTableTioTrans_UpdateGridValue);
-        ctrlAdvTableVEFuel.ProcessCell += new ctrlAdvTable.CellValuePushedHandler(ctrlAdvTableTioTrans_ProcessCell);
-        ctrlAdvTableVEFuel.ValidateCell += new ctrlAdvTable.CellValidatingHandler(ctrlAdvTableTioTrans_ValidateCell);
-        ctrlAdvTableVEFuel.SetShowGraph(true);
-        ctrlAdvTableVEFuel.SetXAxisType(Sensors.ect);
-        ctrlAdvTableVEFuel.SetManager(ref manager);
-        ctrlAdvTableVEFuel.ConfigChanged += new ctrlAdvTable.GraphRequestedHandler(ctrlAdvTableVEFuel_ConfigChanged);
-        ctrlAdvTableVEFuel.InitializeTable(); 
+        ctrlAdvTableVEFuel.method_6(2);
+        ctrlAdvTableVEFuel.method_4(6);
+        ctrlAdvTableVEFuel.int_2 = 38;
+        ctrlAdvTableVEFuel.string_1 = new string[] { "ECT (" + this.manager.class22_0.temperatureUnits_0.ToString() + ")", "Fuel Correction" };
+        ctrlAdvTableVEFuel.Event_0 += new ctrlAdvTable.CellValueNeededHandler(ctrlAdvTableTioTrans_UpdateGridValue);
+        ctrlAdvTableVEFuel.Event_1 += new ctrlAdvTable.CellValuePushedHandler(ctrlAdvTableTioTrans_ProcessCell);
+        ctrlAdvTableVEFuel.Event_2 += new ctrlAdvTable.CellValidatingHandler(ctrlAdvTableTioTrans_ValidateCell);
+        ctrlAdvTableVEFuel.method_21(true);
+        ctrlAdvTableVEFuel.method_25(Sensors.ect);
+        ctrlAdvTableVEFuel.method_1(ref manager);
+        ctrlAdvTableVEFuel.GraphRequested += new ctrlAdvTable.GraphRequestedHandler(ctrlAdvTableVEFuel_ConfigChanged);
+        ctrlAdvTableVEFuel.method_28(); 
 
     }
 
@@ -124,14 +124,14 @@ internal class parmVeCorrection : UserControl
         // 
         this.ctrlAdvTableVEFuel.SetIncrementAmount(1);
         this.ctrlAdvTableVEFuel.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-        this.ctrlAdvTableVEFuel.SetColumnCount(0);
-        this.ctrlAdvTableVEFuel.SetFitToWidth(true);
-        this.ctrlAdvTableVEFuel.SetShowGraph(false);
-        this.ctrlAdvTableVEFuel.SetShowRowHeaders(true);
+        this.ctrlAdvTableVEFuel.method_4(0);
+        this.ctrlAdvTableVEFuel.SetAutoResize(true);
+        this.ctrlAdvTableVEFuel.method_21(false);
+        this.ctrlAdvTableVEFuel.method_19(true);
         this.ctrlAdvTableVEFuel.Location = new System.Drawing.Point(6, 19);
         this.ctrlAdvTableVEFuel.Name = "ctrlAdvTableVEFuel";
-        this.ctrlAdvTableVEFuel.SetRowCount(0);
-        this.ctrlAdvTableVEFuel.SetXAxisType(Sensors.rpm);
+        this.ctrlAdvTableVEFuel.method_6(0);
+        this.ctrlAdvTableVEFuel.method_25(Sensors.rpm);
         this.ctrlAdvTableVEFuel.SetMergeRows(false);
         this.ctrlAdvTableVEFuel.SetMergeColumns(false);
         this.ctrlAdvTableVEFuel.Size = new System.Drawing.Size(415, 52);
@@ -239,7 +239,7 @@ internal class parmVeCorrection : UserControl
         {
             e.Cancel = !manager.ValidateTemperature(e.FormattedValue.ToString());
         }
-        else if (manager.Settings.correctionUnits == VeUnits.Multiplier)
+        else if (manager.class22_0.correctionUnits_0 == CorrectionUnits.multi)
         {
             e.Cancel = !manager.ValidatePositiveDouble(e.FormattedValue.ToString());
         }
@@ -272,18 +272,18 @@ internal class parmVeCorrection : UserControl
     {
         // A version snapshot is taken before every cell write, so a single undo step covers one
         // cell.
-        manager.SaveVersion("VE Overheat fuel",false);
+        manager.method_155("VE Overheat fuel",false);
         if (e.RowIndex == 0)
         {
-            manager.WriteData(manager.Coordinates.VeOverheatFuelTemp + e.ColumnIndex * 2, (byte)manager.TempToByte(Double.Parse(e.Value.ToString())));
+            manager.method_149(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2, (byte)manager.method_230(Double.Parse(e.Value.ToString())));
         }
         else if (e.RowIndex==1)
         {
             // The input is converted as a percent whatever correctionUnits says, which matches the
             // percent formatting in UpdateGridValue.
-            manager.WriteData(manager.Coordinates.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1, (byte)manager.ConvertPercentTo(float.Parse(e.Value.ToString()), VeUnits.Percent));
+            manager.method_149(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1, (byte)manager.ConvertPercentTo(float.Parse(e.Value.ToString()), VeUnits.Percent));
         }
-        manager.UpdateChecksum();
+        manager.method_153();
     
     }
 
@@ -292,11 +292,11 @@ internal class parmVeCorrection : UserControl
        
         if (e.RowIndex == 0)
         {
-            e.Value = manager.ByteToTemp(manager.ReadData(manager.Coordinates.VeOverheatFuelTemp + e.ColumnIndex * 2));
+            e.Value = manager.method_191(manager.method_150(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2));
         }
         else if (e.RowIndex == 1)
         {
-            e.Value = manager.ConvertPercent(manager.ReadData(manager.Coordinates.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1), VeUnits.Percent).ToString("0.00");
+            e.Value = manager.ConvertPercent(manager.method_150(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1), VeUnits.Percent).ToString("0.00");
         }
         
     }
@@ -310,7 +310,7 @@ internal class parmVeCorrection : UserControl
     /// </summary>
     private void manager_DataLoaded()
     {
-        if (!manager.RomAvailable())
+        if (!manager.IsRomLoaded())
             return;
         
         parmVeCorrection_Load(null,null);
@@ -321,7 +321,7 @@ internal class parmVeCorrection : UserControl
     {
         // When the license has the Locked flag, validation is skipped and the input is accepted as
         // it is.
-        if (manager.License.HasFeature(FeatureFlag.Locked))
+        if (manager.class6_0.IsFeatureEnabled(FeatureFlag.Locked))
             return;
 
         TextBox tb = (TextBox)sender;
@@ -336,7 +336,7 @@ internal class parmVeCorrection : UserControl
 
     private void errorProvider1_Validating(object sender, System.ComponentModel.CancelEventArgs e)
     {
-        if (this.manager.License.HasFeature(FeatureFlag.Locked))
+        if (this.manager.class6_0.IsFeatureEnabled(FeatureFlag.Locked))
             return;
         TextBox tb = (TextBox)sender;
         if (!this.manager.ValidateInt(tb.Text.ToString()))
@@ -378,13 +378,13 @@ internal class parmVeCorrection : UserControl
         this.loading = true;
         // 0xFF in veOverheatMode means VE correction is disabled; any other byte means it is
         // enabled.
-        this.chkDisable.Checked = this.manager.ReadData(this.manager.Coordinates.veOverheatMode) == (byte)255;
-        this.txtbMinEct.Text = this.manager.ByteToTemp(this.manager.ReadData(this.manager.Coordinates.veOverheatMinECT)).ToString("0.00");
+        this.chkDisable.Checked = this.manager.method_150(this.manager.Definition.veOverheatMode) == (byte)255;
+        this.txtbMinEct.Text = this.manager.method_191(this.manager.method_150(this.manager.Definition.veOverheatMinECT)).ToString("0.00");
         this.txtbMinEct.Enabled = !this.chkDisable.Checked;
-        this.lblEct.Text = this.manager.Settings.temperatureUnits.ToString();
-        this.chkFuel.Checked = this.manager.ReadData(this.manager.Coordinates.veOverheatFuel) == 0xFF;
+        this.lblEct.Text = this.manager.class22_0.temperatureUnits_0.ToString();
+        this.chkFuel.Checked = this.manager.method_150(this.manager.Definition.veOverheatFuel) == 0xFF;
         // The step size follows the correction units: 0.05 for a multiplier and 5 for percent.
-        if (this.manager.Settings.correctionUnits == VeUnits.Multiplier)
+        if (this.manager.class22_0.correctionUnits_0 == CorrectionUnits.multi)
         {
             this.ctrlAdvTableVEFuel.SetIncrementAmount(0.05);
         }
@@ -392,17 +392,17 @@ internal class parmVeCorrection : UserControl
         {
             this.ctrlAdvTableVEFuel.SetIncrementAmount(5);
         }
-        ctrlAdvTableVEFuel.UpdateTable();
+        ctrlAdvTableVEFuel.method_26();
 
         if (this.chkDisable.Checked)
         {
             // Only Developer and Tuner licenses can uncheck Disable once VE correction is off;
             // every other license has the box locked.
-            if (this.manager.License.GetVersion() != galroVexVersions.Developer && this.manager.License.GetVersion() != galroVexVersions.Tuner)
+            if (this.manager.class6_0.GetVersion() != galroVexVersions.Developer && this.manager.class6_0.GetVersion() != galroVexVersions.Tuner)
             {
                 this.chkDisable.Enabled = false;
             }
-            else if (this.manager.Coordinates.veOverheatMode != 0)
+            else if (this.manager.Definition.veOverheatMode != 0)
             {
                 this.chkDisable.Enabled = true;
             }
@@ -422,27 +422,27 @@ internal class parmVeCorrection : UserControl
         if (this.loading)
             return;
 
-        this.manager.SaveVersion("VE settings");
+        this.manager.method_155("VE settings");
         if (this.chkDisable.Checked)
         {
-            this.manager.WriteData(this.manager.Coordinates.veOverheatMode, 0xFF);
+            this.manager.method_149(this.manager.Definition.veOverheatMode, 0xFF);
         }
         else
         {
-            this.manager.WriteData(this.manager.Coordinates.veOverheatMode, 0x0);
+            this.manager.method_149(this.manager.Definition.veOverheatMode, 0x0);
         }
         if (this.chkFuel.Checked)
         {
-            this.manager.WriteData(this.manager.Coordinates.veOverheatFuel, 0xFF);
+            this.manager.method_149(this.manager.Definition.veOverheatFuel, 0xFF);
         }
         else
         {
-            this.manager.WriteData(this.manager.Coordinates.veOverheatFuel, 0x0);
+            this.manager.method_149(this.manager.Definition.veOverheatFuel, 0x0);
         }
         // Double.Parse throws when the text is not a number; the Validating handler is the only
         // check that runs first.
-        this.manager.WriteData(this.manager.Coordinates.veOverheatMinECT, this.manager.TempToByte(Double.Parse(this.txtbMinEct.Text)));
-        this.manager.UpdateChecksum();
+        this.manager.method_149(this.manager.Definition.veOverheatMinECT, this.manager.method_230(Double.Parse(this.txtbMinEct.Text)));
+        this.manager.method_153();
     }
 
     
@@ -464,10 +464,10 @@ internal class parmVeCorrection : UserControl
         if (loading)
             return;
 
-        if (manager.License.GetVersion() != galroVexVersions.Tuner)
+        if (manager.class6_0.GetVersion() != galroVexVersions.Tuner)
         {
 
-            if (manager.License.GetVersion() != galroVexVersions.Developer)
+            if (manager.class6_0.GetVersion() != galroVexVersions.Developer)
             {
                 if (this.chkDisable.Checked)
                 {

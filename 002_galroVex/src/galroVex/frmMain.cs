@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using galroVex.Data;
 using System.Drawing.Imaging;
 
-namespace galroVex
-{
     internal partial class FrmMain : Form
     {
 
@@ -82,7 +80,7 @@ namespace galroVex
                 this.SettingsForm = null;
             }
             this.SettingsForm = new frmSettings();
-            this.SettingsForm.method_0(ref this.TuneManager, ref this.AppSettings, ref this.ViewController, ref this.EmulatorController);
+            this.SettingsForm.Initialize(ref this.TuneManager, ref this.AppSettings, ref this.ViewController, ref this.EmulatorController);
             this.SettingsForm.ShowDialog();
             this.SettingsForm.Dispose();
             this.SettingsForm = null;
@@ -106,7 +104,7 @@ namespace galroVex
 
         private void emuConnectToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.EmulatorController.method_1(true);
+            this.EmulatorController.ConnectEmulator(true);
         }
 
         private void emuGetRomToolStripMenuItem_Click(object sender, EventArgs e)
@@ -250,7 +248,7 @@ namespace galroVex
 
         private void emuPutRomToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.EmulatorController.method_17();
+            this.EmulatorController.UploadData();
         }
 
         /// <summary>
@@ -335,7 +333,7 @@ namespace galroVex
         /// </summary>
         private void saveAsToolStripButton_Click(object sender, EventArgs e)
         {
-            if (this.TuneManager.method_30())
+            if (this.TuneManager.IsRomLoaded())
             {
                 this.TuneManager.method_70(false);
             }
@@ -343,7 +341,7 @@ namespace galroVex
 
         private void saveAsBinToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (this.TuneManager.method_30())
+            if (this.TuneManager.IsRomLoaded())
             {
                 this.TuneManager.method_70(true);
             }
@@ -351,7 +349,7 @@ namespace galroVex
 
         private void closeRomToolStripButton_Click(object sender, EventArgs e)
         {
-            if (this.TuneManager.method_30())
+            if (this.TuneManager.IsRomLoaded())
             {
                 this.TuneManager.method_68();
             }
@@ -416,7 +414,7 @@ namespace galroVex
 
         private void calExportToolStripButton_Click(object sender, EventArgs e)
         {
-            if (this.TuneManager.method_30())
+            if (this.TuneManager.IsRomLoaded())
             {
                 this.TuneManager.method_72();
             }
@@ -424,7 +422,7 @@ namespace galroVex
 
         private void calImportToolStripButton_Click(object sender, EventArgs e)
         {
-            if (this.TuneManager.method_30())
+            if (this.TuneManager.IsRomLoaded())
             {
                 this.TuneManager.read_cal();
             }
@@ -432,12 +430,12 @@ namespace galroVex
 
         private void emuUploadCalToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.EmulatorController.method_19();
+            this.EmulatorController.UploadCalibration();
         }
 
         private void emuVerifyRomToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.EmulatorController.method_20();
+            this.EmulatorController.DownloadAndVerify();
         }
 
         /// <summary>
@@ -446,7 +444,7 @@ namespace galroVex
         /// </summary>
         private void datalogToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
         {
-            this.dlSaveToolStripMenuItem.Enabled = this.ViewController.method_54();
+            this.dlSaveToolStripMenuItem.Enabled = this.ViewController.CanSaveLog();
             this.dlTableToolStripMenuItem.Checked = this.AppSettings.method_8() == DataloggingTable.tableMinimal;
         }
 
@@ -537,18 +535,18 @@ namespace galroVex
         /// </summary>
         private void killInjectorsToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (this.TuneManager.class10_0.long_88 != 0L)
+            if (this.TuneManager.Definition.long_88 != 0L)
             {
                 this.TuneManager.method_155("Kill injector setting");
                 if (this.killInjectorsToolStripMenuItem.Checked)
                 {
                     // The flag byte is set to 0xff when the item is checked and to 0 when it is
                     // not; the toolbar state is read back by comparing with 0xff.
-                    this.TuneManager.method_149(this.TuneManager.class10_0.long_88, 0xff);
+                    this.TuneManager.method_149(this.TuneManager.Definition.long_88, 0xff);
                 }
                 else
                 {
-                    this.TuneManager.method_149(this.TuneManager.class10_0.long_88, 0);
+                    this.TuneManager.method_149(this.TuneManager.Definition.long_88, 0);
                 }
                 this.TuneManager.method_153();
             }
@@ -595,11 +593,11 @@ namespace galroVex
             this.TuneManager.method_155("FP setting");
             if (this.killFPtoolStripMenuItem.Checked)
             {
-                this.TuneManager.method_149(this.TuneManager.class10_0.long_78, 0xfe);
+                this.TuneManager.method_149(this.TuneManager.Definition.long_78, 0xfe);
             }
             else
             {
-                this.TuneManager.method_149(this.TuneManager.class10_0.long_78, 0);
+                this.TuneManager.method_149(this.TuneManager.Definition.long_78, 0);
             }
             this.TuneManager.method_153();
         }
@@ -609,11 +607,11 @@ namespace galroVex
             this.TuneManager.method_155("FP setting");
             if (this.drainFPtoolStripMenuItem.Checked)
             {
-                this.TuneManager.method_149(this.TuneManager.class10_0.long_78, 0xff);
+                this.TuneManager.method_149(this.TuneManager.Definition.long_78, 0xff);
             }
             else
             {
-                this.TuneManager.method_149(this.TuneManager.class10_0.long_78, 0);
+                this.TuneManager.method_149(this.TuneManager.Definition.long_78, 0);
             }
             this.TuneManager.method_153();
         }
@@ -625,13 +623,13 @@ namespace galroVex
         /// </summary>
         private void toolsToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
         {
-            if (this.TuneManager.method_30())
+            if (this.TuneManager.IsRomLoaded())
             {
-                this.killInjectorsToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_88) == 0xff;
-                this.drainFPtoolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_78) == 0xff;
-                this.killFPtoolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_78) == 0xfe;
-                this.useSecMapsToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_25) == 0xff;
-                this.useHighCamToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.class10_0.long_24) == 0xff;
+                this.killInjectorsToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_88) == 0xff;
+                this.drainFPtoolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_78) == 0xff;
+                this.killFPtoolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_78) == 0xfe;
+                this.useSecMapsToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_25) == 0xff;
+                this.useHighCamToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_24) == 0xff;
             }
         }
 
@@ -670,11 +668,11 @@ namespace galroVex
             this.TuneManager.method_155("Secondary Maps Only setting");
             if (this.useSecMapsToolStripMenuItem.Checked)
             {
-                this.TuneManager.method_149(this.TuneManager.class10_0.long_25, 0xff);
+                this.TuneManager.method_149(this.TuneManager.Definition.long_25, 0xff);
             }
             else
             {
-                this.TuneManager.method_149(this.TuneManager.class10_0.long_25, 0);
+                this.TuneManager.method_149(this.TuneManager.Definition.long_25, 0);
             }
             this.TuneManager.method_153();
         }
@@ -684,11 +682,11 @@ namespace galroVex
             this.TuneManager.method_155("Use High Cam Only setting");
             if (this.useHighCamToolStripMenuItem.Checked)
             {
-                this.TuneManager.method_149(this.TuneManager.class10_0.long_24, 0xff);
+                this.TuneManager.method_149(this.TuneManager.Definition.long_24, 0xff);
             }
             else
             {
-                this.TuneManager.method_149(this.TuneManager.class10_0.long_24, 0);
+                this.TuneManager.method_149(this.TuneManager.Definition.long_24, 0);
             }
             this.TuneManager.method_153();
         }
@@ -841,8 +839,8 @@ namespace galroVex
                 this.BackgroundLoader = new BackgroundWorker();
                 this.BackgroundLoader.WorkerReportsProgress = false;
                 this.BackgroundLoader.WorkerSupportsCancellation = false;
-                this.BackgroundLoader.DoWork += new DoWorkEventHandler(this.backgroundWorker_0_DoWork);
-                this.BackgroundLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.backgroundWorker_0_RunWorkerCompleted);
+                this.BackgroundLoader.DoWork += new DoWorkEventHandler(this.BackgroundLoader_DoWork);
+                this.BackgroundLoader.RunWorkerCompleted += new RunWorkerCompletedEventHandler(this.BackgroundLoader_RunWorkerCompleted);
             }
             if (!this.BackgroundLoader.IsBusy)
             {
@@ -857,7 +855,7 @@ namespace galroVex
 
         private void exportTableToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (this.TuneManager.method_30())
+            if (this.TuneManager.IsRomLoaded())
             {
                 this.TuneManager.method_82();
             }
@@ -865,7 +863,7 @@ namespace galroVex
 
         private void importTablesToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (this.TuneManager.method_30())
+            if (this.TuneManager.IsRomLoaded())
             {
                 this.TuneManager.method_83();
             }
@@ -1001,7 +999,7 @@ namespace galroVex
 
         private void toolDtSave_MouseEnter(object sender, EventArgs e)
         {
-            this.toolDtSave.Enabled = this.ViewController.method_54();
+            this.toolDtSave.Enabled = this.ViewController.CanSaveLog();
         }
 
         private void contentsToolStripMenuItem_Click(object sender, EventArgs e)
@@ -1136,4 +1134,3 @@ namespace galroVex
         }
     }
 
-}

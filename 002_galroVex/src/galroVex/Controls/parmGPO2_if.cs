@@ -24,50 +24,50 @@ namespace galroVex.Controls
         {
             this.m_def = def;
             m_def.DataChanged += Definition_OnChanged;
-            m_def.ConnectionChanged += Definition_OnChanged;
+            m_def.Event_4 += Definition_OnChanged;
 
             InitializeComponent();
 
-            ignitionTrimAdvTable.SetShowRowHeaders(true);
-            ignitionTrimAdvTable.SetEditable(true);
-            ignitionTrimAdvTable.SetRowCount(2);
-            ignitionTrimAdvTable.SetColumnCount(11);
-            ignitionTrimAdvTable.RowHeaderWidth = 38;
-            ignitionTrimAdvTable.RowHeaders = new string[] { "Engine Speed (rpm)", "Ignition" };
-            ignitionTrimAdvTable.CellValidating += validateDataGridCell_2;
-            ignitionTrimAdvTable.CellValueNeeded += newDataGridValueNeeded_4;
-            ignitionTrimAdvTable.CellValuePushed += newDataGridValueNeeded_3;
+            ignitionTrimAdvTable.method_19(true);
+            ignitionTrimAdvTable.method_17(true);
+            ignitionTrimAdvTable.method_6(2);
+            ignitionTrimAdvTable.method_4(11);
+            ignitionTrimAdvTable.int_2 = 38;
+            ignitionTrimAdvTable.string_1 = new string[] { "Engine Speed (rpm)", "Ignition" };
+            ignitionTrimAdvTable.Event_2 += validateDataGridCell_2;
+            ignitionTrimAdvTable.Event_0 += newDataGridValueNeeded_4;
+            ignitionTrimAdvTable.Event_1 += newDataGridValueNeeded_3;
 
             // These settings override the designer defaults, which turn graphing off and make the
             // table read-only.
-            fuelTrimAdvTable.SetGraphEnabled(true);
-            fuelTrimAdvTable.SetGraphSensor(Sensors.rpm);
-            fuelTrimAdvTable.SetTraceEnabled(false);
-            fuelTrimAdvTable.SetShowRowHeaders(true);
-            fuelTrimAdvTable.SetEditable(true);
-            fuelTrimAdvTable.SetRowCount(2);
-            fuelTrimAdvTable.SetColumnCount(11);
-            fuelTrimAdvTable.RowHeaderWidth = 38;
-            fuelTrimAdvTable.RowHeaders = new string[] { "Engine Speed (rpm)", "Fuel Value" };
-            fuelTrimAdvTable.CellValidating += validateDataGridCell_1;
-            fuelTrimAdvTable.CellValueNeeded += newDataGridValueNeeded_2;
-            fuelTrimAdvTable.CellValuePushed += newDataGridValueNeeded_1;
+            fuelTrimAdvTable.method_21(true);
+            fuelTrimAdvTable.method_25(Sensors.rpm);
+            fuelTrimAdvTable.method_23(false);
+            fuelTrimAdvTable.method_19(true);
+            fuelTrimAdvTable.method_17(true);
+            fuelTrimAdvTable.method_6(2);
+            fuelTrimAdvTable.method_4(11);
+            fuelTrimAdvTable.int_2 = 38;
+            fuelTrimAdvTable.string_1 = new string[] { "Engine Speed (rpm)", "Fuel Value" };
+            fuelTrimAdvTable.Event_2 += validateDataGridCell_1;
+            fuelTrimAdvTable.Event_0 += newDataGridValueNeeded_2;
+            fuelTrimAdvTable.Event_1 += newDataGridValueNeeded_1;
 
-            ignitionTrimAdvTable.SetGraphEnabled(true);
-            ignitionTrimAdvTable.SetGraphSensor(Sensors.rpm);
-            ignitionTrimAdvTable.SetTraceEnabled(false);
+            ignitionTrimAdvTable.method_21(true);
+            ignitionTrimAdvTable.method_25(Sensors.rpm);
+            ignitionTrimAdvTable.method_23(false);
 
             // Both tables are loaded only when the calibration supports the GPO 2 output and
             // config addresses. Otherwise the whole group stays disabled and uninitialised.
-            groupBox1.Enabled = m_def.AreAddressesSupported(new long[] { m_def.Addresses.base_gpo_2_output, m_def.Addresses.base_gpo_2_config });
+            groupBox1.Enabled = m_def.AreAddressesSupported(new long[] { m_def.Definition.base_gpo_2_output, m_def.Definition.base_gpo_2_config });
 
             if (groupBox1.Enabled)
             {
                 fuelTrimAdvTable.ResetTable();
-                fuelTrimAdvTable.Init_Table(ref m_def);
+                fuelTrimAdvTable.method_1(ref m_def);
 
                 ignitionTrimAdvTable.ResetTable();
-                ignitionTrimAdvTable.Init_Table(ref m_def);
+                ignitionTrimAdvTable.method_1(ref m_def);
             }
         }
 
@@ -75,12 +75,12 @@ namespace galroVex.Controls
         {
             // The table is flagged as modified before the buffer write. CommitChanges runs after
             // the write whichever row was edited, and it also runs for rows outside 0 and 1.
-            m_def.MarkTableModified("GPO 2 Fuel Trim", false);
+            m_def.method_155("GPO 2 Fuel Trim", false);
             if (e.RowIndex == 0) //rpm
             {
                 // The row 0 rpm break-point is written with WriteBuf2, while the fuel value below
                 // uses WriteBuf.
-                m_def.WriteBuf2(m_def.Addresses.base_gpo_2_fuel + e.ColumnIndex * 3, m_def.ValueToBits(int.Parse(e.Value.ToString())));
+                m_def.method_149(m_def.Definition.base_gpo_2_fuel + e.ColumnIndex * 3, m_def.method_217(int.Parse(e.Value.ToString())));
             }
             else if (e.RowIndex == 1) //fuel
             {
@@ -100,16 +100,16 @@ namespace galroVex.Controls
                         byte_val = 32768 - (byte_val * -1);
                 }
 
-                m_def.WriteBuf(m_def.Addresses.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1, byte_val);
+                m_def.WriteBuf(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1, byte_val);
             }
-            m_def.CommitChanges();
+            m_def.method_153();
         }
 
         private void newDataGridValueNeeded_2(DataGridViewCellValueEventArgs e)
         {
             if (e.RowIndex == 0)
             {
-                e.Value = m_def.BitsToValue(m_def.ReadBuf(m_def.Addresses.base_gpo_2_fuel + e.ColumnIndex * 3));
+                e.Value = m_def.method_187(m_def.method_150(m_def.Definition.base_gpo_2_fuel + e.ColumnIndex * 3));
             }
             else if (e.RowIndex == 1)
             {
@@ -118,7 +118,7 @@ namespace galroVex.Controls
                 // scaled as a percent.
                 if (m_def.LoadedFileVersion() >= 54)
                 {
-                    int byte_val = (int)m_def.ReadBuf16(m_def.Addresses.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1);
+                    int byte_val = (int)m_def.ReadBuf16(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1);
                     if (byte_val >= 32768)
                     {
                         byte_val -= 32768;
@@ -132,7 +132,7 @@ namespace galroVex.Controls
                 }
                 else
                 {
-                    e.Value = m_def.BitsToPercent((int)m_def.ReadBuf16(m_def.Addresses.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1));
+                    e.Value = m_def.BitsToPercent((int)m_def.ReadBuf16(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1));
                 }
             }
         }
@@ -141,11 +141,11 @@ namespace galroVex.Controls
         {
             if (e.RowIndex == 0)
             {
-                e.Cancel = !m_def.is_integer(e.FormattedValue.ToString());
+                e.Cancel = !m_def.method_256(e.FormattedValue.ToString());
             }
             else
             {
-                e.Cancel = !m_def.is_number(e.FormattedValue.ToString());
+                e.Cancel = !m_def.method_252(e.FormattedValue.ToString());
             }
             // A bad entry only sets the cell's error text and then clears Cancel, so focus is
             // never held in the cell. The value still reaches the push handler, where int.Parse or
@@ -163,31 +163,31 @@ namespace galroVex.Controls
 
         private void newDataGridValueNeeded_3(DataGridViewCellValueEventArgs e)
         {
-            m_def.MarkTableModified("GPO 2 Ign Trim", false);
+            m_def.method_155("GPO 2 Ign Trim", false);
             if (e.RowIndex == 0)
             {
                 // Ignition columns are 2 bytes wide: the rpm byte at offset 0 and the timing byte
                 // at offset 1.
-                m_def.WriteBuf2(m_def.Addresses.base_gpo_2_ign + e.ColumnIndex * 2, m_def.ValueToBits(int.Parse(e.Value.ToString())));
+                m_def.method_149(m_def.Definition.base_gpo_2_ign + e.ColumnIndex * 2, m_def.method_217(int.Parse(e.Value.ToString())));
             }
             else if (e.RowIndex == 1)
             {
-                m_def.WriteBuf2(m_def.Addresses.base_gpo_2_ign + (e.ColumnIndex * 2) + 1, m_def.ValueToDeg(float.Parse(e.Value.ToString())));
+                m_def.method_149(m_def.Definition.base_gpo_2_ign + (e.ColumnIndex * 2) + 1, m_def.ValueToDeg(float.Parse(e.Value.ToString())));
             }
-            m_def.CommitChanges();
+            m_def.method_153();
         }
 
         private void newDataGridValueNeeded_4(DataGridViewCellValueEventArgs e)
         {
             if (e.RowIndex == 0)
             {
-                e.Value = m_def.BitsToValue(m_def.ReadBuf(m_def.Addresses.base_gpo_2_ign + e.ColumnIndex * 2));
+                e.Value = m_def.method_187(m_def.method_150(m_def.Definition.base_gpo_2_ign + e.ColumnIndex * 2));
             }
             else if (e.RowIndex == 1)
             {
                 // Timing is always shown with two decimals, while fuel values are returned
                 // unformatted.
-                e.Value = m_def.BitsToDeg(m_def.ReadBuf(m_def.Addresses.base_gpo_2_ign + (e.ColumnIndex * 2) + 1)).ToString("0.00");
+                e.Value = m_def.BitsToDeg(m_def.method_150(m_def.Definition.base_gpo_2_ign + (e.ColumnIndex * 2) + 1)).ToString("0.00");
             }
         }
 
@@ -195,11 +195,11 @@ namespace galroVex.Controls
         {
             if (e.RowIndex == 0)
             {
-                e.Cancel = !m_def.is_integer(e.FormattedValue.ToString());
+                e.Cancel = !m_def.method_256(e.FormattedValue.ToString());
             }
             else
             {
-                e.Cancel = !m_def.is_number(e.FormattedValue.ToString());
+                e.Cancel = !m_def.method_252(e.FormattedValue.ToString());
             }
             if (e.Cancel)
             {
@@ -216,15 +216,15 @@ namespace galroVex.Controls
         {
             // Refresh is skipped until a definition is loaded, because the tables read the
             // calibration buffer.
-            if (m_def.IsDefinitionLoaded() == false)
+            if (m_def.IsRomLoaded() == false)
                 return;
             this.parmGPO2_if_Load(null, null);
         }
 
         private void parmGPO2_if_Load(object sender, EventArgs e)
         {
-            fuelTrimAdvTable.RefreshTable();
-            ignitionTrimAdvTable.RefreshTable();
+            fuelTrimAdvTable.method_26();
+            ignitionTrimAdvTable.method_26();
             // The fuel caption explains the signed encoding only for files where negative trims
             // exist.
             if (m_def.LoadedFileVersion() >= 54)
@@ -332,36 +332,36 @@ namespace galroVex.Controls
             // 
             // fuelTrimAdvTable
             // 
-            this.fuelTrimAdvTable.SetValueScale(1d);
+            this.fuelTrimAdvTable.SetIncrementAmount(1d);
             this.fuelTrimAdvTable.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.fuelTrimAdvTable.SetColumnCount(0);
+            this.fuelTrimAdvTable.method_4(0);
             this.fuelTrimAdvTable.SetAutoResize(true);
-            this.fuelTrimAdvTable.SetGraphEnabled(false);
-            this.fuelTrimAdvTable.SetTraceEnabled(true);
+            this.fuelTrimAdvTable.method_21(false);
+            this.fuelTrimAdvTable.method_23(true);
             this.fuelTrimAdvTable.Location = new Point(6, 19);
             this.fuelTrimAdvTable.Name = "ctrlAdvTableFuel";
-            this.fuelTrimAdvTable.SetRowCount(0);
-            this.fuelTrimAdvTable.SetGraphSensor(Sensors.rpm);
-            this.fuelTrimAdvTable.SetShowRowHeaders(false);
-            this.fuelTrimAdvTable.SetEditable(false);
+            this.fuelTrimAdvTable.method_6(0);
+            this.fuelTrimAdvTable.method_25(Sensors.rpm);
+            this.fuelTrimAdvTable.method_19(false);
+            this.fuelTrimAdvTable.method_17(false);
             this.fuelTrimAdvTable.Size = new Size(558, 43);
             this.fuelTrimAdvTable.TabIndex = 0;
             this.fuelTrimAdvTable.GraphRequested += graphVisable;
             // 
             // ignitionTrimAdvTable
             // 
-            this.ignitionTrimAdvTable.SetValueScale(1d);
+            this.ignitionTrimAdvTable.SetIncrementAmount(1d);
             this.ignitionTrimAdvTable.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.ignitionTrimAdvTable.SetColumnCount(0);
+            this.ignitionTrimAdvTable.method_4(0);
             this.ignitionTrimAdvTable.SetAutoResize(true);
-            this.ignitionTrimAdvTable.SetGraphEnabled(false);
-            this.ignitionTrimAdvTable.SetTraceEnabled(true);
+            this.ignitionTrimAdvTable.method_21(false);
+            this.ignitionTrimAdvTable.method_23(true);
             this.ignitionTrimAdvTable.Location = new Point(6, 19);
             this.ignitionTrimAdvTable.Name = "ctrlAdvTableIgn";
-            this.ignitionTrimAdvTable.SetRowCount(0);
-            this.ignitionTrimAdvTable.SetGraphSensor(Sensors.rpm);
-            this.ignitionTrimAdvTable.SetShowRowHeaders(false);
-            this.ignitionTrimAdvTable.SetEditable(false);
+            this.ignitionTrimAdvTable.method_6(0);
+            this.ignitionTrimAdvTable.method_25(Sensors.rpm);
+            this.ignitionTrimAdvTable.method_19(false);
+            this.ignitionTrimAdvTable.method_17(false);
             this.ignitionTrimAdvTable.Size = new Size(558, 43);
             this.ignitionTrimAdvTable.TabIndex = 0;
             this.ignitionTrimAdvTable.GraphRequested += graphVisable;

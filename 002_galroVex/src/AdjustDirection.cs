@@ -1,0 +1,5 @@
+enum AdjustDirection
+{
+   Decrease,
+   Increase,
+}

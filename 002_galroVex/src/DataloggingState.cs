@@ -1,0 +1,13 @@
+enum DataloggingState
+{
+   Connected,
+   Disconnected,
+   Link,
+   Loading,
+   Pause,
+   Playing,
+   PlayingR,
+   Recording,
+   Stop,
+   Timeout,
+}

@@ -1,0 +1,5 @@
+enum DataloggingTable
+{
+   tableMain,
+   tableMinimal,
+}

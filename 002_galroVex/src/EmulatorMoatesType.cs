@@ -1,0 +1,6 @@
+enum EmulatorMoatesType
+{
+   CobraRTP,
+   demon,
+   ostrich_1,
+}

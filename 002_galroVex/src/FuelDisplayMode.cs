@@ -1,0 +1,6 @@
+enum FuelDisplayMode
+{
+   fuelDuty,
+   fuelInjDur,
+   fuelRaw,
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using galroVex.Data;
+
+class HistoryEntry
+{
+   public int int_0;
+   public string string_0;
+}

@@ -1,0 +1,5 @@
+enum MapGraphSelect
+{
+   fill,
+   sqaure,
+}

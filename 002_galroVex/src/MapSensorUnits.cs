@@ -1,0 +1,9 @@
+enum MapSensorUnits
+{
+   Bar,
+   inHg,
+   inHgG,
+   kPa,
+   mBar,
+   psi,
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Windows.Forms;
+
+static class Program
+{
+    /// <summary>
+    /// The main window opens a file named on the command line (OpenStartupFiles).
+    /// </summary>
+    [STAThread]
+    static void Main()
+    {
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
+        Application.Run(new FrmMain());
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using galroVex.Data;
+
+struct RealtimeUpdate
+{
+   public byte byte_0;
+   public long long_0;
+}

@@ -1,0 +1,5 @@
+enum VeUnits
+{
+   Multiplier,
+   Percent,
+}

@@ -1,0 +1,5 @@
+enum VssUnits
+{
+   kmh,
+   mph,
+}

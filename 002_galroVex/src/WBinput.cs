@@ -1,0 +1,7 @@
+enum WBinput
+{
+   b6Input,
+   egrInput,
+   eldInput,
+   o2Input,
+}

@@ -1,0 +1,1 @@
+partial class FrmMain { private void InitializeComponent() { } }

@@ -1,0 +1,1 @@
+partial class frmSettings { private void InitializeComponent() { } }

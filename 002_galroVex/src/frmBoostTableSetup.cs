@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using galroVex.Data;
+
+class frmBoostTableSetup : Form
+{
+   public void method_0(ref EcuDataStore tuneManager)
+   {
+   }
+}

@@ -1,0 +1,8 @@
+namespace galroVex.Data
+{
+   enum AirFuelUnits
+   {
+      afr,
+      lambda,
+   }
+}

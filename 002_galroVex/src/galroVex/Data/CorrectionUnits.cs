@@ -1,0 +1,8 @@
+namespace galroVex.Data
+{
+   enum CorrectionUnits
+   {
+      multi,
+      percentage,
+   }
+}

@@ -1,0 +1,12 @@
+namespace galroVex.Data
+{
+   enum EmulatorState
+   {
+      Connected,
+      Disconnected,
+      Downloading_data,
+      Error_detected,
+      Realtime,
+      Sending_data,
+   }
+}

@@ -1,0 +1,9 @@
+namespace galroVex.Data
+{
+   enum Sensors
+   {
+      ect,
+      gear,
+      rpm,
+   }
+}

@@ -1,0 +1,9 @@
+namespace galroVex.Data
+{
+   enum galroVexVersions
+   {
+      Developer,
+      Tuner,
+      datalogger,
+   }
+}
