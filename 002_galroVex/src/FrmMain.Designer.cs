@@ -207,8 +207,8 @@ partial class FrmMain
         base.SuspendLayout();
         this.toolStripPanelTop.Controls.Add(this.mdiMenuStrip);
         this.toolStripPanelTop.Controls.Add(this.mainToolStrip);
-        this.toolStripPanelTop.Controls.Add(this.viewToolStrip);
         this.toolStripPanelTop.Controls.Add(this.dataloggingToolStrip);
+        this.toolStripPanelTop.Controls.Add(this.viewToolStrip);
         this.toolStripPanelTop.Dock = DockStyle.Top;
         this.toolStripPanelTop.Name = "toolStripPanelTop";
         this.toolStripPanelLeft.Dock = DockStyle.Left;
@@ -232,6 +232,7 @@ partial class FrmMain
         this.mdiMenuStrip.Dock = DockStyle.None;
         this.mdiMenuStrip.MdiWindowListItem = this.mdiTemplate;
         this.mdiMenuStrip.Location = new Point(0, 0);
+        this.mdiMenuStrip.Size = new Size(1016, 24);
         this.mdiMenuStrip.Name = "mdiMenuStrip";
         this.fileToolStripMenuItem1.DropDownItems.AddRange(new ToolStripItem[] {
             this.newToolStripMenuItem,
@@ -680,6 +681,7 @@ partial class FrmMain
         });
         this.mainToolStrip.Dock = DockStyle.None;
         this.mainToolStrip.Location = new Point(3, 24);
+        this.mainToolStrip.Size = new Size(990, 25);
         this.mainToolStrip.Name = "mainToolStrip";
         this.newToolStripButton.Text = "New";
         this.newToolStripButton.Click += new EventHandler(this.newToolStripButton_Click);
@@ -729,7 +731,8 @@ partial class FrmMain
             this.commErrorToolStripButton
         });
         this.viewToolStrip.Dock = DockStyle.None;
-        this.viewToolStrip.Location = new Point(420, 24);
+        this.viewToolStrip.Location = new Point(3, 74);
+        this.viewToolStrip.Size = new Size(580, 25);
         this.viewToolStrip.Name = "viewToolStrip";
         this.tablesToolStripButton.Text = "Tables";
         this.tablesToolStripButton.Click += new EventHandler(this.tablesToolStripButton_Click);
@@ -768,6 +771,7 @@ partial class FrmMain
         });
         this.dataloggingToolStrip.Dock = DockStyle.None;
         this.dataloggingToolStrip.Location = new Point(3, 49);
+        this.dataloggingToolStrip.Size = new Size(1060, 25);
         this.dataloggingToolStrip.Name = "dataloggingToolStrip";
         this.toolDtConnect.Enabled = false;
         this.toolDtConnect.Text = "Connect";
