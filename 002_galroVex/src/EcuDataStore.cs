@@ -1,290 +1,906 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
+using System.IO;
+using System.Text;
 using System.Windows.Forms;
 using galroVex.Data;
+using galroVex.Properties;
 
+/// <summary>
+/// Owns the tune: the 32768-byte image, its ROM definition, the file it came from, and the undo
+/// history (through LoggerService). A .bin file is the whole image; a .cal file is the
+/// calibration region, from Definition.long_89 to the end of the image.
+/// </summary>
 class EcuDataStore
 {
-   public bool AreAddressesSupported(long[] p1)
-   {
-      return default(bool);
-   }
-   public double BitsToDeg(byte p1)
-   {
-      return default(double);
-   }
-   public double BitsToPercent(int p1)
-   {
-      return default(double);
-   }
-   public double ByteToPercent(byte p1)
-   {
-      return default(double);
-   }
+   public const int RomSize = 32768;
+
+   public delegate void ConnectionChangedHandler();
+   public delegate void DataChangedHandler();
+
+   /// <summary>Raised with the ROM title and version.</summary>
+   public event Action<string, string> Event_2;
+   /// <summary>Raised with the file path, file name and an extra text.</summary>
+   public event Action<string, string, string> Event_3;
+   /// <summary>Raised when a tune is opened, closed or replaced.</summary>
+   public event EcuDataStore.ConnectionChangedHandler Event_4;
+   /// <summary>Raised when bytes of the tune change.</summary>
+   public event EcuDataStore.DataChangedHandler DataChanged;
+
    public AppConfig class22_0;
    public LicenseManager class6_0;
-   public delegate void ConnectionChangedHandler();
-   public double ConvertPercent(byte p1, VeUnits p2)
-   {
-      return default(double);
-   }
-   public int ConvertPercentTo(float p1, VeUnits p2)
-   {
-      return default(int);
-   }
+   public RomDefinition Definition = new RomDefinition();
+   /// <summary>The help file beside the program.</summary>
+   public string string_0 = Path.Combine(Application.StartupPath, "galroVex.chm");
+   /// <summary>The table the tables window shows (see TableAddress).</summary>
+   public int ShownTable;
+
+   private byte[] image;
+   private string filePath;
+   private bool modified;
+   private int openSteps;
+   private FuelDisplayMode fuelDisplayMode = FuelDisplayMode.fuelRaw;
+   private LoggerService loggerService;
+   private ConnectionSettings viewController;
+   private ToolsHelper toolsHelper;
+   private EmulatorController emulatorController;
+   private CalibrationController calibrationController;
+
    public EcuDataStore(ref AppConfig appSettings, ref LicenseManager licenseManager)
    {
+      this.class22_0 = appSettings;
+      this.class6_0 = licenseManager;
    }
-   public event EcuDataStore.DataChangedHandler DataChanged;
-   public delegate void DataChangedHandler();
-   public RomDefinition Definition;
-   public event Action<string, string> Event_2;
-   public event Action<string, string, string> Event_3;
-   public event EcuDataStore.ConnectionChangedHandler Event_4;
-   public double GetFinalMultiplier()
-   {
-      return default(double);
-   }
-   public int GetMapLoad(int p1)
-   {
-      return default(int);
-   }
-   public string GetRomName()
-   {
-      return default(string);
-   }
-   public bool HasCalibrationTables()
-   {
-      return default(bool);
-   }
-   public bool IsModified()
-   {
-      return default(bool);
-   }
-   public bool IsProtectedRom()
-   {
-      return default(bool);
-   }
-   public bool IsRomLoaded()
-   {
-      return default(bool);
-   }
-   public int LoadedFileVersion()
-   {
-      return default(int);
-   }
+
    public void method_0(ref LoggerService loggerService, ref ConnectionSettings viewController, ref ToolsHelper toolsHelper)
    {
+      this.loggerService = loggerService;
+      this.viewController = viewController;
+      this.toolsHelper = toolsHelper;
    }
+
    public void method_1(ref CalibrationController calibrationController)
    {
+      this.calibrationController = calibrationController;
    }
-   public byte method_147(long p1)
-   {
-      return default(byte);
-   }
-   public byte method_148(long p1)
-   {
-      return default(byte);
-   }
-   public void method_149(long p1, byte p2)
-   {
-   }
-   public byte method_150(long p1)
-   {
-      return default(byte);
-   }
-   public void method_153()
-   {
-   }
-   public void method_155(string p1, bool p2 = false)
-   {
-   }
-   public int method_159(byte p1)
-   {
-      return default(int);
-   }
-   public int method_163(byte p1)
-   {
-      return default(int);
-   }
-   public byte method_165(int p1)
-   {
-      return default(byte);
-   }
-   public void method_173(int p1, int p2)
-   {
-   }
-   public double method_174(byte p1, byte p2)
-   {
-      return default(double);
-   }
-   public int method_187(byte p1)
-   {
-      return default(int);
-   }
-   public double method_191(byte p1)
-   {
-      return default(double);
-   }
-   public int method_198(byte p1)
-   {
-      return default(int);
-   }
+
    public void method_2(ref EmulatorController emulatorController)
    {
+      this.emulatorController = emulatorController;
    }
-   public byte method_217(int p1)
+
+   // ---- State -------------------------------------------------------------------------
+
+   public bool IsRomLoaded()
    {
-      return default(byte);
+      return this.image != null;
    }
-   public byte method_226(int p1)
+
+   public bool IsModified()
    {
-      return default(byte);
+      return this.modified;
    }
-   public int method_228(int p1)
+
+   public bool HasCalibrationTables()
    {
-      return default(int);
+      return this.IsRomLoaded();
    }
-   public byte method_230(double p1)
+
+   public bool IsProtectedRom()
    {
-      return default(byte);
+      return this.IsRomLoaded() && this.image[this.Definition.ProtectFlag] == 0xFF;
    }
-   public Color method_236(float p1)
+
+   public int LoadedFileVersion()
    {
-      return default(Color);
+      return this.IsRomLoaded() ? this.image[this.Definition.FileVersion] : 0;
    }
-   public void method_24(string p1)
+
+   public string GetRomName()
    {
+      return this.filePath == null ? "Untitled" : Path.GetFileName(this.filePath);
    }
-   public double method_240(double p1)
+
+   public string FilePath
    {
-      return default(double);
+      get { return this.filePath; }
    }
-   public double method_241(double p1)
+
+   /// <summary>A copy of the whole image, or null with no tune.</summary>
+   public byte[] GetImage()
    {
-      return default(double);
+      return this.image == null ? null : (byte[])this.image.Clone();
    }
-   public float method_245(int p1)
+
+   public double GetFinalMultiplier()
    {
-      return default(float);
+      return this.IsRomLoaded() ? this.ReadBuf16(this.Definition.FinalMultiplier) / 1000.0 : 0.0;
    }
-   public int method_250(float p1)
+
+   // ---- Bytes and undo ------------------------------------------------------------------
+
+   public byte method_150(long address)
    {
-      return default(int);
+      return this.image[address];
    }
-   public bool method_252(string p1)
+
+   /// <summary>Writes one byte: recorded for undo, marked modified and sent to the emulator.</summary>
+   public void method_149(long address, byte value)
    {
-      return default(bool);
+      byte old = this.image[address];
+      if (old == value)
+      {
+         return;
+      }
+      this.image[address] = value;
+      this.modified = true;
+      if (this.loggerService != null)
+      {
+         this.loggerService.Record(address, old, value);
+      }
+      if (this.emulatorController != null)
+      {
+         this.emulatorController.QueueRealtimeUpdate(address, value);
+      }
+      if (this.openSteps == 0)
+      {
+         this.OnDataChanged();
+      }
    }
-   public bool method_255(string p1)
+
+   public int ReadBuf16(long address)
    {
-      return default(bool);
+      return this.image[address] | (this.image[address + 1] << 8);
    }
-   public bool method_256(string p1)
+
+   public void WriteBuf(long address, long value)
    {
-      return default(bool);
+      this.method_149(address, (byte)(value & 0xFF));
+      this.method_149(address + 1, (byte)((value >> 8) & 0xFF));
    }
-   public void method_26(string p1)
+
+   /// <summary>Opens an undo step with a label; steps opened inside an open step join it.</summary>
+   public void method_155(string label, bool p2 = false)
    {
+      if (this.openSteps++ == 0 && this.loggerService != null)
+      {
+         this.loggerService.BeginStep(label);
+      }
    }
-   public int method_32()
+
+   /// <summary>Closes the undo step and tells the windows once.</summary>
+   public void method_153()
    {
-      return default(int);
+      if (this.openSteps > 0 && --this.openSteps == 0)
+      {
+         if (this.loggerService != null)
+         {
+            this.loggerService.EndStep();
+         }
+         this.OnDataChanged();
+      }
    }
-   public int method_33()
+
+   /// <summary>Undo and redo put bytes back through here, without recording them again.</summary>
+   public void RestoreByte(long address, byte value)
    {
-      return default(int);
+      this.image[address] = value;
+      if (this.emulatorController != null)
+      {
+         this.emulatorController.QueueRealtimeUpdate(address, value);
+      }
    }
-   public bool method_41()
+
+   public void ApplyHistory()
    {
-      return default(bool);
+      this.modified = true;
+      this.OnDataChanged();
+      this.loggerService.Notify();
    }
-   public bool method_42()
+
+   private void OnDataChanged()
    {
-      return default(bool);
+      if (this.DataChanged != null)
+      {
+         this.DataChanged();
+      }
    }
-   public float method_49()
+
+   private void OnTuneChanged()
    {
-      return default(float);
+      this.openSteps = 0;
+      if (this.loggerService != null)
+      {
+         this.loggerService.Clear();
+      }
+      if (this.Event_4 != null)
+      {
+         this.Event_4();
+      }
+      if (this.IsRomLoaded())
+      {
+         if (this.Event_2 != null)
+         {
+            this.Event_2(this.ReadText(this.Definition.RomTitle, 16), this.ReadText(this.Definition.RomVersion, 8));
+         }
+      }
+      if (this.Event_3 != null)
+      {
+         this.Event_3(this.filePath, this.GetRomName(), string.Empty);
+      }
+      this.OnDataChanged();
    }
-   public void method_52()
+
+   private string ReadText(long address, int length)
    {
+      return Encoding.ASCII.GetString(this.image, (int)address, length).TrimEnd('\0', ' ');
    }
-   public void method_53()
+
+   /// <summary>Sets the title shown in the status bar.</summary>
+   public void method_26(string title)
    {
+      if (this.Event_2 != null)
+      {
+         this.Event_2(title, this.IsRomLoaded() ? this.ReadText(this.Definition.RomVersion, 8) : string.Empty);
+      }
    }
-   public FuelDisplayMode method_6()
+
+   /// <summary>Sets the file name shown in the status bar.</summary>
+   public void method_24(string fileName)
    {
-      return default(FuelDisplayMode);
+      if (this.Event_3 != null)
+      {
+         this.Event_3(this.filePath, fileName, string.Empty);
+      }
    }
-   public void method_62(string p1)
+
+   /// <summary>Low and high byte of a 16-bit device address.</summary>
+   public byte method_147(long address)
    {
+      return (byte)(address & 0xFF);
    }
-   public void method_66(string p1)
+
+   public byte method_148(long address)
    {
+      return (byte)((address >> 8) & 0xFF);
    }
-   public bool method_68()
-   {
-      return default(bool);
-   }
-   public void method_69()
-   {
-   }
-   public void method_7(FuelDisplayMode p1)
-   {
-   }
-   public void method_70(bool p1)
-   {
-   }
-   public void method_72()
-   {
-   }
-   public void method_73(string p1)
-   {
-   }
-   public void method_82()
-   {
-   }
-   public void method_83()
-   {
-   }
+
+   // ---- Files ---------------------------------------------------------------------------
+
+   /// <summary>Open dialog for a .bin or .cal tune.</summary>
    public void open()
    {
+      using (OpenFileDialog dialog = new OpenFileDialog())
+      {
+         dialog.Filter = "Tune files (*.bin;*.cal)|*.bin;*.cal|All files (*.*)|*.*";
+         dialog.InitialDirectory = Settings.Default.romFilePath;
+         if (dialog.ShowDialog() != DialogResult.OK)
+         {
+            return;
+         }
+         Settings.Default.romFilePath = Path.GetDirectoryName(dialog.FileName);
+         if (Path.GetExtension(dialog.FileName).ToLower() == ".cal")
+         {
+            this.method_66(dialog.FileName);
+         }
+         else
+         {
+            this.method_62(dialog.FileName);
+         }
+      }
    }
-   public byte PercentToByte(double p1)
+
+   /// <summary>Opens a .bin file: the whole 32768-byte image.</summary>
+   public void method_62(string path)
    {
-      return default(byte);
+      byte[] data;
+      try
+      {
+         data = File.ReadAllBytes(path);
+      }
+      catch (Exception ex)
+      {
+         MessageBox.Show("Cannot open " + path + ": " + ex.Message, "galroVex");
+         return;
+      }
+      if (data.Length != RomSize)
+      {
+         MessageBox.Show(path + " is not a 32768 byte ROM image.", "galroVex");
+         return;
+      }
+      if (!this.method_68())
+      {
+         return;
+      }
+      this.Load(data, path);
    }
+
+   /// <summary>Opens a .cal file: a blank image holding the calibration region.</summary>
+   public void method_66(string path)
+   {
+      byte[] data;
+      try
+      {
+         data = File.ReadAllBytes(path);
+      }
+      catch (Exception ex)
+      {
+         MessageBox.Show("Cannot open " + path + ": " + ex.Message, "galroVex");
+         return;
+      }
+      if (data.Length != RomSize - this.Definition.long_89)
+      {
+         MessageBox.Show(path + " is not a calibration file.", "galroVex");
+         return;
+      }
+      if (!this.method_68())
+      {
+         return;
+      }
+      byte[] blank = new byte[RomSize];
+      Array.Copy(data, 0, blank, this.Definition.long_89, data.Length);
+      this.Load(blank, path);
+   }
+
+   private void Load(byte[] data, string path)
+   {
+      this.image = data;
+      this.filePath = path;
+      this.modified = false;
+      if (path != null)
+      {
+         this.class22_0.AddRecentFile(path);
+      }
+      this.OnTuneChanged();
+   }
+
+   /// <summary>Takes an image read from the emulator or the chip as the tune.</summary>
+   public void update_rom(byte[] data, bool keepFile)
+   {
+      if (data == null || data.Length != RomSize)
+      {
+         return;
+      }
+      this.image = (byte[])data.Clone();
+      if (!keepFile)
+      {
+         this.filePath = null;
+      }
+      this.modified = keepFile;
+      this.OnTuneChanged();
+   }
+
+   /// <summary>
+   /// Closes the tune, first asking whether to save unsaved changes. False when the user cancels,
+   /// so the caller keeps the tune.
+   /// </summary>
+   public bool method_68()
+   {
+      if (!this.IsRomLoaded())
+      {
+         return true;
+      }
+      if (this.modified)
+      {
+         DialogResult result = MessageBox.Show("Save changes to " + this.GetRomName() + "?", "galroVex", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
+         if (result == DialogResult.Cancel)
+         {
+            return false;
+         }
+         if (result == DialogResult.Yes && !this.method_69())
+         {
+            return false;
+         }
+      }
+      this.image = null;
+      this.filePath = null;
+      this.modified = false;
+      this.OnTuneChanged();
+      return true;
+   }
+
+   /// <summary>Saves to the tune's own file, or asks for one. False when nothing was saved.</summary>
+   public bool method_69()
+   {
+      if (!this.IsRomLoaded())
+      {
+         return false;
+      }
+      if (this.filePath == null)
+      {
+         return this.method_70(this.class22_0.bool_3);
+      }
+      return this.SaveTo(this.filePath);
+   }
+
+   /// <summary>Save as: a .bin file when bin is set, otherwise a .cal file.</summary>
+   public bool method_70(bool bin)
+   {
+      using (SaveFileDialog dialog = new SaveFileDialog())
+      {
+         dialog.Filter = bin ? "ROM image (*.bin)|*.bin" : "Calibration (*.cal)|*.cal";
+         dialog.InitialDirectory = Settings.Default.romFilePath;
+         if (dialog.ShowDialog() != DialogResult.OK || !this.SaveTo(dialog.FileName))
+         {
+            return false;
+         }
+      }
+      this.class22_0.AddRecentFile(this.filePath);
+      if (this.Event_3 != null)
+      {
+         this.Event_3(this.filePath, this.GetRomName(), string.Empty);
+      }
+      return true;
+   }
+
+   private bool SaveTo(string path)
+   {
+      try
+      {
+         if (Path.GetExtension(path).ToLower() == ".cal")
+         {
+            this.method_73(path);
+         }
+         else
+         {
+            File.WriteAllBytes(path, this.image);
+         }
+      }
+      catch (Exception ex)
+      {
+         MessageBox.Show("Cannot save " + path + ": " + ex.Message, "galroVex");
+         return false;
+      }
+      this.filePath = path;
+      this.modified = false;
+      this.loggerService.Notify();
+      return true;
+   }
+
+   /// <summary>Writes the calibration region to a .cal file.</summary>
+   public void method_73(string path)
+   {
+      byte[] data = new byte[RomSize - this.Definition.long_89];
+      Array.Copy(this.image, this.Definition.long_89, data, 0, data.Length);
+      Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
+      File.WriteAllBytes(path, data);
+   }
+
+   /// <summary>Exports the calibration to a .cal file.</summary>
+   public void method_72()
+   {
+      using (SaveFileDialog dialog = new SaveFileDialog())
+      {
+         dialog.Filter = "Calibration (*.cal)|*.cal";
+         if (dialog.ShowDialog() == DialogResult.OK)
+         {
+            this.method_73(dialog.FileName);
+         }
+      }
+   }
+
+   /// <summary>Imports a .cal file into the open tune as one undo step.</summary>
    public void read_cal()
    {
+      using (OpenFileDialog dialog = new OpenFileDialog())
+      {
+         dialog.Filter = "Calibration (*.cal)|*.cal";
+         if (dialog.ShowDialog() == DialogResult.OK)
+         {
+            this.ImportRegion(dialog.FileName, this.Definition.long_89, (int)(RomSize - this.Definition.long_89), "Import calibration");
+         }
+      }
    }
-   public int ReadBuf16(long p1)
+
+   /// <summary>Exports the map sets (axes and tables of both sets) to a .tbl file.</summary>
+   public void method_82()
    {
-      return default(int);
+      using (SaveFileDialog dialog = new SaveFileDialog())
+      {
+         dialog.Filter = "Tables (*.tbl)|*.tbl";
+         if (dialog.ShowDialog() == DialogResult.OK)
+         {
+            byte[] data = new byte[this.TablesLength];
+            Array.Copy(this.image, this.Definition.PrimaryRpmAxis, data, 0, data.Length);
+            File.WriteAllBytes(dialog.FileName, data);
+         }
+      }
    }
-   public string string_0;
-   public void update_rom(byte[] p1, bool p2)
+
+   /// <summary>Imports a .tbl file into the map sets as one undo step.</summary>
+   public void method_83()
    {
+      using (OpenFileDialog dialog = new OpenFileDialog())
+      {
+         dialog.Filter = "Tables (*.tbl)|*.tbl";
+         if (dialog.ShowDialog() == DialogResult.OK)
+         {
+            this.ImportRegion(dialog.FileName, this.Definition.PrimaryRpmAxis, this.TablesLength, "Import tables");
+         }
+      }
    }
-   public bool ValidateInt(string p1)
+
+   private int TablesLength
    {
-      return default(bool);
+      get { return (int)(this.Definition.SecondaryIgnHigh + 480 - this.Definition.PrimaryRpmAxis); }
    }
-   public bool ValidatePositiveDouble(string p1)
+
+   public void ImportRegion(string path, long start, int length, string label)
    {
-      return default(bool);
+      byte[] data = File.ReadAllBytes(path);
+      if (data.Length != length)
+      {
+         MessageBox.Show(path + " does not fit this tune.", "galroVex");
+         return;
+      }
+      this.method_155(label);
+      for (int i = 0; i < length; i++)
+      {
+         this.method_149(start + i, data[i]);
+      }
+      this.method_153();
    }
-   public bool ValidateTemperature(string p1)
+
+   // ---- Tables ----------------------------------------------------------------------------
+
+   /// <summary>
+   /// Table numbers: 0 fuel low cam, 1 fuel high cam, 2 ignition low cam, 3 ignition high cam of
+   /// the primary maps; 4 to 7 the same for the secondary maps.
+   /// </summary>
+   public long TableAddress(int table)
    {
-      return default(bool);
+      long[] tables = { this.Definition.PrimaryFuelLow, this.Definition.PrimaryFuelHigh, this.Definition.PrimaryIgnLow, this.Definition.PrimaryIgnHigh, this.Definition.SecondaryFuelLow, this.Definition.SecondaryFuelHigh, this.Definition.SecondaryIgnLow, this.Definition.SecondaryIgnHigh };
+      return tables[table];
    }
-   public byte ValueToDeg(float p1)
+
+   public static bool IsFuelTable(int table)
    {
-      return default(byte);
+      return table % 4 < 2;
    }
-   public void WriteBuf(long p1, long p2)
+
+   private long RpmAxis
    {
+      get { return this.ShownTable < 4 ? this.Definition.PrimaryRpmAxis : this.Definition.SecondaryRpmAxis; }
+   }
+
+   private long LoadAxis
+   {
+      get { return this.ShownTable < 4 ? this.Definition.PrimaryLoadAxis : this.Definition.SecondaryLoadAxis; }
+   }
+
+   /// <summary>Rpm rows of a table.</summary>
+   public int method_32()
+   {
+      return 20;
+   }
+
+   /// <summary>Load columns a table has room for.</summary>
+   public int method_33()
+   {
+      return 24;
+   }
+
+   /// <summary>Rpm of a row.</summary>
+   public int method_159(byte row)
+   {
+      return this.method_187(this.image[this.RpmAxis + row]);
+   }
+
+   /// <summary>Load of a column in mbar.</summary>
+   public int method_163(byte column)
+   {
+      return this.GetMapLoad(this.method_165(column));
+   }
+
+   /// <summary>Raw load byte of a column.</summary>
+   public byte method_165(int column)
+   {
+      return this.image[this.LoadAxis + column];
+   }
+
+   /// <summary>Sets the load of a column in mbar.</summary>
+   public void method_173(int column, int mbar)
+   {
+      this.method_155("Load column " + (column + 1));
+      this.method_149(this.LoadAxis + column, this.method_226(mbar));
+      this.method_153();
+   }
+
+   /// <summary>Sets the rpm of a row.</summary>
+   public void SetRpm(int row, int rpm)
+   {
+      this.method_149(this.RpmAxis + row, this.method_217(rpm));
+   }
+
+   public byte GetTableByte(int table, int row, int column)
+   {
+      return this.image[this.TableAddress(table) + row * 24 + column];
+   }
+
+   /// <summary>A table value as shown: fuel in the fuel display mode, ignition in degrees.</summary>
+   public double GetTableValue(int table, int row, int column)
+   {
+      byte raw = this.GetTableByte(table, row, column);
+      if (!IsFuelTable(table))
+      {
+         return (raw - 20) * 0.5;
+      }
+      switch (this.fuelDisplayMode)
+      {
+         case FuelDisplayMode.fuelInjDur:
+            return raw / 16.0;
+         case FuelDisplayMode.fuelDuty:
+            return Math.Round(raw / 16.0 * this.method_159((byte)row) / 1200.0, 1);
+         default:
+            return raw;
+      }
+   }
+
+   /// <summary>Writes a shown value back as the table's raw byte (no undo step of its own).</summary>
+   public void SetTableValue(int table, int row, int column, double value)
+   {
+      double raw;
+      if (!IsFuelTable(table))
+      {
+         raw = value / 0.5 + 20;
+      }
+      else if (this.fuelDisplayMode == FuelDisplayMode.fuelInjDur)
+      {
+         raw = value * 16.0;
+      }
+      else if (this.fuelDisplayMode == FuelDisplayMode.fuelDuty)
+      {
+         raw = this.method_159((byte)row) == 0 ? 0 : value * 1200.0 / this.method_159((byte)row) * 16.0;
+      }
+      else
+      {
+         raw = value;
+      }
+      this.method_149(this.TableAddress(table) + row * 24 + column, ClampByte(raw));
+   }
+
+   /// <summary>Value of the shown table at a load column and rpm row.</summary>
+   public double method_174(byte column, byte row)
+   {
+      return this.GetTableValue(this.ShownTable, row, column);
+   }
+
+   /// <summary>Largest value of the shown table, for the graph colours.</summary>
+   public float method_49()
+   {
+      double max = 1.0;
+      for (int row = 0; row < this.method_32(); row++)
+      {
+         for (int column = 0; column < this.class22_0.method_11(); column++)
+         {
+            max = Math.Max(max, this.GetTableValue(this.ShownTable, row, column));
+         }
+      }
+      return (float)max;
+   }
+
+   /// <summary>Colour of a value from 0 (blue) through green to 1 (red).</summary>
+   public Color method_236(float fraction)
+   {
+      float f = Math.Max(0f, Math.Min(1f, fraction));
+      if (f < 0.5f)
+      {
+         return Color.FromArgb(0, (int)(f * 2 * 255), (int)((1 - f * 2) * 255));
+      }
+      return Color.FromArgb((int)((f - 0.5f) * 2 * 255), (int)((1 - (f - 0.5f) * 2) * 255), 0);
+   }
+
+   public FuelDisplayMode method_6()
+   {
+      return this.fuelDisplayMode;
+   }
+
+   public void method_7(FuelDisplayMode mode)
+   {
+      this.fuelDisplayMode = mode;
+      this.OnDataChanged();
+   }
+
+   /// <summary>The tables are shown again after the table set changed.</summary>
+   public void method_52()
+   {
+      this.OnDataChanged();
+   }
+
+   /// <summary>The tables are shown again after a setting or a dialog changed them.</summary>
+   public void method_53()
+   {
+      this.OnDataChanged();
+   }
+
+   /// <summary>Load axis is throttle position (alpha-N).</summary>
+   public bool method_41()
+   {
+      return this.IsRomLoaded() && this.image[this.Definition.LoadMode] == 1;
+   }
+
+   /// <summary>Load axis is indexed by throttle position with the map sensor kept.</summary>
+   public bool method_42()
+   {
+      return this.IsRomLoaded() && this.image[this.Definition.LoadMode] == 2;
+   }
+
+   // ---- Conversions ---------------------------------------------------------------------
+
+   private static byte ClampByte(double value)
+   {
+      return (byte)Math.Max(0, Math.Min(255, Math.Round(value)));
+   }
+
+   /// <summary>Raw load byte to mbar absolute (3 bar map sensor over 0-255).</summary>
+   public int GetMapLoad(int raw)
+   {
+      return (int)Math.Round(raw * 3000.0 / 255.0);
+   }
+
+   /// <summary>mbar absolute to a raw load byte.</summary>
+   public byte method_226(int mbar)
+   {
+      return ClampByte(mbar * 255.0 / 3000.0);
+   }
+
+   /// <summary>mbar absolute to boost above sea level (int_6) in the boost units.</summary>
+   public float method_245(int mbar)
+   {
+      double gauge = mbar - this.class22_0.int_6;
+      switch (this.class22_0.mapSensorUnits_1)
+      {
+         case MapSensorUnits.Bar:
+            return (float)(gauge / 1000.0);
+         case MapSensorUnits.kPa:
+            return (float)(gauge / 10.0);
+         case MapSensorUnits.inHg:
+         case MapSensorUnits.inHgG:
+            return (float)(gauge * 0.02953);
+         case MapSensorUnits.psi:
+            return (float)(gauge * 0.0145038);
+         default:
+            return (float)gauge;
+      }
+   }
+
+   /// <summary>Boost in the boost units back to mbar absolute.</summary>
+   public int method_250(float boost)
+   {
+      float perMbar = this.method_245(this.class22_0.int_6 + 1000) / 1000f;
+      return (int)Math.Round(boost / perMbar) + this.class22_0.int_6;
+   }
+
+   /// <summary>Raw rpm byte to rpm (50 rpm steps).</summary>
+   public int method_187(byte raw)
+   {
+      return raw * 50;
+   }
+
+   public byte method_217(int rpm)
+   {
+      return ClampByte(rpm / 50.0);
+   }
+
+   /// <summary>Raw temperature byte (degrees C + 40) to the temperature units.</summary>
+   public double method_191(byte raw)
+   {
+      double celsius = raw - 40;
+      return this.class22_0.temperatureUnits_0 == TemperatureUnits.F ? celsius * 1.8 + 32 : celsius;
+   }
+
+   public byte method_230(double temperature)
+   {
+      double celsius = this.class22_0.temperatureUnits_0 == TemperatureUnits.F ? (temperature - 32) / 1.8 : temperature;
+      return ClampByte(celsius + 40);
+   }
+
+   /// <summary>Raw throttle byte to percent.</summary>
+   public int method_198(byte raw)
+   {
+      return (int)Math.Round(raw * 100.0 / 255.0);
+   }
+
+   public int method_228(int percent)
+   {
+      return ClampByte(percent * 255.0 / 100.0);
+   }
+
+   /// <summary>Lambda to AFR and back, with the stoichiometric ratio of the fuel (double_3).</summary>
+   public double method_241(double lambda)
+   {
+      return lambda * this.class22_0.double_3;
+   }
+
+   public double method_240(double afr)
+   {
+      return afr / this.class22_0.double_3;
+   }
+
+   public double ByteToPercent(byte raw)
+   {
+      return Math.Round(raw * 100.0 / 255.0, 1);
+   }
+
+   public byte PercentToByte(double percent)
+   {
+      return ClampByte(percent * 255.0 / 100.0);
+   }
+
+   /// <summary>Quarter-percent units to percent.</summary>
+   public double BitsToPercent(int bits)
+   {
+      return bits / 4.0;
+   }
+
+   /// <summary>Signed quarter-degree byte to degrees.</summary>
+   public double BitsToDeg(byte raw)
+   {
+      return (sbyte)raw / 4.0;
+   }
+
+   public byte ValueToDeg(float degrees)
+   {
+      return (byte)(sbyte)Math.Max(-128, Math.Min(127, Math.Round(degrees * 4)));
+   }
+
+   /// <summary>VE correction byte (128 = no change) as a multiplier or a percent change.</summary>
+   public double ConvertPercent(byte raw, VeUnits units)
+   {
+      return units == VeUnits.Multiplier ? raw / 128.0 : (raw - 128) * 100.0 / 128.0;
+   }
+
+   public int ConvertPercentTo(float value, VeUnits units)
+   {
+      return ClampByte(units == VeUnits.Multiplier ? value * 128.0 : value * 128.0 / 100.0 + 128);
+   }
+
+   /// <summary>True when the definition has every one of the addresses.</summary>
+   public bool AreAddressesSupported(long[] addresses)
+   {
+      return Array.TrueForAll(addresses, delegate (long address) { return address != 0L; });
+   }
+
+   // ---- Validators --------------------------------------------------------------------
+
+   public bool method_252(string text)
+   {
+      double value;
+      return double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value);
+   }
+
+   public bool method_255(string text)
+   {
+      return this.method_252(text);
+   }
+
+   public bool method_256(string text)
+   {
+      int value;
+      return int.TryParse(text, out value);
+   }
+
+   public bool ValidateInt(string text)
+   {
+      return this.method_256(text);
+   }
+
+   public bool ValidatePositiveDouble(string text)
+   {
+      double value;
+      return double.TryParse(text, out value) && value >= 0;
+   }
+
+   /// <summary>A temperature that fits the raw byte (-40 to 215 degrees C).</summary>
+   public bool ValidateTemperature(string text)
+   {
+      double value;
+      if (!double.TryParse(text, out value))
+      {
+         return false;
+      }
+      double celsius = this.class22_0.temperatureUnits_0 == TemperatureUnits.F ? (value - 32) / 1.8 : value;
+      return celsius >= -40 && celsius <= 215;
    }
 }

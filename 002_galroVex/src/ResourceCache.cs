@@ -1,12 +1,29 @@
-using System;
-using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
-using galroVex.Data;
 
+/// <summary>
+/// Keeps the places of the tool strips in settings\toolstrips.cfg, one "name=x,y" line each.
+/// </summary>
 class ResourceCache
 {
-   public void SaveLocation(string p1, Point p2)
+   public static string FileName
    {
+      get { return Path.Combine(Path.Combine(Application.StartupPath, "settings"), "toolstrips.cfg"); }
+   }
+
+   public void SaveLocation(string name, Point location)
+   {
+      Directory.CreateDirectory(Path.GetDirectoryName(FileName));
+      string[] lines = File.Exists(FileName) ? File.ReadAllLines(FileName) : new string[0];
+      string line = name + "=" + location.X + "," + location.Y;
+      int at = System.Array.FindIndex(lines, delegate (string l) { return l.StartsWith(name + "="); });
+      if (at < 0)
+      {
+         System.Array.Resize(ref lines, lines.Length + 1);
+         at = lines.Length - 1;
+      }
+      lines[at] = line;
+      File.WriteAllLines(FileName, lines);
    }
 }

@@ -1,32 +1,64 @@
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using galroVex.Data;
-
+/// <summary>
+/// Where each calibration item sits in the 32768-byte image. Every address lies in the calibration
+/// region, from long_89 to the end of the image, and no two items overlap.
+/// </summary>
 class RomDefinition
 {
-   public long base_gpo_2_config;
-   public long base_gpo_2_fuel;
-   public long base_gpo_2_ign;
-   public long base_gpo_2_output;
-   public long EbcFrequency;
-   public long EbcMaxDuty;
-   public long EbcMinDuty;
-   public long EbcOutputSelect;
-   public long EbcPurgeSelect;
-   public long EbcSolenoidType;
-   public long long_24;
-   public long long_25;
-   public long long_258;
-   public long long_259;
-   public long long_260;
-   public long long_261;
-   public long long_78;
-   public long long_88;
-   public long long_89;
-   public long veOverheatFuel;
-   public long VeOverheatFuelTemp;
-   public long veOverheatMinECT;
-   public long veOverheatMode;
+   // Calibration region and header
+   public long long_89 = 0x4000;
+   public long RomTitle = 0x4000;
+   public long RomVersion = 0x4010;
+   public long FileVersion = 0x4018;
+   public long ProtectFlag = 0x4019;
+   public long FinalMultiplier = 0x401A;
+   public long LoadMode = 0x401C;
+
+   // Flag bytes
+   public long long_88 = 0x4020;
+   public long long_78 = 0x4021;
+   public long long_25 = 0x4022;
+   public long long_24 = 0x4023;
+
+   // Map sets: 20 rpm rows by 24 load columns; a table byte is at table + row * 24 + column
+   public long PrimaryRpmAxis = 0x4200;
+   public long PrimaryLoadAxis = 0x4220;
+   public long PrimaryFuelLow = 0x4240;
+   public long PrimaryFuelHigh = 0x4420;
+   public long PrimaryIgnLow = 0x4600;
+   public long PrimaryIgnHigh = 0x47E0;
+   public long SecondaryRpmAxis = 0x4A00;
+   public long SecondaryLoadAxis = 0x4A20;
+   public long SecondaryFuelLow = 0x4A40;
+   public long SecondaryFuelHigh = 0x4C20;
+   public long SecondaryIgnLow = 0x4E00;
+   public long SecondaryIgnHigh = 0x4FE0;
+
+   // Setup values
+   public long TpsMin = 0x5200;
+   public long TpsMax = 0x5201;
+   public long IgnitionOffset = 0x5202;
+   public long InjectorSize = 0x5204;
+   public long InjectorDeadTime = 0x5206;
+   public long BoostTables = 0x5207;
+   public long GearRatios = 0x5210;
+
+   // Parameter pages
+   public long long_258 = 0x5300;
+   public long long_259 = 0x5340;
+   public long long_260 = 0x5380;
+   public long long_261 = 0x53C0;
+   public long EbcOutputSelect = 0x5400;
+   public long EbcPurgeSelect = 0x5401;
+   public long EbcSolenoidType = 0x5402;
+   public long EbcMaxDuty = 0x5403;
+   public long EbcMinDuty = 0x5404;
+   public long EbcFrequency = 0x5405;
+   public long VeOverheatFuelTemp = 0x5500;
+   public long veOverheatMode = 0x5540;
+   public long veOverheatMinECT = 0x5541;
+   public long veOverheatFuel = 0x5542;
+   public long base_gpo_2_config = 0x5600;
+   public long base_gpo_2_output = 0x5601;
+   public long base_gpo_2_fuel = 0x5610;
+   public long base_gpo_2_ign = 0x5650;
 }

@@ -1,12 +1,19 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using galroVex.Data;
 
+/// <summary>
+/// Communication error messages reported by the emulator and datalogging links, with the time
+/// each arrived, for the comm-errors window.
+/// </summary>
 class SharedState
 {
-   public void method_0(string p1)
+   public List<string> Messages = new List<string>();
+
+   public void method_0(string message)
    {
+      lock (this.Messages)
+      {
+         this.Messages.Add(DateTime.Now.ToString("HH:mm:ss") + " " + message);
+      }
    }
 }

@@ -1,15 +1,41 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
-using galroVex.Data;
 
+/// <summary>
+/// Quick snapshots of the tune: copies of the image, kept for this session, that the snapshot
+/// window lists and brings back.
+/// </summary>
 class ToolsHelper
 {
+   public List<string> SnapshotNames = new List<string>();
+   private List<byte[]> snapshots = new List<byte[]>();
+   private EcuDataStore tuneManager;
+
    public void method_0(ref EcuDataStore tuneManager)
    {
+      this.tuneManager = tuneManager;
    }
+
+   /// <summary>Takes a snapshot of the loaded tune.</summary>
    public void method_2()
    {
+      if (!this.tuneManager.IsRomLoaded())
+      {
+         return;
+      }
+      this.snapshots.Add(this.tuneManager.GetImage());
+      this.SnapshotNames.Add(DateTime.Now.ToString("HH:mm:ss") + " " + this.tuneManager.GetRomName());
+   }
+
+   /// <summary>Brings a snapshot back into the tune as one undo step.</summary>
+   public void RestoreSnapshot(int index)
+   {
+      byte[] image = this.snapshots[index];
+      this.tuneManager.method_155("Snapshot " + this.SnapshotNames[index]);
+      for (int i = 0; i < image.Length; i++)
+      {
+         this.tuneManager.method_149(i, image[i]);
+      }
+      this.tuneManager.method_153();
    }
 }

@@ -1,3 +1,10 @@
+/// <summary>
+/// Order of the cmbWbDirectType list.
+/// </summary>
 enum Wideband_Serial
 {
+   Innovate,
+   PLX,
+   AEM,
+   Zeitronix,
 }

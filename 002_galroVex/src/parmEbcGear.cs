@@ -257,7 +257,7 @@ private void parmEbcGear_Load(object sender, System.EventArgs e)
         this.groupBox4.Size = new System.Drawing.Size(470, 165);
         this.groupBox4.TabIndex = 4;
         this.groupBox4.TabStop = false;
-        this.groupBox4.Text = "Ebc Rpm Based Target Graph:";
+        this.groupBox4.Text = "Ebc Gear Based Target Graph:";
         // 
         // ctrlAdvGraph1
         // 

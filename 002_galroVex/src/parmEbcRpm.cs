@@ -32,10 +32,8 @@ class parmEbcRpm : UserControl
       this.ctrlAdvTableLo.method_23(false);
       this.ctrlAdvTableLo.method_21(true);
       this.ctrlAdvTableLo.method_25(Sensors.rpm);
-      this.ctrlAdvTableHi.Event_3 += new ctrlAdvTable.SelectionChangedHandler(this.tableHiSelectionChanged);
-      this.ctrlAdvTableHi.method_1(ref this.dataStore);
-      // Each table's method_28 runs only after both tables have their handlers and method_1
-      // bindings in place.
+      this.ctrlAdvTableLo.Event_3 += new ctrlAdvTable.SelectionChangedHandler(this.tableLoSelectionChanged);
+      this.ctrlAdvTableLo.method_1(ref this.dataStore);
       this.ctrlAdvTableLo.method_28();
       this.ctrlAdvTableHi.method_19(true);
       this.ctrlAdvTableHi.method_17(true);
@@ -49,8 +47,8 @@ class parmEbcRpm : UserControl
       this.ctrlAdvTableHi.method_23(false);
       this.ctrlAdvTableHi.method_21(true);
       this.ctrlAdvTableHi.method_25(Sensors.rpm);
-      this.ctrlAdvTableLo.Event_3 += new ctrlAdvTable.SelectionChangedHandler(this.tableLoSelectionChanged);
-      this.ctrlAdvTableLo.method_1(ref this.dataStore);
+      this.ctrlAdvTableHi.Event_3 += new ctrlAdvTable.SelectionChangedHandler(this.tableHiSelectionChanged);
+      this.ctrlAdvTableHi.method_1(ref this.dataStore);
       this.ctrlAdvTableHi.method_28();
 
       // The graph's bounds come from the data store, method_245 of class22_0.int_6 and of

@@ -245,7 +245,7 @@ internal class parmVeCorrection : UserControl
         }
         else
         {
-            e.Cancel = !manager.ValidateTemperature(e.FormattedValue.ToString());
+            e.Cancel = !manager.ValidatePositiveDouble(e.FormattedValue.ToString());
         }
 
         // Invalid input only marks the cell with an error text; Cancel is reset to false, so the
@@ -279,9 +279,8 @@ internal class parmVeCorrection : UserControl
         }
         else if (e.RowIndex==1)
         {
-            // The input is converted as a percent whatever correctionUnits says, which matches the
-            // percent formatting in UpdateGridValue.
-            manager.method_149(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1, (byte)manager.ConvertPercentTo(float.Parse(e.Value.ToString()), VeUnits.Percent));
+            // The input is converted in the correctionUnits the cell is validated and shown in.
+            manager.method_149(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1, (byte)manager.ConvertPercentTo(float.Parse(e.Value.ToString()), manager.class22_0.correctionUnits_0 == CorrectionUnits.multi ? VeUnits.Multiplier : VeUnits.Percent));
         }
         manager.method_153();
     
@@ -296,7 +295,7 @@ internal class parmVeCorrection : UserControl
         }
         else if (e.RowIndex == 1)
         {
-            e.Value = manager.ConvertPercent(manager.method_150(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1), VeUnits.Percent).ToString("0.00");
+            e.Value = manager.ConvertPercent(manager.method_150(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1), manager.class22_0.correctionUnits_0 == CorrectionUnits.multi ? VeUnits.Multiplier : VeUnits.Percent).ToString("0.00");
         }
         
     }

@@ -1,13 +1,16 @@
 namespace galroVex.Data
 {
+   /// <summary>
+   /// Order of the lstEmulator list; index 5 is Demon.
+   /// </summary>
    enum EmulatorMode
    {
-      Cmd,
-      CobraRTP,
-      Demon,
-      DemonOLD,
       Ostrich_1_2,
-      const_2,
       galroVex_ISR,
+      const_2,
+      CobraRTP,
+      DemonOLD,
+      Demon,
+      Cmd,
    }
 }

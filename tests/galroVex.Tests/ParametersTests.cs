@@ -1,0 +1,122 @@
+using System;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+public class ParametersTests
+{
+    private static EcuDataStore NewStore(out LoggerService logger)
+    {
+        AppConfig config = new AppConfig();
+        LicenseManager licence = new LicenseManager();
+        EcuDataStore store = new EcuDataStore(ref config, ref licence);
+        logger = new LoggerService(store);
+        ConnectionSettings connection = null;
+        ToolsHelper tools = null;
+        store.method_0(ref logger, ref connection, ref tools);
+        store.update_rom(new byte[32768], false);
+        return store;
+    }
+
+    private static T Find<T>(Control parm, string name) where T : Control
+    {
+        Form host = new Form();
+        host.Controls.Add(parm);
+        host.Show();
+        return (T)parm.Controls.Find(name, true)[0];
+    }
+
+    // Types text into a cell and leaves it, as a user does.
+    private static DataGridViewCell TypeInto(ctrlAdvTable table, int column, int row, string text)
+    {
+        table.grid.CurrentCell = table.grid[column, row];
+        table.grid.BeginEdit(true);
+        table.grid.EditingControl.Text = text;
+        table.grid.EndEdit();
+        return table.grid[column, row];
+    }
+
+    [Fact]
+    public void ParametersButtonOpensFivePagesAndOpensAgainAfterClose()
+    {
+        LoggerService logger;
+        EcuDataStore store = NewStore(out logger);
+        FrmMain main = new FrmMain();
+        typeof(FrmMain).GetField("TuneManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, store);
+        MethodInfo click = typeof(FrmMain).GetMethod("parametersToolStripButton_Click", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        click.Invoke(main, new object[] { null, EventArgs.Empty });
+        TabControl tabs = (TabControl)main.ParametersForm.Controls.Find("tabControl1", true)[0];
+        Assert.Equal(5, tabs.TabPages.Count);
+        foreach (TabPage page in tabs.TabPages)
+        {
+            Assert.IsAssignableFrom<UserControl>(page.Controls[0]);
+        }
+        click.Invoke(main, new object[] { null, EventArgs.Empty });
+        Assert.Null(main.ParametersForm);
+        click.Invoke(main, new object[] { null, EventArgs.Empty });
+        Assert.NotNull(main.ParametersForm);
+    }
+
+    [Fact]
+    public void GearTargetEditWritesByteAndUndoes()
+    {
+        LoggerService logger;
+        EcuDataStore store = NewStore(out logger);
+        ctrlAdvTable lo = Find<ctrlAdvTable>(new parmEbcGear(ref store), "ctrlAdvTableLo");
+
+        TypeInto(lo, 2, 1, "10");
+        Assert.Equal(store.method_226(store.method_250(10f)), store.method_150(store.Definition.long_258 + 3));
+        logger.method_4();
+        Assert.Equal(0, store.method_150(store.Definition.long_258 + 3));
+    }
+
+    [Fact]
+    public void RpmInvalidEntryShowsErrorAndWritesNothing()
+    {
+        LoggerService logger;
+        EcuDataStore store = NewStore(out logger);
+        ctrlAdvTable hi = Find<ctrlAdvTable>(new parmEbcRpm(ref store), "ctrlAdvTableHi");
+
+        Assert.Equal("Invalid input", TypeInto(hi, 1, 0, "abc").ErrorText);
+        Assert.Equal(0, store.method_150(store.Definition.long_261 + 2));
+        Assert.False(logger.method_1());
+        // The store is not left inside the failed step: the next entry writes and is undoable.
+        TypeInto(hi, 1, 0, "3000");
+        Assert.Equal(store.method_217(3000), store.method_150(store.Definition.long_261 + 2));
+        Assert.True(logger.method_1());
+    }
+
+    [Fact]
+    public void SolenoidNormallyClosedWrites255()
+    {
+        LoggerService logger;
+        EcuDataStore store = NewStore(out logger);
+        Find<RadioButton>(new parmEbcSolenoid(ref store), "rbNC").Checked = true;
+
+        Assert.Equal(255, store.method_150(store.Definition.EbcSolenoidType));
+    }
+
+    [Fact]
+    public void VeCorrectionIsStoredInTheChosenUnits()
+    {
+        LoggerService logger;
+        EcuDataStore store = NewStore(out logger);
+        store.class22_0.correctionUnits_0 = galroVex.Data.CorrectionUnits.multi;
+        ctrlAdvTable table = Find<ctrlAdvTable>(new parmVeCorrection(ref store), "ctrlAdvTableVEFuel");
+
+        TypeInto(table, 0, 1, "1.5");
+        Assert.Equal(192, store.method_150(store.Definition.VeOverheatFuelTemp + 1));
+    }
+
+    [Fact]
+    public void Gpo2IgnitionEditWritesTiming()
+    {
+        LoggerService logger;
+        EcuDataStore store = NewStore(out logger);
+        ctrlAdvTable ign = Find<ctrlAdvTable>(new galroVex.Controls.parmGPO2_if(ref store), "ctrlAdvTableIgn");
+
+        TypeInto(ign, 4, 1, "-2.5");
+        Assert.Equal(store.ValueToDeg(-2.5f), store.method_150(store.Definition.base_gpo_2_ign + 9));
+    }
+}
