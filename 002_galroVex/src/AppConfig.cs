@@ -107,8 +107,8 @@ class AppConfig
    public float float_8;
    public int int_10;
    public int int_11 = 38400;
-   public int int_12;
-   public int int_13;
+   public int int_12 = 500;
+   public int int_13 = 3;
    public int int_19 = 921600;
    public int int_20 = 500;
    public int int_21 = 3;
@@ -142,7 +142,7 @@ class AppConfig
    public int int_47;
    public int int_48;
    public int int_49;
-   public int int_5;
+   public int int_5 = 200;
    public int int_50;
    public int int_51;
    public int int_52 = 1;
@@ -172,7 +172,9 @@ class AppConfig
    public string[] string_0 = new string[] { string.Empty, string.Empty, string.Empty, string.Empty, string.Empty };
    public string string_1 = "COM1";
    public string string_2 = "COM2";
-   public string string_4 = "COM3";
+   /// <summary>Serial port of the chip burner.</summary>
+   public string BurnerPort = "COM4";
+   public string string_4 = string.Empty;
    public string string_5 = string.Empty;
    public string string_6 = string.Empty;
    public TemperatureUnits temperatureUnits_0 = TemperatureUnits.C;
@@ -181,6 +183,8 @@ class AppConfig
    public Wideband_Serial wideband_Serial_0;
    /// <summary>Table set chosen in the Tables menu (the item's Tag: 0 NA, 1 1.7 bar, 2 2.5 bar, 3 3 bar).</summary>
    public byte TableSet = 3;
+   /// <summary>Sensor shown in each of the four datalog graphs (graph templates).</summary>
+   public int[] GraphSensors = { 0, 4, 3, 10 };
    public DataloggingTable LoggingTable = DataloggingTable.tableMain;
    /// <summary>Wideband inputs set as the primary and secondary AFR (btnSetPrimAfr / btnSetSecAfr).</summary>
    public WBinput PrimaryAfrInput;

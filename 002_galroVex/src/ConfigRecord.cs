@@ -6,7 +6,8 @@ using galroVex.Data;
 
 /// <summary>
 /// One datalog sample: the ten sensor bytes of the ECU's sample reply (ConnectionSettings), in
-/// reply order, with its place and time in the log.
+/// reply order, with its place and time in the log. Sensor 10, the air/fuel ratio, is the O2 byte
+/// read through the wideband calibration (AppConfig.WidebandTable).
 /// </summary>
 struct ConfigRecord
 {
@@ -23,7 +24,7 @@ struct ConfigRecord
    public long SampleIndex;
    public long TimestampMs;
 
-   internal static readonly string[] Names = { "RPM", "ECT", "IAT", "TPS", "MAP", "O2", "Speed", "Ignition", "Battery", "Column" };
+   internal static readonly string[] Names = { "RPM", "ECT", "IAT", "TPS", "MAP", "O2", "Speed", "Ignition", "Battery", "Column", "AFR" };
 
    internal ConfigRecord(byte[] data, long sampleIndex, long timestampMs)
    {
@@ -71,14 +72,18 @@ struct ConfigRecord
             return store.BitsToDeg(this.byte_7);
          case 8:
             return this.byte_8 / 10.0;
-         default:
+         case 9:
             return this.byte_9 + 1;
+         default:
+            double lambda = store.class22_0.WidebandTable[this.byte_5];
+            return store.class22_0.airFuelUnits_0 == AirFuelUnits.afr ? store.method_241(lambda) : lambda;
       }
    }
 
    internal string Text(int i, EcuDataStore store)
    {
-      string[] units = { " rpm", " " + store.class22_0.temperatureUnits_0, " " + store.class22_0.temperatureUnits_0, " %", " mbar", " V", " " + store.class22_0.vssUnits_0, " deg", " V", "" };
-      return this.Value(i, store).ToString(i == 5 ? "0.00" : "0.#") + units[i];
+      AppConfig config = store.class22_0;
+      string[] units = { " rpm", " " + config.temperatureUnits_0, " " + config.temperatureUnits_0, " %", " mbar", " V", " " + config.vssUnits_0, " deg", " V", "", " " + config.airFuelUnits_0 };
+      return this.Value(i, store).ToString(i == 5 || i == 10 ? "0.00" : "0.#") + units[i];
    }
 }

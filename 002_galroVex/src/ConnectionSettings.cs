@@ -135,19 +135,24 @@ class ConnectionSettings
          this.StopRecording();
       }
       this.connected = false;
-      if (this.emulator == null || !this.emulator.IsVirtualLinkConnected())
+      if (!this.emulator.IsVirtualLinkConnected())
       {
-         lock (this.portLock)
-         {
-            if (this.port != null)
-            {
-               this.Log("DT: closing port " + this.port.PortName);
-               this.port.Close();
-               this.port = null;
-            }
-         }
+         this.ClosePort();
       }
       this.SetState(DataloggingState.Disconnected);
+   }
+
+   private void ClosePort()
+   {
+      lock (this.portLock)
+      {
+         if (this.port != null)
+         {
+            this.Log("DT: closing port " + this.port.PortName);
+            this.port.Close();
+            this.port = null;
+         }
+      }
    }
 
    /// <summary>
@@ -225,7 +230,7 @@ class ConnectionSettings
          {
             return true;
          }
-         this.method_20();
+         this.ClosePort();
       }
       this.config.string_1 = previous;
       return false;
@@ -390,13 +395,15 @@ class ConnectionSettings
       ConfigRecord record;
       try
       {
-         if (Environment.TickCount - this.linkRequestTick < 1000 || this.port == null)
+         if (Environment.TickCount - this.linkRequestTick < 1000)
          {
             return;
          }
          this.polling = true;
-         record = new ConfigRecord(this.Exchange(CmdSample, 10), this.sampleCount++, this.clock.ElapsedMilliseconds);
-         if (this.sampleCount % Math.Max(this.config.int_25, 1) == 1)
+         long index = this.sampleCount++;
+         record = new ConfigRecord(this.Exchange(CmdSample, 10), index, this.clock.ElapsedMilliseconds);
+         // The trouble codes are read with the first sample and then about once a second.
+         if (index % Math.Max(this.config.int_25, 1) == 0)
          {
             this.ReadCodes();
          }
@@ -412,10 +419,14 @@ class ConnectionSettings
          Monitor.Exit(this.portLock);
       }
       this.failures = 0;
-      if (this.state == DataloggingState.Link || this.state == DataloggingState.Timeout)
+      if (this.state == DataloggingState.Timeout)
+      {
+         this.SetState(this.recording ? DataloggingState.Recording : DataloggingState.Connected);
+      }
+      if (this.state == DataloggingState.Link)
       {
          this.SetState(DataloggingState.Connected);
-         if (this.config.bool_8 && !this.recording)
+         if (this.config.bool_8)
          {
             this.method_53();
          }
@@ -428,7 +439,7 @@ class ConnectionSettings
          this.recorded.Add(copy);
          if (this.AutoSaveTimed && Environment.TickCount - this.lastAutoSaveTick > this.AutoSaveMinutes * 60000)
          {
-            this.SaveLog(this.autoSavePath, this.recorded);
+            this.SaveLog(this.autoSavePath);
             this.lastAutoSaveTick = Environment.TickCount;
          }
       }
@@ -537,7 +548,7 @@ class ConnectionSettings
       this.SetState(DataloggingState.Connected);
       if ((this.AutoSaveOnStop || this.AutoSaveTimed) && this.recorded.Count > 0)
       {
-         this.SaveLog(this.autoSavePath, this.recorded);
+         this.SaveLog(this.autoSavePath);
       }
       if (this.config.bool_26 && this.recorded.Count > 0)
       {
@@ -547,17 +558,12 @@ class ConnectionSettings
 
    public bool CanSaveLog()
    {
-      return this.method_54();
-   }
-
-   public bool method_54()
-   {
       return !this.recording && this.recorded != null && this.recorded.Count > 0;
    }
 
    public void method_55()
    {
-      if (!this.method_54())
+      if (!this.CanSaveLog())
       {
          return;
       }
@@ -566,17 +572,20 @@ class ConnectionSettings
       dialog.FileName = this.config.bool_13 ? "log_" + DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".dlg" : "log.dlg";
       if (dialog.ShowDialog() == DialogResult.OK)
       {
-         this.SaveLog(dialog.FileName, this.recorded);
+         this.SaveLog(dialog.FileName);
       }
       dialog.Dispose();
    }
 
-   internal void SaveLog(string path, List<ConfigRecord> records)
+   /// <summary>
+   /// Writes the last recording to a log file.
+   /// </summary>
+   internal void SaveLog(string path)
    {
       Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
       using (BinaryWriter writer = new BinaryWriter(File.Create(path)))
       {
-         foreach (ConfigRecord record in records)
+         foreach (ConfigRecord record in this.recorded)
          {
             writer.Write(record.TimestampMs);
             writer.Write(record.Bytes());
@@ -654,7 +663,7 @@ class ConnectionSettings
 
    /// <summary>
    /// Writes the open log as a comma-separated table: every sensor, or the minimal table's
-   /// rpm, load, throttle, O2 and column when AppConfig.method_8() asks for it.
+   /// rpm, load, throttle, air/fuel ratio and column when AppConfig.method_8() asks for it.
    /// </summary>
    public void method_56()
    {
@@ -670,7 +679,7 @@ class ConnectionSettings
 
    internal void ExportLog(string path)
    {
-      int[] columns = this.config.method_8() == DataloggingTable.tableMinimal ? new int[] { 0, 4, 3, 5, 9 } : new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 };
+      int[] columns = this.config.method_8() == DataloggingTable.tableMinimal ? new int[] { 0, 4, 3, 10, 9 } : new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
       using (StreamWriter writer = new StreamWriter(path))
       {
          StringBuilder line = new StringBuilder("Time (ms)");
@@ -771,11 +780,6 @@ class ConnectionSettings
       }
    }
 
-   public void CloseLog()
-   {
-      this.method_75();
-   }
-
    public void method_75()
    {
       this.playTimer.Stop();
@@ -814,8 +818,4 @@ class ConnectionSettings
 
    #endregion
 
-   public void Disconnect()
-   {
-      this.method_20();
-   }
 }

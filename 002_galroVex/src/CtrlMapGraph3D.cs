@@ -82,12 +82,12 @@ internal class CtrlMapGraph3D : UserControl
 
 	public CtrlMapGraph3D()
 	{
+		backBuffer = new BackBuffer();
 		InitializeComponent();
 		padding = 8f;
 		marginX = 30f;
 		marginY = 30f;
 		polygon = new PointF[4];
-		backBuffer = new BackBuffer();
 		depthFactor = 0.5f;
 		slopeFactor = 0.5f;
 	}
@@ -144,7 +144,7 @@ internal class CtrlMapGraph3D : UserControl
 	private void CtrlMapGraph3D_Resize(object sender, EventArgs e)
 	{
 		// The back buffer is resized to the new client area before the repaint.
-		backBuffer.method_1(CreateGraphics(), base.ClientRectangle.Width, base.ClientRectangle.Height);
+		backBuffer.method_1(null, base.ClientRectangle.Width, base.ClientRectangle.Height);
 		Invalidate();
 	}
 
@@ -189,9 +189,9 @@ internal class CtrlMapGraph3D : UserControl
 		{
 			for (int col = 0; col < dataStore.method_32(); col++)
 			{
-				// The fraction is 0 for the first row and about 1 for the last, placing the row
-				// along the left axis.
-				rowFraction = (float)(dataStore.method_163((byte)row) - dataStore.method_163(0)) / (float)(dataStore.method_163((byte)(config.method_11() - 1)) - dataStore.method_165(0));
+				// The fraction is 0 for the first row and 1 for the last, placing the row along the
+				// left axis.
+				rowFraction = (float)(dataStore.method_163((byte)row) - dataStore.method_163(0)) / (float)(dataStore.method_163((byte)(config.method_11() - 1)) - dataStore.method_163(0));
 				columnFraction = (float)(dataStore.method_159((byte)col) - dataStore.method_159(0)) / (float)(dataStore.method_159((byte)(dataStore.method_32() - 1)) - dataStore.method_159(0));
 				if (points[row, col] == null)
 				{

@@ -35,6 +35,8 @@ class EcuDataStore
    public string string_0 = Path.Combine(Application.StartupPath, "galroVex.chm");
    /// <summary>The table the tables window shows (see TableAddress).</summary>
    public int ShownTable;
+   /// <summary>Cells selected in the tables window (X load column, Y rpm row), for quick adjust.</summary>
+   public System.Collections.Generic.List<Point> SelectedCells = new System.Collections.Generic.List<Point>();
 
    private byte[] image;
    private string filePath;

@@ -655,9 +655,9 @@ internal partial class EmulatorController
 				return;
 			}
 		}
+		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected())
 		{
-			this.SetBusy(true);
 			if (this.connection.method_34())
 			{
 				this.connection.method_22(true);
@@ -712,11 +712,15 @@ internal partial class EmulatorController
 		this.txBuffer = null;
 		this.rxBuffer = null;
 		// With readbackOnly set (upload stage 1 and DownloadAndVerify), the buffer stays in buff
-		// for the caller, and busy and the worker are left for the caller to clear.
+		// for the caller, and busy and the worker are left for the caller to clear. The tune is
+		// replaced only when emu_get_rom read the whole image (its Result is set then).
 		if (!this.readbackOnly)
 		{
 			this.SetBusy(false);
-			this.ecuData.update_rom(this.buff, false);
+			if (e.Error == null && e.Result != null)
+			{
+				this.ecuData.update_rom(this.buff, false);
+			}
 			this.buff = null;
 			this.downloadWorker.Dispose();
 			this.downloadWorker = null;
@@ -1002,6 +1006,7 @@ internal partial class EmulatorController
 			}
 			else if (completed)
 			{
+				e.Result = true;
 				if (this.config.bool_0)
 				{
 					Trace.WriteLine("EMU: Get rom succes");
@@ -1051,9 +1056,9 @@ internal partial class EmulatorController
 		{
 			Application.DoEvents();
 		}
+		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected())
 		{
-			this.SetBusy(true);
 			if (this.connection.method_34())
 			{
 				this.connection.method_22(true);
@@ -1159,6 +1164,12 @@ internal partial class EmulatorController
 
 	private void uploadWorker_DoWork(object sender, DoWorkEventArgs e)
 	{
+		// As in emu_get_rom, a Demon gets its vendor id set before the first encrypted packet.
+		if (this.config.emulatorMode_0 == EmulatorMode.Demon && this.vendorId != 1)
+		{
+			this.SetVendorId();
+			this.method_34();
+		}
 		int retries = 0;
 		// This size is overwritten before use in the Demon and CobraRTP paths, which allocate
 		// their own 4104-byte packets.
@@ -1644,6 +1655,12 @@ internal partial class EmulatorController
 
 	private void calibrationWorker_DoWork(object sender, DoWorkEventArgs e)
 	{
+		// As in emu_get_rom, a Demon gets its vendor id set before the first encrypted packet.
+		if (this.config.emulatorMode_0 == EmulatorMode.Demon && this.vendorId != 1)
+		{
+			this.SetVendorId();
+			this.method_34();
+		}
 		int retries = 0;
 		if (!this.calibrationWorker.CancellationPending)
 		{
@@ -1811,9 +1828,9 @@ internal partial class EmulatorController
 		while (this.GetBusy())
 		{
 		}
+		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected())
 		{
-			this.SetBusy(true);
 			if (this.connection.method_34())
 			{
 				this.connection.method_22(true);
@@ -2768,7 +2785,7 @@ internal partial class EmulatorController
 						this.txBuffer[0] = 66;
 						this.txBuffer[1] = 82;
 						this.txBuffer[2] = 0;
-						this.txBuffer[3] = 135;
+						this.txBuffer[3] = 148;
 						try
 						{
 							this.Write(this.txBuffer, 0, 4);
@@ -3240,8 +3257,13 @@ internal partial class EmulatorController
 		this.serialPort.Read(data, 0, count);
 	}
 
+	/// <summary>
+	/// Called where the device has passed a check (firmware, bank set-up, vendor id or reset),
+	/// from workers too. It records what the device reported; the callers set isLicensed.
+	/// </summary>
 	private void method_34()
 	{
+		this.Log("Emu: " + this.config.emulatorMode_0.ToString() + " passed, id " + this.emulatorId + ", firmware " + this.firmwareMajor.ToString() + "." + this.firmwareMinor.ToString() + ", vendor " + this.vendorId.ToString());
 	}
 
 	public delegate void EmulatorStateHandler(int progress);

@@ -1,16 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO.Ports;
 using System.Windows.Forms;
 using galroVex.Data;
 
+/// <summary>
+/// The serial wideband's port list for the settings dialog: string_0 holds the serial port names
+/// (AppConfig.int_10 indexes it, cmbWidebandSerialPort shows it); method_0 reads them again.
+/// </summary>
 class FormDataLoader
 {
+   public string[] string_0;
+
    public FormDataLoader(ref EcuDataStore conversionTools)
    {
    }
+
    public void method_0()
    {
+      this.string_0 = SerialPort.GetPortNames();
    }
-   public string[] string_0;
 }

@@ -799,10 +799,10 @@ partial class FrmMain : Form
 			e.Handled = true;
 			return;
 		}
-		// KeyValue 187 and 189 are the virtual-key codes for the OEM plus and minus keys. With
+		// Oemplus and OemMinus are the virtual-key codes 187 and 189 for the plus and minus keys. With
 		// Ctrl held they open a modal quick-adjust in the Increase or Decrease direction. Nothing
 		// happens without a loaded ROM.
-		if (e.KeyValue == 187 && e.Control && this.TuneManager.IsRomLoaded())
+		if (e.KeyCode == Keys.Oemplus && e.Control && this.TuneManager.IsRomLoaded())
 		{
 			// Any earlier instance is closed and disposed before a new one is created. After
 			// ShowDialog returns, the field still references the disposed form, which is why this
@@ -820,7 +820,7 @@ partial class FrmMain : Form
 			this.QuickAdjustForm.Dispose();
             return;
 		}
-        else if (e.KeyValue == 189 && e.Control && this.TuneManager.IsRomLoaded())
+        else if (e.KeyCode == Keys.OemMinus && e.Control && this.TuneManager.IsRomLoaded())
 		{
             if (this.QuickAdjustForm != null)
             {

@@ -215,11 +215,19 @@ class ctrlAdvTable : UserControl
       this.RequestGraph();
    }
 
+   // Keys reach the grid again after an edit was cancelled.
+   private void grid_MouseDown(object sender, MouseEventArgs e)
+   {
+      this.grid.Focus();
+   }
+
    private void grid_CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
    {
       if (this.Event_0 != null && this.dataStore != null && this.dataStore.IsRomLoaded())
       {
          this.Event_0(e);
+         // Cells hold text, so what is typed reaches the owner's checks as text.
+         e.Value = string.Format("{0:0.##}", e.Value);
       }
    }
 
@@ -243,11 +251,14 @@ class ctrlAdvTable : UserControl
       }
    }
 
-   // A pushed value the owner cannot parse is dropped; the cell keeps its error text.
+   // A pushed value the owner cannot parse is dropped; the cell keeps its error text, and the
+   // undo step the owner opened before parsing is closed.
    private void grid_DataError(object sender, DataGridViewDataErrorEventArgs e)
    {
       e.ThrowException = false;
       this.grid.CancelEdit();
+      this.grid.Focus();
+      this.dataStore.method_153();
    }
 
    private void grid_SelectionChanged(object sender, EventArgs e)
@@ -301,6 +312,7 @@ class ctrlAdvTable : UserControl
       this.grid.SelectionChanged += new EventHandler(this.grid_SelectionChanged);
       this.grid.KeyDown += new KeyEventHandler(this.grid_KeyDown);
       this.grid.Enter += new EventHandler(this.grid_Enter);
+      this.grid.MouseDown += new MouseEventHandler(this.grid_MouseDown);
       this.Controls.Add(this.grid);
       this.Name = "ctrlAdvTable";
       this.Load += new EventHandler(this.ctrlAdvTable_Load);

@@ -4,19 +4,51 @@ using System.Drawing;
 using System.Windows.Forms;
 using galroVex.Data;
 
+/// <summary>
+/// Picks the sensor an overlay follows: one entry per Sensors value, in enum order.
+/// </summary>
 class ctrlOvrlSensor : UserControl
 {
+   private ComboBox cmbSensor;
+
+   public ctrlOvrlSensor()
+   {
+      this.InitializeComponent();
+   }
+
+   /// <summary>
+   /// The list needs nothing from the store.
+   /// </summary>
    public void method_0(ref EcuDataStore conversionTools)
    {
    }
+
    public void method_1()
    {
+      this.cmbSensor.Items.Clear();
+      this.cmbSensor.Items.AddRange(Enum.GetNames(typeof(Sensors)));
    }
-   public galroVex.Data.Sensors method_3()
+
+   public Sensors method_3()
    {
-      return default(galroVex.Data.Sensors);
+      return (Sensors)this.cmbSensor.SelectedIndex;
    }
-   public void method_4(galroVex.Data.Sensors p1)
+
+   public void method_4(Sensors p1)
    {
+      this.cmbSensor.SelectedIndex = (int)p1;
+   }
+
+   private void InitializeComponent()
+   {
+      this.cmbSensor = new ComboBox();
+      base.SuspendLayout();
+      this.cmbSensor.Dock = DockStyle.Fill;
+      this.cmbSensor.DropDownStyle = ComboBoxStyle.DropDownList;
+      this.cmbSensor.Name = "cmbSensor";
+      base.Controls.Add(this.cmbSensor);
+      base.Name = "ctrlOvrlSensor";
+      base.Size = new Size(200, 24);
+      base.ResumeLayout(false);
    }
 }

@@ -4,16 +4,45 @@ using System.Drawing;
 using System.Windows.Forms;
 using galroVex.Data;
 
+/// <summary>
+/// Picks a special sensor: 0 is none, 1.. the datalog sensors (ConfigRecord.Names) in their order.
+/// </summary>
 class ctrlSpecialSensor : UserControl
 {
+   private ComboBox cmbSensor;
+
+   public ctrlSpecialSensor()
+   {
+      this.InitializeComponent();
+   }
+
    public void method_0(ref EcuDataStore conversionTools)
    {
+      this.cmbSensor.Items.Clear();
+      this.cmbSensor.Items.Add("None");
+      this.cmbSensor.Items.AddRange(ConfigRecord.Names);
    }
+
    public int method_1()
    {
-      return default(int);
+      return this.cmbSensor.SelectedIndex;
    }
+
    public void method_2(int p1)
    {
+      this.cmbSensor.SelectedIndex = p1;
+   }
+
+   private void InitializeComponent()
+   {
+      this.cmbSensor = new ComboBox();
+      base.SuspendLayout();
+      this.cmbSensor.Dock = DockStyle.Fill;
+      this.cmbSensor.DropDownStyle = ComboBoxStyle.DropDownList;
+      this.cmbSensor.Name = "cmbSensor";
+      base.Controls.Add(this.cmbSensor);
+      base.Name = "ctrlSpecialSensor";
+      base.Size = new Size(200, 24);
+      base.ResumeLayout(false);
    }
 }

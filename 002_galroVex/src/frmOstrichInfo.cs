@@ -1,12 +1,63 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using galroVex.Data;
 
+/// <summary>
+/// Shows what the emulator reported when it was last found or asked: the chosen emulator, its
+/// type and id, firmware, serial, vendor id and licence state.
+/// </summary>
 class frmOstrichInfo : Form
 {
+   private Label lblInfo;
+   private Button btnOk;
+
+   public frmOstrichInfo()
+   {
+      this.InitializeComponent();
+   }
+
    public void method_0(ref EcuDataStore tuneManager, ref EmulatorController emulatorController)
    {
+      string serial = string.Empty;
+      for (int i = 0; i < 8; i++)
+      {
+         serial += emulatorController.serialNumber[i].ToString("X2");
+      }
+      this.lblInfo.Text = "Emulator: " + tuneManager.class22_0.emulatorMode_0.ToString() + Environment.NewLine
+         + "Type: " + emulatorController.moatesType.ToString() + " (id " + emulatorController.emulatorId + ")" + Environment.NewLine
+         + "Firmware: " + emulatorController.firmwareMajor.ToString() + "." + emulatorController.firmwareMinor.ToString("00") + Environment.NewLine
+         + "Serial: " + serial + Environment.NewLine
+         + "Vendor id: " + emulatorController.vendorId.ToString() + Environment.NewLine
+         + "Licensed: " + (emulatorController.isLicensed ? "yes" : "no");
+   }
+
+   private void InitializeComponent()
+   {
+      this.lblInfo = new Label();
+      this.btnOk = new Button();
+      this.SuspendLayout();
+      this.lblInfo.Location = new Point(12, 9);
+      this.lblInfo.Name = "lblInfo";
+      this.lblInfo.Size = new Size(260, 96);
+      this.lblInfo.TabIndex = 0;
+      this.btnOk.DialogResult = DialogResult.OK;
+      this.btnOk.Location = new Point(197, 112);
+      this.btnOk.Name = "btnOk";
+      this.btnOk.Size = new Size(75, 23);
+      this.btnOk.TabIndex = 1;
+      this.btnOk.Text = "OK";
+      this.AcceptButton = this.btnOk;
+      this.AutoScaleDimensions = new SizeF(6F, 13F);
+      this.AutoScaleMode = AutoScaleMode.Font;
+      this.ClientSize = new Size(284, 147);
+      this.Controls.Add(this.lblInfo);
+      this.Controls.Add(this.btnOk);
+      this.FormBorderStyle = FormBorderStyle.FixedDialog;
+      this.MaximizeBox = false;
+      this.MinimizeBox = false;
+      this.Name = "frmOstrichInfo";
+      this.StartPosition = FormStartPosition.CenterParent;
+      this.Text = "Emulator info";
+      this.ResumeLayout(false);
    }
 }

@@ -52,6 +52,12 @@ class frmParameters : Form
       page.Controls.Add(parm);
    }
 
+   // An invalid entry on a page is never saved, so it does not keep the window open.
+   private void frmParameters_FormClosing(object sender, FormClosingEventArgs e)
+   {
+      e.Cancel = false;
+   }
+
    // Lets the Parameters button open the window again.
    private void frmParameters_FormClosed(object sender, FormClosedEventArgs e)
    {
@@ -96,6 +102,7 @@ class frmParameters : Form
       this.Controls.Add(this.tabControl1);
       this.Name = "frmParameters";
       this.Text = "Parameters";
+      this.FormClosing += new FormClosingEventHandler(this.frmParameters_FormClosing);
       this.FormClosed += new FormClosedEventHandler(this.frmParameters_FormClosed);
       this.tabControl1.ResumeLayout(false);
       this.ResumeLayout(false);

@@ -65,6 +65,7 @@ internal partial class frmSettings : Form
             this.txtbAdjVe.Text = this.settingsStore.float_5.ToString();
             this.chkEmulatorProgress.Checked = this.settingsStore.bool_5;
             this.chkViewToolbar.Checked = this.settingsStore.bool_4;
+            this.chkPlayLogOnOpen.Checked = this.settingsStore.bool_7;
             this.chkRecordOnConnection.Checked = this.settingsStore.bool_8;
             this.chkLastRom.Checked = this.settingsStore.bool_9;
             this.chkDatalogFileNameDatetime.Checked = this.settingsStore.bool_13;
@@ -555,7 +556,6 @@ internal partial class frmSettings : Form
             {
                 // Shared by the graph-grid and live-plot tabs.
                 this.chkGraphHorizontal.Checked = this.settingsStore.bool_15;
-                this.chkPlayLogOnOpen.Checked = this.settingsStore.bool_7;
                 this.chkGrapMapLables.Checked = this.settingsStore.bool_17;
                 this.chkGrapMapLablesMbar.Checked = this.settingsStore.bool_18;
                 this.chkGraphColorFromTable.Checked = this.settingsStore.bool_16;

@@ -40,7 +40,7 @@ internal partial class frmSettings : Form
                 if (ecuConnection.method_27())
                 {
                     MessageBox.Show("Found ECU", "ISR Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                    lstEmuPort.SelectedIndex = lstEmuPort.FindString(settingsStore.string_1);
+                    lstDtComm.SelectedIndex = lstDtComm.FindString(settingsStore.string_1);
                 }
             }
             else

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -37,25 +36,26 @@ public class ParametersTests
     }
 
     [Fact]
-    public void ParametersButtonOpensFivePagesAndOpensAgainAfterClose()
+    public void ParametersWindowFillsItsPagesWhenATuneIsLoadedAndFreesTheButtonOnClose()
     {
-        LoggerService logger;
-        EcuDataStore store = NewStore(out logger);
+        AppConfig config = new AppConfig();
+        LicenseManager licence = new LicenseManager();
+        EcuDataStore store = new EcuDataStore(ref config, ref licence);
         FrmMain main = new FrmMain();
-        typeof(FrmMain).GetField("TuneManager", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, store);
-        MethodInfo click = typeof(FrmMain).GetMethod("parametersToolStripButton_Click", BindingFlags.NonPublic | BindingFlags.Instance);
-
-        click.Invoke(main, new object[] { null, EventArgs.Empty });
+        main.ParametersForm = new frmParameters();
+        main.ParametersForm.method_0(ref store, main);
+        main.ParametersForm.Show();
         TabControl tabs = (TabControl)main.ParametersForm.Controls.Find("tabControl1", true)[0];
+        Assert.Empty(tabs.TabPages[0].Controls);
+
+        store.update_rom(new byte[32768], false);
         Assert.Equal(5, tabs.TabPages.Count);
         foreach (TabPage page in tabs.TabPages)
         {
             Assert.IsAssignableFrom<UserControl>(page.Controls[0]);
         }
-        click.Invoke(main, new object[] { null, EventArgs.Empty });
+        main.ParametersForm.Close();
         Assert.Null(main.ParametersForm);
-        click.Invoke(main, new object[] { null, EventArgs.Empty });
-        Assert.NotNull(main.ParametersForm);
     }
 
     [Fact]

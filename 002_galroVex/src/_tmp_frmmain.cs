@@ -1,1 +1,0 @@
-partial class FrmMain { private void InitializeComponent() { } }

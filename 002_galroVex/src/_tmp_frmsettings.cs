@@ -1,1 +1,0 @@
-partial class frmSettings { private void InitializeComponent() { } }

@@ -1,0 +1,147 @@
+using System;
+using System.Windows.Forms;
+using Xunit;
+
+public class TablesTests : IDisposable
+{
+    private AppConfig config = new AppConfig();
+    private EcuDataStore store;
+    private LoggerService logger;
+    private FrmGridChart window = new FrmGridChart();
+    private DataGridView grid;
+
+    // The tables window on a store without a tune, as it opens at start-up.
+    public TablesTests()
+    {
+        LicenseManager licence = new LicenseManager();
+        this.store = new EcuDataStore(ref this.config, ref licence);
+        this.logger = new LoggerService(this.store);
+        ConnectionSettings connection = null;
+        ToolsHelper tools = null;
+        CalibrationController calibration = null;
+        this.store.method_0(ref this.logger, ref connection, ref tools);
+        this.window.Initialize(ref this.store, ref this.config, ref connection, ref calibration, ref this.logger, null);
+        this.window.Show();
+        this.grid = this.window.ctrlGrid.grid;
+    }
+
+    public void Dispose()
+    {
+        this.window.Dispose();
+    }
+
+    // A tune whose tables hold row * 10 + column, on rising rpm and load axes.
+    private void OpenTune()
+    {
+        byte[] image = new byte[32768];
+        RomDefinition map = this.store.Definition;
+        for (int i = 0; i < 24; i++)
+        {
+            image[map.PrimaryRpmAxis + i] = (byte)(10 + i * 8);
+            image[map.PrimaryLoadAxis + i] = (byte)(20 + i * 9);
+        }
+        for (int table = 0; table < 4; table++)
+        {
+            for (int cell = 0; cell < 20 * 24; cell++)
+            {
+                image[this.store.TableAddress(table) + cell] = (byte)(cell / 24 * 10 + cell % 24);
+            }
+        }
+        this.store.update_rom(image, false);
+    }
+
+    private byte Cell(int table, int row, int column)
+    {
+        return this.store.method_150(this.store.TableAddress(table) + row * 24 + column);
+    }
+
+    private void Select(params int[] columnRowPairs)
+    {
+        this.grid.ClearSelection();
+        for (int i = 0; i < columnRowPairs.Length; i += 2)
+        {
+            this.grid[columnRowPairs[i], columnRowPairs[i + 1]].Selected = true;
+        }
+    }
+
+    private void QuickAdjust(AdjustDirection direction)
+    {
+        frmQuickAdjust dialog = new frmQuickAdjust();
+        dialog.Initialize(ref this.store);
+        dialog.SetDirection(direction);
+        dialog.btnOk_Click(null, null);
+    }
+
+    [Fact]
+    public void EmptyWithoutATuneAndFollowsOpenAndClose()
+    {
+        Assert.Equal(0, this.grid.RowCount);
+        this.OpenTune();
+        Assert.Equal(20, this.grid.RowCount);
+        Assert.Equal(this.config.method_11(), this.grid.ColumnCount);
+        Assert.Equal("12", this.grid[2, 1].FormattedValue);
+        Assert.Equal(this.store.method_163(3).ToString(), this.grid.Columns[3].HeaderText);
+        this.store.method_68();
+        Assert.Equal(0, this.grid.RowCount);
+    }
+
+    [Fact]
+    public void EditWritesTheTableByteAndUndoes()
+    {
+        this.OpenTune();
+        this.grid.CurrentCell = this.grid[3, 2];
+        this.grid.BeginEdit(true);
+        this.grid.EditingControl.Text = "77";
+        this.grid.EndEdit();
+        Assert.Equal(77, this.Cell(0, 2, 3));
+        this.logger.method_4();
+        Assert.Equal(23, this.Cell(0, 2, 3));
+    }
+
+    [Fact]
+    public void CopyAndPasteMoveTheSelectedBlock()
+    {
+        this.OpenTune();
+        this.Select(0, 0, 1, 0, 0, 1, 1, 1);
+        this.window.method_9();
+        this.Select(5, 5);
+        this.window.method_10();
+        Assert.Equal(new byte[] { 0, 1, 10, 11 }, new byte[] { this.Cell(0, 5, 5), this.Cell(0, 5, 6), this.Cell(0, 6, 5), this.Cell(0, 6, 6) });
+        Assert.Equal(57, this.Cell(0, 5, 7));
+    }
+
+    [Fact]
+    public void QuickAdjustRaisesTheSelectedFuelCellsByTheFuelValue()
+    {
+        this.OpenTune();
+        this.config.float_2 = 3f;
+        this.Select(2, 3, 4, 3);
+        this.QuickAdjust(AdjustDirection.Increase);
+        Assert.Equal(new byte[] { 35, 33, 37 }, new byte[] { this.Cell(0, 3, 2), this.Cell(0, 3, 3), this.Cell(0, 3, 4) });
+    }
+
+    [Fact]
+    public void QuickAdjustLowersByPercentWhenFuelIsShownAsInjectorTime()
+    {
+        this.OpenTune();
+        this.store.method_7(FuelDisplayMode.fuelInjDur);
+        this.config.float_1 = 10f;
+        this.Select(0, 10);
+        this.QuickAdjust(AdjustDirection.Decrease);
+        Assert.Equal(90, this.Cell(0, 10, 0));
+    }
+
+    [Fact]
+    public void ChosenIgnitionTableIsShownAndAdjustedInDegrees()
+    {
+        this.OpenTune();
+        ComboBox tables = (ComboBox)this.window.Controls.Find("cmbTable", true)[0];
+        tables.SelectedIndex = 2;
+        Assert.Equal(((24 - 20) * 0.5).ToString(), this.grid[4, 2].FormattedValue);
+        this.config.float_0 = 1f;
+        this.Select(4, 2);
+        this.QuickAdjust(AdjustDirection.Increase);
+        Assert.Equal(26, this.Cell(2, 2, 4));
+        Assert.Equal(24, this.Cell(0, 2, 4));
+    }
+}

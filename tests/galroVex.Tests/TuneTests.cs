@@ -1,0 +1,183 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using galroVex.Data;
+using Xunit;
+
+/// <summary>Tune files, undo, snapshots, table options and ROM flags through the main window.</summary>
+public class TuneTests
+{
+    private EcuDataStore store = MainWindow.Get<EcuDataStore>("TuneManager");
+    private RomDefinition map = new RomDefinition();
+
+    private string file = MainWindow.TuneFile();
+
+    // Each test starts on a freshly opened tune file; the tune a test left is saved first.
+    public TuneTests()
+    {
+        if (this.store.IsModified())
+        {
+            this.store.method_69();
+        }
+        this.store.method_62(this.file);
+    }
+
+    [Fact]
+    public void New_from_base_map_starts_an_untitled_tune()
+    {
+        frmBaseMap dialog = new frmBaseMap();
+        Directory.CreateDirectory(frmBaseMap.BaseMapFolder);
+        File.Copy(MainWindow.TuneFile(), Path.Combine(frmBaseMap.BaseMapFolder, "test.bin"), true);
+        dialog.method_0(ref this.store);
+        dialog.Show();
+        ListBox list = (ListBox)dialog.Controls["lstBaseMaps"];
+        list.SelectedItem = "test";
+        ((Button)dialog.Controls["btnOk"]).PerformClick();
+        Assert.Equal(DialogResult.OK, dialog.DialogResult);
+        Assert.Equal("Untitled", this.store.GetRomName());
+        Assert.Equal(0x5A, this.store.method_150(this.map.long_89 + 100));
+        dialog.Dispose();
+    }
+
+    [Fact]
+    public void Open_bin_and_cal_and_the_recent_files_menu()
+    {
+        Assert.Equal(this.file, MainWindow.Get<AppConfig>("AppSettings").string_0[0]);
+        ToolStripMenuItem recent = MainWindow.Get<ToolStripMenuItem>("mruToolStripMenuItem");
+        Assert.Equal(this.file, recent.DropDownItems[0].Text);
+        string cal = MainWindow.TuneFile(".cal");
+        this.store.method_66(cal);
+        Assert.Equal(0x5A, this.store.method_150(this.map.long_89 + 100));
+        Assert.Equal(0, this.store.method_150(0));
+        MainWindow.Click("OpenRecentRomMenuItemClick", recent.DropDownItems[1]);
+        Assert.Equal(Path.GetFileName(this.file), this.store.GetRomName());
+        Assert.Equal("galroVex PRI edition(datalogger) - " + Path.GetFileName(this.file), MainWindow.Start().Text);
+    }
+
+    [Fact]
+    public void Save_writes_the_file_and_clears_the_modified_marker()
+    {
+        ToolStripStatusLabel marker = MainWindow.Get<ToolStripStatusLabel>("statusModified");
+        MainWindow.Click("saveToolStripButton_Click");
+        Assert.False(this.store.IsModified());
+        this.store.method_155("test");
+        this.store.method_149(this.map.long_89 + 1, 7);
+        this.store.method_153();
+        Assert.Equal("Modified", marker.Text);
+        MainWindow.Click("saveToolStripButton_Click");
+        Assert.Equal(7, File.ReadAllBytes(this.file)[this.map.long_89 + 1]);
+        Assert.NotEqual("Modified", marker.Text);
+        string cal = Path.ChangeExtension(this.file, ".cal");
+        this.store.method_73(cal);
+        Assert.Equal(32768 - this.map.long_89, new FileInfo(cal).Length);
+    }
+
+    [Fact]
+    public void Close_asks_about_unsaved_changes_and_cancel_keeps_the_tune()
+    {
+        this.store.method_149(this.map.long_89 + 2, 9);
+        MainWindow.CloseNextMessageBox();
+        MainWindow.Click("closeRomToolStripMenuItem_Click");
+        Assert.True(this.store.IsRomLoaded());
+        this.store.method_69();
+        MainWindow.Click("closeRomToolStripMenuItem_Click");
+        Assert.False(this.store.IsRomLoaded());
+        Assert.False(MainWindow.Get<ToolStripButton>("saveToolStripButton").Enabled);
+    }
+
+    [Fact]
+    public void Closing_the_window_saves_settings_and_tool_strip_places()
+    {
+        FrmMain other = new FrmMain();
+        other.Show();
+        Application.DoEvents();
+        File.Delete(ResourceCache.FileName);
+        other.Close();
+        Assert.Contains(File.ReadAllLines(ResourceCache.FileName), l => l.StartsWith("mainToolStrip="));
+        Assert.True(File.Exists(AppConfig.SettingsFile));
+    }
+
+    [Fact]
+    public void Calibration_import_is_one_undo_step()
+    {
+        string cal = Path.ChangeExtension(MainWindow.TuneFile(), ".cal");
+        byte[] region = new byte[32768 - this.map.long_89];
+        region[5] = 0x33;
+        File.WriteAllBytes(cal, region);
+        this.store.ImportRegion(cal, this.map.long_89, region.Length, "Import calibration");
+        Assert.Equal(0x33, this.store.method_150(this.map.long_89 + 5));
+        Assert.Equal(0, this.store.method_150(this.map.long_89 + 100));
+        MainWindow.Click("undoToolStripDorpDown_ButtonClick");
+        Assert.Equal(0x5A, this.store.method_150(this.map.long_89 + 100));
+    }
+
+    [Fact]
+    public void Undo_and_redo_follow_the_labelled_history()
+    {
+        LoggerService logger = MainWindow.Get<LoggerService>("LoggerService");
+        this.store.method_155("first");
+        this.store.method_149(this.map.long_89 + 3, 1);
+        this.store.method_153();
+        this.store.method_155("second");
+        this.store.method_149(this.map.long_89 + 3, 2);
+        this.store.method_149(this.map.long_89 + 4, 2);
+        this.store.method_153();
+        Assert.Equal(new[] { "second", "first" }, logger.method_13().Select(h => h.string_0));
+        MainWindow.Click("undoToolStripDorpDown_ButtonClick");
+        Assert.Equal(1, this.store.method_150(this.map.long_89 + 3));
+        Assert.Equal(0, this.store.method_150(this.map.long_89 + 4));
+        Assert.Equal("second", logger.method_14()[0].string_0);
+        Assert.True(MainWindow.Get<ToolStripSplitButton>("redoToolStripDorpDown").Enabled);
+        MainWindow.Click("redoToolStripDorpDown_ButtonClick");
+        Assert.Equal(2, this.store.method_150(this.map.long_89 + 4));
+        Assert.False(logger.CanRedo());
+    }
+
+    [Fact]
+    public void Snapshot_brings_the_tune_back()
+    {
+        MainWindow.Click("quickSaveToolStripButton_Click");
+        this.store.method_149(this.map.long_89 + 100, 1);
+        frmQuickSave window = MainWindow.Get<frmQuickSave>("QuickSaveForm");
+        ListBox list = (ListBox)window.Controls["lstSnapshots"];
+        list.SelectedIndex = list.Items.Count - 1;
+        ((Button)window.Controls["btnRestore"]).PerformClick();
+        Assert.Equal(0x5A, this.store.method_150(this.map.long_89 + 100));
+    }
+
+    [Fact]
+    public void Table_set_and_fuel_display_options()
+    {
+        ToolStripMenuItem item = MainWindow.Get<ToolStripMenuItem>("show17barTablesToolStripMenuItem");
+        item.Checked = false;
+        MainWindow.Click("show3barToolStripMenuItem_Click", item);
+        Assert.Equal(16, MainWindow.Get<AppConfig>("AppSettings").method_11());
+        Assert.True(item.Checked);
+        this.store.ShownTable = 0;
+        this.store.method_149(this.map.PrimaryRpmAxis, 60);
+        this.store.method_149(this.map.PrimaryFuelLow, 160);
+        ToolStripMenuItem duty = MainWindow.Get<ToolStripMenuItem>("estDutyCylceToolStripMenuItem");
+        duty.Checked = false;
+        MainWindow.Click("estDutyCylceToolStripMenuItem_Click", duty);
+        Assert.Equal(FuelDisplayMode.fuelDuty, this.store.method_6());
+        Assert.Equal(25.0, this.store.method_174(0, 0));
+    }
+
+    [Fact]
+    public void Rom_flags_are_written_and_read_back()
+    {
+        ToolStripMenuItem kill = MainWindow.Get<ToolStripMenuItem>("killFPtoolStripMenuItem");
+        ToolStripMenuItem drain = MainWindow.Get<ToolStripMenuItem>("drainFPtoolStripMenuItem");
+        kill.Checked = true;
+        MainWindow.Click("killFPtoolStripMenuItem_Click");
+        Assert.Equal(0xFE, this.store.method_150(this.map.long_78));
+        drain.Checked = true;
+        MainWindow.Click("drainFPtoolStripMenuItem_Click");
+        MainWindow.Click("toolsToolStripMenuItem_DropDownOpening");
+        Assert.True(drain.Checked);
+        Assert.False(kill.Checked);
+        MainWindow.Click("undoToolStripDorpDown_ButtonClick");
+        Assert.Equal(0xFE, this.store.method_150(this.map.long_78));
+    }
+}
