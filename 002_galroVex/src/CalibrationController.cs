@@ -14,13 +14,25 @@ class CalibrationController
    {
       this.tuneManager = tuneManager;
       this.appSettings = appSettings;
+      viewController.Event_1 += this.MarkCell;
    }
 
-   public void MarkCell(int rpmRow, int loadColumn)
+   /// <summary>Marks the cell of a live record: the last rpm row at or below its rpm, and its load column.</summary>
+   public void MarkCell(ConfigRecord record)
    {
-      if (this.appSettings.bool_43 && rpmRow < 20 && loadColumn < 24)
+      if (!this.appSettings.bool_43 || !this.tuneManager.IsRomLoaded() || record.byte_9 >= 24)
       {
-         this.TrialCells[rpmRow, loadColumn] = true;
+         return;
+      }
+      int row = 0;
+      while (row < 19 && this.tuneManager.method_159((byte)(row + 1)) <= this.tuneManager.method_187(record.byte_0))
+      {
+         row++;
+      }
+      if (!this.TrialCells[row, record.byte_9])
+      {
+         this.TrialCells[row, record.byte_9] = true;
+         this.tuneManager.method_53();
       }
    }
 

@@ -15,6 +15,9 @@ class CtrlGrid : UserControl
    public static readonly string[] TableNames = { "Fuel low cam", "Fuel high cam", "Ignition low cam", "Ignition high cam", "Secondary fuel low cam", "Secondary fuel high cam", "Secondary ignition low cam", "Secondary ignition high cam" };
 
    // Methods
+   /// <summary>Map trial whose marked cells are shown shaded.</summary>
+   public CalibrationController Trial;
+
    public CtrlGrid()
    {
       this.InitializeComponent();
@@ -121,6 +124,14 @@ class CtrlGrid : UserControl
       e.Value = this.dataStore.method_174((byte)e.ColumnIndex, (byte)e.RowIndex);
    }
 
+   private void grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
+   {
+      if (this.Trial != null && this.Trial.TrialCells[e.RowIndex, e.ColumnIndex])
+      {
+         e.CellStyle.BackColor = Color.LightGreen;
+      }
+   }
+
    private void grid_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
    {
       if (this.grid.IsCurrentCellInEditMode)
@@ -170,6 +181,7 @@ class CtrlGrid : UserControl
       this.grid.VirtualMode = true;
       this.grid.CellValueNeeded += new DataGridViewCellValueEventHandler(this.grid_CellValueNeeded);
       this.grid.CellValuePushed += new DataGridViewCellValueEventHandler(this.grid_CellValuePushed);
+      this.grid.CellFormatting += new DataGridViewCellFormattingEventHandler(this.grid_CellFormatting);
       this.grid.CellValidating += new DataGridViewCellValidatingEventHandler(this.grid_CellValidating);
       this.grid.CellStateChanged += new DataGridViewCellStateChangedEventHandler(this.grid_SelectionChanged);
       this.grid.SelectionChanged += new EventHandler(this.grid_SelectionChanged);

@@ -20,6 +20,7 @@ class FrmGridChart : Form
       this.config = appSettings;
       this.mainForm = p6;
       this.ctrlGrid.Bind(ref this.dataStore);
+      this.ctrlGrid.Trial = calibrationController;
       // The graph is bound before its Load, which reads the store's axis sizes.
       this.ctrlMapGraph3D.Bind(ref this.dataStore, ref this.config, ref this.ctrlGrid, this);
       this.dataStore.Event_4 += new EcuDataStore.ConnectionChangedHandler(this.dataStore_RomChanged);

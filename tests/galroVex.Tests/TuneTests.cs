@@ -180,4 +180,35 @@ public class TuneTests
         MainWindow.Click("undoToolStripDorpDown_ButtonClick");
         Assert.Equal(0xFE, this.store.method_150(this.map.long_78));
     }
+
+    [Fact]
+    public void Map_trial_marks_live_cells_until_cleared()
+    {
+        ToolStripMenuItem enable = MainWindow.Get<ToolStripMenuItem>("TrialEnableToolStripMenuItem");
+        enable.Checked = true;
+        MainWindow.Click("TrialEnableToolStripMenuItem_Click");
+        CalibrationController trial = MainWindow.Get<CalibrationController>("CalibrationController");
+        ConfigRecord record = new ConfigRecord();
+        record.byte_0 = 27;
+        record.byte_9 = 5;
+        trial.MarkCell(record);
+        Assert.True(trial.TrialCells[2, 5]);
+        MainWindow.Click("clearToolStripMenuItem_Click");
+        Assert.False(trial.TrialCells[2, 5]);
+        enable.Checked = false;
+        MainWindow.Click("TrialEnableToolStripMenuItem_Click");
+    }
+
+    [Fact]
+    public void A_live_load_column_past_the_table_is_clamped_with_a_warning()
+    {
+        this.store.method_149(this.map.LoadMode, 2);
+        ConfigRecord record = new ConfigRecord();
+        record.byte_9 = 30;
+        object[] args = { record };
+        MainWindow.CloseNextMessageBox(DialogResult.OK);
+        typeof(FrmMain).GetMethod("HandleMapOverflow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(MainWindow.Start(), args);
+        Assert.Equal(MainWindow.Get<AppConfig>("AppSettings").method_11() - 1, ((ConfigRecord)args[0]).byte_9);
+        Assert.True(MainWindow.Get<bool>("OverflowWarningShown"));
+    }
 }
