@@ -845,13 +845,13 @@ internal partial class FrmMain : Form
         else if (AppSettings.emulatorMode_0 == EmulatorMode.Cmd)
         {
             // Without const_5, Cmd mode falls back to Ostrich_1_2 on COM1 with int_19 set to
-            // 91600. With const_5, the mode stays Cmd and only a notice is shown.
+            // 921600. With const_5, the mode stays Cmd and only a notice is shown.
             if (!LicenseManager.IsFeatureEnabled(FeatureFlag.const_5))
             {
                 AppSettings.bool_31 = false;
                 AppSettings.emulatorMode_0 = EmulatorMode.Ostrich_1_2;
                 AppSettings.string_2 = "COM1";
-                AppSettings.int_19 = 91600;
+                AppSettings.int_19 = 921600;
             }
             else
             {
