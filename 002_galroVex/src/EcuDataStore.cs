@@ -296,14 +296,9 @@ class EcuDataStore
    /// <summary>Opens a .bin file: the whole 32768-byte image.</summary>
    public void method_62(string path)
    {
-      byte[] data;
-      try
+      byte[] data = ReadFile(path);
+      if (data == null)
       {
-         data = File.ReadAllBytes(path);
-      }
-      catch (Exception ex)
-      {
-         MessageBox.Show("Cannot open " + path + ": " + ex.Message, "galroVex");
          return;
       }
       if (data.Length != RomSize)
@@ -321,14 +316,9 @@ class EcuDataStore
    /// <summary>Opens a .cal file: a blank image holding the calibration region.</summary>
    public void method_66(string path)
    {
-      byte[] data;
-      try
+      byte[] data = ReadFile(path);
+      if (data == null)
       {
-         data = File.ReadAllBytes(path);
-      }
-      catch (Exception ex)
-      {
-         MessageBox.Show("Cannot open " + path + ": " + ex.Message, "galroVex");
          return;
       }
       if (data.Length != RomSize - this.Definition.long_89)
@@ -343,6 +333,20 @@ class EcuDataStore
       byte[] blank = new byte[RomSize];
       Array.Copy(data, 0, blank, this.Definition.long_89, data.Length);
       this.Load(blank, path);
+   }
+
+   /// <summary>The file's bytes, or null after telling the user why it cannot be read.</summary>
+   private static byte[] ReadFile(string path)
+   {
+      try
+      {
+         return File.ReadAllBytes(path);
+      }
+      catch (Exception ex)
+      {
+         MessageBox.Show("Cannot open " + path + ": " + ex.Message, "galroVex");
+         return null;
+      }
    }
 
    private void Load(byte[] data, string path)
