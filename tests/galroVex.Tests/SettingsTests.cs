@@ -100,13 +100,12 @@ public class SettingsTests : IDisposable
     }
 
     // The dialog as the toolbar button opens it; its port lists hold the ports present now.
-    frmSettings Open()
+    void Open()
     {
         this.dialog = new frmSettings();
         this.dialog.Initialize(ref this.store, ref this.config, ref this.connection, ref this.emulator);
         this.dialog.Show();
         Application.DoEvents();
-        return this.dialog;
     }
 
     T Get<T>(string field)

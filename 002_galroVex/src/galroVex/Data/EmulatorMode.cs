@@ -1,12 +1,12 @@
 namespace galroVex.Data
 {
    /// <summary>
-   /// Order of the lstEmulator list; index 5 is Demon.
+   /// Order of the lstEmulator list: index 0 shares the datalog link, index 5 is Demon.
    /// </summary>
    enum EmulatorMode
    {
-      Ostrich_1_2,
       galroVex_ISR,
+      Ostrich_1_2,
       const_2,
       CobraRTP,
       DemonOLD,
