@@ -224,14 +224,16 @@ class ConnectionSettings
       string previous = this.config.string_1;
       foreach (string name in SerialPort.GetPortNames())
       {
+         // A port left open by an earlier scan is closed first, so each name is really tried.
+         this.ClosePort();
          this.config.string_1 = name;
          this.method_19(false);
          if (this.method_17() && this.method_28())
          {
             return true;
          }
-         this.ClosePort();
       }
+      this.ClosePort();
       this.config.string_1 = previous;
       return false;
    }
