@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Drawing;
 using System.IO;
 using System.IO.Ports;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using galroVex.Data;
 
 /// <summary>
 /// The datalogging controller: the ECU link on the datalog port (AppConfig string_1 at int_11 baud,
@@ -251,10 +249,7 @@ class ConnectionSettings
    /// </summary>
    public void method_22(bool p1)
    {
-      if (p1)
-      {
-         this.linkRequestTick = Environment.TickCount;
-      }
+      this.linkRequestTick = Environment.TickCount;
    }
 
    /// <summary>

@@ -104,11 +104,6 @@ class EcuDataStore
       return this.filePath == null ? "Untitled" : Path.GetFileName(this.filePath);
    }
 
-   public string FilePath
-   {
-      get { return this.filePath; }
-   }
-
    /// <summary>A copy of the whole image, or null with no tune.</summary>
    public byte[] GetImage()
    {
@@ -619,15 +614,10 @@ class EcuDataStore
       this.method_149(this.RpmAxis + row, this.method_217(rpm));
    }
 
-   public byte GetTableByte(int table, int row, int column)
-   {
-      return this.image[this.TableAddress(table) + row * 24 + column];
-   }
-
    /// <summary>A table value as shown: fuel in the fuel display mode, ignition in degrees.</summary>
    public double GetTableValue(int table, int row, int column)
    {
-      byte raw = this.GetTableByte(table, row, column);
+      byte raw = this.image[this.TableAddress(table) + row * 24 + column];
       if (!IsFuelTable(table))
       {
          return (raw - 20) * 0.5;

@@ -1,9 +1,4 @@
-using System;
-using System.Collections.Generic;
-using System.Drawing;
 using System.IO.Ports;
-using System.Windows.Forms;
-using galroVex.Data;
 
 /// <summary>
 /// The serial wideband's port list for the settings dialog: string_0 holds the serial port names

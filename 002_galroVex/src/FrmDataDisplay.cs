@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using galroVex.Data;
 
 /// <summary>
 /// The data display: one box per sensor with the value of the last record shown, and with the

@@ -119,7 +119,7 @@ class ctrlAdvGraph : UserControl
          {
             if (column < screen.Length)
             {
-               using (Pen pen = new Pen(this.config != null ? this.config.color_2 : Color.Green))
+               using (Pen pen = new Pen(this.config.color_2))
                {
                   g.DrawLine(pen, screen[column].X, area.Top, screen[column].X, area.Bottom);
                }

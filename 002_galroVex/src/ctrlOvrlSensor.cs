@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Drawing;
 using System.Windows.Forms;
 using galroVex.Data;
 
@@ -48,7 +46,6 @@ class ctrlOvrlSensor : UserControl
       this.cmbSensor.Name = "cmbSensor";
       base.Controls.Add(this.cmbSensor);
       base.Name = "ctrlOvrlSensor";
-      base.Size = new Size(200, 24);
       base.ResumeLayout(false);
    }
 }

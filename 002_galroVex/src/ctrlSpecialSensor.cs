@@ -1,8 +1,4 @@
-using System;
-using System.Collections.Generic;
-using System.Drawing;
 using System.Windows.Forms;
-using galroVex.Data;
 
 /// <summary>
 /// Picks a special sensor: 0 is none, 1.. the datalog sensors (ConfigRecord.Names) in their order.
@@ -42,7 +38,6 @@ class ctrlSpecialSensor : UserControl
       this.cmbSensor.Name = "cmbSensor";
       base.Controls.Add(this.cmbSensor);
       base.Name = "ctrlSpecialSensor";
-      base.Size = new Size(200, 24);
       base.ResumeLayout(false);
    }
 }

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// The program's name, version (as FrmMain.GetVersionString builds it) and edition.
+/// The program's name, version (FrmMain.GetVersionString) and edition.
 /// </summary>
 class frmAboutBox : Form
 {
@@ -14,7 +14,7 @@ class frmAboutBox : Form
    public frmAboutBox(FrmMain p1)
    {
       this.InitializeComponent();
-      this.lblVersion.Text = "Version " + typeof(FrmMain).Assembly.GetName().Version.ToString() + " r" + p1.FirmwareRevision.ToString();
+      this.lblVersion.Text = "Version " + p1.GetVersionString();
       this.lblEdition.Text = "Edition: " + p1.LicenseManager.GetEditionInfo();
    }
 

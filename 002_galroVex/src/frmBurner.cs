@@ -40,16 +40,12 @@ class frmBurner : Form
       // Write and verify need the tune's image; read replaces it.
       if (operation != 3)
       {
-         if (!this.tuneManager.IsRomLoaded())
+         this.image = this.tuneManager.GetImage();
+         if (this.image == null)
          {
             this.MSG.Text = "No tune loaded";
             this.btnClose.Enabled = true;
             return;
-         }
-         this.image = new byte[32768];
-         for (int i = 0; i < 32768; i++)
-         {
-            this.image[i] = this.tuneManager.method_150(i);
          }
       }
       this.MSG.Text = new string[] { "Writing chip......", "Verifying chip......", "Reading chip......" }[operation - 1];

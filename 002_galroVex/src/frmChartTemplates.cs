@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using galroVex.Data;
 
 /// <summary>
 /// The graph template: which sensor (ConfigRecord.Names) each of the graphs window's four graphs

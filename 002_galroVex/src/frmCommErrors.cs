@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using galroVex.Data;
 
 /// <summary>
 /// The communication errors the emulator and datalogging links reported (SharedState), newest

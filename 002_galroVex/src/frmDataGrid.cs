@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using galroVex.Data;
 
 /// <summary>
 /// The sensor grid: a row per sensor with the value and the raw byte of the last record shown.

@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using galroVex.Data;
 
 /// <summary>
 /// The link's debug window: the datalog link (ConnectionSettings) and the emulator
@@ -75,7 +73,6 @@ class frmDatalogDebug : Form
       base.Controls.Add(this.textBox1);
       base.Name = "frmDatalogDebug";
       base.StartPosition = FormStartPosition.CenterParent;
-      this.Text = "Datalog debug";
       base.Shown += new EventHandler(this.frmDatalogDebug_Shown);
       base.FormClosed += new FormClosedEventHandler(this.frmDatalogDebug_FormClosed);
       base.ResumeLayout(false);

@@ -590,10 +590,10 @@ internal partial class frmSettings : Form
                 this.chkShowInterpolationTrace.Checked = this.settingsStore.bool_21;
             }
         }
-        // These handlers run for every tab, with suppressEvents still true, so the dependent
+        // These run for every tab, with suppressEvents still true, so the dependent
         // enable states are refreshed however the tab was filled.
         this.chkOvrl1_Enable_CheckedChanged(null, null);
-        this.checkBox_6_CheckedChanged(null, null);
+        this.ctrlSpecialSensor5.Enabled = !this.chkSpecialSensor.Checked;
         this.suppressEvents = false;
     }
 }

@@ -842,7 +842,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
         {
             // The order matters: apply first, then move helpPath. At this point helpPath still
             // names the tab being left, so it is that tab's inputs that get stored. If a
-            // rethrowing tab fails, helpPath is not updated and method_1 is not called.
+            // rethrowing tab fails, helpPath is not updated and LoadTabSettings is not called.
             this.ApplyTabSettings();
             this.helpPath = this.tabControl1.SelectedTab.Name;
             this.LoadTabSettings();

@@ -288,7 +288,7 @@ internal partial class frmSettings : Form
                 else settingsStore.airFuelUnits_0 = AirFuelUnits.lambda;
             }
             
-            // method_1 runs after every unit change so the dependent displays pick up the new
+            // LoadTabSettings runs after every unit change so the dependent displays pick up the new
             // units.
             LoadTabSettings();
         }
@@ -710,7 +710,7 @@ internal partial class frmSettings : Form
         {
             if (this.suppressEvents) return;
             this.ApplyTabSettings();
-            // After the direct wideband type is applied, class12_0.method_0 runs before method_1,
+            // After the direct wideband type is applied, class12_0.method_0 runs before LoadTabSettings,
             // so that call sees the new type when the displays are refreshed.
             this.ecuConnection.class12_0.method_0();
             this.LoadTabSettings();

@@ -179,7 +179,7 @@ private void dataGridView2_CellValidating(DataGridViewCellValidatingEventArgs e)
 private void updateLabels()
 {
 
-    // Refresh only when method_30 reports true; otherwise the tables keep their current values.
+    // Refresh only when IsRomLoaded reports true; otherwise the tables keep their current values.
     if (!dataStore.IsRomLoaded())
         return;
 

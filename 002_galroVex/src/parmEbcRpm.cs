@@ -52,7 +52,7 @@ class parmEbcRpm : UserControl
       this.ctrlAdvTableHi.method_28();
 
       // The graph's bounds come from the data store, method_245 of class22_0.int_6 and of
-      // method_206(0xff). Its label is taken from the Lo table's second header, so both tables
+      // GetMapLoad(0xff). Its label is taken from the Lo table's second header, so both tables
       // share it.
       this.ctrlAdvGraph1.method_4(this.dataStore.method_245(this.dataStore.class22_0.int_6));
       this.ctrlAdvGraph1.method_6(this.dataStore.method_245(this.dataStore.GetMapLoad(0xff)));
@@ -204,7 +204,7 @@ class parmEbcRpm : UserControl
       else if (e.RowIndex == 1)
       {
          // The typed psi value passes through method_250 and method_226 on the way to the stored
-         // cell. The read path in tableLoCellValueNeeded applies method_206 and method_245, so
+         // cell. The read path in tableLoCellValueNeeded applies GetMapLoad and method_245, so
          // changes to either chain should keep the two in step.
          this.dataStore.method_149((this.dataStore.Definition.long_260 + (e.ColumnIndex * 2L)) + 1L, this.dataStore.method_226(this.dataStore.method_250(float.Parse(e.Value.ToString()))));
       }
@@ -300,7 +300,7 @@ class parmEbcRpm : UserControl
    }
 
    /// <summary>
-   /// This is subscribed to both Event_7 and Event_4. It reloads the tables only when method_30
+   /// This is subscribed to both DataChanged and Event_4. It reloads the tables only when IsRomLoaded
    /// returns true; otherwise the grids are left as they are.
    /// </summary>
    private void dataStore_Changed()

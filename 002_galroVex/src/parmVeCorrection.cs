@@ -239,10 +239,6 @@ internal class parmVeCorrection : UserControl
         {
             e.Cancel = !manager.ValidateTemperature(e.FormattedValue.ToString());
         }
-        else if (manager.class22_0.correctionUnits_0 == CorrectionUnits.multi)
-        {
-            e.Cancel = !manager.ValidatePositiveDouble(e.FormattedValue.ToString());
-        }
         else
         {
             e.Cancel = !manager.ValidatePositiveDouble(e.FormattedValue.ToString());

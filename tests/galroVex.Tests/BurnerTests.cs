@@ -125,10 +125,7 @@ public class BurnerTests : IDisposable
         this.StartStandin(this.tune);
         this.store.update_rom(new byte[32768], false);
         Assert.Equal("Chip read into the tune", this.Run(3));
-        for (int i = 0; i < 32768; i++)
-        {
-            Assert.Equal(this.tune[i], this.store.method_150(i));
-        }
+        Assert.Equal(this.tune, this.store.GetImage());
     }
 
     [Fact]

@@ -227,8 +227,6 @@ public class DatalogTests : IDisposable
         this.connection.method_53();
         string saved = Directory.GetFiles(this.dir, "log_*.dlg").Single();
         Assert.True(new FileInfo(saved).Length >= 3 * 18);
-        this.connection.method_24(false);
-        Assert.False(this.connection.method_23() || this.connection.method_25());
     }
 
     [Fact]

@@ -1,22 +1,8 @@
-using System;
 using System.Windows.Forms;
 using Xunit;
 
 public class ParametersTests
 {
-    private static EcuDataStore NewStore(out LoggerService logger)
-    {
-        AppConfig config = new AppConfig();
-        LicenseManager licence = new LicenseManager();
-        EcuDataStore store = new EcuDataStore(ref config, ref licence);
-        logger = new LoggerService(store);
-        ConnectionSettings connection = null;
-        ToolsHelper tools = null;
-        store.method_0(ref logger, ref connection, ref tools);
-        store.update_rom(new byte[32768], false);
-        return store;
-    }
-
     private static T Find<T>(Control parm, string name) where T : Control
     {
         Form host = new Form();
@@ -62,7 +48,7 @@ public class ParametersTests
     public void GearTargetEditWritesByteAndUndoes()
     {
         LoggerService logger;
-        EcuDataStore store = NewStore(out logger);
+        EcuDataStore store = SetupDialogTests.NewStore(out logger);
         ctrlAdvTable lo = Find<ctrlAdvTable>(new parmEbcGear(ref store), "ctrlAdvTableLo");
 
         TypeInto(lo, 2, 1, "10");
@@ -75,7 +61,7 @@ public class ParametersTests
     public void RpmInvalidEntryShowsErrorAndWritesNothing()
     {
         LoggerService logger;
-        EcuDataStore store = NewStore(out logger);
+        EcuDataStore store = SetupDialogTests.NewStore(out logger);
         ctrlAdvTable hi = Find<ctrlAdvTable>(new parmEbcRpm(ref store), "ctrlAdvTableHi");
 
         Assert.Equal("Invalid input", TypeInto(hi, 1, 0, "abc").ErrorText);
@@ -91,7 +77,7 @@ public class ParametersTests
     public void SolenoidNormallyClosedWrites255()
     {
         LoggerService logger;
-        EcuDataStore store = NewStore(out logger);
+        EcuDataStore store = SetupDialogTests.NewStore(out logger);
         Find<RadioButton>(new parmEbcSolenoid(ref store), "rbNC").Checked = true;
 
         Assert.Equal(255, store.method_150(store.Definition.EbcSolenoidType));
@@ -101,7 +87,7 @@ public class ParametersTests
     public void VeCorrectionIsStoredInTheChosenUnits()
     {
         LoggerService logger;
-        EcuDataStore store = NewStore(out logger);
+        EcuDataStore store = SetupDialogTests.NewStore(out logger);
         store.class22_0.correctionUnits_0 = galroVex.Data.CorrectionUnits.multi;
         ctrlAdvTable table = Find<ctrlAdvTable>(new parmVeCorrection(ref store), "ctrlAdvTableVEFuel");
 
@@ -113,7 +99,7 @@ public class ParametersTests
     public void Gpo2IgnitionEditWritesTiming()
     {
         LoggerService logger;
-        EcuDataStore store = NewStore(out logger);
+        EcuDataStore store = SetupDialogTests.NewStore(out logger);
         ctrlAdvTable ign = Find<ctrlAdvTable>(new galroVex.Controls.parmGPO2_if(ref store), "ctrlAdvTableIgn");
 
         TypeInto(ign, 4, 1, "-2.5");

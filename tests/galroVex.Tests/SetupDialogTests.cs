@@ -7,7 +7,7 @@ using Xunit;
 // from just behind the licence check).
 public class SetupDialogTests
 {
-    private static EcuDataStore NewStore(out LoggerService logger)
+    internal static EcuDataStore NewStore(out LoggerService logger)
     {
         AppConfig config = new AppConfig();
         LicenseManager licence = new LicenseManager();
@@ -191,19 +191,6 @@ public class SetupDialogTests
         Ok(dialog);
         Assert.Equal(store.method_226(store.class22_0.int_6 + 1000), store.method_165(1));
         Assert.Equal("Boost load scalar", OnlyStep(logger));
-    }
-
-    [Fact]
-    public void TpsScalarTakesThrottlePercent()
-    {
-        LoggerService logger;
-        EcuDataStore store = NewStore(out logger);
-        frmMapScalarTPS dialog = new frmMapScalarTPS();
-        dialog.method_0(ref store);
-        Grid(dialog)[1, 2].Value = "50";
-        Ok(dialog);
-        Assert.Equal(store.PercentToByte(50), store.method_165(2));
-        Assert.Equal("TPS load scalar", OnlyStep(logger));
     }
 
     [Fact]

@@ -17,9 +17,9 @@ public class StartupTests
     }
 
     [Fact]
-    public void Launcher_starts_the_program_beside_it()
+    public void Launcher_starts_the_program_beside_it_which_reopens_the_last_file()
     {
-        // The program reopens its last file, so its window is told apart by that file's name.
+        // With "open last file" set the program reopens it, and its window shows that file's name.
         string bin = MainWindow.TuneFile();
         string folder = MainWindow.ProgramFolder("bool_9=True", "string_0=" + bin + "||||");
         Assert.True(MainWindow.ShowsWindow(folder, "ConsoleApplication1.exe", "", Path.GetFileName(bin)));
@@ -40,13 +40,5 @@ public class StartupTests
         Assert.True(MainWindow.ShowsWindow(MainWindow.ProgramFolder(), "galroVexBin.EXE", bin, Path.GetFileName(bin)));
         string cal = MainWindow.TuneFile(".cal");
         Assert.True(MainWindow.ShowsWindow(MainWindow.ProgramFolder(), "galroVexBin.EXE", cal, Path.GetFileName(cal)));
-    }
-
-    [Fact]
-    public void The_last_file_reopens_when_set()
-    {
-        string bin = MainWindow.TuneFile();
-        string folder = MainWindow.ProgramFolder("bool_9=True", "string_0=" + bin + "||||");
-        Assert.True(MainWindow.ShowsWindow(folder, "galroVexBin.EXE", "", Path.GetFileName(bin)));
     }
 }

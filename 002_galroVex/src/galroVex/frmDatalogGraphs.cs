@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
-using galroVex.Data;
 
 namespace galroVex
 {
@@ -54,17 +54,12 @@ namespace galroVex
             {
                continue;
             }
-            double min = double.MaxValue;
-            double max = double.MinValue;
-            foreach (ConfigRecord record in this.history)
-            {
-               min = Math.Min(min, record.Value(sensors[g], this.store));
-               max = Math.Max(max, record.Value(sensors[g], this.store));
-            }
-            PointF[] points = new PointF[this.history.Count];
+            double[] values = this.history.Select(r => r.Value(sensors[g], this.store)).ToArray();
+            double min = values.Min(), range = Math.Max(values.Max() - min, 1e-6);
+            PointF[] points = new PointF[values.Length];
             for (int i = 0; i < points.Length; i++)
             {
-               double y = (this.history[i].Value(sensors[g], this.store) - min) / Math.Max(max - min, 1e-6);
+               double y = (values[i] - min) / range;
                points[i] = new PointF(area.Width * i / (float)(Math.Max(this.config.int_5, 2) - 1), (float)(area.Bottom - y * (area.Height - 4) - 2));
             }
             e.Graphics.DrawLines(Pens.Blue, points);

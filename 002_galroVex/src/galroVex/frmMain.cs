@@ -848,7 +848,7 @@ using System.Drawing.Imaging;
             }
         }
 
-        private string GetVersionString()
+        internal string GetVersionString()
         {
             return (base.GetType().Assembly.GetName().Version.ToString() + " r" + this.FirmwareRevision.ToString());
         }
