@@ -729,16 +729,35 @@ class EcuDataStore
       return (byte)Math.Max(0, Math.Min(255, Math.Round(value)));
    }
 
-   /// <summary>Raw load byte to mbar absolute (3 bar map sensor over 0-255).</summary>
+   /// <summary>
+   /// The tune's MAP sensor range, mbar at raw 0 and at raw 255. Without a tune, or where the tune
+   /// holds no range (both zero, as in a blank image or the base map), it is 0-3000 mbar.
+   /// </summary>
+   private void MapRange(out int low, out int high)
+   {
+      low = this.IsRomLoaded() ? (short)this.ReadBuf16(this.Definition.MapSensorLow) : 0;
+      high = this.IsRomLoaded() ? (short)this.ReadBuf16(this.Definition.MapSensorHigh) : 0;
+      if (high <= low)
+      {
+         low = 0;
+         high = 3000;
+      }
+   }
+
+   /// <summary>Raw load byte to mbar absolute over the tune's MAP sensor range.</summary>
    public int GetMapLoad(int raw)
    {
-      return (int)Math.Round(raw * 3000.0 / 255.0);
+      int low, high;
+      this.MapRange(out low, out high);
+      return (int)Math.Round(low + raw * (high - low) / 255.0);
    }
 
    /// <summary>mbar absolute to a raw load byte.</summary>
    public byte method_226(int mbar)
    {
-      return ClampByte(mbar * 255.0 / 3000.0);
+      int low, high;
+      this.MapRange(out low, out high);
+      return ClampByte((mbar - low) * 255.0 / (high - low));
    }
 
    /// <summary>mbar absolute to boost above sea level (int_6) in the boost units.</summary>

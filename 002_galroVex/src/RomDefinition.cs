@@ -19,6 +19,10 @@ class RomDefinition
    public long long_25 = 0x4022;
    public long long_24 = 0x4023;
 
+   // MAP sensor range: mbar at raw 0 and at raw 255, signed 16-bit (EcuDataStore.GetMapLoad)
+   public long MapSensorLow = 0x4024;
+   public long MapSensorHigh = 0x4026;
+
    // Map sets: 20 rpm rows by 24 load columns; a table byte is at table + row * 24 + column
    public long PrimaryRpmAxis = 0x4200;
    public long PrimaryLoadAxis = 0x4220;

@@ -56,6 +56,20 @@ public class TuneTests
     }
 
     [Fact]
+    public void The_status_bar_shows_the_load_span_of_the_tunes_map_sensor()
+    {
+        ToolStripStatusLabel info = MainWindow.Get<ToolStripStatusLabel>("statusRomInfo");
+        Assert.StartsWith(">Load: Map 3 bar", info.Text);
+        byte[] image = File.ReadAllBytes(this.file);
+        BitConverter.GetBytes((short)-1000).CopyTo(image, this.map.MapSensorLow);
+        BitConverter.GetBytes((short)2550).CopyTo(image, this.map.MapSensorHigh);
+        File.WriteAllBytes(this.file, image);
+        this.store.method_62(this.file);
+        Assert.StartsWith(">Load: Map 1.6 bar", info.Text);
+        Assert.Equal(100, this.store.method_226(this.store.GetMapLoad(100)));
+    }
+
+    [Fact]
     public void Save_writes_the_file_and_clears_the_modified_marker()
     {
         ToolStripStatusLabel marker = MainWindow.Get<ToolStripStatusLabel>("statusModified");
