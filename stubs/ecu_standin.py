@@ -5,6 +5,8 @@ It is a pretend engine on a Linux pty. Its own model sweeps the engine from full
 every 20 s (rpm, load, throttle, speed, O2, ignition), warms the coolant up, and sets trouble code 3
 (MAP sensor) whenever the load reaches the top of the sensor range; the code stays until cleared.
 At the top of the sweep the load column index runs past the last column of a 24-column table.
+VTEC engages (high cam) above VTEC_RPM; the map switch selects the secondary maps on the second half of
+each sweep, from idle back up to full load.
 
 Start:  python3 stubs/ecu_standin.py [LINK]
   LINK  the symlink made to the pty, default /dev/ttyUSB_ECU0 (Mono's SerialPort.GetPortNames() lists only
@@ -15,7 +17,8 @@ The program must run with LD_PRELOAD=stubs/libptyshim.so (stubs/ptyshim.c), or M
 
 Protocol (as ConnectionSettings.cs states it; hex; s = 8-bit sum of the reply bytes before it):
   44 'D'  -> rpm/50, ECT+40, IAT+40, TPS*255/100, MAP mbar*255/3000, O2 V*255/5, km/h, ignition deg*4
-             (signed), battery V*10, load column index, s                                   one sample
+             (signed), battery V*10, load column index, cam and map set (bit 0 high cam, bit 1
+             secondary maps), s                                                             one sample
   45 'E'  -> n, n trouble code numbers, s                                                    trouble codes
   43 'C'  -> 4F 'O'                                                                          clear codes
 Any other byte is ignored. Nothing is sent unasked.
@@ -27,6 +30,8 @@ import signal
 import sys
 import time
 import tty
+
+VTEC_RPM = 5500
 
 
 class Engine:
@@ -45,7 +50,8 @@ class Engine:
         if map_raw >= 250 and 3 not in self.codes:
             self.codes.append(3)
         data = [round(rpm / 50), round(ect + 40), 30 + 40, round(load * 255), map_raw, round(o2 * 255 / 5),
-                round(rpm / 60), round((10 + 20 * load) * 4), 138, map_raw * 26 // 256]
+                round(rpm / 60), round((10 + 20 * load) * 4), 138, map_raw * 26 // 256,
+                (rpm > VTEC_RPM) | (t % 20 >= 10) << 1]
         return bytes(data)
 
     def answer(self, c):

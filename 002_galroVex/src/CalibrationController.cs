@@ -24,11 +24,7 @@ class CalibrationController
       {
          return;
       }
-      int row = 0;
-      while (row < 19 && this.tuneManager.method_159((byte)(row + 1)) <= this.tuneManager.method_187(record.byte_0))
-      {
-         row++;
-      }
+      int row = this.tuneManager.RowOfRpm(this.tuneManager.method_187(record.byte_0));
       if (!this.TrialCells[row, record.byte_9])
       {
          this.TrialCells[row, record.byte_9] = true;

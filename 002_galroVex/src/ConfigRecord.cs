@@ -17,6 +17,7 @@ struct ConfigRecord
    public byte byte_7; // ignition advance (raw)
    public byte byte_8; // battery, 0.1 V
    public byte byte_9; // load column index of the table lookup
+   public byte byte_10; // cam and map set, after the sensors: bit 0 high cam (VTEC engaged), bit 1 secondary maps
    public long SampleIndex;
    public long TimestampMs;
 
@@ -34,6 +35,7 @@ struct ConfigRecord
       this.byte_7 = data[7];
       this.byte_8 = data[8];
       this.byte_9 = data[9];
+      this.byte_10 = data[10];
       this.SampleIndex = sampleIndex;
       this.TimestampMs = timestampMs;
    }

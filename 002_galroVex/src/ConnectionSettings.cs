@@ -14,10 +14,11 @@ using System.Windows.Forms;
 /// AppConfig.bool_31 is set.
 ///
 /// ECU link protocol (one command byte, the ECU answers at once; s = 8-bit sum of the bytes before it):
-///   44 'D'  -> 10 sensor bytes (ConfigRecord byte_0..byte_9), s     one sample
+///   44 'D'  -> 10 sensor bytes (ConfigRecord byte_0..byte_9), cam and map set (byte_10:
+///              bit 0 high cam, bit 1 secondary maps), s             one sample
 ///   45 'E'  -> n, n trouble code numbers, s                         trouble codes
 ///   43 'C'  -> 4F 'O'                                               clear trouble codes
-/// Log file: one 18-byte record per sample, TimestampMs (8 bytes, little-endian) then byte_0..byte_9.
+/// Log file: one 19-byte record per sample, TimestampMs (8 bytes, little-endian) then byte_0..byte_10.
 /// </summary>
 class ConnectionSettings
 {
@@ -203,7 +204,7 @@ class ConnectionSettings
       {
          try
          {
-            this.Exchange(CmdSample, 10);
+            this.Exchange(CmdSample, 11);
             return true;
          }
          catch (Exception ex)
@@ -398,7 +399,7 @@ class ConnectionSettings
          }
          this.polling = true;
          long index = this.sampleCount++;
-         record = new ConfigRecord(this.Exchange(CmdSample, 10), index, this.clock.ElapsedMilliseconds);
+         record = new ConfigRecord(this.Exchange(CmdSample, 11), index, this.clock.ElapsedMilliseconds);
          // The trouble codes are read with the first sample and then about once a second.
          if (index % Math.Max(this.config.int_25, 1) == 0)
          {
@@ -586,6 +587,7 @@ class ConnectionSettings
          {
             writer.Write(record.TimestampMs);
             writer.Write(record.Bytes());
+            writer.Write(record.byte_10);
          }
       }
    }
@@ -606,10 +608,10 @@ class ConnectionSettings
       List<ConfigRecord> records = new List<ConfigRecord>();
       using (BinaryReader reader = new BinaryReader(File.OpenRead(path)))
       {
-         while (reader.BaseStream.Length - reader.BaseStream.Position >= 18)
+         while (reader.BaseStream.Length - reader.BaseStream.Position >= 19)
          {
             long timestamp = reader.ReadInt64();
-            records.Add(new ConfigRecord(reader.ReadBytes(10), records.Count, timestamp));
+            records.Add(new ConfigRecord(reader.ReadBytes(11), records.Count, timestamp));
          }
       }
       if (records.Count == 0)

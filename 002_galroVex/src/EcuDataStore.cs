@@ -588,6 +588,17 @@ class EcuDataStore
       return this.method_187(this.image[this.RpmAxis + row]);
    }
 
+   /// <summary>The row of a live rpm: the last row at or below it.</summary>
+   public int RowOfRpm(int rpm)
+   {
+      int row = 0;
+      while (row < this.method_32() - 1 && this.method_159((byte)(row + 1)) <= rpm)
+      {
+         row++;
+      }
+      return row;
+   }
+
    /// <summary>Load of a column in mbar.</summary>
    public int method_163(byte column)
    {

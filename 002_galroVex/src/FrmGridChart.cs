@@ -4,7 +4,8 @@ using System.Windows.Forms;
 
 /// <summary>
 /// The tables window: a choice of the tune's tables, the chosen one in a grid and in the 3D graph.
-/// It follows the store: Event_4 (a tune opened or closed) and DataChanged both refresh it.
+/// It follows the store: Event_4 (a tune opened or closed) and DataChanged both refresh it, and the
+/// live data (connected or a log playing) as the Options items ask.
 /// </summary>
 class FrmGridChart : Form
 {
@@ -19,6 +20,8 @@ class FrmGridChart : Form
       this.dataStore = tuneManager;
       this.config = appSettings;
       this.mainForm = p6;
+      this.viewController = viewController;
+      this.viewController.Event_1 += this.FollowLiveData;
       this.ctrlGrid.Bind(ref this.dataStore);
       this.ctrlGrid.Trial = calibrationController;
       // The graph is bound before its Load, which reads the store's axis sizes.
@@ -67,6 +70,32 @@ class FrmGridChart : Form
       this.ctrlMapGraph3D.Invalidate();
    }
 
+   /// <summary>
+   /// Follow VTEC (bool_42) shows the high-cam or low-cam table as the ECU reports its cam, follow
+   /// secondary (bool_44) the map set it uses, smart track (bool_45) selects the live cell.
+   /// </summary>
+   private void FollowLiveData(ConfigRecord record)
+   {
+      if (!this.dataStore.IsRomLoaded())
+      {
+         return;
+      }
+      int table = this.dataStore.ShownTable;
+      if (this.config.bool_42)
+      {
+         table = (table & 6) | (record.byte_10 & 1);
+      }
+      if (this.config.bool_44)
+      {
+         table = (table & 3) | ((record.byte_10 & 2) << 1);
+      }
+      this.cmbTable.SelectedIndex = table;
+      if (this.config.bool_45 && record.byte_9 < this.ctrlGrid.grid.ColumnCount)
+      {
+         this.ctrlGrid.grid.CurrentCell = this.ctrlGrid.grid[record.byte_9, this.dataStore.RowOfRpm(this.dataStore.method_187(record.byte_0))];
+      }
+   }
+
    private void cmbTable_SelectedIndexChanged(object sender, EventArgs e)
    {
       // Clearing the list (a tune closed) selects nothing; the store keeps its last table.
@@ -82,6 +111,7 @@ class FrmGridChart : Form
    {
       this.dataStore.Event_4 -= new EcuDataStore.ConnectionChangedHandler(this.dataStore_RomChanged);
       this.dataStore.DataChanged -= new EcuDataStore.DataChangedHandler(this.dataStore_DataChanged);
+      this.viewController.Event_1 -= this.FollowLiveData;
       this.dataStore.SelectedCells.Clear();
       // FrmMain opens a new window only while this field is null.
       this.mainForm.GridChartForm = null;
@@ -137,5 +167,6 @@ class FrmGridChart : Form
    private CtrlMapGraph3D ctrlMapGraph3D;
    private EcuDataStore dataStore;
    private AppConfig config;
+   private ConnectionSettings viewController;
    private FrmMain mainForm;
 }

@@ -87,7 +87,7 @@ public class DatalogTests : IDisposable
         Assert.True(done());
     }
 
-    // A log file of ten samples 100 ms apart; rpm byte i*10, load byte 100+i.
+    // A log file of ten samples 100 ms apart; rpm byte i*10, load byte 100+i, cam and map set i%4.
     string WriteLog()
     {
         string path = Path.Combine(this.dir, "hand.dlg");
@@ -96,7 +96,7 @@ public class DatalogTests : IDisposable
             for (int i = 0; i < 10; i++)
             {
                 writer.Write((long)(i * 100));
-                writer.Write(new byte[] { (byte)(i * 10), 60, 60, 50, (byte)(100 + i), 40, 20, 40, 138, 5 });
+                writer.Write(new byte[] { (byte)(i * 10), 60, 60, 50, (byte)(100 + i), 40, 20, 40, 138, 5, (byte)(i % 4) });
             }
         }
         return path;
@@ -128,6 +128,7 @@ public class DatalogTests : IDisposable
         Assert.Equal(new[] { DataloggingState.Link, DataloggingState.Connected }, this.states.ToArray());
         // The stand-in starts at full load: about 7000 rpm, past the 24th load column.
         Assert.InRange(this.records[0].byte_0 * 50, 6500, 7000);
+        Assert.Equal(1, this.records[0].byte_10 & 1);
         Assert.True(this.records[0].byte_9 > 23);
         Assert.StartsWith("RPM" + Environment.NewLine + this.records[this.records.Count - 1].Text(0, this.store), Find<Label>(display).Text);
         Assert.EndsWith(" rpm", (string)Find<DataGridView>(grid).Rows[0].Cells[1].Value);
@@ -197,7 +198,7 @@ public class DatalogTests : IDisposable
         Assert.True(this.connection.CanSaveLog());
         string path = Path.Combine(this.dir, "rec.dlg");
         this.connection.SaveLog(path);
-        long count = new FileInfo(path).Length / 18;
+        long count = new FileInfo(path).Length / 19;
         Assert.InRange(count, 5, 7);
         this.connection.OpenLog(path);
         Assert.True(this.connection.IsLogOpen());
@@ -226,7 +227,7 @@ public class DatalogTests : IDisposable
         this.Pump(() => this.records.Count >= start + 3);
         this.connection.method_53();
         string saved = Directory.GetFiles(this.dir, "log_*.dlg").Single();
-        Assert.True(new FileInfo(saved).Length >= 3 * 18);
+        Assert.True(new FileInfo(saved).Length >= 3 * 19);
     }
 
     [Fact]
@@ -266,6 +267,27 @@ public class DatalogTests : IDisposable
         Assert.False(this.connection.IsLogOpen());
         Assert.Equal("0 ", this.durations.Last());
         Assert.Equal(DataloggingState.Disconnected, this.states.Last());
+    }
+
+    [Fact]
+    public void The_tables_window_follows_the_cam_the_map_set_and_the_live_cell_as_the_options_ask()
+    {
+        this.store.update_rom(File.ReadAllBytes(MainWindow.TuneFile()), false);
+        FrmGridChart window = new FrmGridChart();
+        CalibrationController trial = null;
+        LoggerService logger = null;
+        window.Initialize(ref this.store, ref this.config, ref this.connection, ref trial, ref logger, this.mainForm);
+        window.Show();
+        this.connection.OpenLog(this.WriteLog());
+        this.connection.SeekTo(7);
+        Assert.Equal(0, this.store.ShownTable);
+        this.config.bool_42 = this.config.bool_44 = this.config.bool_45 = true;
+        this.connection.SeekTo(6);
+        Assert.Equal(4, this.store.ShownTable);
+        this.connection.SeekTo(5);
+        Assert.Equal(1, this.store.ShownTable);
+        Assert.Equal(new[] { new Point(5, 5) }, this.store.SelectedCells);
+        window.Close();
     }
 
     [Fact]
@@ -326,7 +348,7 @@ public class DatalogTests : IDisposable
         radios.Single(r => r.Text == "mph").Checked = true;
         setup.AcceptButton.PerformClick();
         setup.Close();
-        ConfigRecord record = new ConfigRecord(new byte[] { 0, 140, 0, 0, 0, 0, 100, 0, 0, 0 }, 0, 0);
+        ConfigRecord record = new ConfigRecord(new byte[] { 0, 140, 0, 0, 0, 0, 100, 0, 0, 0, 0 }, 0, 0);
         Assert.Equal("212 F", record.Text(1, this.store));
         Assert.Equal("62.1 mph", record.Text(6, this.store));
     }

@@ -81,7 +81,7 @@ public class SetupDialogTests
         dialog.method_0(ref store, ref link);
         Assert.Equal(200m, Find<NumericUpDown>(dialog, "numMax").Value);
 
-        Play(link, new byte[] { 0, 0, 0, 25, 0, 0, 0, 0, 0, 0 }, new byte[] { 0, 0, 0, 230, 0, 0, 0, 0, 0, 0 });
+        Play(link, new byte[] { 0, 0, 0, 25, 0, 0, 0, 0, 0, 0, 0 }, new byte[] { 0, 0, 0, 230, 0, 0, 0, 0, 0, 0, 0 });
         Find<Button>(dialog, "btnSetMin").PerformClick();
         link.SeekTo(1);
         Find<Button>(dialog, "btnSetMax").PerformClick();
@@ -112,7 +112,7 @@ public class SetupDialogTests
         ConnectionSettings link = NewLink(store);
         frmInjectorCal dialog = new frmInjectorCal();
         dialog.method_0(ref store, ref link);
-        Play(link, new byte[] { 0, 0, 0, 0, 0, 0, 0, 0, 138, 0 });
+        Play(link, new byte[] { 0, 0, 0, 0, 0, 0, 0, 0, 138, 0, 0 });
         Assert.Equal("Live battery: 13.8 V", Find<Label>(dialog, "lblLive").Text);
 
         Find<NumericUpDown>(dialog, "numSize").Value = 550m;
@@ -300,7 +300,7 @@ public class SetupDialogTests
         dialog.method_0(ref store, ref link);
         DataGridView grid = Grid(dialog);
         grid.CurrentCell = grid[1, 2];
-        Play(link, new byte[] { 60, 0, 0, 0, 0, 0, 100, 0, 0, 0 });
+        Play(link, new byte[] { 60, 0, 0, 0, 0, 0, 100, 0, 0, 0, 0 });
 
         Find<Button>(dialog, "btnLearn").PerformClick();
         Ok(dialog);

@@ -16,7 +16,7 @@ public class TablesTests : IDisposable
         LicenseManager licence = new LicenseManager();
         this.store = new EcuDataStore(ref this.config, ref licence);
         this.logger = new LoggerService(this.store);
-        ConnectionSettings connection = null;
+        ConnectionSettings connection = new ConnectionSettings();
         ToolsHelper tools = null;
         CalibrationController calibration = null;
         this.store.method_0(ref this.logger, ref connection, ref tools);
