@@ -3,8 +3,9 @@ using System.Windows.Forms;
 
 /// <summary>
 /// A dialog that edits one value a row of the tune in a grid (the load and rpm scalars, gear learn):
-/// method_0 fills the rows; OK checks every entry before anything is written, so a bad one writes
-/// nothing, then writes them all as one undo step labelled with the dialog's title.
+/// method_0 fills the rows as text, so an entry that is no number stays for OK to mark; OK checks
+/// every entry before anything is written, so a bad one writes nothing, then writes them all as one
+/// undo step labelled with the dialog's title.
 /// </summary>
 abstract class frmGridDialog : Form
 {
@@ -35,7 +36,7 @@ abstract class frmGridDialog : Form
       this.tuneManager = tuneManager;
       for (int i = 0; i < this.RowCount; i++)
       {
-         this.grid.Rows.Add(i + 1, this.Value(i));
+         this.grid.Rows.Add(i + 1, Convert.ToString(this.Value(i)));
       }
    }
 

@@ -166,7 +166,9 @@ public class SetupDialogTests
         dialog.method_0(ref store);
         DataGridView grid = Grid(dialog);
         grid[1, 0].Value = "500";
-        grid[1, 3].Value = "abc";
+        grid.CurrentCell = grid[1, 3];
+        grid.BeginEdit(true);
+        grid.EditingControl.Text = "abc";
 
         Find<Button>(dialog, "btnOK").PerformClick();
         Assert.Equal("Integer required", grid[1, 3].ErrorText);
