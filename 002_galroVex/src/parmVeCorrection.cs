@@ -239,9 +239,13 @@ internal class parmVeCorrection : UserControl
         {
             e.Cancel = !manager.ValidateTemperature(e.FormattedValue.ToString());
         }
-        else
+        else if (manager.class22_0.correctionUnits_0 == CorrectionUnits.multi)
         {
             e.Cancel = !manager.ValidatePositiveDouble(e.FormattedValue.ToString());
+        }
+        else
+        {
+            e.Cancel = !manager.ValidateTemperature(e.FormattedValue.ToString());
         }
 
         // Invalid input only marks the cell with an error text; Cancel is reset to false, so the

@@ -93,6 +93,10 @@ public class ParametersTests
 
         TypeInto(table, 0, 1, "1.5");
         Assert.Equal(192, store.method_150(store.Definition.VeOverheatFuelTemp + 1));
+        // In percent a negative correction is valid.
+        store.class22_0.correctionUnits_0 = galroVex.Data.CorrectionUnits.percentage;
+        Assert.Equal("", TypeInto(table, 0, 1, "-10").ErrorText);
+        Assert.Equal(115, store.method_150(store.Definition.VeOverheatFuelTemp + 1));
     }
 
     [Fact]
