@@ -277,20 +277,18 @@ class EcuDataStore
             return;
          }
          Settings.Default.romFilePath = Path.GetDirectoryName(dialog.FileName);
-         if (Path.GetExtension(dialog.FileName).ToLower() == ".cal")
-         {
-            this.method_66(dialog.FileName);
-         }
-         else
-         {
-            this.method_62(dialog.FileName);
-         }
+         this.method_62(dialog.FileName);
       }
    }
 
-   /// <summary>Opens a .bin file: the whole 32768-byte image.</summary>
+   /// <summary>Opens a tune file: a .cal through method_66, any other the whole 32768-byte image.</summary>
    public void method_62(string path)
    {
+      if (Path.GetExtension(path).ToLower() == ".cal")
+      {
+         this.method_66(path);
+         return;
+      }
       byte[] data = ReadFile(path);
       if (data == null)
       {
@@ -527,6 +525,10 @@ class EcuDataStore
       get { return (int)(this.Definition.SecondaryIgnHigh + 480 - this.Definition.PrimaryRpmAxis); }
    }
 
+   /// <summary>
+   /// Writes a file into the tune as one undo step, then shows the title, version and final
+   /// multiplier in the status bar, as opening does (a calibration import changes them).
+   /// </summary>
    public void ImportRegion(string path, long start, int length, string label)
    {
       byte[] data = File.ReadAllBytes(path);
@@ -541,6 +543,7 @@ class EcuDataStore
          this.method_149(start + i, data[i]);
       }
       this.method_153();
+      this.method_26(this.ReadText(this.Definition.RomTitle, 16));
    }
 
    // ---- Tables ----------------------------------------------------------------------------

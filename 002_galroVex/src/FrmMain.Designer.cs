@@ -715,10 +715,12 @@ partial class FrmMain
         this.undoToolStripDorpDown.Text = "Undo";
         this.undoToolStripDorpDown.ButtonClick += new EventHandler(this.undoToolStripDorpDown_ButtonClick);
         this.undoToolStripDorpDown.DropDownOpening += new EventHandler(this.undoToolStripDorpDown_DropDownOpening);
+        this.undoToolStripDorpDown.DropDownItemClicked += new ToolStripItemClickedEventHandler(this.undoToolStripDorpDown_DropDownItemClicked);
         this.redoToolStripDorpDown.Enabled = false;
         this.redoToolStripDorpDown.Text = "Redo";
         this.redoToolStripDorpDown.ButtonClick += new EventHandler(this.redoToolStripDorpDown_ButtonClick);
         this.redoToolStripDorpDown.DropDownOpening += new EventHandler(this.redoToolStripDorpDown_DropDownOpening);
+        this.redoToolStripDorpDown.DropDownItemClicked += new ToolStripItemClickedEventHandler(this.redoToolStripDorpDown_DropDownItemClicked);
         this.toolStripButton1.Text = "Settings";
         this.toolStripButton1.Click += new EventHandler(this.toolStripButton1_Click);
         this.viewToolStrip.Items.AddRange(new ToolStripItem[] {

@@ -484,6 +484,11 @@ internal partial class FrmMain : Form
     public FrmMain()
     {
         InitializeComponent();
+        // The tool strips go back where they were when the window last closed.
+        foreach (ToolStrip strip in new ToolStrip[] { mainToolStrip, dataloggingToolStrip, viewToolStrip })
+        {
+            strip.Location = ResourceCache.LoadLocation(strip.Name, strip.Location);
+        }
         // Kept in a field so it can be passed by ref to the controllers below; `this` cannot be
         // passed by ref.
         MainForm = this;

@@ -3,7 +3,8 @@ using System.IO;
 using System.Windows.Forms;
 
 /// <summary>
-/// Keeps the places of the tool strips in settings\toolstrips.cfg, one "name=x,y" line each.
+/// Keeps the places of the tool strips in settings\toolstrips.cfg, one "name=x,y" line each, and
+/// gives them back when the main window starts.
 /// </summary>
 class ResourceCache
 {
@@ -25,5 +26,17 @@ class ResourceCache
       }
       lines[at] = line;
       File.WriteAllLines(FileName, lines);
+   }
+
+   /// <summary>The place saved for a tool strip, or the given place when none is saved.</summary>
+   public Point LoadLocation(string name, Point location)
+   {
+      string line = File.Exists(FileName) ? System.Array.Find(File.ReadAllLines(FileName), delegate (string l) { return l.StartsWith(name + "="); }) : null;
+      if (line != null)
+      {
+         string[] xy = line.Substring(name.Length + 1).Split(',');
+         location = new Point(int.Parse(xy[0]), int.Parse(xy[1]));
+      }
+      return location;
    }
 }

@@ -53,6 +53,8 @@ public class TuneTests
         MainWindow.Click("OpenRecentRomMenuItemClick", recent.DropDownItems[1]);
         Assert.Equal(Path.GetFileName(this.file), this.store.GetRomName());
         Assert.Equal("galroVex PRI edition(datalogger) - " + Path.GetFileName(this.file), MainWindow.Start().Text);
+        MainWindow.Click("OpenRecentRomMenuItemClick", recent.DropDownItems[1]);
+        Assert.Equal(Path.GetFileName(cal), this.store.GetRomName());
     }
 
     [Fact]
@@ -96,6 +98,9 @@ public class TuneTests
         other.Close();
         Assert.Contains(File.ReadAllLines(ResourceCache.FileName), l => l.StartsWith("mainToolStrip="));
         Assert.True(File.Exists(AppConfig.SettingsFile));
+        // The next start puts a strip where it was.
+        new ResourceCache().SaveLocation("viewToolStrip", new System.Drawing.Point(400, 24));
+        Assert.Equal(new System.Drawing.Point(400, 24), new FrmMain().Controls.Find("viewToolStrip", true)[0].Location);
     }
 
     [Fact]
@@ -104,9 +109,11 @@ public class TuneTests
         string cal = Path.ChangeExtension(MainWindow.TuneFile(), ".cal");
         byte[] region = new byte[32768 - this.map.long_89];
         region[5] = 0x33;
+        region[this.map.RomVersion - this.map.long_89] = (byte)'N';
         File.WriteAllBytes(cal, region);
         this.store.ImportRegion(cal, this.map.long_89, region.Length, "Import calibration");
         Assert.Equal(0x33, this.store.method_150(this.map.long_89 + 5));
+        Assert.Equal("N", MainWindow.Get<ToolStripStatusLabel>("statusRomVersion").Text);
         Assert.Equal(0, this.store.method_150(this.map.long_89 + 100));
         MainWindow.Click("undoToolStripDorpDown_ButtonClick");
         Assert.Equal(0x5A, this.store.method_150(this.map.long_89 + 100));
@@ -132,6 +139,23 @@ public class TuneTests
         MainWindow.Click("redoToolStripDorpDown_ButtonClick");
         Assert.Equal(2, this.store.method_150(this.map.long_89 + 4));
         Assert.False(logger.CanRedo());
+    }
+
+    [Fact]
+    public void An_undo_or_redo_drop_down_entry_goes_down_to_and_including_it()
+    {
+        for (byte i = 1; i <= 4; i++)
+        {
+            this.store.method_155("step " + i);
+            this.store.method_149(this.map.long_89 + 3, i);
+            this.store.method_153();
+        }
+        MainWindow.Click("undoToolStripDorpDown_DropDownOpening");
+        MainWindow.Get<ToolStripSplitButton>("undoToolStripDorpDown").DropDownItems[2].PerformClick();
+        Assert.Equal(1, this.store.method_150(this.map.long_89 + 3));
+        MainWindow.Click("redoToolStripDorpDown_DropDownOpening");
+        MainWindow.Get<ToolStripSplitButton>("redoToolStripDorpDown").DropDownItems[1].PerformClick();
+        Assert.Equal(3, this.store.method_150(this.map.long_89 + 3));
     }
 
     [Fact]

@@ -225,6 +225,26 @@ using System.Drawing.Imaging;
         }
 
         /// <summary>
+        /// A click on a dropdown entry undoes (redoes) every step down to and including that entry,
+        /// whose Tag is its history number.
+        /// </summary>
+        private void undoToolStripDorpDown_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        {
+            while (this.LoggerService.method_13().Count > (int)e.ClickedItem.Tag)
+            {
+                this.undoToolStripDorpDown_ButtonClick(sender, e);
+            }
+        }
+
+        private void redoToolStripDorpDown_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        {
+            while (this.LoggerService.method_14().Count > (int)e.ClickedItem.Tag)
+            {
+                this.redoToolStripDorpDown_ButtonClick(sender, e);
+            }
+        }
+
+        /// <summary>
         /// Rebuilds the redo dropdown from the history in the same way as the undo dropdown, with
         /// caption from the entry text and Tag from the entry number.
         /// </summary>
