@@ -127,7 +127,7 @@ internal class CtrlMapGraph3D : UserControl
 		{
 			if (dataStore.IsRomLoaded())
 			{
-				// The array is indexed [row, col], and it is rebuilt only when method_30 is true.
+				// The array is indexed [row, col], and it is rebuilt only when IsRomLoaded is true.
 				// The old points are dropped and remade on the next paint.
 				points = new SurfacePoint[dataStore.method_33(), dataStore.method_32()];
 			}

@@ -1576,7 +1576,7 @@ internal partial class EmulatorController
 	}
 
 	/// <summary>
-	/// Uploads only the calibration region, from class10_0.long_89 to the end of the 32 KB image,
+	/// Uploads only the calibration region, from Definition.long_89 to the end of the 32 KB image,
 	/// in chunks of up to 256 bytes.
 	/// </summary>
 	public void UploadCalibration()

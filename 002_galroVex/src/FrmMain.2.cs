@@ -128,7 +128,7 @@ partial class FrmMain : Form
 		{
 			switch (this.AppSettings.int_8)
 			{
-				// WidebandType 1 means no wideband, which clears the label and returns before the
+				// int_8 1 means no wideband, which clears the label and returns before the
 				// input suffix is added.
 				case 0:
 					text = text + "Custom on ";
@@ -741,7 +741,7 @@ partial class FrmMain : Form
 		this.ResourceCache.SaveLocation("viewToolStrip", this.viewToolStrip.Location);
 		if (this.TuneManager != null)
 		{
-			// CloseRom returning false (for example, when the user declines to discard changes)
+			// method_68 returning false (for example, when the user declines to discard changes)
 			// cancels the close. Toolstrip positions are saved before that check, so they persist
 			// even when the close is cancelled.
 			bool flag = e.Cancel = !this.TuneManager.method_68();
@@ -759,7 +759,7 @@ partial class FrmMain : Form
 		{
 			this.EmulatorController.Disconnect();
 		}
-		// The log is closed before Disconnect, and the events are detached after it, so final
+		// The log is closed before method_20, and the events are detached after it, so final
 		// state callbacks can still update the UI.
 		if (this.ViewController != null && this.ViewController.IsLogOpen())
 		{

@@ -730,7 +730,7 @@ internal partial class FrmMain : Form
                         OverflowWarningShown = true;
                         // The offered new column-1 value is three raw steps below the current
                         // load. For a raw byte_4 of 50, the value shown and written is
-                        // method_206(47).
+                        // GetMapLoad(47).
                         DialogResult dialogResult = MessageBox.Show("Overflow happen on table lookup. Possible cause current mbar is lower then mbar column1." + Environment.NewLine + "Current mbar is " + TuneManager.GetMapLoad(record.byte_4) + " and colomn 1 load index is " + TuneManager.method_163(0) + Environment.NewLine + "Would like to lower column 1 mbar to " + TuneManager.GetMapLoad(record.byte_4 - 3) + "?", "galroVex", MessageBoxButtons.YesNo, MessageBoxIcon.Hand);
                         if (dialogResult == DialogResult.Yes)
                         {
@@ -789,7 +789,7 @@ internal partial class FrmMain : Form
         // The mode is applied first, so the license-driven settings are in place before the menu
         // items are enabled.
         ApplyEmulatorMode();
-        // The single & always calls both GetConnected and method_30. Every item also needs feature
+        // The single & always calls both GetConnected and IsRomLoaded. Every item also needs feature
         // const_15.
         emuPutRomToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.IsRomLoaded() && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));
         emuRealTimeUpdateToolStripMenuItem.Enabled = (EmulatorController.GetConnected() & TuneManager.IsRomLoaded() && LicenseManager.IsFeatureEnabled(FeatureFlag.const_15));

@@ -245,7 +245,7 @@ internal class parmVeCorrection : UserControl
         }
 
         // Invalid input only marks the cell with an error text; Cancel is reset to false, so the
-        // edit is still committed and ProcessCell still runs.
+        // edit is still committed and Event_1 still runs.
         if (e.Cancel)
         {
             ctrlAdvTableVEFuel.grid.CurrentCell.ErrorText = "Invalid input";
@@ -275,7 +275,7 @@ internal class parmVeCorrection : UserControl
         }
         else if (e.RowIndex==1)
         {
-            // The input is converted in the correctionUnits the cell is validated and shown in.
+            // The input is converted in the correctionUnits_0 the cell is validated and shown in.
             manager.method_149(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1, (byte)manager.ConvertPercentTo(float.Parse(e.Value.ToString()), manager.class22_0.correctionUnits_0 == CorrectionUnits.multi ? VeUnits.Multiplier : VeUnits.Percent));
         }
         manager.method_153();

@@ -328,7 +328,7 @@ using System.Drawing.Imaging;
         }
 
         /// <summary>
-        /// These file actions run only when method_30 returns true. The flag passed to method_70
+        /// These file actions run only when IsRomLoaded returns true. The flag passed to method_70
         /// selects the menu's binary save (true) against the normal save-as (false).
         /// </summary>
         private void saveAsToolStripButton_Click(object sender, EventArgs e)

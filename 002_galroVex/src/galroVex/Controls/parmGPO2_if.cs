@@ -73,12 +73,12 @@ namespace galroVex.Controls
 
         private void newDataGridValueNeeded_1(DataGridViewCellValueEventArgs e)
         {
-            // The table is flagged as modified before the buffer write. CommitChanges runs after
+            // The table is flagged as modified before the buffer write. method_153 runs after
             // the write whichever row was edited, and it also runs for rows outside 0 and 1.
             m_def.method_155("GPO 2 Fuel Trim", false);
             if (e.RowIndex == 0) //rpm
             {
-                // The row 0 rpm break-point is written with WriteBuf2, while the fuel value below
+                // The row 0 rpm break-point is written with method_149, while the fuel value below
                 // uses WriteBuf.
                 m_def.method_149(m_def.Definition.base_gpo_2_fuel + e.ColumnIndex * 3, m_def.method_217(int.Parse(e.Value.ToString())));
             }
