@@ -5,6 +5,7 @@ It is a pretend engine on a Linux pty. Its own model sweeps the engine from full
 every 20 s (rpm, load, throttle, speed, O2, ignition), warms the coolant up, and sets trouble code 3
 (MAP sensor) whenever the load reaches the top of the sensor range; the code stays until cleared.
 At the top of the sweep the load column index runs past the last column of a 24-column table.
+The engine starts, at full load, with the first sample asked for.
 
 Start:  python3 stubs/ecu_standin.py [LINK]
   LINK  the symlink made to the pty, default /dev/ttyUSB_ECU0 (Mono's SerialPort.GetPortNames() lists only
@@ -31,10 +32,12 @@ import tty
 
 class Engine:
     def __init__(self):
-        self.start = time.monotonic()
+        self.start = None
         self.codes = []
 
     def sample(self):
+        if self.start is None:
+            self.start = time.monotonic()
         t = time.monotonic() - self.start
         load = (1 + math.cos(2 * math.pi * t / 20)) / 2  # 1 at full load .. 0 at idle
         rpm = 900 + 6100 * load

@@ -52,10 +52,9 @@ public class DatalogTests : IDisposable
     {
         this.emulator.DisposeConnection();
         this.connection.method_20();
-        if (this.device != null && !this.device.HasExited)
+        if (this.device != null)
         {
-            this.device.Kill();
-            this.device.WaitForExit();
+            MainWindow.End(this.device);
         }
         // File.Delete skips a symlink whose pty is gone.
         Process.Start("rm", "-f " + this.link).WaitForExit();

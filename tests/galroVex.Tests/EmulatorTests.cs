@@ -31,6 +31,8 @@ public class EmulatorTests : IDisposable
 
     public EmulatorTests()
     {
+        // The workers report back on this thread while it pumps messages, as on the program's UI thread.
+        SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
         LicenseManager licence = new LicenseManager();
         ConnectionSettings connection = null;
         FrmMain mainForm = null;
@@ -79,17 +81,17 @@ public class EmulatorTests : IDisposable
         this.emulator.DisposeConnection();
         if (this.device != null)
         {
-            this.device.Kill();
-            this.device.WaitForExit();
+            MainWindow.End(this.device);
             File.Delete(this.link);
         }
     }
 
-    // Pumps messages (the workers report back through them) until the controller is idle.
-    void Wait()
+    // Pumps messages (the workers report back through them) until the controller is idle and
+    // nothing else is pending.
+    void Wait(Func<bool> pending = null)
     {
         DateTime end = DateTime.Now.AddSeconds(30);
-        while (this.emulator.GetBusy() && DateTime.Now < end)
+        while ((this.emulator.GetBusy() || (pending != null && pending())) && DateTime.Now < end)
         {
             Application.DoEvents();
             Thread.Sleep(10);
@@ -215,8 +217,9 @@ public class EmulatorTests : IDisposable
         this.store.method_155("edit");
         this.store.method_149(0x5000, 0xA5);
         this.store.method_153();
-        Thread.Sleep(300);
-        this.Wait();
+        // The edit waits in the realtime queue until the controller's timer hands it to a worker.
+        System.Collections.ICollection queue = (System.Collections.ICollection)typeof(EmulatorController).GetField("realtimeQueue", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.emulator);
+        this.Wait(() => queue.Count > 0);
         this.tune[0x5000] = 0xA5;
         Assert.Equal(this.tune, this.ReadDevice());
     }

@@ -66,8 +66,7 @@ public class HelpTests : IDisposable
     {
         if (this.service != null)
         {
-            this.service.Kill();
-            this.service.WaitForExit();
+            MainWindow.End(this.service);
             this.service = null;
         }
     }
@@ -179,7 +178,8 @@ public class HelpTests : IDisposable
         Directory.CreateDirectory(dir);
         string viewer = Path.Combine(dir, "viewer");
         string opened = Path.Combine(dir, "opened");
-        File.WriteAllText(viewer, "#!/bin/sh\nprintf '%s' \"$1\" > " + opened + "\n");
+        // The file appears only once written in full.
+        File.WriteAllText(viewer, "#!/bin/sh\nprintf '%s' \"$1\" > " + opened + ".part && mv " + opened + ".part " + opened + "\n");
         Process.Start("chmod", "+x " + viewer).WaitForExit();
         string before = Environment.GetEnvironmentVariable("MONO_HELP_VIEWER");
         Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);

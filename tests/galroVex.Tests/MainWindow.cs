@@ -139,11 +139,22 @@ static class MainWindow
             {
                 // Ends every process of that folder, the program the launcher started among them.
                 Process.Start("sh", "-c \"for p in /proc/[0-9]*; do [ x$(readlink $p/cwd) = x" + folder + " ] && kill ${p#/proc/}; done\"").WaitForExit();
-                if (!process.HasExited)
-                {
-                    process.Kill();
-                }
+                End(process);
             }
         }
+    }
+
+    /// <summary>Kills a process that may be ending by itself meanwhile, and waits for its end.</summary>
+    public static void End(Process process)
+    {
+        try
+        {
+            process.Kill();
+        }
+        catch (SystemException)
+        {
+            // It has exited already (InvalidOperationException, or Win32Exception while Mono reaps it).
+        }
+        process.WaitForExit();
     }
 }

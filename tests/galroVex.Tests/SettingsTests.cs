@@ -71,11 +71,7 @@ public class SettingsTests : IDisposable
             this.dialog.Dispose();
         }
         this.connection.method_20();
-        foreach (Process device in this.devices)
-        {
-            device.Kill();
-            device.WaitForExit();
-        }
+        this.devices.ForEach(MainWindow.End);
         Process.Start("rm", "-f " + this.ecuLink + " " + this.emuLink).WaitForExit();
         if (this.savedSettings != null)
         {
