@@ -133,16 +133,22 @@ public class EmulatorTests : IDisposable
         Assert.Contains(this.shared.Messages, m => m.EndsWith("Failed to open port:" + this.link));
     }
 
-    [Fact]
-    public void Info_shows_the_connected_device()
+    [Theory]
+    [InlineData("CobraRTP", "1D110E5800010301")]
+    [InlineData("Demon", "4756580000010203")]
+    public void Info_reads_the_connected_device_and_resets_it(string mode, string serial)
     {
-        this.StartDevice(EmulatorMode.CobraRTP, this.deviceImage);
+        // VerifyLicense keeps the vendor name in Mono's registry; a folder anyone can write holds it.
+        Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "galroVexRegistry"));
+        this.StartDevice((EmulatorMode)Enum.Parse(typeof(EmulatorMode), mode), this.deviceImage);
         this.emulator.ConnectEmulator(false);
         using (frmOstrichInfo info = new frmOstrichInfo())
         {
             info.method_0(ref this.store, ref this.emulator);
-            Assert.Contains("Type: CobraRTP (id O)\nFirmware: 20.04", info.Controls["lblInfo"].Text.Replace("\r", ""));
-            Assert.Contains("Licensed: yes", info.Controls["lblInfo"].Text);
+            info.Show();
+            Assert.Contains("Serial: " + serial + "\nVendor id: 1", info.Controls["lblInfo"].Text.Replace("\r", ""));
+            ((Button)info.Controls["btnReset"]).PerformClick();
+            Assert.EndsWith(", reset failed", info.Controls["lblInfo"].Text);
         }
     }
 
