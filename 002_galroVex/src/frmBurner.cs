@@ -48,6 +48,13 @@ class frmBurner : Form
             return;
          }
       }
+      else if (!this.tuneManager.method_68())
+      {
+         // Read first closes the tune, asking about unsaved edits; Cancel keeps them.
+         this.MSG.Text = "Read cancelled";
+         this.btnClose.Enabled = true;
+         return;
+      }
       this.MSG.Text = new string[] { "Writing chip......", "Verifying chip......", "Reading chip......" }[operation - 1];
       new Thread(new ParameterizedThreadStart(this.Burn)).Start(operation);
    }

@@ -129,6 +129,18 @@ public class BurnerTests : IDisposable
     }
 
     [Fact]
+    public void ReadAsksAboutUnsavedEditsAndCancelKeepsThem()
+    {
+        this.store.update_rom(this.tune, false);
+        this.store.method_155("test");
+        this.store.method_149(0x4000, (byte)(this.tune[0x4000] + 1));
+        this.store.method_153();
+        MainWindow.CloseNextMessageBox(DialogResult.Cancel);
+        Assert.Equal("Read cancelled", this.Run(3));
+        Assert.Equal((byte)(this.tune[0x4000] + 1), this.store.GetImage()[0x4000]);
+    }
+
+    [Fact]
     public void WriteWithoutTheBurnerFails()
     {
         this.store.update_rom(this.tune, false);
