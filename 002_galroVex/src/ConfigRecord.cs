@@ -71,7 +71,7 @@ struct ConfigRecord
          case 9:
             return this.byte_9 + 1;
          default:
-            double lambda = store.class22_0.WidebandTable[this.byte_5];
+            double lambda = store.class22_0.WidebandTable[this.byte_5] + store.class22_0.double_2;
             return store.class22_0.airFuelUnits_0 == AirFuelUnits.afr ? store.method_241(lambda) : lambda;
       }
    }

@@ -2792,12 +2792,13 @@ partial class frmSettings
 		this.dataGridViewTextBoxColumn5.Name = "dataGridViewTextBoxColumn5";
 		this.dataGridViewTextBoxColumn6.HeaderText = "Value";
 		this.dataGridViewTextBoxColumn6.Name = "dataGridViewTextBoxColumn6";
-		this.btnSave.DialogResult = DialogResult.OK;
 		this.btnSave.Location = new Point(591, 532);
 		this.btnSave.Name = "btnSave";
 		this.btnSave.Size = new Size(75, 23);
 		this.btnSave.Text = "Save";
 		this.btnSave.Click += new EventHandler(this.btnSave_Click);
+		// Closes only after btnSave_Click has stored the settings: a tab that fails keeps the dialog open.
+		this.btnSave.Click += delegate { this.DialogResult = DialogResult.OK; };
 		this.btnCancel.Location = new Point(672, 532);
 		this.btnCancel.Name = "btnCancel";
 		this.btnCancel.Size = new Size(75, 23);

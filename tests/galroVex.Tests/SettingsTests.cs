@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -209,6 +210,108 @@ public class SettingsTests : IDisposable
         typeof(Control).GetMethod("OnValidating", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gas, new object[] { e });
         Assert.True(e.Cancel);
         Assert.NotEqual("", Get<ErrorProvider>("inputErrors").GetError(gas));
+    }
+
+    [Fact]
+    public void The_wideband_offset_moves_the_afr_in_the_units_of_its_tab()
+    {
+        ConfigRecord record = new ConfigRecord(new byte[] { 0, 0, 0, 0, 0, 46, 0, 0, 0, 0 }, 0, 0);
+        Open();
+        Select("tabWideband");
+        Get<ComboBox>("lstQuickLambda").SelectedIndex = 2;
+        Select("tabUnits");
+        double afr = record.Value(10, this.store);
+        Select("tabWideband");
+        Get<TextBox>("txtbWbOffset").Text = "0.5";
+        Select("tabUnits");
+        Assert.Equal(afr + 0.5, record.Value(10, this.store), 6);
+    }
+
+    // Clicks a control of the dialog with the pointer, so the click comes through the message loop.
+    void RealClick(Control control, Rectangle area)
+    {
+        Rectangle screen = control.RectangleToScreen(area);
+        Process.Start("xdotool", "mousemove " + (screen.X + screen.Width / 2) + " " + (screen.Y + screen.Height / 2) + " click 1").WaitForExit();
+    }
+
+    [Fact]
+    public void An_error_that_escapes_a_tab_is_shown_and_the_program_goes_on()
+    {
+        // Program.Main runs the program, whose Settings button opens the dialog. "abc" in the General
+        // tab's ignition box fails on a click on another tab, then on Save; the dialog stays usable.
+        FrmMain[] before = Application.OpenForms.OfType<FrmMain>().ToArray();
+        DateTime end = DateTime.Now.AddSeconds(60);
+        // The first idle moment with no modal window comes once the start-up (frmLoading) is done.
+        EventHandler start = null;
+        start = delegate
+        {
+            FrmMain main = Application.OpenForms.OfType<FrmMain>().FirstOrDefault(f => f.Visible && !before.Contains(f));
+            if (main != null && !Application.OpenForms.Cast<Form>().Any(f => f.Modal))
+            {
+                Application.Idle -= start;
+                main.BeginInvoke((MethodInvoker)delegate
+                {
+                    try
+                    {
+                        typeof(FrmMain).GetMethod("toolStripButton1_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(main, new object[] { null, EventArgs.Empty });
+                    }
+                    finally
+                    {
+                        main.Close();
+                    }
+                });
+            }
+        };
+        Application.Idle += start;
+        // Without a handler Mono drops the windows and its loop never ends; a late tick ends it.
+        this.closer.Tick += delegate
+        {
+            if (DateTime.Now > end)
+            {
+                throw new TimeoutException("The program did not go on after the error");
+            }
+        };
+        int step = 0;
+        int seen = 0;
+        this.answer = window =>
+        {
+            if (!(window is frmSettings))
+            {
+                return false;
+            }
+            // Each step waits for the two boxes of the one before, and a tick more for them to go.
+            if (this.boxes.Count < step * 2 || this.boxes.Count != seen)
+            {
+                seen = this.boxes.Count;
+                return false;
+            }
+            this.dialog = (frmSettings)window;
+            step++;
+            if (step == 1)
+            {
+                Get<TextBox>("txtbAdjIgnTable").Text = "abc";
+                RealClick(Get<TabControl>("tabControl1"), Get<TabControl>("tabControl1").GetTabRect(1));
+            }
+            else if (step == 2)
+            {
+                RealClick(Get<Button>("btnSave"), Get<Button>("btnSave").ClientRectangle);
+            }
+            else
+            {
+                Get<TextBox>("txtbAdjIgnTable").Text = "2";
+                Get<Button>("btnSave").PerformClick();
+            }
+            return false;
+        };
+        typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+        this.dialog = null;
+        Assert.Equal(3, step);
+        Assert.Equal(4, this.boxes.Count);
+        Assert.Equal("General tab error: " + this.boxes[1], this.boxes[0]);
+        Assert.Equal(this.boxes.Take(2), this.boxes.Skip(2));
+        AppConfig restarted = new AppConfig();
+        Assert.True(restarted.method_1());
+        Assert.Equal(2f, restarted.float_0);
     }
 
     [Fact]
