@@ -211,7 +211,7 @@ public class SettingsTests : IDisposable
     [Fact]
     public void The_wideband_offset_moves_the_afr_in_the_units_of_its_tab()
     {
-        ConfigRecord record = new ConfigRecord(new byte[] { 0, 0, 0, 0, 0, 46, 0, 0, 0, 0 }, 0, 0);
+        ConfigRecord record = new ConfigRecord(new byte[] { 0, 0, 0, 0, 0, 46, 0, 0, 0, 0, 0 }, 0, 0);
         Open();
         Select("tabWideband");
         Get<ComboBox>("lstQuickLambda").SelectedIndex = 2;
