@@ -20,7 +20,7 @@ namespace ConsoleApplication1
                 // The relative name is resolved through the process search order, so the
                 // executable must sit beside the launcher or in the working directory.
                 proc.StartInfo.FileName = "galroVexBin.EXE";
-                proc.StartInfo.UseShellExecute = false;
+                proc.StartInfo.UseShellExecute = true;
                 proc.StartInfo.ErrorDialog = true;
                 if (osver >= 6)
                 {

@@ -155,7 +155,7 @@ internal class CtrlMapGraph3D : UserControl
 			bufferGraphics = backBuffer.method_3();
 			bufferGraphics.SmoothingMode = SmoothingMode.AntiAlias;
 			// Only the invalidated area is cleared to black before the surface is redrawn over it.
-			bufferGraphics.FillRectangle(new SolidBrush(Color.Black), pe.ClipRectangle.X, pe.ClipRectangle.Y, pe.ClipRectangle.Width, pe.ClipRectangle.Height);
+			bufferGraphics.FillRectangle(Brushes.Black, pe.ClipRectangle.X, pe.ClipRectangle.Y, pe.ClipRectangle.Width, pe.ClipRectangle.Height);
 			DrawSurface();
 			backBuffer.method_2(pe.Graphics);
 		}
@@ -179,8 +179,8 @@ internal class CtrlMapGraph3D : UserControl
 		leftY = (float)base.ClientRectangle.Height - marginY - padding - originX * slopeFactor;
 		rightX = (float)base.ClientRectangle.Width - marginX - padding;
 		rightY = (float)base.ClientRectangle.Height - marginY - padding - (rightX - originX) * slopeFactor;
-		bufferGraphics.DrawLine(new Pen(Color.White), originX, originY, leftX, leftY);
-		bufferGraphics.DrawLine(new Pen(Color.White), originX, originY, rightX, rightY);
+		bufferGraphics.DrawLine(Pens.White, originX, originY, leftX, leftY);
+		bufferGraphics.DrawLine(Pens.White, originX, originY, rightX, rightY);
 		rowStepX = leftX - originX;
 		rowStepY = leftY - originY;
 		columnStepX = rightX - originX;
@@ -208,13 +208,14 @@ internal class CtrlMapGraph3D : UserControl
 		// the height of marginY. Example: far corner at y=200 and marginY=30 gives -170, so half
 		// the maximum lifts a point by 85 px.
 		heightScale = marginY - points[config.method_11() - 1, dataStore.method_32() - 1].LocalY;
-		bufferGraphics.DrawLine(new Pen(Color.White), leftX, leftY, leftX, points[config.method_11() - 1, 0].LocalY + heightScale);
-		bufferGraphics.DrawLine(new Pen(Color.White), rightX, rightY, rightX, points[config.method_11() - 1, 0].LocalY + heightScale);
+		bufferGraphics.DrawLine(Pens.White, leftX, leftY, leftX, points[config.method_11() - 1, 0].LocalY + heightScale);
+		bufferGraphics.DrawLine(Pens.White, rightX, rightY, rightX, points[config.method_11() - 1, 0].LocalY + heightScale);
 		for (int row = 0; row < config.method_11(); row++)
 		{
 			for (int col = 0; col < dataStore.method_32(); col++)
 			{
-				valueFraction = (float)dataStore.method_174((byte)row, (byte)col) / maxValue;
+				// A table with no positive value stays flat at the base.
+				valueFraction = maxValue > 0f ? (float)dataStore.method_174((byte)row, (byte)col) / maxValue : 0f;
 				SurfacePoint point = points[row, col];
 				point.LocalY = point.LocalY + heightScale * valueFraction;
 			}
@@ -253,7 +254,7 @@ internal class CtrlMapGraph3D : UserControl
 				solidBrush = new SolidBrush(cornerColor0);
 				bufferGraphics.FillPolygon(gradientBrush, polygon, FillMode.Winding);
 				// The white outline is drawn after the fill so it stays visible on the gradient.
-				bufferGraphics.DrawPolygon(new Pen(Color.White), polygon);
+				bufferGraphics.DrawPolygon(Pens.White, polygon);
 				// A new brush is made for each cell and disposed here, so brushes do not build up
 				// while painting.
 				if (gradientBrush != null)

@@ -214,8 +214,14 @@ partial class FrmMain : Form
 			};
 			// Invoke is synchronous and marshals to the UI thread. IsWorking is checked first
 			// because invoking on a form whose handle is destroyed throws
-			// InvalidOperationException. Unlike the other reporters, this call has no try/catch.
-			base.Invoke(@delegate, args);
+			// InvalidOperationException; a handle destroyed after the check drops the report.
+			try
+			{
+				base.Invoke(@delegate, args);
+			}
+			catch (InvalidOperationException)
+			{
+			}
 		}
 	}
 
@@ -461,10 +467,9 @@ partial class FrmMain : Form
 					record
 				};
 				// Invoke blocks the datalogging thread until the UI has applied the position, so
-				// records are shown in order. The next line runs on the calling thread, not
-				// through Invoke.
+				// records are shown in order. The menu item is set on the UI thread too.
 				base.Invoke(@delegate, args);
-                this.clearDtcToolStripMenuItem.Enabled = this.ViewController.HasTroubleCodes();
+                base.Invoke(new MethodInvoker(delegate { this.clearDtcToolStripMenuItem.Enabled = this.ViewController.HasTroubleCodes(); }));
 			}
 			catch
 			{
@@ -846,6 +851,7 @@ partial class FrmMain : Form
 		{
 			galroVex.galroVexWeb.Service service = null;
 			service = new galroVex.galroVexWeb.Service();
+			this.WebService = service;
 			// The timeout is in milliseconds, so 30000 is 30 seconds.
 			service.Timeout = 30000;
 			double num;
@@ -869,16 +875,16 @@ partial class FrmMain : Form
 			// the up-to-date message.
 			if (num2 < num)
 			{
-				// This runs inside DoWork on a worker thread, so the message boxes are not owned
-				// by the main window.
-				DialogResult dialogResult = MessageBox.Show(string.Concat(new string[]
+				// This runs inside DoWork on a worker thread, so the message boxes and the exit
+				// run through Invoke on the main window's thread, owned by the main window.
+				DialogResult dialogResult = (DialogResult)base.Invoke(new Func<DialogResult>(() => MessageBox.Show(this, string.Concat(new string[]
 				{
 					"New version(",
 					text,
 					") avialable.",
 					Environment.NewLine,
 					"Do you want to update?"
-				}), "galroVex", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk);
+				}), "galroVex", MessageBoxButtons.YesNo, MessageBoxIcon.Asterisk)));
 				if (dialogResult == DialogResult.Yes)
 				{
 					try
@@ -891,24 +897,24 @@ partial class FrmMain : Form
 						processStartInfo.Arguments = "WebUpdate " + num2;
 						Process.Start(processStartInfo);
 						// The application exits whether or not the updater started.
-						Application.Exit();
+						base.Invoke(new MethodInvoker(Application.Exit));
 					}
 					catch (Exception)
 					{
-						Application.Exit();
+						base.Invoke(new MethodInvoker(Application.Exit));
 					}
 				}
 			}
 			else
 			{
-				MessageBox.Show("You have the latest version. You can always run \"force update\" to download the server version.", "galroVex");
+				base.Invoke(new Func<DialogResult>(() => MessageBox.Show(this, "You have the latest version. You can always run \"force update\" to download the server version.", "galroVex")));
 			}
 		}
 		catch (Exception)
 		{
 			// Any failure, including a timeout, a bad response or a parse error, ends up as this
 			// single message.
-			MessageBox.Show("Problem with the webservice or internet connection", "galroVex");
+			base.Invoke(new Func<DialogResult>(() => MessageBox.Show(this, "Problem with the webservice or internet connection", "galroVex")));
 		}
 	}
 

@@ -712,12 +712,8 @@ internal partial class FrmMain : Form
     /// </summary>
     private void HandleMapOverflow(ref ConfigRecord record)
     {
-        // The warning is shown at most once, because nothing shown here resets the flag. After the
-        // first warning, this early return also skips the clamp at the end.
-        if (OverflowWarningShown)
-        {
-            return;
-        }
+        // The warning is shown at most once, because nothing shown here resets the flag; the clamp
+        // at the end runs for every overflowing record.
         // The valid indexes run from 0 to count - 1. For a count of 24, an index of 24 or above
         // counts as overflow.
         if (record.byte_9 > TuneManager.class22_0.method_11() - 1)
@@ -752,7 +748,7 @@ internal partial class FrmMain : Form
                     }
                 }
             }
-            else
+            else if (!OverflowWarningShown)
             {
                 // This branch runs when method_42 returns true, and shows its own message.
                 OverflowWarningShown = true;

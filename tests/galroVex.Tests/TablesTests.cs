@@ -86,6 +86,31 @@ public class TablesTests : IDisposable
     }
 
     [Fact]
+    public void GraphDrawsATableWithNoPositiveValue()
+    {
+        this.OpenTune();
+        for (int cell = 0; cell < 20 * 24; cell++)
+        {
+            this.store.method_149(this.store.TableAddress(0) + cell, 0);
+        }
+        Control graph = this.window.Controls.Find("ctrlMapGraph3D", true)[0];
+        using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(graph.Width, graph.Height))
+        {
+            graph.DrawToBitmap(bitmap, graph.ClientRectangle);
+            // The flat surface of zeros is drawn in the colour of 0, blue.
+            bool blue = false;
+            for (int x = 0; x < bitmap.Width && !blue; x += 2)
+            {
+                for (int y = 0; y < bitmap.Height && !blue; y += 2)
+                {
+                    blue = bitmap.GetPixel(x, y).ToArgb() == System.Drawing.Color.Blue.ToArgb();
+                }
+            }
+            Assert.True(blue);
+        }
+    }
+
+    [Fact]
     public void EditWritesTheTableByteAndUndoes()
     {
         this.OpenTune();
