@@ -128,9 +128,6 @@ private void dataGridView1_CellValidating(DataGridViewCellValidatingEventArgs e)
     if (e.Cancel)
     {
         ctrlAdvTableLo.grid.CurrentCell.ErrorText = "Invalid input";
-        // Cancel is cleared after flagging the cell, so bad input never blocks leaving the cell;
-        // the error text is the only feedback.
-        e.Cancel = false;
     }
     else
     {
@@ -168,7 +165,6 @@ private void dataGridView2_CellValidating(DataGridViewCellValidatingEventArgs e)
     if (e.Cancel)
     {
         ctrlAdvTableHi.grid.CurrentCell.ErrorText = "Invalid input";
-        e.Cancel = false;
     }
     else
     {

@@ -239,10 +239,6 @@ class parmEbcRpm : UserControl
       if (e.Cancel)
       {
          this.ctrlAdvTableLo.grid.CurrentCell.ErrorText = "Invalid input";
-         // Cancel is cleared again after marking the cell, so bad input is not held back. The cell
-         // only shows "Invalid input" and the value still goes on to be pushed, where int.Parse or
-         // float.Parse can throw.
-         e.Cancel = false;
       }
       else
       {
@@ -291,7 +287,6 @@ class parmEbcRpm : UserControl
       if (e.Cancel)
       {
          this.ctrlAdvTableHi.grid.CurrentCell.ErrorText = "Invalid input";
-         e.Cancel = false;
       }
       else
       {

@@ -242,8 +242,8 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
             return;
         }
         // Both duty boxes share this handler; min must be strictly below max, so 40 and 40 are
-        // rejected.
-        if (textBox.Name == "txtbMinDuty" || textBox.Name == "txtbMaxDuty")
+        // rejected. A calibration without one of them leaves that box empty, and nothing to check.
+        if ((textBox.Name == "txtbMinDuty" || textBox.Name == "txtbMaxDuty") && ecuData.Definition.EbcMinDuty != 0L && ecuData.Definition.EbcMaxDuty != 0L)
         {
             if (double.Parse(txtbMinDuty.Text) >= double.Parse(txtbMaxDuty.Text))
             {

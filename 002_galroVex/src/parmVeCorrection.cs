@@ -248,12 +248,11 @@ internal class parmVeCorrection : UserControl
             e.Cancel = !manager.ValidateTemperature(e.FormattedValue.ToString());
         }
 
-        // Invalid input only marks the cell with an error text; Cancel is reset to false, so the
-        // edit is still committed and Event_1 still runs.
+        // Invalid input marks the cell with an error text and keeps Cancel, so the edit is not
+        // committed and Event_1 does not run.
         if (e.Cancel)
         {
             ctrlAdvTableVEFuel.grid.CurrentCell.ErrorText = "Invalid input";
-            e.Cancel = false;
         }
         else
         {

@@ -65,12 +65,54 @@ public class ParametersTests
         ctrlAdvTable hi = Find<ctrlAdvTable>(new parmEbcRpm(ref store), "ctrlAdvTableHi");
 
         Assert.Equal("Invalid input", TypeInto(hi, 1, 0, "abc").ErrorText);
+        Assert.True(hi.grid.IsCurrentCellInEditMode);
         Assert.Equal(0, store.method_150(store.Definition.long_261 + 2));
         Assert.False(logger.method_1());
         // The store is not left inside the failed step: the next entry writes and is undoable.
         TypeInto(hi, 1, 0, "3000");
         Assert.Equal(store.method_217(3000), store.method_150(store.Definition.long_261 + 2));
         Assert.True(logger.method_1());
+    }
+
+    // A rejected entry stays in its cell to be fixed, or dropped with Esc, and writes nothing.
+    private static void AssertRejected(ctrlAdvTable table, int column, int row, string text, LoggerService logger)
+    {
+        Assert.Equal("Invalid input", TypeInto(table, column, row, text).ErrorText);
+        Assert.True(table.grid.IsCurrentCellInEditMode);
+        Assert.Equal(text, table.grid.EditingControl.Text);
+        table.grid.CancelEdit();
+        Assert.False(logger.method_1());
+    }
+
+    [Fact]
+    public void InvalidCellEntryOnEachPageStaysInTheCellAndWritesNothing()
+    {
+        LoggerService logger;
+        EcuDataStore store = SetupDialogTests.NewStore(out logger);
+        galroVex.Controls.parmGPO2_if gpo2 = new galroVex.Controls.parmGPO2_if(ref store);
+        AssertRejected(Find<ctrlAdvTable>(gpo2, "ctrlAdvTableFuel"), 3, 1, "abc", logger);
+        AssertRejected((ctrlAdvTable)gpo2.Controls.Find("ctrlAdvTableIgn", true)[0], 3, 1, "abc", logger);
+        parmEbcGear gear = new parmEbcGear(ref store);
+        AssertRejected(Find<ctrlAdvTable>(gear, "ctrlAdvTableLo"), 2, 1, "abc", logger);
+        AssertRejected((ctrlAdvTable)gear.Controls.Find("ctrlAdvTableHi", true)[0], 2, 1, "abc", logger);
+        AssertRejected(Find<ctrlAdvTable>(new parmEbcRpm(ref store), "ctrlAdvTableLo"), 1, 0, "abc", logger);
+        // A multiplier below zero parses, but is not a valid correction.
+        store.class22_0.correctionUnits_0 = galroVex.Data.CorrectionUnits.multi;
+        AssertRejected(Find<ctrlAdvTable>(new parmVeCorrection(ref store), "ctrlAdvTableVEFuel"), 0, 1, "-1", logger);
+    }
+
+    [Fact]
+    public void SolenoidMaxDutySavesWhenTheCalibrationHasNoMinDuty()
+    {
+        LoggerService logger;
+        EcuDataStore store = SetupDialogTests.NewStore(out logger);
+        store.Definition.EbcMinDuty = 0;
+        parmEbcSolenoid parm = new parmEbcSolenoid(ref store);
+        TextBox max = Find<TextBox>(parm, "txtbMaxDuty");
+        max.Focus();
+        max.Text = "60";
+        parm.Controls.Find("rbNC", true)[0].Focus();
+        Assert.Equal(store.PercentToByte(60), store.method_150(store.Definition.EbcMaxDuty));
     }
 
     [Fact]

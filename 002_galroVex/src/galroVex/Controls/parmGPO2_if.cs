@@ -147,13 +147,11 @@ namespace galroVex.Controls
             {
                 e.Cancel = !m_def.method_252(e.FormattedValue.ToString());
             }
-            // A bad entry only sets the cell's error text and then clears Cancel, so focus is
-            // never held in the cell. The value still reaches the push handler, where int.Parse or
-            // float.Parse will throw on non-numeric text.
+            // A bad entry sets the cell's error text and keeps Cancel, so it stays in the cell to be
+            // fixed (or dropped with Esc) and never reaches the push handler's parse.
             if (e.Cancel)
             {
                 fuelTrimAdvTable.grid.CurrentCell.ErrorText = "Invalid input";
-                e.Cancel = false;
             }
             else
             {
@@ -204,7 +202,6 @@ namespace galroVex.Controls
             if (e.Cancel)
             {
                 ignitionTrimAdvTable.grid.CurrentCell.ErrorText = "Invalid input";
-                e.Cancel = false;
             }
             else
             {
