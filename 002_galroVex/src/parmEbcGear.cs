@@ -210,6 +210,8 @@ private void parmEbcGear_Load(object sender, System.EventArgs e)
     {
         if (disposing && (this.components != null))
         {
+            dataStore.DataChanged -= new EcuDataStore.DataChangedHandler(updateLabels);
+            dataStore.Event_4 -= new EcuDataStore.ConnectionChangedHandler(updateLabels);
             this.components.Dispose();
         }
         base.Dispose(disposing);

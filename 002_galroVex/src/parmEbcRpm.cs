@@ -65,6 +65,8 @@ class parmEbcRpm : UserControl
    {
       if (disposing && (this.components != null))
       {
+         this.dataStore.DataChanged -= new EcuDataStore.DataChangedHandler(this.dataStore_Changed);
+         this.dataStore.Event_4 -= new EcuDataStore.ConnectionChangedHandler(this.dataStore_Changed);
          this.components.Dispose();
       }
       base.Dispose(disposing);

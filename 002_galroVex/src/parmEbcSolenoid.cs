@@ -148,6 +148,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
                 rbEgr.Checked = false;
             }
             rbPurge.Enabled = true;
+            rbPurge.Visible = true;
             if (ecuData.method_150(ecuData.Definition.EbcPurgeSelect) == 0)
             {
                 rbPurge.Checked = false;
@@ -331,6 +332,8 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
     {
         if (disposing && components != null)
         {
+            ecuData.DataChanged -= new EcuDataStore.DataChangedHandler(OnDataChanged);
+            ecuData.Event_4 -= new EcuDataStore.ConnectionChangedHandler(OnDataChanged);
             components.Dispose();
         }
         base.Dispose(disposing);

@@ -57,6 +57,8 @@ internal class parmVeCorrection : UserControl
     {
         if (disposing && (this.components != null))
         {
+            this.manager.DataChanged -= new EcuDataStore.DataChangedHandler(manager_DataLoaded);
+            this.manager.Event_4 -= new EcuDataStore.ConnectionChangedHandler(manager_DataLoaded);
             this.components.Dispose();
         }
         base.Dispose(disposing);

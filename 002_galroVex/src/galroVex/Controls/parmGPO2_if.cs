@@ -250,6 +250,8 @@ namespace galroVex.Controls
         {
             if (disposing && components != null)
             {
+                m_def.DataChanged -= Definition_OnChanged;
+                m_def.Event_4 -= Definition_OnChanged;
                 components.Dispose();
             }
             base.Dispose(disposing);
