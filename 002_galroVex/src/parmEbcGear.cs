@@ -128,9 +128,6 @@ private void dataGridView1_CellValidating(DataGridViewCellValidatingEventArgs e)
     if (e.Cancel)
     {
         ctrlAdvTableLo.grid.CurrentCell.ErrorText = "Invalid input";
-        // Cancel is cleared after flagging the cell, so bad input never blocks leaving the cell;
-        // the error text is the only feedback.
-        e.Cancel = false;
     }
     else
     {
@@ -168,7 +165,6 @@ private void dataGridView2_CellValidating(DataGridViewCellValidatingEventArgs e)
     if (e.Cancel)
     {
         ctrlAdvTableHi.grid.CurrentCell.ErrorText = "Invalid input";
-        e.Cancel = false;
     }
     else
     {
@@ -214,6 +210,8 @@ private void parmEbcGear_Load(object sender, System.EventArgs e)
     {
         if (disposing && (this.components != null))
         {
+            dataStore.DataChanged -= new EcuDataStore.DataChangedHandler(updateLabels);
+            dataStore.Event_4 -= new EcuDataStore.ConnectionChangedHandler(updateLabels);
             this.components.Dispose();
         }
         base.Dispose(disposing);

@@ -65,6 +65,8 @@ class parmEbcRpm : UserControl
    {
       if (disposing && (this.components != null))
       {
+         this.dataStore.DataChanged -= new EcuDataStore.DataChangedHandler(this.dataStore_Changed);
+         this.dataStore.Event_4 -= new EcuDataStore.ConnectionChangedHandler(this.dataStore_Changed);
          this.components.Dispose();
       }
       base.Dispose(disposing);
@@ -239,10 +241,6 @@ class parmEbcRpm : UserControl
       if (e.Cancel)
       {
          this.ctrlAdvTableLo.grid.CurrentCell.ErrorText = "Invalid input";
-         // Cancel is cleared again after marking the cell, so bad input is not held back. The cell
-         // only shows "Invalid input" and the value still goes on to be pushed, where int.Parse or
-         // float.Parse can throw.
-         e.Cancel = false;
       }
       else
       {
@@ -291,7 +289,6 @@ class parmEbcRpm : UserControl
       if (e.Cancel)
       {
          this.ctrlAdvTableHi.grid.CurrentCell.ErrorText = "Invalid input";
-         e.Cancel = false;
       }
       else
       {

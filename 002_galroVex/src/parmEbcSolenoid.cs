@@ -148,6 +148,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
                 rbEgr.Checked = false;
             }
             rbPurge.Enabled = true;
+            rbPurge.Visible = true;
             if (ecuData.method_150(ecuData.Definition.EbcPurgeSelect) == 0)
             {
                 rbPurge.Checked = false;
@@ -242,8 +243,8 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
             return;
         }
         // Both duty boxes share this handler; min must be strictly below max, so 40 and 40 are
-        // rejected.
-        if (textBox.Name == "txtbMinDuty" || textBox.Name == "txtbMaxDuty")
+        // rejected. A calibration without one of them leaves that box empty, and nothing to check.
+        if ((textBox.Name == "txtbMinDuty" || textBox.Name == "txtbMaxDuty") && ecuData.Definition.EbcMinDuty != 0L && ecuData.Definition.EbcMaxDuty != 0L)
         {
             if (double.Parse(txtbMinDuty.Text) >= double.Parse(txtbMaxDuty.Text))
             {
@@ -331,6 +332,8 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
     {
         if (disposing && components != null)
         {
+            ecuData.DataChanged -= new EcuDataStore.DataChangedHandler(OnDataChanged);
+            ecuData.Event_4 -= new EcuDataStore.ConnectionChangedHandler(OnDataChanged);
             components.Dispose();
         }
         base.Dispose(disposing);

@@ -57,6 +57,8 @@ internal class parmVeCorrection : UserControl
     {
         if (disposing && (this.components != null))
         {
+            this.manager.DataChanged -= new EcuDataStore.DataChangedHandler(manager_DataLoaded);
+            this.manager.Event_4 -= new EcuDataStore.ConnectionChangedHandler(manager_DataLoaded);
             this.components.Dispose();
         }
         base.Dispose(disposing);
@@ -248,12 +250,11 @@ internal class parmVeCorrection : UserControl
             e.Cancel = !manager.ValidateTemperature(e.FormattedValue.ToString());
         }
 
-        // Invalid input only marks the cell with an error text; Cancel is reset to false, so the
-        // edit is still committed and Event_1 still runs.
+        // Invalid input marks the cell with an error text and keeps Cancel, so the edit is not
+        // committed and Event_1 does not run.
         if (e.Cancel)
         {
             ctrlAdvTableVEFuel.grid.CurrentCell.ErrorText = "Invalid input";
-            e.Cancel = false;
         }
         else
         {
