@@ -12,11 +12,11 @@ internal partial class frmSettings : System.Windows.Forms.Form
         /// <summary>
         /// Copies the inputs of one tab, the one named by helpPath, into settingsStore. Each tab is
         /// parsed in its own try block. General, graphs/grid, Units and DT display show a message
-        /// and rethrow, so the caller stops. The other tabs only show the message and carry on.
+        /// and return false, so the caller stops. The other tabs only show the message and carry on.
         /// Fields assigned before the failing parse keep their new values, so a failure can leave a
         /// tab half applied.
         /// </summary>
-        internal void ApplyTabSettings()
+        internal bool ApplyTabSettings()
         {
             #region General
             if (helpPath == tabGeneral.Name)
@@ -58,7 +58,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
                 catch (Exception ex)
                 {
                     MessageBox.Show("General tab error: " + ex.Message);
-                    throw;
+                    return false;
                 }
             }
             #endregion
@@ -95,7 +95,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
                 catch (Exception ex)
                 {
                     MessageBox.Show("graphs/grid error: " + ex.Message);
-                    throw;
+                    return false;
                 }
                 #endregion
             }
@@ -161,7 +161,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
                 catch (Exception ex)
                 {
                     MessageBox.Show("Units error: " + ex.Message);
-                    throw;
+                    return false;
                 }
             }
             #endregion
@@ -196,7 +196,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
                 catch (Exception ex)
                 {
                     MessageBox.Show("DT display: " + ex.Message);
-                    throw;
+                    return false;
                 }
             }
             #endregion
@@ -551,6 +551,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
                 }
             }
             #endregion
+            return true;
         }
 
         private void frmSettings_Load(object sender, System.EventArgs e)
@@ -652,11 +653,12 @@ internal partial class frmSettings : System.Windows.Forms.Form
         {
             // Saves only the tab currently named by helpPath. Other tabs were already stored when
             // the user left them, because tabControl1_SelectedIndexChanged applies each tab on the
-            // way out. If a tab that rethrows fails to parse, the exception escapes here, so
-            // method_2 and method_15 are skipped and nothing is persisted.
-            this.ApplyTabSettings();
+            // way out. If a tab that stops its caller fails to parse, method_2 and method_15 are
+            // skipped, nothing is persisted and the dialog stays open.
+            if (!this.ApplyTabSettings()) return;
             this.settingsStore.method_2();
             this.settingsStore.method_15();
+            this.DialogResult = DialogResult.OK;
 
         }
 
@@ -841,9 +843,14 @@ internal partial class frmSettings : System.Windows.Forms.Form
         private void tabControl1_SelectedIndexChanged(object sender, EventArgs e)
         {
             // The order matters: apply first, then move helpPath. At this point helpPath still
-            // names the tab being left, so it is that tab's inputs that get stored. If a
-            // rethrowing tab fails, helpPath is not updated and LoadTabSettings is not called.
-            this.ApplyTabSettings();
+            // names the tab being left, so it is that tab's inputs that get stored. If a tab
+            // that stops its caller fails, that tab is selected again to be corrected.
+            if (this.tabControl1.SelectedTab.Name == this.helpPath) return;
+            if (!this.ApplyTabSettings())
+            {
+                this.tabControl1.SelectedTab = this.tabControl1.TabPages[this.helpPath];
+                return;
+            }
             this.helpPath = this.tabControl1.SelectedTab.Name;
             this.LoadTabSettings();
         }

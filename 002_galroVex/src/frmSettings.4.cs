@@ -518,7 +518,7 @@ internal partial class frmSettings : Form
 
         private void btnSetPrimAfr_Click(object sender, EventArgs e)
         {
-            ApplyTabSettings();
+            if (!ApplyTabSettings()) return;
             // Settings are applied before method_4 so it works on the values in the dialog; false
             // selects the primary sensor, true the secondary.
             settingsStore.method_4(false);

@@ -2797,8 +2797,6 @@ partial class frmSettings
 		this.btnSave.Size = new Size(75, 23);
 		this.btnSave.Text = "Save";
 		this.btnSave.Click += new EventHandler(this.btnSave_Click);
-		// Closes only after btnSave_Click has stored the settings: a tab that fails keeps the dialog open.
-		this.btnSave.Click += delegate { this.DialogResult = DialogResult.OK; };
 		this.btnCancel.Location = new Point(672, 532);
 		this.btnCancel.Name = "btnCancel";
 		this.btnCancel.Size = new Size(75, 23);

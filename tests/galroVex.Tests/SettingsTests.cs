@@ -231,10 +231,11 @@ public class SettingsTests : IDisposable
     }
 
     [Fact]
-    public void An_error_that_escapes_a_tab_is_shown_and_the_program_goes_on()
+    public void A_tab_with_a_bad_number_is_shown_again_and_the_dialog_stays_open()
     {
         // Program.Main runs the program, whose Settings button opens the dialog. "abc" in the General
-        // tab's ignition box fails on a click on another tab, then on Save; the dialog stays usable.
+        // tab's ignition box fails on a click on another tab, which brings General back, then on
+        // Save; each shows the tab's one message and the dialog stays usable.
         FrmMain[] before = Application.OpenForms.OfType<FrmMain>().ToArray();
         DateTime end = DateTime.Now.AddSeconds(60);
         // The first idle moment with no modal window comes once the start-up (frmLoading) is done.
@@ -269,14 +270,15 @@ public class SettingsTests : IDisposable
         };
         int step = 0;
         int seen = 0;
+        string shown = null;
         this.answer = window =>
         {
             if (!(window is frmSettings))
             {
                 return false;
             }
-            // Each step waits for the two boxes of the one before, and a tick more for them to go.
-            if (this.boxes.Count < step * 2 || this.boxes.Count != seen)
+            // Each step waits for the box of the one before, and a tick more for it to go.
+            if (this.boxes.Count < step || this.boxes.Count != seen)
             {
                 seen = this.boxes.Count;
                 return false;
@@ -290,6 +292,7 @@ public class SettingsTests : IDisposable
             }
             else if (step == 2)
             {
+                shown = Get<TabControl>("tabControl1").SelectedTab.Name;
                 RealClick(Get<Button>("btnSave"), Get<Button>("btnSave").ClientRectangle);
             }
             else
@@ -302,9 +305,10 @@ public class SettingsTests : IDisposable
         typeof(Program).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
         this.dialog = null;
         Assert.Equal(3, step);
-        Assert.Equal(4, this.boxes.Count);
-        Assert.Equal("General tab error: " + this.boxes[1], this.boxes[0]);
-        Assert.Equal(this.boxes.Take(2), this.boxes.Skip(2));
+        Assert.Equal("tabGeneral", shown);
+        Assert.Equal(2, this.boxes.Count);
+        Assert.StartsWith("General tab error: ", this.boxes[0]);
+        Assert.Equal(this.boxes[0], this.boxes[1]);
         AppConfig restarted = new AppConfig();
         Assert.True(restarted.method_1());
         Assert.Equal(2f, restarted.float_0);
