@@ -88,9 +88,9 @@ internal partial class frmSettings : Form
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // dont do anything, done to handle errors occuring
+                    MessageBox.Show(ex.Message);
                 }
             }
             else
@@ -99,14 +99,28 @@ internal partial class frmSettings : Form
                 {
                     if (emulatorConnection.OpenPort())
                     {
-                        if (emulatorConnection.IsEmulatorPresent()) MessageBox.Show("Found " + settingsStore.emulatorMode_0.ToString() + " on: " + settingsStore.string_2.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        try
+                        {
+                            if (emulatorConnection.IsEmulatorPresent()) MessageBox.Show("Found " + settingsStore.emulatorMode_0.ToString() + " on: " + settingsStore.string_2.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.Message);
+                        }
                         emulatorConnection.Disconnect();
                     }
                 }
                 else if (settingsStore.bool_31 && settingsStore.emulatorMode_0 == EmulatorMode.Demon)
                 {
                     if (!ecuConnection.method_18()) return;
-                    if (emulatorConnection.IsEmulatorPresent()) MessageBox.Show("Found " + settingsStore.emulatorMode_0.ToString() + " on: " + settingsStore.string_2.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    try
+                    {
+                        if (emulatorConnection.IsEmulatorPresent()) MessageBox.Show("Found " + settingsStore.emulatorMode_0.ToString() + " on: " + settingsStore.string_2.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(ex.Message);
+                    }
                     ecuConnection.method_20();
                 }
             }
@@ -247,16 +261,18 @@ internal partial class frmSettings : Form
 
         private void txtbSampleRate_Leave(object sender, EventArgs e)
         {
-            // int.Parse throws on non-numeric text, and a value outside the track bar's
-            // Minimum..Maximum throws ArgumentOutOfRangeException.
-            trkSamplingRate.Value = int.Parse(txtbSampleRate.Text);
+            // Text that is not a whole number within the track bar's Minimum..Maximum is not
+            // taken; the box shows the track bar's value again.
+            int rate;
+            if (int.TryParse(txtbSampleRate.Text, out rate) && rate >= trkSamplingRate.Minimum && rate <= trkSamplingRate.Maximum) trkSamplingRate.Value = rate;
+            else txtbSampleRate.Text = trkSamplingRate.Value.ToString();
         }
 
         private void txtbSampleRate_KeyUp(object sender, KeyEventArgs e)
         {
             if (e.KeyData == Keys.Return)
             {
-                trkSamplingRate.Value = int.Parse(txtbSampleRate.Text);
+                txtbSampleRate_Leave(sender, e);
             }
         }
 
@@ -538,7 +554,7 @@ internal partial class frmSettings : Form
             isDirty = true;
 
             // Index 0 and unknown indices leave the text box as typed, so a custom ratio is kept;
-            // double.Parse throws if that text is not a number.
+            // text that is not a number, e.g. a cleared box, keeps the stored ratio and the box.
             switch (cmbGasType.SelectedIndex)
             {
                 case 1:
@@ -587,8 +603,11 @@ internal partial class frmSettings : Form
                     break;
             }
             settingsStore.int_9 = cmbGasType.SelectedIndex;
-            settingsStore.double_3 = double.Parse(txtbGas.Text);
-            LoadTabSettings();
+            if (double.TryParse(txtbGas.Text, out num))
+            {
+                settingsStore.double_3 = num;
+                LoadTabSettings();
+            }
             isDirty = false;
         }
 

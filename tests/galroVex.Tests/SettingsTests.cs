@@ -209,6 +209,42 @@ public class SettingsTests : IDisposable
     }
 
     [Fact]
+    public void A_bad_sample_rate_is_not_stored()
+    {
+        this.config.int_25 = 20;
+        Open();
+        Select("tabDatalogging");
+        TextBox rate = Get<TextBox>("txtbSampleRate");
+        foreach (string text in new[] { "abc", "500" })
+        {
+            rate.Text = text;
+            typeof(Control).GetMethod("OnLeave", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(rate, new object[] { EventArgs.Empty });
+            Assert.Equal("20", rate.Text);
+        }
+        Select("tabGeneral");
+        Assert.Equal(20, this.config.int_25);
+    }
+
+    [Fact]
+    public void Clearing_the_ratio_makes_the_fuel_custom_and_keeps_the_stored_ratio()
+    {
+        this.config.int_9 = 1;
+        this.config.double_3 = 14.7;
+        Open();
+        Select("tabWideband");
+        TextBox ratio = Get<TextBox>("txtbGas");
+        ratio.Text = "";
+        Assert.Equal(0, Get<ComboBox>("cmbGasType").SelectedIndex);
+        Assert.Equal(14.7, this.config.double_3);
+        Assert.Equal("", ratio.Text);
+        // A later edit of a listed fuel's ratio makes it custom again.
+        Get<ComboBox>("cmbGasType").SelectedIndex = 2;
+        ratio.Text = "13";
+        Assert.Equal(0, Get<ComboBox>("cmbGasType").SelectedIndex);
+        Assert.Equal(13, this.config.double_3);
+    }
+
+    [Fact]
     public void The_wideband_offset_moves_the_afr_in_the_units_of_its_tab()
     {
         ConfigRecord record = new ConfigRecord(new byte[] { 0, 0, 0, 0, 0, 46, 0, 0, 0, 0, 0 }, 0, 0);
