@@ -628,7 +628,11 @@ internal partial class EmulatorController
 	/// </summary>
 	public void Get_rom()
 	{
-		this.ecuData.method_68();
+		// Closing the tune asks about unsaved edits first; Cancel keeps them and stops here.
+		if (!this.ecuData.method_68())
+		{
+			return;
+		}
 		// The download on these devices disturbs a running ECU, so the user must confirm
 		// key-on-engine-off first. Cancel aborts before any port activity.
 		if (this.config.emulatorMode_0 == EmulatorMode.Ostrich_1_2 || this.config.emulatorMode_0 == EmulatorMode.const_2 || (this.config.emulatorMode_0 == EmulatorMode.CobraRTP && this.moatesType == EmulatorMoatesType.ostrich_1))
@@ -1581,9 +1585,10 @@ internal partial class EmulatorController
 	/// </summary>
 	public void UploadCalibration()
 	{
-		// The spin does not pump messages. It needs busy to be cleared from another thread.
+		// Spins with message pumping so running workers can finish and clear busy.
 		while (this.GetBusy())
 		{
+			Application.DoEvents();
 		}
 		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected() && this.connection.method_34())
@@ -1824,9 +1829,10 @@ internal partial class EmulatorController
 	/// </summary>
 	public void DownloadAndVerify()
 	{
-		// The spin does not pump messages, so busy must be cleared on another thread.
+		// Spins with message pumping so running workers can finish and clear busy.
 		while (this.GetBusy())
 		{
+			Application.DoEvents();
 		}
 		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected())

@@ -174,6 +174,20 @@ public class EmulatorTests : IDisposable
     }
 
     [Fact]
+    public void Get_rom_cancelled_at_the_save_question_keeps_the_edits()
+    {
+        this.StartDevice(EmulatorMode.CobraRTP, this.deviceImage);
+        this.store.method_155("edit");
+        this.store.method_149(0x5000, (byte)~this.tune[0x5000]);
+        this.store.method_153();
+        byte[] edited = this.store.GetImage();
+        MainWindow.CloseNextMessageBox(DialogResult.Cancel);
+        this.emulator.Get_rom();
+        this.Wait();
+        Assert.Equal(edited, this.store.GetImage());
+    }
+
+    [Fact]
     public void Put_rom_writes_the_tune()
     {
         this.StartDevice(EmulatorMode.CobraRTP, this.deviceImage);
@@ -201,6 +215,21 @@ public class EmulatorTests : IDisposable
         Assert.Equal("Rom verified", this.Boxes(() => this.emulator.DownloadAndVerify()));
         this.store.method_149(0x5000, (byte)~this.tune[0x5000]);
         Assert.Equal("Rom did not verify!", this.Boxes(() => this.emulator.DownloadAndVerify()));
+    }
+
+    [Fact]
+    public void Verify_during_an_upload_waits_for_it()
+    {
+        this.StartDevice(EmulatorMode.CobraRTP, this.deviceImage);
+        this.emulator.ConnectEmulator(false);
+        this.emulator.UploadData();
+        // Only the upload's completion on this thread ends busy; past 30 s the verify is let go.
+        bool stuck = false;
+        using (new System.Threading.Timer(delegate { stuck = true; this.emulator.SetBusy(false); }, null, 30000, Timeout.Infinite))
+        {
+            Assert.Equal("Rom verified", this.Boxes(() => this.emulator.DownloadAndVerify()));
+        }
+        Assert.False(stuck);
     }
 
     [Fact]
