@@ -1002,7 +1002,10 @@ internal partial class EmulatorController
 				{
 					if (this.realtimeQueue != null)
 					{
-						this.realtimeQueue.Clear();
+						lock (this.realtimeQueue)
+						{
+							this.realtimeQueue.Clear();
+						}
 					}
 					this.Disconnect();
 					this.SetConnected(false);
@@ -1329,7 +1332,10 @@ internal partial class EmulatorController
 		{
 			if (this.realtimeQueue != null)
 			{
-				this.realtimeQueue.Clear();
+				lock (this.realtimeQueue)
+				{
+					this.realtimeQueue.Clear();
+				}
 			}
 			this.Disconnect();
 		}
@@ -1365,7 +1371,10 @@ internal partial class EmulatorController
 				{
 					this.realtimeQueue = new System.Collections.Generic.Queue<RealtimeUpdate>();
 				}
-				this.realtimeQueue.Enqueue(update);
+				lock (this.realtimeQueue)
+				{
+					this.realtimeQueue.Enqueue(update);
+				}
 				this.realtimeTimer.Start();
 			}
 		}
@@ -1435,8 +1444,11 @@ internal partial class EmulatorController
 			retries = 0;
 			while (true)
 			{
-				this.queuedUpdates = this.realtimeQueue.Count;
-				if (this.realtimeQueue.Count == 0)
+				lock (this.realtimeQueue)
+				{
+					this.queuedUpdates = this.realtimeQueue.Count;
+				}
+				if (this.queuedUpdates == 0)
 				{
 					break;
 				}
@@ -1467,7 +1479,11 @@ internal partial class EmulatorController
 						MessageBox.Show("Demon not licensed or vendor not galroVex", "galroVex", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 						break;
 					}
-					RealtimeUpdate update = this.realtimeQueue.Dequeue();
+					RealtimeUpdate update;
+					lock (this.realtimeQueue)
+					{
+						update = this.realtimeQueue.Dequeue();
+					}
 					while (retries != this.config.int_21)
 					{
 						// Edit packet: command, count 1, two nonce bytes left at zero, address
@@ -1513,7 +1529,10 @@ internal partial class EmulatorController
 					this.sharedState.method_0("Emulator Notification - Realtime update failed on emulator:" + this.config.emulatorMode_0.ToString());
 					if (!this.DetectEmulator(false))
 					{
-						this.realtimeQueue.Clear();
+						lock (this.realtimeQueue)
+						{
+							this.realtimeQueue.Clear();
+						}
 						this.Disconnect();
 						this.SetConnected(false);
 					}
@@ -1523,7 +1542,11 @@ internal partial class EmulatorController
 				{
 					break;
 				}
-				RealtimeUpdate cobraUpdate = this.realtimeQueue.Dequeue();
+				RealtimeUpdate cobraUpdate;
+				lock (this.realtimeQueue)
+				{
+					cobraUpdate = this.realtimeQueue.Dequeue();
+				}
 				while (retries != this.config.int_21)
 				{
 					this.txBuffer = new byte[8];
@@ -1813,7 +1836,10 @@ internal partial class EmulatorController
 				{
 					if (this.realtimeQueue != null)
 					{
-						this.realtimeQueue.Clear();
+						lock (this.realtimeQueue)
+						{
+							this.realtimeQueue.Clear();
+						}
 					}
 					this.Disconnect();
 				}
