@@ -2453,6 +2453,10 @@ internal partial class EmulatorController
 				{
 					this.Log("Port Scan Failed at port 30");
 					this.scanFound = false;
+					if (this.serialPort != null && this.serialPort.IsOpen)
+					{
+						this.serialPort.Close();
+					}
 					if (this.showErrors)
 					{
 						MessageBox.Show("Can't dectect \"" + this.config.emulatorMode_0.ToString() + " with autoscan try advance settings", "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -2788,7 +2792,7 @@ internal partial class EmulatorController
 				this.emulatorId = char.ConvertFromUtf32(this.rxBuffer[2]);
 				this.firmwareMinor = this.rxBuffer[1];
 				this.txBuffer = new byte[4];
-				this.rxBuffer = new byte[1];
+				this.rxBuffer = new byte[3];
 				bool portError = false;
 				// Walks through the bank setup. When a query is wrong, a set command is sent and
 				// the loop repeats the queries until all three pass. Retries count only rejected
@@ -2996,7 +3000,7 @@ internal partial class EmulatorController
 						this.txBuffer[1] = 7;
 						this.txBuffer[2] = 90;
 					}
-					else if (this.serialPort.BaudRate == 920000)
+					else if (this.serialPort.BaudRate == 920000 || this.serialPort.BaudRate == 921600)
 					{
 						try
 						{
@@ -3051,7 +3055,7 @@ internal partial class EmulatorController
 					{
 						this.moatesType = EmulatorMoatesType.CobraRTP;
 					}
-					this.rxBuffer = new byte[1];
+					this.rxBuffer = new byte[3];
 					this.txBuffer[0] = 66;
 					this.txBuffer[1] = 82;
 					this.txBuffer[2] = 82;
