@@ -628,7 +628,11 @@ internal partial class EmulatorController
 	/// </summary>
 	public void Get_rom()
 	{
-		this.ecuData.method_68();
+		// Closing the tune asks about unsaved edits first; Cancel keeps them and stops here.
+		if (!this.ecuData.method_68())
+		{
+			return;
+		}
 		// The download on these devices disturbs a running ECU, so the user must confirm
 		// key-on-engine-off first. Cancel aborts before any port activity.
 		if (this.config.emulatorMode_0 == EmulatorMode.Ostrich_1_2 || this.config.emulatorMode_0 == EmulatorMode.const_2 || (this.config.emulatorMode_0 == EmulatorMode.CobraRTP && this.moatesType == EmulatorMoatesType.ostrich_1))
@@ -998,7 +1002,10 @@ internal partial class EmulatorController
 				{
 					if (this.realtimeQueue != null)
 					{
-						this.realtimeQueue.Clear();
+						lock (this.realtimeQueue)
+						{
+							this.realtimeQueue.Clear();
+						}
 					}
 					this.Disconnect();
 					this.SetConnected(false);
@@ -1325,7 +1332,10 @@ internal partial class EmulatorController
 		{
 			if (this.realtimeQueue != null)
 			{
-				this.realtimeQueue.Clear();
+				lock (this.realtimeQueue)
+				{
+					this.realtimeQueue.Clear();
+				}
 			}
 			this.Disconnect();
 		}
@@ -1361,7 +1371,10 @@ internal partial class EmulatorController
 				{
 					this.realtimeQueue = new System.Collections.Generic.Queue<RealtimeUpdate>();
 				}
-				this.realtimeQueue.Enqueue(update);
+				lock (this.realtimeQueue)
+				{
+					this.realtimeQueue.Enqueue(update);
+				}
 				this.realtimeTimer.Start();
 			}
 		}
@@ -1431,8 +1444,11 @@ internal partial class EmulatorController
 			retries = 0;
 			while (true)
 			{
-				this.queuedUpdates = this.realtimeQueue.Count;
-				if (this.realtimeQueue.Count == 0)
+				lock (this.realtimeQueue)
+				{
+					this.queuedUpdates = this.realtimeQueue.Count;
+				}
+				if (this.queuedUpdates == 0)
 				{
 					break;
 				}
@@ -1463,7 +1479,11 @@ internal partial class EmulatorController
 						MessageBox.Show("Demon not licensed or vendor not galroVex", "galroVex", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 						break;
 					}
-					RealtimeUpdate update = this.realtimeQueue.Dequeue();
+					RealtimeUpdate update;
+					lock (this.realtimeQueue)
+					{
+						update = this.realtimeQueue.Dequeue();
+					}
 					while (retries != this.config.int_21)
 					{
 						// Edit packet: command, count 1, two nonce bytes left at zero, address
@@ -1509,7 +1529,10 @@ internal partial class EmulatorController
 					this.sharedState.method_0("Emulator Notification - Realtime update failed on emulator:" + this.config.emulatorMode_0.ToString());
 					if (!this.DetectEmulator(false))
 					{
-						this.realtimeQueue.Clear();
+						lock (this.realtimeQueue)
+						{
+							this.realtimeQueue.Clear();
+						}
 						this.Disconnect();
 						this.SetConnected(false);
 					}
@@ -1519,7 +1542,11 @@ internal partial class EmulatorController
 				{
 					break;
 				}
-				RealtimeUpdate cobraUpdate = this.realtimeQueue.Dequeue();
+				RealtimeUpdate cobraUpdate;
+				lock (this.realtimeQueue)
+				{
+					cobraUpdate = this.realtimeQueue.Dequeue();
+				}
 				while (retries != this.config.int_21)
 				{
 					this.txBuffer = new byte[8];
@@ -1581,9 +1608,10 @@ internal partial class EmulatorController
 	/// </summary>
 	public void UploadCalibration()
 	{
-		// The spin does not pump messages. It needs busy to be cleared from another thread.
+		// Spins with message pumping so running workers can finish and clear busy.
 		while (this.GetBusy())
 		{
+			Application.DoEvents();
 		}
 		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected() && this.connection.method_34())
@@ -1808,7 +1836,10 @@ internal partial class EmulatorController
 				{
 					if (this.realtimeQueue != null)
 					{
-						this.realtimeQueue.Clear();
+						lock (this.realtimeQueue)
+						{
+							this.realtimeQueue.Clear();
+						}
 					}
 					this.Disconnect();
 				}
@@ -1824,9 +1855,10 @@ internal partial class EmulatorController
 	/// </summary>
 	public void DownloadAndVerify()
 	{
-		// The spin does not pump messages, so busy must be cleared on another thread.
+		// Spins with message pumping so running workers can finish and clear busy.
 		while (this.GetBusy())
 		{
+			Application.DoEvents();
 		}
 		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected())
@@ -2421,6 +2453,10 @@ internal partial class EmulatorController
 				{
 					this.Log("Port Scan Failed at port 30");
 					this.scanFound = false;
+					if (this.serialPort != null && this.serialPort.IsOpen)
+					{
+						this.serialPort.Close();
+					}
 					if (this.showErrors)
 					{
 						MessageBox.Show("Can't dectect \"" + this.config.emulatorMode_0.ToString() + " with autoscan try advance settings", "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -2756,7 +2792,7 @@ internal partial class EmulatorController
 				this.emulatorId = char.ConvertFromUtf32(this.rxBuffer[2]);
 				this.firmwareMinor = this.rxBuffer[1];
 				this.txBuffer = new byte[4];
-				this.rxBuffer = new byte[1];
+				this.rxBuffer = new byte[3];
 				bool portError = false;
 				// Walks through the bank setup. When a query is wrong, a set command is sent and
 				// the loop repeats the queries until all three pass. Retries count only rejected
@@ -2964,7 +3000,7 @@ internal partial class EmulatorController
 						this.txBuffer[1] = 7;
 						this.txBuffer[2] = 90;
 					}
-					else if (this.serialPort.BaudRate == 920000)
+					else if (this.serialPort.BaudRate == 920000 || this.serialPort.BaudRate == 921600)
 					{
 						try
 						{
@@ -3019,7 +3055,7 @@ internal partial class EmulatorController
 					{
 						this.moatesType = EmulatorMoatesType.CobraRTP;
 					}
-					this.rxBuffer = new byte[1];
+					this.rxBuffer = new byte[3];
 					this.txBuffer[0] = 66;
 					this.txBuffer[1] = 82;
 					this.txBuffer[2] = 82;
