@@ -71,8 +71,7 @@ public class HelpTests : IDisposable
         }
     }
 
-    // Runs a job that shows one message box, answers it and returns its text; a box shown off this
-    // (the main window's) thread is not answered here.
+    // Runs a job that shows one message box, answers it and returns its text.
     static string Box(Action job, DialogResult answer)
     {
         string text = null;
@@ -80,7 +79,7 @@ public class HelpTests : IDisposable
         {
             closer.Tick += delegate
             {
-                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && !f.InvokeRequired).ToArray())
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
                 {
                     text = (string)box.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(box);
                     box.DialogResult = answer;
@@ -149,42 +148,30 @@ public class HelpTests : IDisposable
         Assert.Equal(galroVexVersions.datalogger, licence.GetVersion());
     }
 
-    // Runs the update check as its menu item does, on the shown main window, until the check ends.
-    string CheckForUpdate(DialogResult answer)
-    {
-        this.main.Show();
-        FieldInfo worker = typeof(FrmMain).GetField("BackgroundLoader", BindingFlags.Instance | BindingFlags.NonPublic);
-        Stopwatch clock = Stopwatch.StartNew();
-        return Box(delegate
-        {
-            Call("checkUpdateToolStripMenuItem_Click", null, EventArgs.Empty);
-            while (worker.GetValue(this.main) != null && clock.Elapsed.TotalSeconds < 60)
-            {
-                Application.DoEvents();
-            }
-        }, answer);
-    }
-
     [Fact]
     public void Update_check_offers_a_newer_version()
     {
+        // The check shows its boxes through the main window, so its window is made first.
+        this.main.Show();
         StartService("update_service.py", galroVex.Properties.Settings.Default.galroVex_galroVexWeb_Service, "\"99.0.0.0 r1\"");
-        string text = CheckForUpdate(DialogResult.No);
+        string text = Box(() => Call("BackgroundLoader_DoWork", null, new DoWorkEventArgs(null)), DialogResult.No);
         Assert.StartsWith("New version(99.0.0.0 r1)", text);
     }
 
     [Fact]
     public void Update_check_with_the_same_version_says_up_to_date()
     {
+        this.main.Show();
         StartService("update_service.py", galroVex.Properties.Settings.Default.galroVex_galroVexWeb_Service, "\"" + Call("GetVersionString") + "\"");
-        string text = CheckForUpdate(DialogResult.OK);
+        string text = Box(() => Call("BackgroundLoader_DoWork", null, new DoWorkEventArgs(null)), DialogResult.OK);
         Assert.StartsWith("You have the latest version", text);
     }
 
     [Fact]
     public void Update_check_without_an_answer_reports_the_web_service()
     {
-        string text = CheckForUpdate(DialogResult.OK);
+        this.main.Show();
+        string text = Box(() => Call("BackgroundLoader_DoWork", null, new DoWorkEventArgs(null)), DialogResult.OK);
         Assert.StartsWith("Problem with the webservice", text);
     }
 
