@@ -2,7 +2,7 @@
 """Stand-in for the chip burner (the EPROM programmer DatalogController.cs talks to), for runs on this machine.
 
 It is a pretend programmer on a Linux pty holding one 32768-byte chip image. It answers the two commands of
-002_galroVex/src/DatalogController.cs: a written block is stored, a read block returns the stored bytes.
+galroVex/src/DatalogController.cs: a written block is stored, a read block returns the stored bytes.
 
 Start:  python3 stubs/burner_standin.py LINK [IMAGE] [--save FILE]
   LINK   the symlink made to the pty, e.g. /dev/ttyUSB_BURN0. Mono's SerialPort.GetPortNames() lists only

@@ -2,7 +2,7 @@
 """Stand-in for the ROM emulator (the device EmulatorController.cs talks to), for runs on this machine.
 
 It is a pretend device on a Linux pty. It holds a 32768-byte image and an 8-byte serial and answers
-the commands of 002_galroVex/src/EmulatorController.cs (../shared/notes/emulator-protocol.md §3, §7.1):
+the commands of galroVex/src/EmulatorController.cs (../shared/notes/emulator-protocol.md §3, §7.1):
 writes are stored, reads return the stored bytes, and the sums are those the program checks.
 
 Start:  python3 stubs/emulator_device.py LINK [IMAGE] [--mode MODE]
