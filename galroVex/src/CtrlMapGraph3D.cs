@@ -280,43 +280,43 @@ internal class CtrlMapGraph3D : UserControl
 	private float GetMaxValue()
 	{
 		// The search starts at 0, so a table with no positive value returns 0.
-		double num = 0.0;
+		double maxValue = 0.0;
 		for (int i = 0; i < config.method_11(); i++)
 		{
 			for (int j = 0; j < dataStore.method_32(); j++)
 			{
-				if (dataStore.method_174((byte)i, (byte)j) > num)
+				if (dataStore.method_174((byte)i, (byte)j) > maxValue)
 				{
-					num = dataStore.method_174((byte)i, (byte)j);
+					maxValue = dataStore.method_174((byte)i, (byte)j);
 				}
 			}
 		}
-		return (float)num;
+		return (float)maxValue;
 	}
 
 	private float GetRoundedMaxAxisValue()
 	{
-		int num = 0;
+		int maxRpm = 0;
 		for (int i = 0; i < dataStore.method_32(); i++)
 		{
-			if (dataStore.method_159((byte)i) > num)
+			if (dataStore.method_159((byte)i) > maxRpm)
 			{
-				num = dataStore.method_159((byte)i);
+				maxRpm = dataStore.method_159((byte)i);
 			}
 		}
 		// Rounds the largest axis value to the nearest thousand, with halves going up. Example:
 		// 2499 gives 2000 and 2500 gives 3000.
-		double num2 = num % 1000;
-		double num3;
-		if (num2 < 500.0)
+		double remainder = maxRpm % 1000;
+		double thousands;
+		if (remainder < 500.0)
 		{
-			num3 = Math.Floor((double)num / 1000.0);
+			thousands = Math.Floor((double)maxRpm / 1000.0);
 		}
 		else
 		{
-			num3 = Math.Ceiling((double)num / 1000.0);
+			thousands = Math.Ceiling((double)maxRpm / 1000.0);
 		}
-		num = (int)(num3 * 1000.0);
-		return num;
+		maxRpm = (int)(thousands * 1000.0);
+		return maxRpm;
 	}
 }

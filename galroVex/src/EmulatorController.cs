@@ -350,15 +350,15 @@ internal partial class EmulatorController
 		}
 		if (!this.GetConnected())
 		{
-			bool flag = this.OpenPort();
-			if (flag)
+			bool connected = this.OpenPort();
+			if (connected)
 			{
 				// Demon modes skip the presence check at open. A port that opens with no matching
 				// device is closed again and reported as a failure.
 				if (this.config.emulatorMode_0 != EmulatorMode.Demon && this.config.dataloggingMode_0 != DataloggingMode.datalogDemon && !this.IsEmulatorPresent())
 				{
 					this.Disconnect();
-					flag = false;
+					connected = false;
 				}
 				// The automatic upload and the realtime timer both start here, while the port is
 				// still open. They run before the failure result is returned.
@@ -371,7 +371,7 @@ internal partial class EmulatorController
 					this.realtimeTimer.Start();
 				}
 			}
-			if (flag)
+			if (connected)
 			{
 				// Only a real COM port can vanish from the port list, so only that case gets the
 				// watcher.
@@ -380,7 +380,7 @@ internal partial class EmulatorController
 					this.portWatchTimer.Start();
 				}
 			}
-			return flag;
+			return connected;
 		}
 		if (this.GetConnected())
 		{
@@ -2387,7 +2387,7 @@ internal partial class EmulatorController
 		}
 		this.Log("Port scan thread");
 		this.scanFound = false;
-		int num = 1;
+		int portNumber = 1;
 		string[] portNames = SerialPort.GetPortNames();
 		try
 		{
@@ -2395,7 +2395,7 @@ internal partial class EmulatorController
 			// A cached value of 0 means no port has been cached.
 			if (Settings.Default.emuCommCache != 0)
 			{
-				num = Settings.Default.emuCommCache;
+				portNumber = Settings.Default.emuCommCache;
 				this.scanFound = false;
 				this.Log("Cached port:" + Settings.Default.emuCommCache.ToString());
 				if (this.serialPort != null)
@@ -2407,17 +2407,17 @@ internal partial class EmulatorController
 					this.serialPort.Dispose();
 					this.serialPort = null;
 				}
-				bool flag = false;
+				bool cachedPortListed = false;
 				for (int i = 0; i < portNames.Length; i++)
 				{
-					if (portNames[i] == "COM" + num.ToString())
+					if (portNames[i] == "COM" + portNumber.ToString())
 					{
-						flag = true;
+						cachedPortListed = true;
 					}
 				}
-				if (flag)
+				if (cachedPortListed)
 				{
-					this.serialPort = new SerialPort("COM" + num.ToString(), this.config.int_19);
+					this.serialPort = new SerialPort("COM" + portNumber.ToString(), this.config.int_19);
 					this.serialPort.ReadTimeout = this.config.int_20;
 					// Only the cached-port path sets the larger read buffer. The port found by the
 					// full scan is reopened later by OpenPort, which sets it.
@@ -2428,7 +2428,7 @@ internal partial class EmulatorController
 					if (this.DetectEmulator(false))
 					{
 						this.serialPort.Close();
-						this.config.string_2 = "COM" + num.ToString();
+						this.config.string_2 = "COM" + portNumber.ToString();
 						this.scanFound = true;
 						this.Log("Emulator found");
 						return;
@@ -2441,7 +2441,7 @@ internal partial class EmulatorController
 		{
 			this.Log("Cached port failed with " + ex.Message);
 		}
-		num = 1;
+		portNumber = 1;
 		this.scanFound = false;
 		while (true)
 		{
@@ -2449,7 +2449,7 @@ internal partial class EmulatorController
 			{
 				// The scan gives up at COM30, so devices on higher numbers are never found by
 				// auto-scan.
-				if (num == 30)
+				if (portNumber == 30)
 				{
 					this.Log("Port Scan Failed at port 30");
 					this.scanFound = false;
@@ -2464,18 +2464,18 @@ internal partial class EmulatorController
 					this.sharedState.method_0("Emulator Notification - Can't dectect \"" + this.config.emulatorMode_0.ToString() + " with autoscan try advance settings");
 					break;
 				}
-				string text = "COM" + num.ToString();
-				bool flag2 = false;
+				string portName = "COM" + portNumber.ToString();
+				bool portListed = false;
 				for (int j = 0; j < portNames.Length; j++)
 				{
-					if (portNames[j] == text)
+					if (portNames[j] == portName)
 					{
-						flag2 = true;
+						portListed = true;
 					}
 				}
-				if (!flag2)
+				if (!portListed)
 				{
-					num++;
+					portNumber++;
 					continue;
 				}
 				if (this.serialPort != null && this.serialPort.IsOpen)
@@ -2487,35 +2487,35 @@ internal partial class EmulatorController
 					this.serialPort.Dispose();
 					this.serialPort = null;
 				}
-				this.serialPort = new SerialPort("COM" + num.ToString(), this.config.int_19);
+				this.serialPort = new SerialPort("COM" + portNumber.ToString(), this.config.int_19);
 				this.serialPort.ReadTimeout = this.config.int_20;
 				this.serialPort.Encoding = Encoding.Default;
-				this.Log("Opening port: " + num.ToString());
+				this.Log("Opening port: " + portNumber.ToString());
 				this.serialPort.Open();
-				this.Log("Port: " + num.ToString() + " open");
-				bool flag3 = this.DetectEmulator(false);
-				this.Log("Check emulator=" + flag3.ToString());
-				if (!flag3)
+				this.Log("Port: " + portNumber.ToString() + " open");
+				bool found = this.DetectEmulator(false);
+				this.Log("Check emulator=" + found.ToString());
+				if (!found)
 				{
-					num++;
+					portNumber++;
 					continue;
 				}
-				this.Log("Emulator found on port: " + num.ToString());
+				this.Log("Emulator found on port: " + portNumber.ToString());
 				this.serialPort.Close();
-				this.config.string_2 = "COM" + num.ToString();
+				this.config.string_2 = "COM" + portNumber.ToString();
 				// With Demon on the shared link, the found port is also cached as the datalogging
 				// port.
 				if (this.config.emulatorMode_0 == EmulatorMode.Demon && this.config.bool_31)
 				{
-					Settings.Default.dtCommCache = num;
-					this.config.string_1 = "COM" + num.ToString();
+					Settings.Default.dtCommCache = portNumber;
+					this.config.string_1 = "COM" + portNumber.ToString();
 				}
-				Settings.Default.emuCommCache = num;
+				Settings.Default.emuCommCache = portNumber;
 				this.scanFound = true;
 			}
 			catch (Exception)
 			{
-				num++;
+				portNumber++;
 				continue;
 			}
 			break;

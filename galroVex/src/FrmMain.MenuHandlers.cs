@@ -290,11 +290,11 @@ using System.Drawing.Imaging;
                 {
                     try
                     {
-                        // Casts through object so the conversion is checked at runtime. A wrong
-                        // type throws InvalidCastException, which the empty catch absorbs.
-                        SplitContainer activeControl1 = (SplitContainer)(object)activeMdiChild.ActiveControl;
-                        UserControl activeControl2 = (UserControl)(object)activeControl1.ActiveControl;
-                        TextBox activeControl = (TextBox)(object)activeControl2.ActiveControl;
+                        // A control of another type throws InvalidCastException, which the
+                        // empty catch absorbs.
+                        SplitContainer activeControl1 = (SplitContainer)activeMdiChild.ActiveControl;
+                        UserControl activeControl2 = (UserControl)activeControl1.ActiveControl;
+                        TextBox activeControl = (TextBox)activeControl2.ActiveControl;
                         if (activeControl != null)
                         {
                             // SetDataObject is given the selected text; an empty selection passes
@@ -327,9 +327,9 @@ using System.Drawing.Imaging;
                 {
                     try
                     {
-                        SplitContainer activeControl1 = (SplitContainer)(object)activeMdiChild.ActiveControl;
-                        UserControl activeControl2 = (UserControl)(object)activeControl1.ActiveControl;
-                        TextBox activeControl = (TextBox)(object)activeControl2.ActiveControl;
+                        SplitContainer activeControl1 = (SplitContainer)activeMdiChild.ActiveControl;
+                        UserControl activeControl2 = (UserControl)activeControl1.ActiveControl;
+                        TextBox activeControl = (TextBox)activeControl2.ActiveControl;
                         if (activeControl != null)
                         {
                             activeControl.SelectedText = Clipboard.GetText();

@@ -123,7 +123,7 @@ partial class FrmMain : Form
 
 	private void UpdateWidebandStatus()
 	{
-		string text = "WB: ";
+		string widebandText = "WB: ";
 		if (!this.AppSettings.bool_25)
 		{
 			switch (this.AppSettings.int_8)
@@ -131,51 +131,51 @@ partial class FrmMain : Form
 				// int_8 1 means no wideband, which clears the label and returns before the
 				// input suffix is added.
 				case 0:
-					text = text + "Custom on ";
+					widebandText = widebandText + "Custom on ";
 					break;
 				case 1:
-					text = "";
-					this.statusWB.Text = text;
+					widebandText = "";
+					this.statusWB.Text = widebandText;
 					return;
 				case 2:
-					text = text + "AEM on ";
+					widebandText = widebandText + "AEM on ";
 					break;
 				case 3:
-					text = text + "PLX M on ";
+					widebandText = widebandText + "PLX M on ";
 					break;
 				case 4:
-					text = text + "FJO CW0002 on ";
+					widebandText = widebandText + "FJO CW0002 on ";
 					break;
 				case 5:
-					text = text + "LC-1/LM-1 on ";
+					widebandText = widebandText + "LC-1/LM-1 on ";
 					break;
 				case 6:
-					text = text + "TE on ";
+					widebandText = widebandText + "TE on ";
 					break;
 				case 7:
-					text = text + "Zeitronix on ";
+					widebandText = widebandText + "Zeitronix on ";
 					break;
                 case 8:
-                    text = text + "Motec PLM on ";
+                    widebandText = widebandText + "Motec PLM on ";
                     break;
                 case 9:
-                    text = text + "JAW on ";
+                    widebandText = widebandText + "JAW on ";
                     break;
 			}
             // An input not listed here leaves the text ending in "on ".
             switch (this.AppSettings.wbinput_0)
 			{
                 case WBinput.o2Input:
-					text += "D14";
+					widebandText += "D14";
 					break;
 				case WBinput.eldInput:
-					text += "D10";
+					widebandText += "D10";
 					break;
 				case WBinput.egrInput:
-					text += "D12";
+					widebandText += "D12";
 					break;
 				case WBinput.b6Input:
-					text += "B6";
+					widebandText += "B6";
 					break;
 				default:
 					break;
@@ -185,9 +185,9 @@ partial class FrmMain : Form
 		{
 			// With a serial wideband, the label shows only the serial setting and drops the "WB: "
 			// prefix.
-			text = this.TuneManager.class22_0.wideband_Serial_0.ToString();
+			widebandText = this.TuneManager.class22_0.wideband_Serial_0.ToString();
 		}
-		this.statusWB.Text = text;
+		this.statusWB.Text = widebandText;
 	}
 
 	private void FrmMain_HandleDestroyed(object sender, EventArgs e)
@@ -488,16 +488,16 @@ partial class FrmMain : Form
 				// It then prints seven fraction digits, e.g. "00:01:05.1230000", and removing the
 				// last four leaves "00:01:05.123". Whole seconds give "00:01:05", which is 8
 				// characters, so ".000" is appended to keep the width fixed.
-				string text = TimeSpan.FromMilliseconds((double)record.TimestampMs).ToString();
-                if (text.Length > 8)
+				string position = TimeSpan.FromMilliseconds((double)record.TimestampMs).ToString();
+                if (position.Length > 8)
 				{
-					text = text.Remove(text.Length - 4, 4);
+					position = position.Remove(position.Length - 4, 4);
 				}
 				else
 				{
-					text += ".000";
+					position += ".000";
 				}
-                this.toolDtDuration.Text = text + " of " + this.ViewController.GetDurationText();
+                this.toolDtDuration.Text = position + " of " + this.ViewController.GetDurationText();
                 // The sample index is cast to int and must lie within the trackbar's
                 // Minimum..Maximum range set in ApplyDurationChange, or the setter throws. That
                 // exception is swallowed by the catch in ReportPlaybackPosition.
