@@ -12,8 +12,8 @@ using galroVex.Data;
 /// </summary>
 class AppConfig
 {
-   public event Action Event_1;
-   public event Action<string[]> Event_2;
+   public event Action SettingsChanged;
+   public event Action<string[]> RecentFilesChanged;
 
    public AirFuelUnits airFuelUnits_0;
    public bool bool_0;
@@ -189,7 +189,7 @@ class AppConfig
    /// <summary>Wideband inputs set as the primary and secondary AFR (btnSetPrimAfr / btnSetSecAfr).</summary>
    public WBinput PrimaryAfrInput;
    public WBinput SecondaryAfrInput;
-   /// <summary>Lambda for each raw wideband input byte, derived from double_0 by method_30.</summary>
+   /// <summary>Lambda for each raw wideband input byte, derived from double_0 by BuildWidebandTable.</summary>
    [NonSerialized]
    public double[] WidebandTable = new double[256];
 
@@ -200,7 +200,7 @@ class AppConfig
       get { return Path.Combine(Path.Combine(Application.StartupPath, "settings"), "galroVex.cfg"); }
    }
 
-   public void method_0(ref EcuDataStore tuneManager)
+   public void Initialize(ref EcuDataStore tuneManager)
    {
       this.tuneManager = tuneManager;
    }
@@ -209,7 +209,7 @@ class AppConfig
    /// Loads the settings file when there is one; a missing file keeps the defaults. False when the
    /// settings folder cannot be made or the file cannot be read.
    /// </summary>
-   public bool method_1()
+   public bool Load()
    {
       try
       {
@@ -226,7 +226,7 @@ class AppConfig
                }
             }
          }
-         this.method_30();
+         this.BuildWidebandTable();
          return true;
       }
       catch (Exception)
@@ -235,7 +235,7 @@ class AppConfig
       }
    }
 
-   public void method_2()
+   public void Save()
    {
       Directory.CreateDirectory(Path.GetDirectoryName(SettingsFile));
       using (StreamWriter writer = new StreamWriter(SettingsFile))
@@ -281,22 +281,22 @@ class AppConfig
    }
 
    /// <summary>Load columns of the chosen table set.</summary>
-   public int method_11()
+   public int GetLoadColumnCount()
    {
       return 12 + 4 * Math.Min((int)this.TableSet, 3);
    }
 
-   public void method_12(byte tableSet)
+   public void SetTableSet(byte tableSet)
    {
       this.TableSet = tableSet;
    }
 
    /// <summary>Tells the main window that the settings dialog is done (wideband status label).</summary>
-   public void method_15()
+   public void NotifySettingsChanged()
    {
-      if (this.Event_1 != null)
+      if (this.SettingsChanged != null)
       {
-         this.Event_1();
+         this.SettingsChanged();
       }
    }
 
@@ -304,7 +304,7 @@ class AppConfig
    /// Rebuilds the lambda lookup from the wideband calibration pairs in double_0 (input volts,
    /// lambda), interpolating linearly over the 0-5 V range of the raw input byte.
    /// </summary>
-   public void method_30()
+   public void BuildWidebandTable()
    {
       for (int raw = 0; raw < 256; raw++)
       {
@@ -323,7 +323,7 @@ class AppConfig
       }
    }
 
-   public void method_4(bool secondary)
+   public void SetAfrInput(bool secondary)
    {
       if (secondary)
       {
@@ -335,12 +335,12 @@ class AppConfig
       }
    }
 
-   public DataloggingTable method_8()
+   public DataloggingTable GetLoggingTable()
    {
       return this.LoggingTable;
    }
 
-   public void method_9(DataloggingTable table)
+   public void SetLoggingTable(DataloggingTable table)
    {
       this.LoggingTable = table;
    }
@@ -354,10 +354,10 @@ class AppConfig
          this.string_0[i] = this.string_0[i - 1];
       }
       this.string_0[0] = path;
-      this.method_2();
-      if (this.Event_2 != null)
+      this.Save();
+      if (this.RecentFilesChanged != null)
       {
-         this.Event_2(this.string_0);
+         this.RecentFilesChanged(this.string_0);
       }
    }
 }

@@ -6,16 +6,16 @@ using System.Drawing;
 /// </summary>
 class BackBuffer
 {
-   public bool method_0()
+   public bool HasBuffer()
    {
       return this.graphics != null;
    }
 
    /// <summary>
    /// Makes a new buffer of the given size; a size of zero (a minimized window) leaves no buffer.
-   /// The control's Graphics (p1) is not used: a bitmap made from it stays blank on Mono.
+   /// The control's Graphics (controlGraphics) is not used: a bitmap made from it stays blank on Mono.
    /// </summary>
-   public void method_1(Graphics p1, int p2, int p3)
+   public void Create(Graphics controlGraphics, int width, int height)
    {
       if (this.graphics != null)
       {
@@ -23,19 +23,19 @@ class BackBuffer
          this.bitmap.Dispose();
          this.graphics = null;
       }
-      if (p2 > 0 && p3 > 0)
+      if (width > 0 && height > 0)
       {
-         this.bitmap = new Bitmap(p2, p3);
+         this.bitmap = new Bitmap(width, height);
          this.graphics = Graphics.FromImage(this.bitmap);
       }
    }
 
-   public void method_2(Graphics p1)
+   public void Render(Graphics target)
    {
-      p1.DrawImageUnscaled(this.bitmap, 0, 0);
+      target.DrawImageUnscaled(this.bitmap, 0, 0);
    }
 
-   public Graphics method_3()
+   public Graphics GetGraphics()
    {
       return this.graphics;
    }

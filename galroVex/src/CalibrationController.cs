@@ -10,32 +10,32 @@ class CalibrationController
    private EcuDataStore tuneManager;
    private AppConfig appSettings;
 
-   public void method_0(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref ConnectionSettings viewController)
+   public void Initialize(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref ConnectionSettings viewController)
    {
       this.tuneManager = tuneManager;
       this.appSettings = appSettings;
-      viewController.Event_1 += this.MarkCell;
+      viewController.SampleReceived += this.MarkCell;
    }
 
    /// <summary>Marks the cell of a live record: the last rpm row at or below its rpm, and its load column.</summary>
    public void MarkCell(ConfigRecord record)
    {
-      if (!this.appSettings.bool_43 || !this.tuneManager.IsRomLoaded() || record.byte_9 >= 24)
+      if (!this.appSettings.bool_43 || !this.tuneManager.IsRomLoaded() || record.LoadColumn >= 24)
       {
          return;
       }
-      int row = this.tuneManager.RowOfRpm(this.tuneManager.method_187(record.byte_0));
-      if (!this.TrialCells[row, record.byte_9])
+      int row = this.tuneManager.RowOfRpm(this.tuneManager.ByteToRpm(record.Rpm));
+      if (!this.TrialCells[row, record.LoadColumn])
       {
-         this.TrialCells[row, record.byte_9] = true;
-         this.tuneManager.method_53();
+         this.TrialCells[row, record.LoadColumn] = true;
+         this.tuneManager.RefreshTables();
       }
    }
 
    /// <summary>Clears the trial marks and shows the tables again.</summary>
-   public void method_5()
+   public void ClearTrialCells()
    {
       this.TrialCells = new bool[20, 24];
-      this.tuneManager.method_53();
+      this.tuneManager.RefreshTables();
    }
 }

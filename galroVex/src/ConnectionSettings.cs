@@ -14,11 +14,11 @@ using System.Windows.Forms;
 /// AppConfig.bool_31 is set.
 ///
 /// ECU link protocol (one command byte, the ECU answers at once; s = 8-bit sum of the bytes before it):
-///   44 'D'  -> 10 sensor bytes (ConfigRecord byte_0..byte_9), cam and map set (byte_10:
+///   44 'D'  -> 10 sensor bytes (ConfigRecord Rpm..LoadColumn), cam and map set (CamAndMapSet:
 ///              bit 0 high cam, bit 1 secondary maps), s             one sample
 ///   45 'E'  -> n, n trouble code numbers, s                         trouble codes
 ///   43 'C'  -> 4F 'O'                                               clear trouble codes
-/// Log file: one 19-byte record per sample, TimestampMs (8 bytes, little-endian) then byte_0..byte_10.
+/// Log file: one 19-byte record per sample, TimestampMs (8 bytes, little-endian) then Rpm..CamAndMapSet.
 /// </summary>
 class ConnectionSettings
 {
@@ -65,10 +65,10 @@ class ConnectionSettings
    internal int AutoSaveMinutes = 5;
    internal string AutoSaveFolder = Path.Combine(Application.StartupPath, "logs");
 
-   public FormDataLoader class12_0;
-   public event Action<DataloggingState, bool> Event_0;
-   public event Action<ConfigRecord> Event_1;
-   public event Action<long, string> Event_7;
+   public FormDataLoader WidebandPortList;
+   public event Action<DataloggingState, bool> StateChanged;
+   public event Action<ConfigRecord> SampleReceived;
+   public event Action<long, string> DurationChanged;
    public int PlaybackPosition;
 
    public ConnectionSettings()
@@ -77,7 +77,7 @@ class ConnectionSettings
       this.playTimer.Tick += this.PlayTimer_Tick;
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref EmulatorController emulatorController, ref SharedState sharedState, ref FrmMain mainForm)
+   public void Initialize(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref EmulatorController emulatorController, ref SharedState sharedState, ref FrmMain mainForm)
    {
       this.store = tuneManager;
       this.config = appSettings;
@@ -91,25 +91,25 @@ class ConnectionSettings
    /// <summary>
    /// Connect/disconnect toggle. After the port opens the state is Link until the ECU answers.
    /// </summary>
-   public void method_36()
+   public void ToggleConnection()
    {
       if (this.connected)
       {
-         this.method_20();
+         this.Disconnect();
          return;
       }
-      if (this.config.bool_27 && !this.method_27())
+      if (this.config.bool_27 && !this.AutoScanEcu())
       {
          MessageBox.Show("No ECU found", "Datalogging", MessageBoxButtons.OK, MessageBoxIcon.Hand);
          return;
       }
       try
       {
-         this.method_19(true);
+         this.OpenPort(true);
       }
       catch (Exception)
       {
-         this.sharedState.method_0("Datalogging - Failed to open port:" + this.config.string_1);
+         this.sharedState.AddMessage("Datalogging - Failed to open port:" + this.config.string_1);
          MessageBox.Show("Failed to open port:" + this.config.string_1, "Datalogging", MessageBoxButtons.OK, MessageBoxIcon.Hand);
          return;
       }
@@ -126,7 +126,7 @@ class ConnectionSettings
    /// Disconnects: ends a recording, stops polling and closes the port, unless the emulator still
    /// uses it as its shared link.
    /// </summary>
-   public void method_20()
+   public void Disconnect()
    {
       this.pollTimer.Stop();
       if (this.recording)
@@ -155,13 +155,13 @@ class ConnectionSettings
    }
 
    /// <summary>
-   /// Opens the datalog port; a failure throws when p1 is set.
+   /// Opens the datalog port; a failure throws when throwOnError is set.
    /// </summary>
-   public void method_19(bool p1)
+   public void OpenPort(bool throwOnError)
    {
       lock (this.portLock)
       {
-         if (this.method_17())
+         if (this.IsPortOpen())
          {
             return;
          }
@@ -176,7 +176,7 @@ class ConnectionSettings
          {
             this.Log("DT: " + ex.Message);
             this.port = null;
-            if (p1)
+            if (throwOnError)
             {
                throw;
             }
@@ -184,13 +184,13 @@ class ConnectionSettings
       }
    }
 
-   public bool method_18()
+   public bool TryOpenPort()
    {
-      this.method_19(false);
-      return this.method_17();
+      this.OpenPort(false);
+      return this.IsPortOpen();
    }
 
-   public bool method_17()
+   public bool IsPortOpen()
    {
       return this.port != null && this.port.IsOpen;
    }
@@ -198,7 +198,7 @@ class ConnectionSettings
    /// <summary>
    /// Probe: the ECU on the open port answers a sample request.
    /// </summary>
-   public bool method_28()
+   public bool IsEcuPresent()
    {
       lock (this.portLock)
       {
@@ -216,9 +216,9 @@ class ConnectionSettings
    }
 
    /// <summary>
-   /// Tries every port Mono lists; the one where the ECU answers ends in string_1.
+   /// Tries every port Mono lists; the one where the ECU answers ends in AppConfig.string_1.
    /// </summary>
-   public bool method_27()
+   public bool AutoScanEcu()
    {
       string previous = this.config.string_1;
       foreach (string name in SerialPort.GetPortNames())
@@ -226,8 +226,8 @@ class ConnectionSettings
          // A port left open by an earlier scan is closed first, so each name is really tried.
          this.ClosePort();
          this.config.string_1 = name;
-         this.method_19(false);
-         if (this.method_17() && this.method_28())
+         this.OpenPort(false);
+         if (this.IsPortOpen() && this.IsEcuPresent())
          {
             return true;
          }
@@ -240,7 +240,7 @@ class ConnectionSettings
    /// <summary>
    /// The emulator's traffic runs on this port (shared link) while datalogging is connected.
    /// </summary>
-   public bool method_34()
+   public bool IsConnected()
    {
       return this.connected;
    }
@@ -248,7 +248,7 @@ class ConnectionSettings
    /// <summary>
    /// The emulator asks for the link: polling pauses until the link has been quiet for a second.
    /// </summary>
-   public void method_22(bool p1)
+   public void RequestLink(bool p1)
    {
       this.linkRequestTick = Environment.TickCount;
    }
@@ -256,12 +256,12 @@ class ConnectionSettings
    /// <summary>
    /// The link is granted once no sample exchange is under way.
    /// </summary>
-   public bool method_21()
+   public bool IsLinkGranted()
    {
       return !this.polling;
    }
 
-   public byte method_7()
+   public byte ReadByte()
    {
       lock (this.portLock)
       {
@@ -276,23 +276,23 @@ class ConnectionSettings
       }
    }
 
-   public int method_9()
+   public int GetReadTimeout()
    {
       return this.port.ReadTimeout;
    }
 
-   public void method_10(int p1)
+   public void SetReadTimeout(int timeout)
    {
-      this.port.ReadTimeout = p1;
+      this.port.ReadTimeout = timeout;
    }
 
-   public void method_11(byte[] p1, int p2)
+   public void ReadBlock(byte[] data, int count)
    {
       lock (this.portLock)
       {
          try
          {
-            this.ReadExact(p1, 0, p2);
+            this.ReadExact(data, 0, count);
          }
          finally
          {
@@ -301,7 +301,7 @@ class ConnectionSettings
       }
    }
 
-   public void method_13()
+   public void DiscardBuffers()
    {
       lock (this.portLock)
       {
@@ -310,27 +310,27 @@ class ConnectionSettings
       }
    }
 
-   public void method_14(byte p1)
+   public void WriteByte(byte value)
    {
-      this.method_16(new byte[] { p1 }, 0, 1);
+      this.Write(new byte[] { value }, 0, 1);
    }
 
-   public void method_16(byte[] p1, int p2, int p3)
+   public void Write(byte[] data, int offset, int count)
    {
       lock (this.portLock)
       {
-         this.port.Write(p1, p2, p3);
+         this.port.Write(data, offset, count);
          this.linkRequestTick = Environment.TickCount;
       }
    }
 
    /// <summary>
-   /// Attaches the debug window; p2 also logs every sample exchange.
+   /// Attaches the debug window; debugPolls also logs every sample exchange.
    /// </summary>
-   public void method_33(ref frmDatalogDebug datalogDebugForm, bool p2)
+   public void SetDatalogForm(ref frmDatalogDebug datalogDebugForm, bool debugPolls)
    {
       this.debugForm = datalogDebugForm;
-      this.debugPolls = p2;
+      this.debugPolls = debugPolls;
    }
 
    private void Log(string message)
@@ -426,7 +426,7 @@ class ConnectionSettings
          this.SetState(DataloggingState.Connected);
          if (this.config.bool_8)
          {
-            this.method_53();
+            this.ToggleRecording();
          }
       }
       if (this.recording)
@@ -443,15 +443,15 @@ class ConnectionSettings
       }
       this.mainForm.PostLiveData(ref record);
       // While a log is open the windows show the log, not the live data.
-      if (this.log == null && this.Event_1 != null)
+      if (this.log == null && this.SampleReceived != null)
       {
-         this.Event_1(record);
+         this.SampleReceived(record);
       }
    }
 
    private void PollFailed(string message)
    {
-      this.sharedState.method_0("Datalogging - " + message);
+      this.sharedState.AddMessage("Datalogging - " + message);
       this.Log("DT: " + message);
       try
       {
@@ -488,7 +488,7 @@ class ConnectionSettings
    /// <summary>
    /// Clears the ECU's trouble codes and reads them back.
    /// </summary>
-   public void method_30()
+   public void ClearTroubleCodes()
    {
       lock (this.portLock)
       {
@@ -503,7 +503,7 @@ class ConnectionSettings
          }
          catch (Exception ex)
          {
-            this.sharedState.method_0("Datalogging - " + ex.Message);
+            this.sharedState.AddMessage("Datalogging - " + ex.Message);
             MessageBox.Show("Clearing the trouble codes failed: " + ex.Message, "Datalogging");
          }
       }
@@ -512,9 +512,9 @@ class ConnectionSettings
    private void SetState(DataloggingState newState)
    {
       this.state = newState;
-      if (this.Event_0 != null)
+      if (this.StateChanged != null)
       {
-         this.Event_0(newState, this.connected);
+         this.StateChanged(newState, this.connected);
       }
    }
 
@@ -525,7 +525,7 @@ class ConnectionSettings
    /// <summary>
    /// Record toggle while connected.
    /// </summary>
-   public void method_53()
+   public void ToggleRecording()
    {
       if (this.recording)
       {
@@ -559,7 +559,7 @@ class ConnectionSettings
       return !this.recording && this.recorded != null && this.recorded.Count > 0;
    }
 
-   public void method_55()
+   public void ShowSaveLogDialog()
    {
       if (!this.CanSaveLog())
       {
@@ -587,12 +587,12 @@ class ConnectionSettings
          {
             writer.Write(record.TimestampMs);
             writer.Write(record.Bytes());
-            writer.Write(record.byte_10);
+            writer.Write(record.CamAndMapSet);
          }
       }
    }
 
-   public void method_66()
+   public void ShowOpenLogDialog()
    {
       OpenFileDialog dialog = new OpenFileDialog();
       dialog.Filter = "Datalog (*.dlg)|*.dlg|All files (*.*)|*.*";
@@ -626,18 +626,18 @@ class ConnectionSettings
    {
       if (this.log != null)
       {
-         this.method_75();
+         this.CloseLog();
       }
       this.log = records;
       this.logFileName = fileName;
-      if (this.Event_7 != null)
+      if (this.DurationChanged != null)
       {
-         this.Event_7(records.Count - 1, this.GetDurationText());
+         this.DurationChanged(records.Count - 1, this.GetDurationText());
       }
-      this.method_71();
+      this.StopPlayback();
       if (this.config.bool_7)
       {
-         this.method_70();
+         this.PlayForward();
       }
    }
 
@@ -662,9 +662,9 @@ class ConnectionSettings
 
    /// <summary>
    /// Writes the open log as a comma-separated table: every sensor, or the minimal table's
-   /// rpm, load, throttle, air/fuel ratio and column when AppConfig.method_8() asks for it.
+   /// rpm, load, throttle, air/fuel ratio and column when AppConfig.GetLoggingTable() asks for it.
    /// </summary>
-   public void method_56()
+   public void ShowExportLogDialog()
    {
       SaveFileDialog dialog = new SaveFileDialog();
       dialog.Filter = "Comma separated values (*.csv)|*.csv";
@@ -678,7 +678,7 @@ class ConnectionSettings
 
    internal void ExportLog(string path)
    {
-      int[] columns = this.config.method_8() == DataloggingTable.tableMinimal ? new int[] { 0, 4, 3, 10, 9 } : new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
+      int[] columns = this.config.GetLoggingTable() == DataloggingTable.tableMinimal ? new int[] { 0, 4, 3, 10, 9 } : new int[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
       using (StreamWriter writer = new StreamWriter(path))
       {
          StringBuilder line = new StringBuilder("Time (ms)");
@@ -703,12 +703,12 @@ class ConnectionSettings
 
    #region playback
 
-   public void method_70()
+   public void PlayForward()
    {
       this.Play(1, DataloggingState.Playing);
    }
 
-   public void method_74()
+   public void PlayReverse()
    {
       this.Play(-1, DataloggingState.PlayingR);
    }
@@ -730,14 +730,14 @@ class ConnectionSettings
       int next = this.PlaybackPosition + this.direction;
       if (next < 0 || next >= this.log.Count)
       {
-         this.method_72();
+         this.PausePlayback();
          return;
       }
       this.playTimer.Interval = (int)Math.Max(1, Math.Abs(this.log[next].TimestampMs - this.log[this.PlaybackPosition].TimestampMs));
       this.SeekTo(next);
    }
 
-   public void method_72()
+   public void PausePlayback()
    {
       if (this.log == null)
       {
@@ -747,7 +747,7 @@ class ConnectionSettings
       this.SetState(DataloggingState.Pause);
    }
 
-   public void method_71()
+   public void StopPlayback()
    {
       if (this.log == null)
       {
@@ -761,33 +761,33 @@ class ConnectionSettings
    /// <summary>
    /// Step: pauses and shows the next sample.
    /// </summary>
-   public void method_73()
+   public void StepForward()
    {
-      this.method_72();
+      this.PausePlayback();
       if (this.log != null && this.PlaybackPosition < this.log.Count - 1)
       {
          this.SeekTo(this.PlaybackPosition + 1);
       }
    }
 
-   public void SeekTo(int p1)
+   public void SeekTo(int position)
    {
-      this.PlaybackPosition = p1;
-      if (this.Event_1 != null)
+      this.PlaybackPosition = position;
+      if (this.SampleReceived != null)
       {
-         this.Event_1(this.log[p1]);
+         this.SampleReceived(this.log[position]);
       }
    }
 
-   public void method_75()
+   public void CloseLog()
    {
       this.playTimer.Stop();
       this.log = null;
       this.logFileName = null;
       this.PlaybackPosition = 0;
-      if (this.Event_7 != null)
+      if (this.DurationChanged != null)
       {
-         this.Event_7(0, string.Empty);
+         this.DurationChanged(0, string.Empty);
       }
       this.SetState(this.recording ? DataloggingState.Recording : this.connected ? DataloggingState.Connected : DataloggingState.Disconnected);
    }
@@ -796,12 +796,12 @@ class ConnectionSettings
 
    #region auto-save
 
-   public bool method_23()
+   public bool IsAutoSaveOnStop()
    {
       return this.AutoSaveOnStop;
    }
 
-   public bool method_25()
+   public bool IsAutoSaveTimed()
    {
       return this.AutoSaveTimed;
    }
@@ -809,10 +809,10 @@ class ConnectionSettings
    /// <summary>
    /// Switches both auto-save modes on or off.
    /// </summary>
-   public void method_24(bool p1)
+   public void SetAutoSave(bool enabled)
    {
-      this.AutoSaveOnStop = p1;
-      this.AutoSaveTimed = p1;
+      this.AutoSaveOnStop = enabled;
+      this.AutoSaveTimed = enabled;
    }
 
    #endregion

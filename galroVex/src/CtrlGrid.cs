@@ -5,8 +5,8 @@ using System.Text;
 using System.Windows.Forms;
 
 /// <summary>
-/// The shown table of the tune (EcuDataStore.ShownTable) as a grid: one row per rpm (method_159),
-/// one column per load (method_163). Cells are read with method_174 and written with
+/// The shown table of the tune (EcuDataStore.ShownTable) as a grid: one row per rpm (GetRpm),
+/// one column per load (GetLoad). Cells are read with GetShownTableValue and written with
 /// SetTableValue, each edit in its own undo step.
 /// </summary>
 class CtrlGrid : UserControl
@@ -40,17 +40,17 @@ class CtrlGrid : UserControl
          this.grid.ColumnCount = 0;
          return;
       }
-      this.grid.ColumnCount = this.dataStore.class22_0.method_11();
-      this.grid.RowCount = this.dataStore.method_32();
+      this.grid.ColumnCount = this.dataStore.AppSettings.GetLoadColumnCount();
+      this.grid.RowCount = this.dataStore.GetRpmRowCount();
       for (int i = 0; i < this.grid.ColumnCount; i++)
       {
-         this.grid.Columns[i].HeaderText = this.dataStore.method_163((byte)i).ToString();
+         this.grid.Columns[i].HeaderText = this.dataStore.GetLoad((byte)i).ToString();
          this.grid.Columns[i].SortMode = DataGridViewColumnSortMode.NotSortable;
          this.grid.Columns[i].Width = 38;
       }
       for (int i = 0; i < this.grid.RowCount; i++)
       {
-         this.grid.Rows[i].HeaderCell.Value = this.dataStore.method_159((byte)i).ToString();
+         this.grid.Rows[i].HeaderCell.Value = this.dataStore.GetRpm((byte)i).ToString();
       }
       this.grid.Invalidate();
    }
@@ -71,7 +71,7 @@ class CtrlGrid : UserControl
       {
          for (int col = area.Left; col < area.Right; col++)
          {
-            text.Append(this.dataStore.method_174((byte)col, (byte)row));
+            text.Append(this.dataStore.GetShownTableValue((byte)col, (byte)row));
             text.Append((col == area.Right - 1) ? "\r\n" : "\t");
          }
       }
@@ -90,7 +90,7 @@ class CtrlGrid : UserControl
       }
       Rectangle area = this.SelectedArea();
       string[] lines = Clipboard.GetText().Replace("\r", "").Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-      this.dataStore.method_155("Paste");
+      this.dataStore.BeginUndoStep("Paste");
       for (int i = 0; i < lines.Length && area.Top + i < this.grid.RowCount; i++)
       {
          string[] values = lines[i].Split('\t');
@@ -103,7 +103,7 @@ class CtrlGrid : UserControl
             }
          }
       }
-      this.dataStore.method_153();
+      this.dataStore.EndUndoStep();
    }
 
    private Rectangle SelectedArea()
@@ -121,7 +121,7 @@ class CtrlGrid : UserControl
 
    private void grid_CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
    {
-      e.Value = this.dataStore.method_174((byte)e.ColumnIndex, (byte)e.RowIndex);
+      e.Value = this.dataStore.GetShownTableValue((byte)e.ColumnIndex, (byte)e.RowIndex);
    }
 
    private void grid_CellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
@@ -136,15 +136,15 @@ class CtrlGrid : UserControl
    {
       if (this.grid.IsCurrentCellInEditMode)
       {
-         e.Cancel = !this.dataStore.method_252(e.FormattedValue.ToString());
+         e.Cancel = !this.dataStore.IsNumber(e.FormattedValue.ToString());
       }
    }
 
    private void grid_CellValuePushed(object sender, DataGridViewCellValueEventArgs e)
    {
-      this.dataStore.method_155(TableNames[this.dataStore.ShownTable]);
+      this.dataStore.BeginUndoStep(TableNames[this.dataStore.ShownTable]);
       this.dataStore.SetTableValue(this.dataStore.ShownTable, e.RowIndex, e.ColumnIndex, double.Parse(e.Value.ToString()));
-      this.dataStore.method_153();
+      this.dataStore.EndUndoStep();
    }
 
    /// <summary>

@@ -115,7 +115,7 @@ internal class CtrlMapGraph3D : UserControl
 	internal void Bind(ref EcuDataStore store, ref AppConfig appConfig, ref CtrlGrid grid, FrmGridChart gridChart)
 	{
 		dataStore = store;
-		dataStore.Event_4 += OnConnectionChanged;
+		dataStore.RomChanged += OnConnectionChanged;
 		config = appConfig;
 		ctrlGrid = grid;
 		frmGridChart = gridChart;
@@ -129,7 +129,7 @@ internal class CtrlMapGraph3D : UserControl
 			{
 				// The array is indexed [row, col], and it is rebuilt only when IsRomLoaded is true.
 				// The old points are dropped and remade on the next paint.
-				points = new SurfacePoint[dataStore.method_33(), dataStore.method_32()];
+				points = new SurfacePoint[dataStore.GetMaxLoadColumnCount(), dataStore.GetRpmRowCount()];
 			}
 			Invalidate();
 		}
@@ -137,27 +137,27 @@ internal class CtrlMapGraph3D : UserControl
 
 	private void CtrlMapGraph3D_Load(object sender, EventArgs e)
 	{
-		backBuffer.method_1(null, base.ClientRectangle.Width, base.ClientRectangle.Height);
-		points = new SurfacePoint[dataStore.method_33(), dataStore.method_32()];
+		backBuffer.Create(null, base.ClientRectangle.Width, base.ClientRectangle.Height);
+		points = new SurfacePoint[dataStore.GetMaxLoadColumnCount(), dataStore.GetRpmRowCount()];
 	}
 
 	private void CtrlMapGraph3D_Resize(object sender, EventArgs e)
 	{
 		// The back buffer is resized to the new client area before the repaint.
-		backBuffer.method_1(null, base.ClientRectangle.Width, base.ClientRectangle.Height);
+		backBuffer.Create(null, base.ClientRectangle.Width, base.ClientRectangle.Height);
 		Invalidate();
 	}
 
 	protected override void OnPaint(PaintEventArgs pe)
 	{
-		if (backBuffer.method_0())
+		if (backBuffer.HasBuffer())
 		{
-			bufferGraphics = backBuffer.method_3();
+			bufferGraphics = backBuffer.GetGraphics();
 			bufferGraphics.SmoothingMode = SmoothingMode.AntiAlias;
 			// Only the invalidated area is cleared to black before the surface is redrawn over it.
 			bufferGraphics.FillRectangle(Brushes.Black, pe.ClipRectangle.X, pe.ClipRectangle.Y, pe.ClipRectangle.Width, pe.ClipRectangle.Height);
 			DrawSurface();
-			backBuffer.method_2(pe.Graphics);
+			backBuffer.Render(pe.Graphics);
 		}
 	}
 
@@ -185,14 +185,14 @@ internal class CtrlMapGraph3D : UserControl
 		rowStepY = leftY - originY;
 		columnStepX = rightX - originX;
 		columnStepY = rightY - originY;
-		for (int row = 0; row < config.method_11(); row++)
+		for (int row = 0; row < config.GetLoadColumnCount(); row++)
 		{
-			for (int col = 0; col < dataStore.method_32(); col++)
+			for (int col = 0; col < dataStore.GetRpmRowCount(); col++)
 			{
 				// The fraction is 0 for the first row and 1 for the last, placing the row along the
 				// left axis.
-				rowFraction = (float)(dataStore.method_163((byte)row) - dataStore.method_163(0)) / (float)(dataStore.method_163((byte)(config.method_11() - 1)) - dataStore.method_163(0));
-				columnFraction = (float)(dataStore.method_159((byte)col) - dataStore.method_159(0)) / (float)(dataStore.method_159((byte)(dataStore.method_32() - 1)) - dataStore.method_159(0));
+				rowFraction = (float)(dataStore.GetLoad((byte)row) - dataStore.GetLoad(0)) / (float)(dataStore.GetLoad((byte)(config.GetLoadColumnCount() - 1)) - dataStore.GetLoad(0));
+				columnFraction = (float)(dataStore.GetRpm((byte)col) - dataStore.GetRpm(0)) / (float)(dataStore.GetRpm((byte)(dataStore.GetRpmRowCount() - 1)) - dataStore.GetRpm(0));
 				if (points[row, col] == null)
 				{
 					points[row, col] = new SurfacePoint();
@@ -200,22 +200,22 @@ internal class CtrlMapGraph3D : UserControl
 				// The position is cut to whole pixels before the value lift is added to Y.
 				points[row, col].LocalX = (int)(originX + rowStepX * rowFraction + columnStepX * columnFraction);
 				points[row, col].LocalY = (int)(originY + rowStepY * rowFraction + columnStepY * columnFraction);
-				points[row, col].Value = (float)dataStore.method_174((byte)row, (byte)col);
+				points[row, col].Value = (float)dataStore.GetShownTableValue((byte)row, (byte)col);
 			}
 		}
 		// Screen Y grows downward, so this is negative while the far corner sits below marginY.
 		// Adding heightScale times a value fraction lifts a point, and the largest value reaches
 		// the height of marginY. Example: far corner at y=200 and marginY=30 gives -170, so half
 		// the maximum lifts a point by 85 px.
-		heightScale = marginY - points[config.method_11() - 1, dataStore.method_32() - 1].LocalY;
-		bufferGraphics.DrawLine(Pens.White, leftX, leftY, leftX, points[config.method_11() - 1, 0].LocalY + heightScale);
-		bufferGraphics.DrawLine(Pens.White, rightX, rightY, rightX, points[config.method_11() - 1, 0].LocalY + heightScale);
-		for (int row = 0; row < config.method_11(); row++)
+		heightScale = marginY - points[config.GetLoadColumnCount() - 1, dataStore.GetRpmRowCount() - 1].LocalY;
+		bufferGraphics.DrawLine(Pens.White, leftX, leftY, leftX, points[config.GetLoadColumnCount() - 1, 0].LocalY + heightScale);
+		bufferGraphics.DrawLine(Pens.White, rightX, rightY, rightX, points[config.GetLoadColumnCount() - 1, 0].LocalY + heightScale);
+		for (int row = 0; row < config.GetLoadColumnCount(); row++)
 		{
-			for (int col = 0; col < dataStore.method_32(); col++)
+			for (int col = 0; col < dataStore.GetRpmRowCount(); col++)
 			{
 				// A table with no positive value stays flat at the base.
-				valueFraction = maxValue > 0f ? (float)dataStore.method_174((byte)row, (byte)col) / maxValue : 0f;
+				valueFraction = maxValue > 0f ? (float)dataStore.GetShownTableValue((byte)row, (byte)col) / maxValue : 0f;
 				SurfacePoint point = points[row, col];
 				point.LocalY = point.LocalY + heightScale * valueFraction;
 			}
@@ -223,9 +223,9 @@ internal class CtrlMapGraph3D : UserControl
 		// Cells are painted from the highest row and column down to index 0, so cells nearer the
 		// origin paint over cells behind them. The loops stop above 0 because each cell also uses
 		// row-1 and col-1. A 4x5 grid of points gives 3x4 cells.
-		for (int row = config.method_11() - 1; row > 0; row--)
+		for (int row = config.GetLoadColumnCount() - 1; row > 0; row--)
 		{
-			for (int col = dataStore.method_32() - 1; col > 0; col--)
+			for (int col = dataStore.GetRpmRowCount() - 1; col > 0; col--)
 			{
 				polygon[0].X = points[row, col].LocalX;
 				polygon[0].Y = points[row, col].LocalY;
@@ -235,10 +235,10 @@ internal class CtrlMapGraph3D : UserControl
 				polygon[2].Y = points[row - 1, col - 1].LocalY;
 				polygon[3].X = points[row, col - 1].LocalX;
 				polygon[3].Y = points[row, col - 1].LocalY;
-				cornerColor0 = dataStore.method_236(points[row, col].Value / dataStore.method_49());
-				cornerColor1 = dataStore.method_236(points[row - 1, col].Value / dataStore.method_49());
-				cornerColor2 = dataStore.method_236(points[row - 1, col - 1].Value / dataStore.method_49());
-				cornerColor3 = dataStore.method_236(points[row, col - 1].Value / dataStore.method_49());
+				cornerColor0 = dataStore.FractionToColor(points[row, col].Value / dataStore.GetShownTableMax());
+				cornerColor1 = dataStore.FractionToColor(points[row - 1, col].Value / dataStore.GetShownTableMax());
+				cornerColor2 = dataStore.FractionToColor(points[row - 1, col - 1].Value / dataStore.GetShownTableMax());
+				cornerColor3 = dataStore.FractionToColor(points[row, col - 1].Value / dataStore.GetShownTableMax());
 				// The centre colour uses the mean of the four corners, so the cell shades toward
 				// its average value.
 				averageValue = (points[row, col].Value + points[row - 1, col].Value + points[row - 1, col - 1].Value + points[row, col - 1].Value) / 4f;
@@ -250,7 +250,7 @@ internal class CtrlMapGraph3D : UserControl
 					cornerColor2,
 					cornerColor3
 				};
-				gradientBrush.CenterColor = dataStore.method_236(averageValue / dataStore.method_49());
+				gradientBrush.CenterColor = dataStore.FractionToColor(averageValue / dataStore.GetShownTableMax());
 				solidBrush = new SolidBrush(cornerColor0);
 				bufferGraphics.FillPolygon(gradientBrush, polygon, FillMode.Winding);
 				// The white outline is drawn after the fill so it stays visible on the gradient.
@@ -281,13 +281,13 @@ internal class CtrlMapGraph3D : UserControl
 	{
 		// The search starts at 0, so a table with no positive value returns 0.
 		double maxValue = 0.0;
-		for (int i = 0; i < config.method_11(); i++)
+		for (int i = 0; i < config.GetLoadColumnCount(); i++)
 		{
-			for (int j = 0; j < dataStore.method_32(); j++)
+			for (int j = 0; j < dataStore.GetRpmRowCount(); j++)
 			{
-				if (dataStore.method_174((byte)i, (byte)j) > maxValue)
+				if (dataStore.GetShownTableValue((byte)i, (byte)j) > maxValue)
 				{
-					maxValue = dataStore.method_174((byte)i, (byte)j);
+					maxValue = dataStore.GetShownTableValue((byte)i, (byte)j);
 				}
 			}
 		}
@@ -297,11 +297,11 @@ internal class CtrlMapGraph3D : UserControl
 	private float GetRoundedMaxAxisValue()
 	{
 		int maxRpm = 0;
-		for (int i = 0; i < dataStore.method_32(); i++)
+		for (int i = 0; i < dataStore.GetRpmRowCount(); i++)
 		{
-			if (dataStore.method_159((byte)i) > maxRpm)
+			if (dataStore.GetRpm((byte)i) > maxRpm)
 			{
-				maxRpm = dataStore.method_159((byte)i);
+				maxRpm = dataStore.GetRpm((byte)i);
 			}
 		}
 		// Rounds the largest axis value to the nearest thousand, with halves going up. Example:

@@ -51,7 +51,7 @@ class DatalogController
       }
       catch (Exception ex)
       {
-         this.sharedState.method_0("Burner Notification - Write failed: " + ex.Message);
+         this.sharedState.AddMessage("Burner Notification - Write failed: " + ex.Message);
          return false;
       }
       finally
@@ -91,7 +91,7 @@ class DatalogController
       }
       catch (Exception ex)
       {
-         this.sharedState.method_0("Burner Notification - Read failed: " + ex.Message);
+         this.sharedState.AddMessage("Burner Notification - Read failed: " + ex.Message);
          return null;
       }
       finally
@@ -111,7 +111,7 @@ class DatalogController
       }
       catch
       {
-         this.sharedState.method_0("Burner Notification - Failed to open port:" + this.config.BurnerPort);
+         this.sharedState.AddMessage("Burner Notification - Failed to open port:" + this.config.BurnerPort);
          return false;
       }
    }

@@ -10,7 +10,7 @@ using galroVex.Properties;
 /// <summary>
 /// Owns the tune: the 32768-byte image, its ROM definition, the file it came from, and the undo
 /// history (through LoggerService). A .bin file is the whole image; a .cal file is the
-/// calibration region, from Definition.long_89 to the end of the image.
+/// calibration region, from Definition.CalibrationStart to the end of the image.
 /// </summary>
 class EcuDataStore
 {
@@ -20,19 +20,19 @@ class EcuDataStore
    public delegate void DataChangedHandler();
 
    /// <summary>Raised with the ROM title and version.</summary>
-   public event Action<string, string> Event_2;
+   public event Action<string, string> RomTitleChanged;
    /// <summary>Raised with the file path, file name and an extra text.</summary>
-   public event Action<string, string, string> Event_3;
+   public event Action<string, string, string> RomFileNameChanged;
    /// <summary>Raised when a tune is opened, closed or replaced.</summary>
-   public event EcuDataStore.ConnectionChangedHandler Event_4;
+   public event EcuDataStore.ConnectionChangedHandler RomChanged;
    /// <summary>Raised when bytes of the tune change.</summary>
    public event EcuDataStore.DataChangedHandler DataChanged;
 
-   public AppConfig class22_0;
+   public AppConfig AppSettings;
    public LicenseManager class6_0;
    public RomDefinition Definition = new RomDefinition();
    /// <summary>The help file beside the program.</summary>
-   public string string_0 = Path.Combine(Application.StartupPath, "galroVex.chm");
+   public string HelpFile = Path.Combine(Application.StartupPath, "galroVex.chm");
    /// <summary>The table the tables window shows (see TableAddress).</summary>
    public int ShownTable;
    /// <summary>Cells selected in the tables window (X load column, Y rpm row), for quick adjust.</summary>
@@ -51,23 +51,23 @@ class EcuDataStore
 
    public EcuDataStore(ref AppConfig appSettings, ref LicenseManager licenseManager)
    {
-      this.class22_0 = appSettings;
+      this.AppSettings = appSettings;
       this.class6_0 = licenseManager;
    }
 
-   public void method_0(ref LoggerService loggerService, ref ConnectionSettings viewController, ref ToolsHelper toolsHelper)
+   public void Initialize(ref LoggerService loggerService, ref ConnectionSettings viewController, ref ToolsHelper toolsHelper)
    {
       this.loggerService = loggerService;
       this.viewController = viewController;
       this.toolsHelper = toolsHelper;
    }
 
-   public void method_1(ref CalibrationController calibrationController)
+   public void SetCalibrationController(ref CalibrationController calibrationController)
    {
       this.calibrationController = calibrationController;
    }
 
-   public void method_2(ref EmulatorController emulatorController)
+   public void SetEmulatorController(ref EmulatorController emulatorController)
    {
       this.emulatorController = emulatorController;
    }
@@ -117,13 +117,13 @@ class EcuDataStore
 
    // ---- Bytes and undo ------------------------------------------------------------------
 
-   public byte method_150(long address)
+   public byte ReadByte(long address)
    {
       return this.image[address];
    }
 
    /// <summary>Writes one byte: recorded for undo, marked modified and sent to the emulator.</summary>
-   public void method_149(long address, byte value)
+   public void WriteByte(long address, byte value)
    {
       byte old = this.image[address];
       if (old == value)
@@ -153,12 +153,12 @@ class EcuDataStore
 
    public void WriteBuf(long address, long value)
    {
-      this.method_149(address, (byte)(value & 0xFF));
-      this.method_149(address + 1, (byte)((value >> 8) & 0xFF));
+      this.WriteByte(address, (byte)(value & 0xFF));
+      this.WriteByte(address + 1, (byte)((value >> 8) & 0xFF));
    }
 
    /// <summary>Opens an undo step with a label; steps opened inside an open step join it.</summary>
-   public void method_155(string label, bool p2 = false)
+   public void BeginUndoStep(string label, bool p2 = false)
    {
       if (this.openSteps++ == 0 && this.loggerService != null)
       {
@@ -167,7 +167,7 @@ class EcuDataStore
    }
 
    /// <summary>Closes the undo step and tells the windows once.</summary>
-   public void method_153()
+   public void EndUndoStep()
    {
       if (this.openSteps > 0 && --this.openSteps == 0)
       {
@@ -211,20 +211,20 @@ class EcuDataStore
       {
          this.loggerService.Clear();
       }
-      if (this.Event_4 != null)
+      if (this.RomChanged != null)
       {
-         this.Event_4();
+         this.RomChanged();
       }
       if (this.IsRomLoaded())
       {
-         if (this.Event_2 != null)
+         if (this.RomTitleChanged != null)
          {
-            this.Event_2(this.ReadText(this.Definition.RomTitle, 16), this.ReadText(this.Definition.RomVersion, 8));
+            this.RomTitleChanged(this.ReadText(this.Definition.RomTitle, 16), this.ReadText(this.Definition.RomVersion, 8));
          }
       }
-      if (this.Event_3 != null)
+      if (this.RomFileNameChanged != null)
       {
-         this.Event_3(this.filePath, this.GetRomName(), string.Empty);
+         this.RomFileNameChanged(this.filePath, this.GetRomName(), string.Empty);
       }
       this.OnDataChanged();
    }
@@ -235,30 +235,30 @@ class EcuDataStore
    }
 
    /// <summary>Sets the title shown in the status bar.</summary>
-   public void method_26(string title)
+   public void ShowRomTitle(string title)
    {
-      if (this.Event_2 != null)
+      if (this.RomTitleChanged != null)
       {
-         this.Event_2(title, this.IsRomLoaded() ? this.ReadText(this.Definition.RomVersion, 8) : string.Empty);
+         this.RomTitleChanged(title, this.IsRomLoaded() ? this.ReadText(this.Definition.RomVersion, 8) : string.Empty);
       }
    }
 
    /// <summary>Sets the file name shown in the status bar.</summary>
-   public void method_24(string fileName)
+   public void ShowRomFileName(string fileName)
    {
-      if (this.Event_3 != null)
+      if (this.RomFileNameChanged != null)
       {
-         this.Event_3(this.filePath, fileName, string.Empty);
+         this.RomFileNameChanged(this.filePath, fileName, string.Empty);
       }
    }
 
    /// <summary>Low and high byte of a 16-bit device address.</summary>
-   public byte method_147(long address)
+   public byte LowByte(long address)
    {
       return (byte)(address & 0xFF);
    }
 
-   public byte method_148(long address)
+   public byte HighByte(long address)
    {
       return (byte)((address >> 8) & 0xFF);
    }
@@ -277,16 +277,16 @@ class EcuDataStore
             return;
          }
          Settings.Default.romFilePath = Path.GetDirectoryName(dialog.FileName);
-         this.method_62(dialog.FileName);
+         this.OpenFile(dialog.FileName);
       }
    }
 
-   /// <summary>Opens a tune file: a .cal through method_66, any other the whole 32768-byte image.</summary>
-   public void method_62(string path)
+   /// <summary>Opens a tune file: a .cal through OpenCalFile, any other the whole 32768-byte image.</summary>
+   public void OpenFile(string path)
    {
       if (Path.GetExtension(path).ToLower() == ".cal")
       {
-         this.method_66(path);
+         this.OpenCalFile(path);
          return;
       }
       byte[] data = ReadFile(path);
@@ -299,7 +299,7 @@ class EcuDataStore
          MessageBox.Show(path + " is not a 32768 byte ROM image.", "galroVex");
          return;
       }
-      if (!this.method_68())
+      if (!this.CloseRom())
       {
          return;
       }
@@ -307,24 +307,24 @@ class EcuDataStore
    }
 
    /// <summary>Opens a .cal file: a blank image holding the calibration region.</summary>
-   public void method_66(string path)
+   public void OpenCalFile(string path)
    {
       byte[] data = ReadFile(path);
       if (data == null)
       {
          return;
       }
-      if (data.Length != RomSize - this.Definition.long_89)
+      if (data.Length != RomSize - this.Definition.CalibrationStart)
       {
          MessageBox.Show(path + " is not a calibration file.", "galroVex");
          return;
       }
-      if (!this.method_68())
+      if (!this.CloseRom())
       {
          return;
       }
       byte[] blank = new byte[RomSize];
-      Array.Copy(data, 0, blank, this.Definition.long_89, data.Length);
+      Array.Copy(data, 0, blank, this.Definition.CalibrationStart, data.Length);
       this.Load(blank, path);
    }
 
@@ -349,7 +349,7 @@ class EcuDataStore
       this.modified = false;
       if (path != null)
       {
-         this.class22_0.AddRecentFile(path);
+         this.AppSettings.AddRecentFile(path);
       }
       this.OnTuneChanged();
    }
@@ -374,7 +374,7 @@ class EcuDataStore
    /// Closes the tune, first asking whether to save unsaved changes. False when the user cancels,
    /// so the caller keeps the tune.
    /// </summary>
-   public bool method_68()
+   public bool CloseRom()
    {
       if (!this.IsRomLoaded())
       {
@@ -387,7 +387,7 @@ class EcuDataStore
          {
             return false;
          }
-         if (result == DialogResult.Yes && !this.method_69())
+         if (result == DialogResult.Yes && !this.Save())
          {
             return false;
          }
@@ -400,7 +400,7 @@ class EcuDataStore
    }
 
    /// <summary>Saves to the tune's own file, or asks for one. False when nothing was saved.</summary>
-   public bool method_69()
+   public bool Save()
    {
       if (!this.IsRomLoaded())
       {
@@ -408,13 +408,13 @@ class EcuDataStore
       }
       if (this.filePath == null)
       {
-         return this.method_70(this.class22_0.bool_3);
+         return this.SaveAs(this.AppSettings.bool_3);
       }
       return this.SaveTo(this.filePath);
    }
 
    /// <summary>Save as: a .bin file when bin is set, otherwise a .cal file.</summary>
-   public bool method_70(bool bin)
+   public bool SaveAs(bool bin)
    {
       using (SaveFileDialog dialog = new SaveFileDialog())
       {
@@ -425,10 +425,10 @@ class EcuDataStore
             return false;
          }
       }
-      this.class22_0.AddRecentFile(this.filePath);
-      if (this.Event_3 != null)
+      this.AppSettings.AddRecentFile(this.filePath);
+      if (this.RomFileNameChanged != null)
       {
-         this.Event_3(this.filePath, this.GetRomName(), string.Empty);
+         this.RomFileNameChanged(this.filePath, this.GetRomName(), string.Empty);
       }
       return true;
    }
@@ -439,7 +439,7 @@ class EcuDataStore
       {
          if (Path.GetExtension(path).ToLower() == ".cal")
          {
-            this.method_73(path);
+            this.WriteCalFile(path);
          }
          else
          {
@@ -458,23 +458,23 @@ class EcuDataStore
    }
 
    /// <summary>Writes the calibration region to a .cal file.</summary>
-   public void method_73(string path)
+   public void WriteCalFile(string path)
    {
-      byte[] data = new byte[RomSize - this.Definition.long_89];
-      Array.Copy(this.image, this.Definition.long_89, data, 0, data.Length);
+      byte[] data = new byte[RomSize - this.Definition.CalibrationStart];
+      Array.Copy(this.image, this.Definition.CalibrationStart, data, 0, data.Length);
       Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
       File.WriteAllBytes(path, data);
    }
 
    /// <summary>Exports the calibration to a .cal file.</summary>
-   public void method_72()
+   public void ExportCalibration()
    {
       using (SaveFileDialog dialog = new SaveFileDialog())
       {
          dialog.Filter = "Calibration (*.cal)|*.cal";
          if (dialog.ShowDialog() == DialogResult.OK)
          {
-            this.method_73(dialog.FileName);
+            this.WriteCalFile(dialog.FileName);
          }
       }
    }
@@ -487,13 +487,13 @@ class EcuDataStore
          dialog.Filter = "Calibration (*.cal)|*.cal";
          if (dialog.ShowDialog() == DialogResult.OK)
          {
-            this.ImportRegion(dialog.FileName, this.Definition.long_89, (int)(RomSize - this.Definition.long_89), "Import calibration");
+            this.ImportRegion(dialog.FileName, this.Definition.CalibrationStart, (int)(RomSize - this.Definition.CalibrationStart), "Import calibration");
          }
       }
    }
 
    /// <summary>Exports the map sets (axes and tables of both sets) to a .tbl file.</summary>
-   public void method_82()
+   public void ExportTables()
    {
       using (SaveFileDialog dialog = new SaveFileDialog())
       {
@@ -508,7 +508,7 @@ class EcuDataStore
    }
 
    /// <summary>Imports a .tbl file into the map sets as one undo step.</summary>
-   public void method_83()
+   public void ImportTables()
    {
       using (OpenFileDialog dialog = new OpenFileDialog())
       {
@@ -537,13 +537,13 @@ class EcuDataStore
          MessageBox.Show(path + " does not fit this tune.", "galroVex");
          return;
       }
-      this.method_155(label);
+      this.BeginUndoStep(label);
       for (int i = 0; i < length; i++)
       {
-         this.method_149(start + i, data[i]);
+         this.WriteByte(start + i, data[i]);
       }
-      this.method_153();
-      this.method_26(this.ReadText(this.Definition.RomTitle, 16));
+      this.EndUndoStep();
+      this.ShowRomTitle(this.ReadText(this.Definition.RomTitle, 16));
    }
 
    // ---- Tables ----------------------------------------------------------------------------
@@ -574,28 +574,28 @@ class EcuDataStore
    }
 
    /// <summary>Rpm rows of a table.</summary>
-   public int method_32()
+   public int GetRpmRowCount()
    {
       return 20;
    }
 
    /// <summary>Load columns a table has room for.</summary>
-   public int method_33()
+   public int GetMaxLoadColumnCount()
    {
       return 24;
    }
 
    /// <summary>Rpm of a row.</summary>
-   public int method_159(byte row)
+   public int GetRpm(byte row)
    {
-      return this.method_187(this.image[this.RpmAxis + row]);
+      return this.ByteToRpm(this.image[this.RpmAxis + row]);
    }
 
    /// <summary>The row of a live rpm: the last row at or below it.</summary>
    public int RowOfRpm(int rpm)
    {
       int row = 0;
-      while (row < this.method_32() - 1 && this.method_159((byte)(row + 1)) <= rpm)
+      while (row < this.GetRpmRowCount() - 1 && this.GetRpm((byte)(row + 1)) <= rpm)
       {
          row++;
       }
@@ -603,29 +603,29 @@ class EcuDataStore
    }
 
    /// <summary>Load of a column in mbar.</summary>
-   public int method_163(byte column)
+   public int GetLoad(byte column)
    {
-      return this.GetMapLoad(this.method_165(column));
+      return this.GetMapLoad(this.GetLoadByte(column));
    }
 
    /// <summary>Raw load byte of a column.</summary>
-   public byte method_165(int column)
+   public byte GetLoadByte(int column)
    {
       return this.image[this.LoadAxis + column];
    }
 
    /// <summary>Sets the load of a column in mbar.</summary>
-   public void method_173(int column, int mbar)
+   public void SetLoad(int column, int mbar)
    {
-      this.method_155("Load column " + (column + 1));
-      this.method_149(this.LoadAxis + column, this.method_226(mbar));
-      this.method_153();
+      this.BeginUndoStep("Load column " + (column + 1));
+      this.WriteByte(this.LoadAxis + column, this.MbarToLoadByte(mbar));
+      this.EndUndoStep();
    }
 
    /// <summary>Sets the rpm of a row.</summary>
    public void SetRpm(int row, int rpm)
    {
-      this.method_149(this.RpmAxis + row, this.method_217(rpm));
+      this.WriteByte(this.RpmAxis + row, this.RpmToByte(rpm));
    }
 
    /// <summary>A table value as shown: fuel in the fuel display mode, ignition in degrees.</summary>
@@ -641,7 +641,7 @@ class EcuDataStore
          case FuelDisplayMode.fuelInjDur:
             return raw / 16.0;
          case FuelDisplayMode.fuelDuty:
-            return Math.Round(raw / 16.0 * this.method_159((byte)row) / 1200.0, 1);
+            return Math.Round(raw / 16.0 * this.GetRpm((byte)row) / 1200.0, 1);
          default:
             return raw;
       }
@@ -661,28 +661,28 @@ class EcuDataStore
       }
       else if (this.fuelDisplayMode == FuelDisplayMode.fuelDuty)
       {
-         raw = this.method_159((byte)row) == 0 ? 0 : value * 1200.0 / this.method_159((byte)row) * 16.0;
+         raw = this.GetRpm((byte)row) == 0 ? 0 : value * 1200.0 / this.GetRpm((byte)row) * 16.0;
       }
       else
       {
          raw = value;
       }
-      this.method_149(this.TableAddress(table) + row * 24 + column, ClampByte(raw));
+      this.WriteByte(this.TableAddress(table) + row * 24 + column, ClampByte(raw));
    }
 
    /// <summary>Value of the shown table at a load column and rpm row.</summary>
-   public double method_174(byte column, byte row)
+   public double GetShownTableValue(byte column, byte row)
    {
       return this.GetTableValue(this.ShownTable, row, column);
    }
 
    /// <summary>Largest value of the shown table, for the graph colours.</summary>
-   public float method_49()
+   public float GetShownTableMax()
    {
       double max = 1.0;
-      for (int row = 0; row < this.method_32(); row++)
+      for (int row = 0; row < this.GetRpmRowCount(); row++)
       {
-         for (int column = 0; column < this.class22_0.method_11(); column++)
+         for (int column = 0; column < this.AppSettings.GetLoadColumnCount(); column++)
          {
             max = Math.Max(max, this.GetTableValue(this.ShownTable, row, column));
          }
@@ -691,7 +691,7 @@ class EcuDataStore
    }
 
    /// <summary>Colour of a value from 0 (blue) through green to 1 (red).</summary>
-   public Color method_236(float fraction)
+   public Color FractionToColor(float fraction)
    {
       float f = Math.Max(0f, Math.Min(1f, fraction));
       if (f < 0.5f)
@@ -701,37 +701,37 @@ class EcuDataStore
       return Color.FromArgb((int)((f - 0.5f) * 2 * 255), (int)((1 - (f - 0.5f) * 2) * 255), 0);
    }
 
-   public FuelDisplayMode method_6()
+   public FuelDisplayMode GetFuelDisplayMode()
    {
       return this.fuelDisplayMode;
    }
 
-   public void method_7(FuelDisplayMode mode)
+   public void SetFuelDisplayMode(FuelDisplayMode mode)
    {
       this.fuelDisplayMode = mode;
       this.OnDataChanged();
    }
 
    /// <summary>The tables are shown again after the table set changed.</summary>
-   public void method_52()
+   public void NotifyTableSetChanged()
    {
       this.OnDataChanged();
    }
 
    /// <summary>The tables are shown again after a setting or a dialog changed them.</summary>
-   public void method_53()
+   public void RefreshTables()
    {
       this.OnDataChanged();
    }
 
    /// <summary>Load axis is throttle position (alpha-N).</summary>
-   public bool method_41()
+   public bool IsAlphaN()
    {
       return this.IsRomLoaded() && this.image[this.Definition.LoadMode] == 1;
    }
 
    /// <summary>Load axis is indexed by throttle position with the map sensor kept.</summary>
-   public bool method_42()
+   public bool IsTpsIndexed()
    {
       return this.IsRomLoaded() && this.image[this.Definition.LoadMode] == 2;
    }
@@ -767,7 +767,7 @@ class EcuDataStore
    }
 
    /// <summary>mbar absolute to a raw load byte.</summary>
-   public byte method_226(int mbar)
+   public byte MbarToLoadByte(int mbar)
    {
       int low, high;
       this.MapRange(out low, out high);
@@ -775,10 +775,10 @@ class EcuDataStore
    }
 
    /// <summary>mbar absolute to boost above sea level (int_6) in the boost units.</summary>
-   public float method_245(int mbar)
+   public float MbarToBoost(int mbar)
    {
-      double gauge = mbar - this.class22_0.int_6;
-      switch (this.class22_0.mapSensorUnits_1)
+      double gauge = mbar - this.AppSettings.int_6;
+      switch (this.AppSettings.mapSensorUnits_1)
       {
          case MapSensorUnits.Bar:
             return (float)(gauge / 1000.0);
@@ -795,56 +795,56 @@ class EcuDataStore
    }
 
    /// <summary>Boost in the boost units back to mbar absolute.</summary>
-   public int method_250(float boost)
+   public int BoostToMbar(float boost)
    {
-      float perMbar = this.method_245(this.class22_0.int_6 + 1000) / 1000f;
-      return (int)Math.Round(boost / perMbar) + this.class22_0.int_6;
+      float perMbar = this.MbarToBoost(this.AppSettings.int_6 + 1000) / 1000f;
+      return (int)Math.Round(boost / perMbar) + this.AppSettings.int_6;
    }
 
    /// <summary>Raw rpm byte to rpm (50 rpm steps).</summary>
-   public int method_187(byte raw)
+   public int ByteToRpm(byte raw)
    {
       return raw * 50;
    }
 
-   public byte method_217(int rpm)
+   public byte RpmToByte(int rpm)
    {
       return ClampByte(rpm / 50.0);
    }
 
    /// <summary>Raw temperature byte (degrees C + 40) to the temperature units.</summary>
-   public double method_191(byte raw)
+   public double ByteToTemperature(byte raw)
    {
       double celsius = raw - 40;
-      return this.class22_0.temperatureUnits_0 == TemperatureUnits.F ? celsius * 1.8 + 32 : celsius;
+      return this.AppSettings.temperatureUnits_0 == TemperatureUnits.F ? celsius * 1.8 + 32 : celsius;
    }
 
-   public byte method_230(double temperature)
+   public byte TemperatureToByte(double temperature)
    {
-      double celsius = this.class22_0.temperatureUnits_0 == TemperatureUnits.F ? (temperature - 32) / 1.8 : temperature;
+      double celsius = this.AppSettings.temperatureUnits_0 == TemperatureUnits.F ? (temperature - 32) / 1.8 : temperature;
       return ClampByte(celsius + 40);
    }
 
    /// <summary>Raw throttle byte to percent.</summary>
-   public int method_198(byte raw)
+   public int ByteToTpsPercent(byte raw)
    {
       return (int)Math.Round(raw * 100.0 / 255.0);
    }
 
-   public int method_228(int percent)
+   public int TpsPercentToByte(int percent)
    {
       return ClampByte(percent * 255.0 / 100.0);
    }
 
    /// <summary>Lambda to AFR and back, with the stoichiometric ratio of the fuel (double_3).</summary>
-   public double method_241(double lambda)
+   public double LambdaToAfr(double lambda)
    {
-      return lambda * this.class22_0.double_3;
+      return lambda * this.AppSettings.double_3;
    }
 
-   public double method_240(double afr)
+   public double AfrToLambda(double afr)
    {
-      return afr / this.class22_0.double_3;
+      return afr / this.AppSettings.double_3;
    }
 
    public double ByteToPercent(byte raw)
@@ -893,18 +893,18 @@ class EcuDataStore
 
    // ---- Validators --------------------------------------------------------------------
 
-   public bool method_252(string text)
+   public bool IsNumber(string text)
    {
       double value;
       return double.TryParse(text, NumberStyles.Float, CultureInfo.CurrentCulture, out value);
    }
 
-   public bool method_255(string text)
+   public bool ValidateDouble(string text)
    {
-      return this.method_252(text);
+      return this.IsNumber(text);
    }
 
-   public bool method_256(string text)
+   public bool IsInteger(string text)
    {
       int value;
       return int.TryParse(text, out value);
@@ -912,7 +912,7 @@ class EcuDataStore
 
    public bool ValidateInt(string text)
    {
-      return this.method_256(text);
+      return this.IsInteger(text);
    }
 
    public bool ValidatePositiveDouble(string text)
@@ -929,7 +929,7 @@ class EcuDataStore
       {
          return false;
       }
-      double celsius = this.class22_0.temperatureUnits_0 == TemperatureUnits.F ? (value - 32) / 1.8 : value;
+      double celsius = this.AppSettings.temperatureUnits_0 == TemperatureUnits.F ? (value - 32) / 1.8 : value;
       return celsius >= -40 && celsius <= 215;
    }
 }

@@ -438,9 +438,9 @@ internal partial class EmulatorController
 		if (this.config.bool_31)
 		{
 			this.SetConnected(false);
-			if (!this.connection.method_34())
+			if (!this.connection.IsConnected())
 			{
-				this.connection.method_20();
+				this.connection.Disconnect();
 			}
 			return false;
 		}
@@ -450,18 +450,18 @@ internal partial class EmulatorController
 
 	/// <summary>
 	/// On the shared link nothing is opened here. The connected flag mirrors the link state
-	/// reported by method_17.
+	/// reported by IsPortOpen.
 	/// </summary>
 	public bool OpenPort()
 	{
 		if (this.config.bool_31)
 		{
-			if (!this.connection.method_17())
+			if (!this.connection.IsPortOpen())
 			{
 				try
 				{
 					this.Log("Emu: Opening dt port");
-					this.connection.method_19(true);
+					this.connection.OpenPort(true);
 					this.SetConnected(true);
 				}
 				catch (Exception)
@@ -471,14 +471,14 @@ internal partial class EmulatorController
 					{
 						MessageBox.Show("Failed to open port:" + this.config.string_2, "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					}
-					this.sharedState.method_0("Emulator Notification - Failed to open port:" + this.config.string_2);
+					this.sharedState.AddMessage("Emulator Notification - Failed to open port:" + this.config.string_2);
 					this.SetConnected(false);
 					return false;
 				}
 			}
-			this.Log("Emu: dt port:" + this.connection.method_17().ToString());
-			this.SetConnected(this.connection.method_17());
-			return this.connection.method_17();
+			this.Log("Emu: dt port:" + this.connection.IsPortOpen().ToString());
+			this.SetConnected(this.connection.IsPortOpen());
+			return this.connection.IsPortOpen();
 		}
 		if (this.serialPort != null)
 		{
@@ -507,7 +507,7 @@ internal partial class EmulatorController
 			{
 				MessageBox.Show("Failed to open port:" + this.config.string_2, "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 			}
-			this.sharedState.method_0("Emulator Notification - Failed to open port:" + this.config.string_2);
+			this.sharedState.AddMessage("Emulator Notification - Failed to open port:" + this.config.string_2);
 			this.SetConnected(false);
 			return false;
 		}
@@ -629,7 +629,7 @@ internal partial class EmulatorController
 	public void Get_rom()
 	{
 		// Closing the tune asks about unsaved edits first; Cancel keeps them and stops here.
-		if (!this.ecuData.method_68())
+		if (!this.ecuData.CloseRom())
 		{
 			return;
 		}
@@ -662,15 +662,15 @@ internal partial class EmulatorController
 		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected())
 		{
-			if (this.connection.method_34())
+			if (this.connection.IsConnected())
 			{
-				this.connection.method_22(true);
-				// Requests the shared link and pumps messages until method_21 reports it granted.
+				this.connection.RequestLink(true);
+				// Requests the shared link and pumps messages until IsLinkGranted reports it granted.
 				// The request is repeated on every pass.
-				while (!this.connection.method_21())
+				while (!this.connection.IsLinkGranted())
 				{
 					Application.DoEvents();
-					this.connection.method_22(true);
+					this.connection.RequestLink(true);
 				}
 			}
 		}
@@ -686,7 +686,7 @@ internal partial class EmulatorController
 			this.progressForm.MdiParent = this.mainForm;
 			this.progressForm.MSG.Text = "Dowloading data from emulator......";
 			this.progressForm.Show();
-			this.progressForm.method_0(ref this.self);
+			this.progressForm.Initialize(ref this.self);
 		}
 		// The image is always 32768 bytes, and every download loop ends when the address reaches
 		// that size.
@@ -732,7 +732,7 @@ internal partial class EmulatorController
 			{
 				if (this.ecuData.IsRomLoaded())
 				{
-					this.ecuData.method_73(Application.StartupPath + "\\settings\\dt.cal");
+					this.ecuData.WriteCalFile(Application.StartupPath + "\\settings\\dt.cal");
 				}
 			}
 		}
@@ -795,10 +795,10 @@ internal partial class EmulatorController
 				{
 					this.ResetChecksum();
 					this.txBuffer[0] = 130;
-					// The address goes in high byte then low byte, split by method_148 and
-					// method_147.
-					this.txBuffer[1] = this.ecuData.method_148(address);
-					this.txBuffer[2] = this.ecuData.method_147(address);
+					// The address goes in high byte then low byte, split by HighByte and
+					// LowByte.
+					this.txBuffer[1] = this.ecuData.HighByte(address);
+					this.txBuffer[2] = this.ecuData.LowByte(address);
 					try
 					{
 						if (this.config.bool_0)
@@ -820,7 +820,7 @@ internal partial class EmulatorController
 								Trace.WriteLine("EMU: galroVex_ISR: Checksum failed, ecu_chksum: " + ecuChecksum.ToString() + ", local_chksum: " + this.GetChecksum().ToString());
 							}
 							this.DiscardBuffers();
-							this.sharedState.method_0("Emulator Notification - " + this.config.emulatorMode_0.ToString() + " BlockChecksum error: Ecu:" + ecuChecksum.ToString() + " Sw:" + this.GetChecksum().ToString());
+							this.sharedState.AddMessage("Emulator Notification - " + this.config.emulatorMode_0.ToString() + " BlockChecksum error: Ecu:" + ecuChecksum.ToString() + " Sw:" + this.GetChecksum().ToString());
 							this.SetState(EmulatorState.Error_detected);
 							lastIndex = 0L;
 							retries++;
@@ -853,7 +853,7 @@ internal partial class EmulatorController
 							{
 								Trace.WriteLine("EMU: galroVex_ISR: Check emulator failed");
 							}
-							this.sharedState.method_0("Emulator Notification - " + this.config.emulatorMode_0.ToString() + " error: " + ex.Message);
+							this.sharedState.AddMessage("Emulator Notification - " + this.config.emulatorMode_0.ToString() + " error: " + ex.Message);
 						}
 						lastIndex = 0L;
 						retries++;
@@ -890,7 +890,7 @@ internal partial class EmulatorController
 					this.txBuffer[5] = 0;
 					// Device addresses are offset by 32768, so image offset 0 is requested as
 					// 0x8000. Only the high byte is sent, which fits the 4096-byte alignment.
-					this.txBuffer[6] = this.ecuData.method_148(32768L + address);
+					this.txBuffer[6] = this.ecuData.HighByte(32768L + address);
 					// Bytes 3 to 6 (nonce, zero, address) are encrypted. Encrypt returns the last
 					// ciphertext byte, and that byte seeds decryption of the reply block, so the
 					// reply is tied to this request's nonce.
@@ -908,7 +908,7 @@ internal partial class EmulatorController
 						byte ecuChecksum = this.serial_read_byte();
 						if (this.GetChecksum() != ecuChecksum)
 						{
-							this.sharedState.method_0("Emulator Notification - " + this.config.emulatorMode_0.ToString() + " BlockChecksum error: Ecu=" + ecuChecksum.ToString() + " Sw:" + this.GetChecksum().ToString());
+							this.sharedState.AddMessage("Emulator Notification - " + this.config.emulatorMode_0.ToString() + " BlockChecksum error: Ecu=" + ecuChecksum.ToString() + " Sw:" + this.GetChecksum().ToString());
 							this.SetState(EmulatorState.Error_detected);
 							lastIndex = 0L;
 							retries++;
@@ -946,7 +946,7 @@ internal partial class EmulatorController
 				this.txBuffer[3] = cobraNonce[0];
 				this.txBuffer[4] = cobraNonce[1];
 				this.txBuffer[5] = 0;
-				this.txBuffer[6] = this.ecuData.method_148(32768L + address);
+				this.txBuffer[6] = this.ecuData.HighByte(32768L + address);
 				byte cobraSeed = this.Encrypt(this.txBuffer, 3, 7);
 				this.txBuffer[7] = this.Sum(this.txBuffer, 0, 8);
 				try
@@ -957,7 +957,7 @@ internal partial class EmulatorController
 					byte ecuChecksum = this.serial_read_byte();
 					if (this.GetChecksum() != ecuChecksum)
 					{
-						this.sharedState.method_0("Emulator Notification - " + this.config.emulatorMode_0.ToString() + " BlockChecksum error: Ecu=" + ecuChecksum.ToString() + " Sw:" + this.GetChecksum().ToString());
+						this.sharedState.AddMessage("Emulator Notification - " + this.config.emulatorMode_0.ToString() + " BlockChecksum error: Ecu=" + ecuChecksum.ToString() + " Sw:" + this.GetChecksum().ToString());
 						this.SetState(EmulatorState.Error_detected);
 						lastIndex = 0L;
 						retries++;
@@ -989,7 +989,7 @@ internal partial class EmulatorController
 					" times on Emulator:",
 					this.config.emulatorMode_0.ToString()
 				}), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-				this.sharedState.method_0(string.Concat(new object[]
+				this.sharedState.AddMessage(string.Concat(new object[]
 				{
 					"Emulator Notification - GetRom failed after ",
 					this.config.int_21,
@@ -1066,13 +1066,13 @@ internal partial class EmulatorController
 		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected())
 		{
-			if (this.connection.method_34())
+			if (this.connection.IsConnected())
 			{
-				this.connection.method_22(true);
-				while (!this.connection.method_21())
+				this.connection.RequestLink(true);
+				while (!this.connection.IsLinkGranted())
 				{
 					Application.DoEvents();
-					this.connection.method_22(true);
+					this.connection.RequestLink(true);
 				}
 			}
 		}
@@ -1090,7 +1090,7 @@ internal partial class EmulatorController
 				this.progressForm.MdiParent = this.mainForm;
 				this.progressForm.MSG.Text = "Uploading data to emulator(Stage 1)......";
 				this.progressForm.Show();
-				this.progressForm.method_0(ref this.self);
+				this.progressForm.Initialize(ref this.self);
 			}
 			this.SetState(EmulatorState.Sending_data);
 			this.readbackOnly = true;
@@ -1127,7 +1127,7 @@ internal partial class EmulatorController
 				this.progressForm.MSG.Text = "Uploading data to emulator......";
 			}
 			this.progressForm.Show();
-			this.progressForm.method_0(ref this.self);
+			this.progressForm.Initialize(ref this.self);
 		}
 		this.uploadWorker = new BackgroundWorker();
 		this.uploadWorker.WorkerReportsProgress = true;
@@ -1249,10 +1249,10 @@ internal partial class EmulatorController
 				this.txBuffer[3] = nonce[0];
 				this.txBuffer[4] = nonce[1];
 				this.txBuffer[5] = 0;
-				this.txBuffer[6] = this.ecuData.method_148(32768L + address);
+				this.txBuffer[6] = this.ecuData.HighByte(32768L + address);
 				for (int i = 0; i < 4096; i++)
 				{
-					this.txBuffer[7 + i] = this.ecuData.method_150(address + i);
+					this.txBuffer[7 + i] = this.ecuData.ReadByte(address + i);
 				}
 				this.Encrypt(this.txBuffer, 3, 4103);
 				// The sum covers indices 0 to 4102 and is written last, after encryption, so it is
@@ -1276,8 +1276,8 @@ internal partial class EmulatorController
 				catch (Exception ex)
 				{
 					retries++;
-					this.sharedState.method_0(ex.Message);
-					this.sharedState.method_0("Emulator Notification - Uploading error " + ex.Message + "retry: " + retries.ToString());
+					this.sharedState.AddMessage(ex.Message);
+					this.sharedState.AddMessage("Emulator Notification - Uploading error " + ex.Message + "retry: " + retries.ToString());
 				}
 				continue;
 			}
@@ -1295,10 +1295,10 @@ internal partial class EmulatorController
 			this.txBuffer[3] = cobraNonce[0];
 			this.txBuffer[4] = cobraNonce[1];
 			this.txBuffer[5] = 0;
-			this.txBuffer[6] = this.ecuData.method_148(32768L + address);
+			this.txBuffer[6] = this.ecuData.HighByte(32768L + address);
 			for (int j = 0; j < 4096; j++)
 			{
-				this.txBuffer[7 + j] = this.ecuData.method_150(address + j);
+				this.txBuffer[7 + j] = this.ecuData.ReadByte(address + j);
 			}
 			this.Encrypt(this.txBuffer, 3, 4103);
 			this.txBuffer[4103] = this.Sum(this.txBuffer, 0, 4103);
@@ -1318,7 +1318,7 @@ internal partial class EmulatorController
 			catch (Exception ex)
 			{
 				retries++;
-				this.sharedState.method_0("Emulator Notification - Uploading error " + ex.Message + "retry: " + retries.ToString());
+				this.sharedState.AddMessage("Emulator Notification - Uploading error " + ex.Message + "retry: " + retries.ToString());
 			}
 		}
 		if (done)
@@ -1327,7 +1327,7 @@ internal partial class EmulatorController
 			return;
 		}
 		MessageBox.Show("Uploading failed after " + this.config.int_21.ToString() + " on Emulator:" + this.config.emulatorMode_0.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-		this.sharedState.method_0("Emulator Notification - Uploading failed after " + this.config.int_21.ToString() + " on Emulator:" + this.config.emulatorMode_0.ToString());
+		this.sharedState.AddMessage("Emulator Notification - Uploading failed after " + this.config.int_21.ToString() + " on Emulator:" + this.config.emulatorMode_0.ToString());
 		if (!this.DetectEmulator(false))
 		{
 			if (this.realtimeQueue != null)
@@ -1365,8 +1365,8 @@ internal partial class EmulatorController
 			if (this.config.bool_32)
 			{
 				RealtimeUpdate update = default(RealtimeUpdate);
-				update.long_0 = address;
-				update.byte_0 = value;
+				update.Address = address;
+				update.Value = value;
 				if (this.realtimeQueue == null)
 				{
 					this.realtimeQueue = new System.Collections.Generic.Queue<RealtimeUpdate>();
@@ -1409,13 +1409,13 @@ internal partial class EmulatorController
 			if (!this.realtimeWorker.IsBusy && !this.GetBusy())
 			{
 				this.SetBusy(true);
-				if (this.IsVirtualLinkConnected() && this.connection.method_34())
+				if (this.IsVirtualLinkConnected() && this.connection.IsConnected())
 				{
-					this.connection.method_22(true);
-					while (!this.connection.method_21())
+					this.connection.RequestLink(true);
+					while (!this.connection.IsLinkGranted())
 					{
 						Application.DoEvents();
-						this.connection.method_22(true);
+						this.connection.RequestLink(true);
 					}
 				}
 				this.txBuffer = new byte[6];
@@ -1493,9 +1493,9 @@ internal partial class EmulatorController
 						this.txBuffer[1] = 1;
 						this.txBuffer[2] = 0;
 						this.txBuffer[3] = 0;
-						this.txBuffer[4] = this.ecuData.method_148(32768L + update.long_0);
-						this.txBuffer[5] = this.ecuData.method_147(32768L + update.long_0);
-						this.txBuffer[6] = update.byte_0;
+						this.txBuffer[4] = this.ecuData.HighByte(32768L + update.Address);
+						this.txBuffer[5] = this.ecuData.LowByte(32768L + update.Address);
+						this.txBuffer[6] = update.Value;
 						this.Encrypt(this.txBuffer, 2, 7);
 						this.txBuffer[7] = this.Sum(this.txBuffer, 0, 8);
 						try
@@ -1511,13 +1511,13 @@ internal partial class EmulatorController
 								break;
 							}
 							this.DiscardBuffers();
-							this.sharedState.method_0("Emulator Notification - Realtime update checksum error @" + string.Format("{0:x2}", update.long_0));
+							this.sharedState.AddMessage("Emulator Notification - Realtime update checksum error @" + string.Format("{0:x2}", update.Address));
 							retries++;
 						}
 						catch (Exception ex)
 						{
 							this.DiscardBuffers();
-							this.sharedState.method_0("Emulator Notification - Realtime update error detected(" + ex.Message + ") on emulator:" + this.config.emulatorMode_0.ToString() + " retrying");
+							this.sharedState.AddMessage("Emulator Notification - Realtime update error detected(" + ex.Message + ") on emulator:" + this.config.emulatorMode_0.ToString() + " retrying");
 							retries++;
 						}
 					}
@@ -1526,7 +1526,7 @@ internal partial class EmulatorController
 						continue;
 					}
 					MessageBox.Show("Realtime update failed on Emulator:" + this.config.emulatorMode_0.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-					this.sharedState.method_0("Emulator Notification - Realtime update failed on emulator:" + this.config.emulatorMode_0.ToString());
+					this.sharedState.AddMessage("Emulator Notification - Realtime update failed on emulator:" + this.config.emulatorMode_0.ToString());
 					if (!this.DetectEmulator(false))
 					{
 						lock (this.realtimeQueue)
@@ -1554,9 +1554,9 @@ internal partial class EmulatorController
 					this.txBuffer[1] = 1;
 					this.txBuffer[2] = 0;
 					this.txBuffer[3] = 0;
-					this.txBuffer[4] = this.ecuData.method_148(32768L + cobraUpdate.long_0);
-					this.txBuffer[5] = this.ecuData.method_147(32768L + cobraUpdate.long_0);
-					this.txBuffer[6] = cobraUpdate.byte_0;
+					this.txBuffer[4] = this.ecuData.HighByte(32768L + cobraUpdate.Address);
+					this.txBuffer[5] = this.ecuData.LowByte(32768L + cobraUpdate.Address);
+					this.txBuffer[6] = cobraUpdate.Value;
 					this.Encrypt(this.txBuffer, 2, 7);
 					this.txBuffer[7] = this.Sum(this.txBuffer, 0, 8);
 					try
@@ -1570,13 +1570,13 @@ internal partial class EmulatorController
 							break;
 						}
 						this.DiscardBuffers();
-						this.sharedState.method_0("Emulator Notification - Realtime update checksum error @" + string.Format("{0:x2}", cobraUpdate.long_0));
+						this.sharedState.AddMessage("Emulator Notification - Realtime update checksum error @" + string.Format("{0:x2}", cobraUpdate.Address));
 						retries++;
 					}
 					catch (Exception ex)
 					{
 						this.DiscardBuffers();
-						this.sharedState.method_0("Emulator Notification - Realtime update error detected(" + ex.Message + ") on emulator:" + this.config.emulatorMode_0.ToString() + " retrying");
+						this.sharedState.AddMessage("Emulator Notification - Realtime update error detected(" + ex.Message + ") on emulator:" + this.config.emulatorMode_0.ToString() + " retrying");
 						retries++;
 					}
 				}
@@ -1585,7 +1585,7 @@ internal partial class EmulatorController
 					continue;
 				}
 				MessageBox.Show("Realtime update failed on Emulator:" + this.config.emulatorMode_0.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-				this.sharedState.method_0("Emulator Notification - Realtime update failed on emulator:" + this.config.emulatorMode_0.ToString());
+				this.sharedState.AddMessage("Emulator Notification - Realtime update failed on emulator:" + this.config.emulatorMode_0.ToString());
 				if (!this.IsEmulatorPresent())
 				{
 					this.SetConnected(false);
@@ -1603,7 +1603,7 @@ internal partial class EmulatorController
 	}
 
 	/// <summary>
-	/// Uploads only the calibration region, from Definition.long_89 to the end of the 32 KB image,
+	/// Uploads only the calibration region, from Definition.CalibrationStart to the end of the 32 KB image,
 	/// in chunks of up to 256 bytes.
 	/// </summary>
 	public void UploadCalibration()
@@ -1614,13 +1614,13 @@ internal partial class EmulatorController
 			Application.DoEvents();
 		}
 		this.SetBusy(true);
-		if (this.IsVirtualLinkConnected() && this.connection.method_34())
+		if (this.IsVirtualLinkConnected() && this.connection.IsConnected())
 		{
-			this.connection.method_22(true);
-			while (!this.connection.method_21())
+			this.connection.RequestLink(true);
+			while (!this.connection.IsLinkGranted())
 			{
 				Application.DoEvents();
-				this.connection.method_22(true);
+				this.connection.RequestLink(true);
 			}
 		}
 		if (!this.IsEmulatorPresent())
@@ -1636,7 +1636,7 @@ internal partial class EmulatorController
 			this.progressForm.MdiParent = this.mainForm;
 			this.progressForm.MSG.Text = "Uploading calibration to emulator......";
 			this.progressForm.Show();
-			this.progressForm.method_0(ref this.self);
+			this.progressForm.Initialize(ref this.self);
 		}
 		this.SetBusy(true);
 		this.calibrationWorker = new BackgroundWorker();
@@ -1692,7 +1692,7 @@ internal partial class EmulatorController
 		int retries = 0;
 		if (!this.calibrationWorker.CancellationPending)
 		{
-			long address = this.ecuData.Definition.long_89;
+			long address = this.ecuData.Definition.CalibrationStart;
 			retries = 0;
 			bool failed = false;
 			while (true)
@@ -1727,7 +1727,7 @@ internal partial class EmulatorController
 				}
 				// Progress is relative to the calibration start. Example: start 24576, address
 				// 28672 gives 4096 / 8192 = 50 percent.
-				this.calibrationWorker.ReportProgress((int)((double)(address - this.ecuData.Definition.long_89) / (double)(32768L - this.ecuData.Definition.long_89) * 100.0));
+				this.calibrationWorker.ReportProgress((int)((double)(address - this.ecuData.Definition.CalibrationStart) / (double)(32768L - this.ecuData.Definition.CalibrationStart) * 100.0));
 				if (this.config.emulatorMode_0 == EmulatorMode.Demon)
 				{
 					if (this.vendorId != 1 || !this.isLicensed)
@@ -1753,11 +1753,11 @@ internal partial class EmulatorController
 					}
 					this.txBuffer[2] = nonce[0];
 					this.txBuffer[3] = nonce[1];
-					this.txBuffer[4] = this.ecuData.method_148(32768L + address);
-					this.txBuffer[5] = this.ecuData.method_147(32768L + address);
+					this.txBuffer[4] = this.ecuData.HighByte(32768L + address);
+					this.txBuffer[5] = this.ecuData.LowByte(32768L + address);
 					for (int i = 0; i < chunk; i++)
 					{
-						this.txBuffer[6 + i] = this.ecuData.method_150(address + i);
+						this.txBuffer[6 + i] = this.ecuData.ReadByte(address + i);
 					}
 					// Encryption runs from the nonce up to the last data byte (index chunk+5). The
 					// sum then goes at index chunk+6, so chunk+7 bytes are written.
@@ -1778,7 +1778,7 @@ internal partial class EmulatorController
 					catch (Exception ex)
 					{
 						retries++;
-						this.sharedState.method_0("Emulator Notification - Uploading error " + ex.Message + "retry: " + retries.ToString());
+						this.sharedState.AddMessage("Emulator Notification - Uploading error " + ex.Message + "retry: " + retries.ToString());
 					}
 					continue;
 				}
@@ -1802,11 +1802,11 @@ internal partial class EmulatorController
 				}
 				this.txBuffer[2] = cobraNonce[0];
 				this.txBuffer[3] = cobraNonce[1];
-				this.txBuffer[4] = this.ecuData.method_148(32768L + address);
-				this.txBuffer[5] = this.ecuData.method_147(32768L + address);
+				this.txBuffer[4] = this.ecuData.HighByte(32768L + address);
+				this.txBuffer[5] = this.ecuData.LowByte(32768L + address);
 				for (int j = 0; j < cobraChunk; j++)
 				{
-					this.txBuffer[6 + j] = this.ecuData.method_150(address + j);
+					this.txBuffer[6 + j] = this.ecuData.ReadByte(address + j);
 				}
 				this.Encrypt(this.txBuffer, 2, (int)(cobraChunk + 6L));
 				this.txBuffer[(int)(cobraChunk + 6L)] = this.Sum(this.txBuffer, 0, (int)cobraChunk + 6);
@@ -1825,13 +1825,13 @@ internal partial class EmulatorController
 				catch (Exception ex)
 				{
 					retries++;
-					this.sharedState.method_0("Emulator Notification - Uploading error " + ex.Message + "retry: " + retries.ToString());
+					this.sharedState.AddMessage("Emulator Notification - Uploading error " + ex.Message + "retry: " + retries.ToString());
 				}
 			}
 			if (failed)
 			{
 				MessageBox.Show("Uploading failed after " + this.config.int_21.ToString() + " on Emulator:" + this.config.emulatorMode_0.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-				this.sharedState.method_0("Emulator Notification - Uploading failed after " + this.config.int_21.ToString() + " on Emulator:" + this.config.emulatorMode_0.ToString());
+				this.sharedState.AddMessage("Emulator Notification - Uploading failed after " + this.config.int_21.ToString() + " on Emulator:" + this.config.emulatorMode_0.ToString());
 				if (!this.DetectEmulator(false))
 				{
 					if (this.realtimeQueue != null)
@@ -1863,13 +1863,13 @@ internal partial class EmulatorController
 		this.SetBusy(true);
 		if (this.IsVirtualLinkConnected())
 		{
-			if (this.connection.method_34())
+			if (this.connection.IsConnected())
 			{
-				this.connection.method_22(true);
-				while (!this.connection.method_21())
+				this.connection.RequestLink(true);
+				while (!this.connection.IsLinkGranted())
 				{
 					Application.DoEvents();
-					this.connection.method_22(true);
+					this.connection.RequestLink(true);
 				}
 			}
 		}
@@ -1886,7 +1886,7 @@ internal partial class EmulatorController
 			this.progressForm.MdiParent = this.mainForm;
 			this.progressForm.MSG.Text = "Downloading data from emulator......";
 			this.progressForm.Show();
-			this.progressForm.method_0(ref this.self);
+			this.progressForm.Initialize(ref this.self);
 		}
 		this.SetState(EmulatorState.Downloading_data);
 		this.readbackOnly = true;
@@ -1912,7 +1912,7 @@ internal partial class EmulatorController
 		bool verified = true;
 		for (int i = 0; i < 32768; i++)
 		{
-			if (this.buff[i] != this.ecuData.method_150(i))
+			if (this.buff[i] != this.ecuData.ReadByte(i))
 			{
 				verified = false;
 				break;
@@ -1934,16 +1934,16 @@ internal partial class EmulatorController
 	}
 
 	/// <summary>
-	/// Ostrich_1_2 and CobraRTP share one key, and Demon uses another. Any other mode in class22_0
+	/// Ostrich_1_2 and CobraRTP share one key, and Demon uses another. Any other mode in AppSettings
 	/// throws, so encryption is only valid in those three modes.
 	/// </summary>
 	public byte[] GetKey()
 	{
-		if (this.ecuData.class22_0.emulatorMode_0 != EmulatorMode.Ostrich_1_2)
+		if (this.ecuData.AppSettings.emulatorMode_0 != EmulatorMode.Ostrich_1_2)
 		{
-			if (this.ecuData.class22_0.emulatorMode_0 != EmulatorMode.CobraRTP)
+			if (this.ecuData.AppSettings.emulatorMode_0 != EmulatorMode.CobraRTP)
 			{
-				if (this.ecuData.class22_0.emulatorMode_0 != EmulatorMode.Demon)
+				if (this.ecuData.AppSettings.emulatorMode_0 != EmulatorMode.Demon)
 				{
 					throw new Exception("No vendor");
 				}
@@ -2382,7 +2382,7 @@ internal partial class EmulatorController
 	{
 		if (this.config.bool_31)
 		{
-			this.scanFound = this.connection.method_27();
+			this.scanFound = this.connection.AutoScanEcu();
 			return;
 		}
 		this.Log("Port scan thread");
@@ -2461,7 +2461,7 @@ internal partial class EmulatorController
 					{
 						MessageBox.Show("Can't dectect \"" + this.config.emulatorMode_0.ToString() + " with autoscan try advance settings", "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 					}
-					this.sharedState.method_0("Emulator Notification - Can't dectect \"" + this.config.emulatorMode_0.ToString() + " with autoscan try advance settings");
+					this.sharedState.AddMessage("Emulator Notification - Can't dectect \"" + this.config.emulatorMode_0.ToString() + " with autoscan try advance settings");
 					break;
 				}
 				string portName = "COM" + portNumber.ToString();
@@ -2562,7 +2562,7 @@ internal partial class EmulatorController
 			if (retries == maxRetries)
 			{
 				this.Log("Emu: Can't dectect \"" + this.config.emulatorMode_0.ToString() + "\" on port: " + this.config.string_2.ToString());
-				this.sharedState.method_0("Emulator Notification - Can't dectect \"" + this.config.emulatorMode_0.ToString() + "\" on port: " + this.config.string_2.ToString());
+				this.sharedState.AddMessage("Emulator Notification - Can't dectect \"" + this.config.emulatorMode_0.ToString() + "\" on port: " + this.config.string_2.ToString());
 				if (showMessage)
 				{
 					MessageBox.Show("Can't dectect \"" + this.config.emulatorMode_0.ToString() + "\" on port: " + this.config.string_2.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -2966,7 +2966,7 @@ internal partial class EmulatorController
 				if (showMessage)
 				{
 					MessageBox.Show("Can't dectect \"" + this.config.emulatorMode_0.ToString() + "\" on port: " + this.config.string_2.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Hand);
-					this.sharedState.method_0("Emulator Notification - Can't dectect \"" + this.config.emulatorMode_0.ToString() + "\" on port: " + this.config.string_2.ToString());
+					this.sharedState.AddMessage("Emulator Notification - Can't dectect \"" + this.config.emulatorMode_0.ToString() + "\" on port: " + this.config.string_2.ToString());
 					return false;
 				}
 				return false;
@@ -3168,16 +3168,16 @@ internal partial class EmulatorController
 	{
 		if (this.config.bool_31)
 		{
-			if (this.IsVirtualLinkConnected() && this.connection.method_34())
+			if (this.IsVirtualLinkConnected() && this.connection.IsConnected())
 			{
-				this.connection.method_22(true);
-				while (!this.connection.method_21())
+				this.connection.RequestLink(true);
+				while (!this.connection.IsLinkGranted())
 				{
 					Application.DoEvents();
-					this.connection.method_22(true);
+					this.connection.RequestLink(true);
 				}
 			}
-			this.connection.method_10(timeout);
+			this.connection.SetReadTimeout(timeout);
 			return;
 		}
 		this.serialPort.ReadTimeout = timeout;
@@ -3187,7 +3187,7 @@ internal partial class EmulatorController
 	{
 		if (this.config.bool_31)
 		{
-			return this.connection.method_9();
+			return this.connection.GetReadTimeout();
 		}
 		return this.serialPort.ReadTimeout;
 	}
@@ -3196,16 +3196,16 @@ internal partial class EmulatorController
 	{
 		if (this.config.bool_31)
 		{
-			if (this.IsVirtualLinkConnected() && this.connection.method_34())
+			if (this.IsVirtualLinkConnected() && this.connection.IsConnected())
 			{
-				this.connection.method_22(true);
-				while (!this.connection.method_21())
+				this.connection.RequestLink(true);
+				while (!this.connection.IsLinkGranted())
 				{
 					Application.DoEvents();
-					this.connection.method_22(true);
+					this.connection.RequestLink(true);
 				}
 			}
-			this.connection.method_14(value);
+			this.connection.WriteByte(value);
 			return;
 		}
 		// The byte is sent as a one-character string, so the port encoding decides what goes on
@@ -3217,16 +3217,16 @@ internal partial class EmulatorController
 	{
 		if (this.config.bool_31)
 		{
-			if (this.IsVirtualLinkConnected() && this.connection.method_34())
+			if (this.IsVirtualLinkConnected() && this.connection.IsConnected())
 			{
-				this.connection.method_22(true);
-				while (!this.connection.method_21())
+				this.connection.RequestLink(true);
+				while (!this.connection.IsLinkGranted())
 				{
 					Application.DoEvents();
-					this.connection.method_22(true);
+					this.connection.RequestLink(true);
 				}
 			}
-			this.connection.method_16(data, offset, count);
+			this.connection.Write(data, offset, count);
 			return;
 		}
 		this.serialPort.Write(data, offset, count);
@@ -3236,16 +3236,16 @@ internal partial class EmulatorController
 	{
 		if (this.config.bool_31)
 		{
-			if (this.IsVirtualLinkConnected() && this.connection.method_34())
+			if (this.IsVirtualLinkConnected() && this.connection.IsConnected())
 			{
-				this.connection.method_22(true);
-				while (!this.connection.method_21())
+				this.connection.RequestLink(true);
+				while (!this.connection.IsLinkGranted())
 				{
 					Application.DoEvents();
-					this.connection.method_22(true);
+					this.connection.RequestLink(true);
 				}
 			}
-			return this.connection.method_7();
+			return this.connection.ReadByte();
 		}
 		return (byte)this.serialPort.ReadByte();
 	}
@@ -3258,7 +3258,7 @@ internal partial class EmulatorController
 	{
 		if (this.config.bool_31)
 		{
-			this.connection.method_13();
+			this.connection.DiscardBuffers();
 			return;
 		}
 		try
@@ -3276,16 +3276,16 @@ internal partial class EmulatorController
 	{
 		if (this.config.bool_31)
 		{
-			if (this.IsVirtualLinkConnected() && this.connection.method_34())
+			if (this.IsVirtualLinkConnected() && this.connection.IsConnected())
 			{
-				this.connection.method_22(true);
-				while (!this.connection.method_21())
+				this.connection.RequestLink(true);
+				while (!this.connection.IsLinkGranted())
 				{
 					Application.DoEvents();
-					this.connection.method_22(true);
+					this.connection.RequestLink(true);
 				}
 			}
-			this.connection.method_11(data, count);
+			this.connection.ReadBlock(data, count);
 			return;
 		}
 		// Waits for the whole block first, so the single Read call returns all count bytes.

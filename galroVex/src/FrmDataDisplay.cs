@@ -38,7 +38,7 @@ class FrmDataDisplay : Form
          this.labels[i].Text = ConfigRecord.Names[i];
          this.panel1.Controls.Add(this.labels[i]);
       }
-      this.viewController.Event_1 += this.ShowRecord;
+      this.viewController.SampleReceived += this.ShowRecord;
    }
 
    private void ShowRecord(ConfigRecord record)
@@ -67,7 +67,7 @@ class FrmDataDisplay : Form
    /// <summary>
    /// Peak button: shows or hides the peaks.
    /// </summary>
-   public void method_1()
+   public void TogglePeaks()
    {
       galroVex.Properties.Settings.Default.dtPeakShown = !galroVex.Properties.Settings.Default.dtPeakShown;
       if (this.shown)
@@ -79,7 +79,7 @@ class FrmDataDisplay : Form
    /// <summary>
    /// Clears the peaks; they start again from the shown record.
    /// </summary>
-   public void method_2()
+   public void ClearPeaks()
    {
       this.peaks = null;
       if (this.shown)
@@ -90,7 +90,7 @@ class FrmDataDisplay : Form
 
    private void FrmDataDisplay_FormClosed(object sender, FormClosedEventArgs e)
    {
-      this.viewController.Event_1 -= this.ShowRecord;
+      this.viewController.SampleReceived -= this.ShowRecord;
       this.mainForm.DataDisplayForm = null;
    }
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// The tables window: a choice of the tune's tables, the chosen one in a grid and in the 3D graph.
-/// It follows the store: Event_4 (a tune opened or closed) and DataChanged both refresh it, and the
+/// It follows the store: RomChanged (a tune opened or closed) and DataChanged both refresh it, and the
 /// live data (connected or a log playing) as the Options items ask.
 /// </summary>
 class FrmGridChart : Form
@@ -15,18 +15,18 @@ class FrmGridChart : Form
       this.InitializeComponent();
    }
 
-   public void Initialize(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref ConnectionSettings viewController, ref CalibrationController calibrationController, ref LoggerService loggerService, FrmMain p6)
+   public void Initialize(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref ConnectionSettings viewController, ref CalibrationController calibrationController, ref LoggerService loggerService, FrmMain mainForm)
    {
       this.dataStore = tuneManager;
       this.config = appSettings;
-      this.mainForm = p6;
+      this.mainForm = mainForm;
       this.viewController = viewController;
-      this.viewController.Event_1 += this.FollowLiveData;
+      this.viewController.SampleReceived += this.FollowLiveData;
       this.ctrlGrid.Bind(ref this.dataStore);
       this.ctrlGrid.Trial = calibrationController;
       // The graph is bound before its Load, which reads the store's axis sizes.
       this.ctrlMapGraph3D.Bind(ref this.dataStore, ref this.config, ref this.ctrlGrid, this);
-      this.dataStore.Event_4 += new EcuDataStore.ConnectionChangedHandler(this.dataStore_RomChanged);
+      this.dataStore.RomChanged += new EcuDataStore.ConnectionChangedHandler(this.dataStore_RomChanged);
       this.dataStore.DataChanged += new EcuDataStore.DataChangedHandler(this.dataStore_DataChanged);
       this.dataStore_RomChanged();
    }
@@ -34,7 +34,7 @@ class FrmGridChart : Form
    /// <summary>
    /// Copy of the selected cells (Edit menu and toolbar, while this window has the focus).
    /// </summary>
-   public void method_9()
+   public void CopySelection()
    {
       this.ctrlGrid.CopySelection();
    }
@@ -42,7 +42,7 @@ class FrmGridChart : Form
    /// <summary>
    /// Paste into the selected cells.
    /// </summary>
-   public void method_10()
+   public void PasteClipboard()
    {
       this.ctrlGrid.PasteClipboard();
    }
@@ -83,16 +83,16 @@ class FrmGridChart : Form
       int table = this.dataStore.ShownTable;
       if (this.config.bool_42)
       {
-         table = (table & 6) | (record.byte_10 & 1);
+         table = (table & 6) | (record.CamAndMapSet & 1);
       }
       if (this.config.bool_44)
       {
-         table = (table & 3) | ((record.byte_10 & 2) << 1);
+         table = (table & 3) | ((record.CamAndMapSet & 2) << 1);
       }
       this.cmbTable.SelectedIndex = table;
-      if (this.config.bool_45 && record.byte_9 < this.ctrlGrid.grid.ColumnCount)
+      if (this.config.bool_45 && record.LoadColumn < this.ctrlGrid.grid.ColumnCount)
       {
-         this.ctrlGrid.grid.CurrentCell = this.ctrlGrid.grid[record.byte_9, this.dataStore.RowOfRpm(this.dataStore.method_187(record.byte_0))];
+         this.ctrlGrid.grid.CurrentCell = this.ctrlGrid.grid[record.LoadColumn, this.dataStore.RowOfRpm(this.dataStore.ByteToRpm(record.Rpm))];
       }
    }
 
@@ -109,9 +109,9 @@ class FrmGridChart : Form
 
    private void FrmGridChart_FormClosed(object sender, FormClosedEventArgs e)
    {
-      this.dataStore.Event_4 -= new EcuDataStore.ConnectionChangedHandler(this.dataStore_RomChanged);
+      this.dataStore.RomChanged -= new EcuDataStore.ConnectionChangedHandler(this.dataStore_RomChanged);
       this.dataStore.DataChanged -= new EcuDataStore.DataChangedHandler(this.dataStore_DataChanged);
-      this.viewController.Event_1 -= this.FollowLiveData;
+      this.viewController.SampleReceived -= this.FollowLiveData;
       this.dataStore.SelectedCells.Clear();
       // FrmMain opens a new window only while this field is null.
       this.mainForm.GridChartForm = null;

@@ -22,11 +22,11 @@ using System.Drawing.Imaging;
             }
             else
             {
-                // MdiParent is set before method_0 and Show, so the child opens inside the main
+                // MdiParent is set before Initialize and Show, so the child opens inside the main
                 // window.
                 this.DataGridForm = new frmDataGrid();
                 this.DataGridForm.MdiParent = this;
-                this.DataGridForm.method_0(ref this.TuneManager, ref this.AppSettings, ref this.ViewController, this);
+                this.DataGridForm.Initialize(ref this.TuneManager, ref this.AppSettings, ref this.ViewController, this);
                 this.DataGridForm.Show();
             }
         }
@@ -43,7 +43,7 @@ using System.Drawing.Imaging;
                 this.SensorSetupForm = null;
             }
             this.SensorSetupForm = new frmSensorSetup();
-            this.SensorSetupForm.method_0(ref this.TuneManager, ref this.AppSettings);
+            this.SensorSetupForm.Initialize(ref this.TuneManager, ref this.AppSettings);
             this.SensorSetupForm.ShowDialog();
             this.SensorSetupForm.Dispose();
             this.SensorSetupForm = null;
@@ -53,7 +53,7 @@ using System.Drawing.Imaging;
         {
             if (this.DataGridForm != null)
             {
-                this.DataGridForm.method_2();
+                this.DataGridForm.RebuildRows();
             }
         }
 
@@ -66,7 +66,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.ErrorCodesForm = new frmErrorCodes();
-                this.ErrorCodesForm.method_0(ref this.TuneManager, ref this.ViewController, this);
+                this.ErrorCodesForm.Initialize(ref this.TuneManager, ref this.ViewController, this);
                 this.ErrorCodesForm.MdiParent = this;
                 this.ErrorCodesForm.Show();
             }
@@ -89,17 +89,17 @@ using System.Drawing.Imaging;
 
         private void toolDtConnect_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_36();
+            this.ViewController.ToggleConnection();
         }
 
         private void toolDtRec_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_53();
+            this.ViewController.ToggleRecording();
         }
 
         private void toolDtSave_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_55();
+            this.ViewController.ShowSaveLogDialog();
         }
 
         private void emuConnectToolStripMenuItem_Click(object sender, EventArgs e)
@@ -122,7 +122,7 @@ using System.Drawing.Imaging;
             {
                 this.CommErrorsForm = new frmCommErrors();
                 this.CommErrorsForm.MdiParent = this;
-                this.CommErrorsForm.method_0(ref this.SharedState, this);
+                this.CommErrorsForm.Initialize(ref this.SharedState, this);
                 this.CommErrorsForm.Show();
             }
         }
@@ -141,7 +141,7 @@ using System.Drawing.Imaging;
             {
                 this.ParametersForm = new frmParameters();
                 this.ParametersForm.MdiParent = this;
-                this.ParametersForm.method_0(ref this.TuneManager, this);
+                this.ParametersForm.Initialize(ref this.TuneManager, this);
                 this.ParametersForm.Show();
             }
         }
@@ -155,7 +155,7 @@ using System.Drawing.Imaging;
         /// </summary>
         private void OpenRecentRomMenuItemClick(object sender, EventArgs e)
         {
-            this.TuneManager.method_62(((ToolStripMenuItem)sender).Text);
+            this.TuneManager.OpenFile(((ToolStripMenuItem)sender).Text);
         }
 
         /// <summary>
@@ -166,7 +166,7 @@ using System.Drawing.Imaging;
         {
             if (this.AppSettings.string_0[0] != string.Empty)
             {
-                this.TuneManager.method_62(this.AppSettings.string_0[0]);
+                this.TuneManager.OpenFile(this.AppSettings.string_0[0]);
             }
         }
 
@@ -187,9 +187,9 @@ using System.Drawing.Imaging;
                 item.Checked = true;
                 // The setting is stored first, then saved, and only then are the tables refreshed,
                 // so the refresh sees the new choice.
-                this.AppSettings.method_12(byte.Parse(item.Tag.ToString()));
-                this.AppSettings.method_2();
-                this.TuneManager.method_52();
+                this.AppSettings.SetTableSet(byte.Parse(item.Tag.ToString()));
+                this.AppSettings.Save();
+                this.TuneManager.NotifyTableSetChanged();
             }
         }
 
@@ -197,13 +197,13 @@ using System.Drawing.Imaging;
         {
             // The returned list decides the order of the dropdown items; an empty list leaves the
             // dropdown with no items.
-            List<HistoryEntry> list = this.LoggerService.method_13();
+            List<HistoryEntry> list = this.LoggerService.GetUndoHistory();
             this.undoToolStripDorpDown.DropDownItems.Clear();
             for (int i = 0; i < list.Count; i++)
             {
                 ToolStripMenuItem item = new ToolStripMenuItem();
-                item.Text = list[i].string_0;
-                item.Tag = list[i].int_0;
+                item.Text = list[i].Label;
+                item.Tag = list[i].Index;
                 this.undoToolStripDorpDown.DropDownItems.Add(item);
             }
         }
@@ -214,14 +214,14 @@ using System.Drawing.Imaging;
         /// </summary>
         private void undoToolStripDorpDown_ButtonClick(object sender, EventArgs e)
         {
-            this.LoggerService.method_4();
-            this.undoToolStripDorpDown.Enabled = this.LoggerService.method_1();
-            this.undoToolStripMenuItem.Enabled = this.LoggerService.method_1();
+            this.LoggerService.Undo();
+            this.undoToolStripDorpDown.Enabled = this.LoggerService.CanUndo();
+            this.undoToolStripMenuItem.Enabled = this.LoggerService.CanUndo();
         }
 
         private void redoToolStripDorpDown_ButtonClick(object sender, EventArgs e)
         {
-            this.LoggerService.method_7();
+            this.LoggerService.Redo();
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ using System.Drawing.Imaging;
         /// </summary>
         private void undoToolStripDorpDown_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
-            while (this.LoggerService.method_13().Count > (int)e.ClickedItem.Tag)
+            while (this.LoggerService.GetUndoHistory().Count > (int)e.ClickedItem.Tag)
             {
                 this.undoToolStripDorpDown_ButtonClick(sender, e);
             }
@@ -238,7 +238,7 @@ using System.Drawing.Imaging;
 
         private void redoToolStripDorpDown_DropDownItemClicked(object sender, ToolStripItemClickedEventArgs e)
         {
-            while (this.LoggerService.method_14().Count > (int)e.ClickedItem.Tag)
+            while (this.LoggerService.GetRedoHistory().Count > (int)e.ClickedItem.Tag)
             {
                 this.redoToolStripDorpDown_ButtonClick(sender, e);
             }
@@ -250,13 +250,13 @@ using System.Drawing.Imaging;
         /// </summary>
         private void redoToolStripDorpDown_DropDownOpening(object sender, EventArgs e)
         {
-            List<HistoryEntry> list = this.LoggerService.method_14();
+            List<HistoryEntry> list = this.LoggerService.GetRedoHistory();
             this.redoToolStripDorpDown.DropDownItems.Clear();
             for (int i = 0; i < list.Count; i++)
             {
                 ToolStripMenuItem item = new ToolStripMenuItem();
-                item.Text = list[i].string_0;
-                item.Tag = list[i].int_0;
+                item.Text = list[i].Label;
+                item.Tag = list[i].Index;
                 this.redoToolStripDorpDown.DropDownItems.Add(item);
             }
         }
@@ -281,7 +281,7 @@ using System.Drawing.Imaging;
         {
             if ((this.GridChartForm != null) && this.GridChartForm.ContainsFocus)
             {
-                this.GridChartForm.method_9();
+                this.GridChartForm.CopySelection();
             }
             else
             {
@@ -318,7 +318,7 @@ using System.Drawing.Imaging;
         {
             if ((this.GridChartForm != null) && this.GridChartForm.ContainsFocus)
             {
-                this.GridChartForm.method_10();
+                this.GridChartForm.PasteClipboard();
             }
             else
             {
@@ -344,18 +344,18 @@ using System.Drawing.Imaging;
 
         private void saveToolStripButton_Click(object sender, EventArgs e)
         {
-            this.TuneManager.method_69();
+            this.TuneManager.Save();
         }
 
         /// <summary>
-        /// These file actions run only when IsRomLoaded returns true. The flag passed to method_70
+        /// These file actions run only when IsRomLoaded returns true. The flag passed to SaveAs
         /// selects the menu's binary save (true) against the normal save-as (false).
         /// </summary>
         private void saveAsToolStripButton_Click(object sender, EventArgs e)
         {
             if (this.TuneManager.IsRomLoaded())
             {
-                this.TuneManager.method_70(false);
+                this.TuneManager.SaveAs(false);
             }
         }
 
@@ -363,7 +363,7 @@ using System.Drawing.Imaging;
         {
             if (this.TuneManager.IsRomLoaded())
             {
-                this.TuneManager.method_70(true);
+                this.TuneManager.SaveAs(true);
             }
         }
 
@@ -371,33 +371,33 @@ using System.Drawing.Imaging;
         {
             if (this.TuneManager.IsRomLoaded())
             {
-                this.TuneManager.method_68();
+                this.TuneManager.CloseRom();
             }
         }
 
         private void toolDtOpen_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_66();
+            this.ViewController.ShowOpenLogDialog();
         }
 
         private void toolDtPlay_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_70();
+            this.ViewController.PlayForward();
         }
 
         private void toolDtStop_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_71();
+            this.ViewController.StopPlayback();
         }
 
         private void toolDtPause_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_72();
+            this.ViewController.PausePlayback();
         }
 
         private void toolDtClose_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_75();
+            this.ViewController.CloseLog();
         }
 
         private void followVtecToolStripMenuItem_Click(object sender, EventArgs e)
@@ -407,12 +407,12 @@ using System.Drawing.Imaging;
 
         private void toolStripButton_0_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_73();
+            this.ViewController.StepForward();
         }
 
         private void toolDtPlayBack_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_74();
+            this.ViewController.PlayReverse();
         }
 
         /// <summary>
@@ -436,7 +436,7 @@ using System.Drawing.Imaging;
         {
             if (this.TuneManager.IsRomLoaded())
             {
-                this.TuneManager.method_72();
+                this.TuneManager.ExportCalibration();
             }
         }
 
@@ -465,7 +465,7 @@ using System.Drawing.Imaging;
         private void datalogToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
         {
             this.dlSaveToolStripMenuItem.Enabled = this.ViewController.CanSaveLog();
-            this.dlTableToolStripMenuItem.Checked = this.AppSettings.method_8() == DataloggingTable.tableMinimal;
+            this.dlTableToolStripMenuItem.Checked = this.AppSettings.GetLoggingTable() == DataloggingTable.tableMinimal;
         }
 
         /// <summary>
@@ -487,7 +487,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.DatalogGraphsForm = new galroVex.frmDatalogGraphs();
-                this.DatalogGraphsForm.method_1(ref this.TuneManager, ref this.AppSettings, ref this.ViewController, this);
+                this.DatalogGraphsForm.Initialize(ref this.TuneManager, ref this.AppSettings, ref this.ViewController, this);
                 this.DatalogGraphsForm.MdiParent = this;
                 this.DatalogGraphsForm.Show();
             }
@@ -501,7 +501,7 @@ using System.Drawing.Imaging;
                 this.ChartTemplatesForm = null;
             }
             this.ChartTemplatesForm = new frmChartTemplates();
-            this.ChartTemplatesForm.method_0(ref this.TuneManager, ref this.AppSettings);
+            this.ChartTemplatesForm.Initialize(ref this.TuneManager, ref this.AppSettings);
             this.ChartTemplatesForm.ShowDialog();
             this.ChartTemplatesForm.Dispose();
             this.ChartTemplatesForm = null;
@@ -541,7 +541,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.TpsCalcForm = new frmTpsCalc();
-                this.TpsCalcForm.method_0(ref this.TuneManager, ref this.ViewController);
+                this.TpsCalcForm.Initialize(ref this.TuneManager, ref this.ViewController);
                 this.TpsCalcForm.ShowDialog();
                 this.TpsCalcForm.Dispose();
                 this.TpsCalcForm = null;
@@ -555,20 +555,20 @@ using System.Drawing.Imaging;
         /// </summary>
         private void killInjectorsToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (this.TuneManager.Definition.long_88 != 0L)
+            if (this.TuneManager.Definition.KillInjectorsFlag != 0L)
             {
-                this.TuneManager.method_155("Kill injector setting");
+                this.TuneManager.BeginUndoStep("Kill injector setting");
                 if (this.killInjectorsToolStripMenuItem.Checked)
                 {
                     // The flag byte is set to 0xff when the item is checked and to 0 when it is
                     // not; the toolbar state is read back by comparing with 0xff.
-                    this.TuneManager.method_149(this.TuneManager.Definition.long_88, 0xff);
+                    this.TuneManager.WriteByte(this.TuneManager.Definition.KillInjectorsFlag, 0xff);
                 }
                 else
                 {
-                    this.TuneManager.method_149(this.TuneManager.Definition.long_88, 0);
+                    this.TuneManager.WriteByte(this.TuneManager.Definition.KillInjectorsFlag, 0);
                 }
-                this.TuneManager.method_153();
+                this.TuneManager.EndUndoStep();
             }
         }
 
@@ -580,7 +580,7 @@ using System.Drawing.Imaging;
                 this.MapScalarTpsForm = null;
             }
             this.MapScalarTpsForm = new frmMapScalarTPS();
-            this.MapScalarTpsForm.method_0(ref this.TuneManager);
+            this.MapScalarTpsForm.Initialize(ref this.TuneManager);
             this.MapScalarTpsForm.ShowDialog();
             this.MapScalarTpsForm.Close();
             this.MapScalarTpsForm.Dispose();
@@ -596,7 +596,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.GearLearnForm = new frmGearLearn();
-                this.GearLearnForm.method_0(ref this.TuneManager, ref this.ViewController);
+                this.GearLearnForm.Initialize(ref this.TuneManager, ref this.ViewController);
                 this.GearLearnForm.ShowDialog();
                 this.GearLearnForm.Dispose();
                 this.GearLearnForm = null;
@@ -610,30 +610,30 @@ using System.Drawing.Imaging;
         /// </summary>
         private void killFPtoolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.TuneManager.method_155("FP setting");
+            this.TuneManager.BeginUndoStep("FP setting");
             if (this.killFPtoolStripMenuItem.Checked)
             {
-                this.TuneManager.method_149(this.TuneManager.Definition.long_78, 0xfe);
+                this.TuneManager.WriteByte(this.TuneManager.Definition.FuelPumpFlag, 0xfe);
             }
             else
             {
-                this.TuneManager.method_149(this.TuneManager.Definition.long_78, 0);
+                this.TuneManager.WriteByte(this.TuneManager.Definition.FuelPumpFlag, 0);
             }
-            this.TuneManager.method_153();
+            this.TuneManager.EndUndoStep();
         }
 
         private void drainFPtoolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.TuneManager.method_155("FP setting");
+            this.TuneManager.BeginUndoStep("FP setting");
             if (this.drainFPtoolStripMenuItem.Checked)
             {
-                this.TuneManager.method_149(this.TuneManager.Definition.long_78, 0xff);
+                this.TuneManager.WriteByte(this.TuneManager.Definition.FuelPumpFlag, 0xff);
             }
             else
             {
-                this.TuneManager.method_149(this.TuneManager.Definition.long_78, 0);
+                this.TuneManager.WriteByte(this.TuneManager.Definition.FuelPumpFlag, 0);
             }
-            this.TuneManager.method_153();
+            this.TuneManager.EndUndoStep();
         }
 
         /// <summary>
@@ -645,11 +645,11 @@ using System.Drawing.Imaging;
         {
             if (this.TuneManager.IsRomLoaded())
             {
-                this.killInjectorsToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_88) == 0xff;
-                this.drainFPtoolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_78) == 0xff;
-                this.killFPtoolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_78) == 0xfe;
-                this.useSecMapsToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_25) == 0xff;
-                this.useHighCamToolStripMenuItem.Checked = this.TuneManager.method_150(this.TuneManager.Definition.long_24) == 0xff;
+                this.killInjectorsToolStripMenuItem.Checked = this.TuneManager.ReadByte(this.TuneManager.Definition.KillInjectorsFlag) == 0xff;
+                this.drainFPtoolStripMenuItem.Checked = this.TuneManager.ReadByte(this.TuneManager.Definition.FuelPumpFlag) == 0xff;
+                this.killFPtoolStripMenuItem.Checked = this.TuneManager.ReadByte(this.TuneManager.Definition.FuelPumpFlag) == 0xfe;
+                this.useSecMapsToolStripMenuItem.Checked = this.TuneManager.ReadByte(this.TuneManager.Definition.SecondaryMapsOnlyFlag) == 0xff;
+                this.useHighCamToolStripMenuItem.Checked = this.TuneManager.ReadByte(this.TuneManager.Definition.HighCamOnlyFlag) == 0xff;
             }
         }
 
@@ -666,9 +666,9 @@ using System.Drawing.Imaging;
             else
             {
                 this.IgnitionSyncForm = new frmIgnitionSync();
-                this.IgnitionSyncForm.method_0(ref this.TuneManager);
+                this.IgnitionSyncForm.Initialize(ref this.TuneManager);
                 this.IgnitionSyncForm.ShowDialog();
-                this.TuneManager.method_53();
+                this.TuneManager.RefreshTables();
                 this.IgnitionSyncForm.Dispose();
                 this.IgnitionSyncForm = null;
             }
@@ -676,7 +676,7 @@ using System.Drawing.Imaging;
 
         private void dlExporttoolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_56();
+            this.ViewController.ShowExportLogDialog();
         }
 
         /// <summary>
@@ -685,30 +685,30 @@ using System.Drawing.Imaging;
         /// </summary>
         private void useSecMapsToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.TuneManager.method_155("Secondary Maps Only setting");
+            this.TuneManager.BeginUndoStep("Secondary Maps Only setting");
             if (this.useSecMapsToolStripMenuItem.Checked)
             {
-                this.TuneManager.method_149(this.TuneManager.Definition.long_25, 0xff);
+                this.TuneManager.WriteByte(this.TuneManager.Definition.SecondaryMapsOnlyFlag, 0xff);
             }
             else
             {
-                this.TuneManager.method_149(this.TuneManager.Definition.long_25, 0);
+                this.TuneManager.WriteByte(this.TuneManager.Definition.SecondaryMapsOnlyFlag, 0);
             }
-            this.TuneManager.method_153();
+            this.TuneManager.EndUndoStep();
         }
 
         private void useHighCamToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.TuneManager.method_155("Use High Cam Only setting");
+            this.TuneManager.BeginUndoStep("Use High Cam Only setting");
             if (this.useHighCamToolStripMenuItem.Checked)
             {
-                this.TuneManager.method_149(this.TuneManager.Definition.long_24, 0xff);
+                this.TuneManager.WriteByte(this.TuneManager.Definition.HighCamOnlyFlag, 0xff);
             }
             else
             {
-                this.TuneManager.method_149(this.TuneManager.Definition.long_24, 0);
+                this.TuneManager.WriteByte(this.TuneManager.Definition.HighCamOnlyFlag, 0);
             }
-            this.TuneManager.method_153();
+            this.TuneManager.EndUndoStep();
         }
 
         /// <summary>
@@ -725,7 +725,7 @@ using System.Drawing.Imaging;
                 this.estDutyCylceToolStripMenuItem.Checked = false;
                 this.injectorDurationToolStripMenuItem.Checked = false;
                 item.Checked = true;
-                this.TuneManager.method_7((FuelDisplayMode)int.Parse(item.Tag.ToString()));
+                this.TuneManager.SetFuelDisplayMode((FuelDisplayMode)int.Parse(item.Tag.ToString()));
             }
         }
 
@@ -738,7 +738,7 @@ using System.Drawing.Imaging;
             this.rawFuelValueToolStripMenuItem.Checked = false;
             this.estDutyCylceToolStripMenuItem.Checked = false;
             this.injectorDurationToolStripMenuItem.Checked = false;
-            switch (this.TuneManager.method_6())
+            switch (this.TuneManager.GetFuelDisplayMode())
             {
                 case FuelDisplayMode.fuelDuty:
                     this.estDutyCylceToolStripMenuItem.Checked = true;
@@ -763,7 +763,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.InjectorCalForm = new frmInjectorCal();
-                this.InjectorCalForm.method_0(ref this.TuneManager, ref this.ViewController);
+                this.InjectorCalForm.Initialize(ref this.TuneManager, ref this.ViewController);
                 this.InjectorCalForm.ShowDialog();
                 this.InjectorCalForm.Dispose();
                 this.InjectorCalForm = null;
@@ -779,7 +779,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.BoostTableSetupForm = new frmBoostTableSetup();
-                this.BoostTableSetupForm.method_0(ref this.TuneManager);
+                this.BoostTableSetupForm.Initialize(ref this.TuneManager);
                 this.BoostTableSetupForm.ShowDialog();
                 this.BoostTableSetupForm.Dispose();
                 this.BoostTableSetupForm = null;
@@ -795,7 +795,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.MapScalarBstForm = new frmMapScalarBst();
-                this.MapScalarBstForm.method_0(ref this.TuneManager);
+                this.MapScalarBstForm.Initialize(ref this.TuneManager);
                 this.MapScalarBstForm.ShowDialog();
                 this.MapScalarBstForm.Dispose();
                 this.MapScalarBstForm = null;
@@ -823,7 +823,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.CopyMapsForm = new frmCopyMaps();
-                this.CopyMapsForm.method_0(ref this.TuneManager);
+                this.CopyMapsForm.Initialize(ref this.TuneManager);
                 this.CopyMapsForm.Tag = 1;
                 this.CopyMapsForm.ShowDialog();
                 this.CopyMapsForm.Dispose();
@@ -840,7 +840,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.CopyMapsForm = new frmCopyMaps();
-                this.CopyMapsForm.method_0(ref this.TuneManager);
+                this.CopyMapsForm.Initialize(ref this.TuneManager);
                 this.CopyMapsForm.Tag = 2;
                 this.CopyMapsForm.ShowDialog();
                 this.CopyMapsForm.Dispose();
@@ -877,7 +877,7 @@ using System.Drawing.Imaging;
         {
             if (this.TuneManager.IsRomLoaded())
             {
-                this.TuneManager.method_82();
+                this.TuneManager.ExportTables();
             }
         }
 
@@ -885,14 +885,14 @@ using System.Drawing.Imaging;
         {
             if (this.TuneManager.IsRomLoaded())
             {
-                this.TuneManager.method_83();
+                this.TuneManager.ImportTables();
             }
         }
 
         private void newToolStripButton_Click(object sender, EventArgs e)
         {
             this.BaseMapForm = new frmBaseMap();
-            this.BaseMapForm.method_0(ref this.TuneManager);
+            this.BaseMapForm.Initialize(ref this.TuneManager);
             this.BaseMapForm.ShowDialog();
             this.BaseMapForm.Dispose();
             this.BaseMapForm = null;
@@ -904,12 +904,12 @@ using System.Drawing.Imaging;
         private void TrialEnableToolStripMenuItem_Click(object sender, EventArgs e)
         {
             this.AppSettings.bool_43 = this.TrialEnableToolStripMenuItem.Checked;
-            this.TuneManager.method_53();
+            this.TuneManager.RefreshTables();
         }
 
         private void clearToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.CalibrationController.method_5();
+            this.CalibrationController.ClearTrialCells();
         }
 
         private void rpmScalarToolStripMenuItem_Click(object sender, EventArgs e)
@@ -921,7 +921,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.RpmScalarForm = new frmRpmScalar();
-                this.RpmScalarForm.method_0(ref this.TuneManager);
+                this.RpmScalarForm.Initialize(ref this.TuneManager);
                 this.RpmScalarForm.ShowDialog();
                 this.RpmScalarForm.Dispose();
                 this.RpmScalarForm = null;
@@ -941,7 +941,7 @@ using System.Drawing.Imaging;
             }
             this.QuickSaveForm = new frmQuickSave();
             this.QuickSaveForm.MdiParent = this;
-            this.QuickSaveForm.method_0(ref this.ToolsHelper, ref this.TuneManager);
+            this.QuickSaveForm.Initialize(ref this.ToolsHelper, ref this.TuneManager);
             this.QuickSaveForm.Show();
         }
 
@@ -951,7 +951,7 @@ using System.Drawing.Imaging;
         /// </summary>
         private void quickSaveToolStripButton_Click(object sender, EventArgs e)
         {
-            this.ToolsHelper.method_2();
+            this.ToolsHelper.TakeSnapshot();
             this.SnapshotToolStripButton_Click(null, null);
         }
 
@@ -963,17 +963,17 @@ using System.Drawing.Imaging;
         {
             if (this.dlTableToolStripMenuItem.Checked)
             {
-                this.AppSettings.method_9(DataloggingTable.tableMinimal);
+                this.AppSettings.SetLoggingTable(DataloggingTable.tableMinimal);
             }
             else
             {
-                this.AppSettings.method_9(DataloggingTable.tableMain);
+                this.AppSettings.SetLoggingTable(DataloggingTable.tableMain);
             }
         }
 
         private void clearDtcToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            this.ViewController.method_30();
+            this.ViewController.ClearTroubleCodes();
         }
 
         /// <summary>
@@ -984,7 +984,7 @@ using System.Drawing.Imaging;
         {
             this.CopyScalarForm = new frmCopyScalar();
             this.CopyScalarForm.Tag = 1;
-            this.CopyScalarForm.method_0(ref this.TuneManager);
+            this.CopyScalarForm.Initialize(ref this.TuneManager);
             this.CopyScalarForm.ShowDialog();
             this.CopyScalarForm.Close();
             this.CopyScalarForm.Dispose();
@@ -995,7 +995,7 @@ using System.Drawing.Imaging;
         {
             this.CopyScalarForm = new frmCopyScalar();
             this.CopyScalarForm.Tag = 2;
-            this.CopyScalarForm.method_0(ref this.TuneManager);
+            this.CopyScalarForm.Initialize(ref this.TuneManager);
             this.CopyScalarForm.ShowDialog();
             this.CopyScalarForm.Close();
             this.CopyScalarForm.Dispose();
@@ -1009,7 +1009,7 @@ using System.Drawing.Imaging;
         private void verifyChipToolStripMenuItem1_Click(object sender, EventArgs e)
         {
             this.BurnerForm = new frmBurner();
-            this.BurnerForm.method_0(ref this.DatalogController, ref this.TuneManager);
+            this.BurnerForm.Initialize(ref this.DatalogController, ref this.TuneManager);
             this.BurnerForm.Tag = int.Parse(((ToolStripMenuItem)sender).Tag.ToString());
             this.BurnerForm.ShowDialog();
             this.BurnerForm.Close();
@@ -1036,7 +1036,7 @@ using System.Drawing.Imaging;
         {
             if (this.DataDisplayForm != null)
             {
-                this.DataDisplayForm.method_1();
+                this.DataDisplayForm.TogglePeaks();
             }
         }
 
@@ -1044,7 +1044,7 @@ using System.Drawing.Imaging;
         {
             if (this.DataDisplayForm != null)
             {
-                this.DataDisplayForm.method_2();
+                this.DataDisplayForm.ClearPeaks();
             }
         }
 
@@ -1072,7 +1072,7 @@ using System.Drawing.Imaging;
             else
             {
                 this.AlphanScalarForm = new frmAlphanScalar();
-                this.AlphanScalarForm.method_0(ref this.TuneManager);
+                this.AlphanScalarForm.Initialize(ref this.TuneManager);
                 this.AlphanScalarForm.ShowDialog();
                 this.AlphanScalarForm.Dispose();
                 this.AlphanScalarForm = null;
@@ -1085,10 +1085,10 @@ using System.Drawing.Imaging;
         /// </summary>
         private void loadScalarSetupToolStripMenuItem_DropDownOpening(object sender, EventArgs e)
         {
-            this.alphanScalarMenuItem.Enabled = this.TuneManager.method_41();
-            this.tpsScalarToolStripItem.Enabled = this.TuneManager.method_42();
-            this.boostScalarToolStripMenuItem.Enabled = ((this.TuneManager.method_41() == false) && (this.TuneManager.method_42() == false));
-            this.nATablesToolStripMenuItem.Enabled = ((this.TuneManager.method_41() == false) && (this.TuneManager.method_42() == false));
+            this.alphanScalarMenuItem.Enabled = this.TuneManager.IsAlphaN();
+            this.tpsScalarToolStripItem.Enabled = this.TuneManager.IsTpsIndexed();
+            this.boostScalarToolStripMenuItem.Enabled = ((this.TuneManager.IsAlphaN() == false) && (this.TuneManager.IsTpsIndexed() == false));
+            this.nATablesToolStripMenuItem.Enabled = ((this.TuneManager.IsAlphaN() == false) && (this.TuneManager.IsTpsIndexed() == false));
         }
 
         private void toolEmuOstrichInfo_Click(object sender, EventArgs e)
@@ -1099,7 +1099,7 @@ using System.Drawing.Imaging;
                 this.OstrichInfoForm = null;
             }
             this.OstrichInfoForm = new frmOstrichInfo();
-            this.OstrichInfoForm.method_0(ref this.TuneManager, ref this.EmulatorController);
+            this.OstrichInfoForm.Initialize(ref this.TuneManager, ref this.EmulatorController);
             this.OstrichInfoForm.ShowDialog();
             this.OstrichInfoForm.Dispose();
             this.OstrichInfoForm = null;
@@ -1115,25 +1115,25 @@ using System.Drawing.Imaging;
             if (this.toolDtAutoSave.Checked)
             {
                 this.toolDtAutoSave.Checked = false;
-                this.ViewController.method_24(false);
+                this.ViewController.SetAutoSave(false);
             }
             else
             {
                 this.DatalogAutoSaveForm = new frmDatalogAutoSave();
-                this.DatalogAutoSaveForm.method_0(ref this.TuneManager, ref this.ViewController);
+                this.DatalogAutoSaveForm.Initialize(ref this.TuneManager, ref this.ViewController);
                 this.DatalogAutoSaveForm.ShowDialog();
                 this.DatalogAutoSaveForm.Close();
                 this.DatalogAutoSaveForm.Dispose();
                 this.DatalogAutoSaveForm = null;
-                this.toolDtAutoSave.Checked = this.ViewController.method_23() || this.ViewController.method_25();
-                this.dlAutoSave.Checked = this.ViewController.method_23() || this.ViewController.method_25();
+                this.toolDtAutoSave.Checked = this.ViewController.IsAutoSaveOnStop() || this.ViewController.IsAutoSaveTimed();
+                this.dlAutoSave.Checked = this.ViewController.IsAutoSaveOnStop() || this.ViewController.IsAutoSaveTimed();
             }
         }
 
         private void nATablesToolStripMenuItem_Click(object sender, EventArgs e)
         {
             this.MapScalarNaForm = new frmMapScalarNa();
-            this.MapScalarNaForm.method_0(ref this.TuneManager);
+            this.MapScalarNaForm.Initialize(ref this.TuneManager);
             this.MapScalarNaForm.ShowDialog();
             this.MapScalarNaForm.Close();
             this.MapScalarNaForm.Dispose();

@@ -70,7 +70,7 @@ partial class FrmMain : Form
 	private void UpdateUndoRedoStatus()
 	{
 		//Redo and undo item
-		if (this.LoggerService.method_1())
+		if (this.LoggerService.CanUndo())
 		{
 			this.undoToolStripDorpDown.Enabled = true;
 			this.undoToolStripMenuItem.Enabled = true;
@@ -185,7 +185,7 @@ partial class FrmMain : Form
 		{
 			// With a serial wideband, the label shows only the serial setting and drops the "WB: "
 			// prefix.
-			widebandText = this.TuneManager.class22_0.wideband_Serial_0.ToString();
+			widebandText = this.TuneManager.AppSettings.wideband_Serial_0.ToString();
 		}
 		this.statusWB.Text = widebandText;
 	}
@@ -642,7 +642,7 @@ partial class FrmMain : Form
         this.ignitionSyncToolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.IgnitionSync));
         // A kill-injector address of zero means the ROM definition has none, so the item stays
         // disabled.
-        this.killInjectorsToolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.KillInjectors) && this.TuneManager.Definition.long_88 != 0L);
+        this.killInjectorsToolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.KillInjectors) && this.TuneManager.Definition.KillInjectorsFlag != 0L);
         this.killFPtoolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.KillFuelPump));
         this.drainFPtoolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.DrainFuelPump));
         this.useHighCamToolStripMenuItem.Enabled = (this.TuneManager.IsRomLoaded() && this.LicenseManager.IsFeatureEnabled(FeatureFlag.HighCam));
@@ -746,36 +746,36 @@ partial class FrmMain : Form
 		this.ResourceCache.SaveLocation("viewToolStrip", this.viewToolStrip.Location);
 		if (this.TuneManager != null)
 		{
-			// method_68 returning false (for example, when the user declines to discard changes)
+			// CloseRom returning false (for example, when the user declines to discard changes)
 			// cancels the close. Toolstrip positions are saved before that check, so they persist
 			// even when the close is cancelled.
-			bool flag = e.Cancel = !this.TuneManager.method_68();
+			bool flag = e.Cancel = !this.TuneManager.CloseRom();
 			if (flag)
 			{
 				return;
 			}
 			// Handlers are detached before the controllers are shut down so late events do not
 			// reach a closing form.
-			this.TuneManager.Event_4 -= this.RefreshRomState;
-			this.TuneManager.Event_3 -= this.ApplyRomFileName;
-			this.TuneManager.Event_2 -= this.ApplyRomTitle;
+			this.TuneManager.RomChanged -= this.RefreshRomState;
+			this.TuneManager.RomFileNameChanged -= this.ApplyRomFileName;
+			this.TuneManager.RomTitleChanged -= this.ApplyRomTitle;
 		}
 		if (this.EmulatorController != null)
 		{
 			this.EmulatorController.Disconnect();
 		}
-		// The log is closed before method_20, and the events are detached after it, so final
+		// The log is closed before Disconnect, and the events are detached after it, so final
 		// state callbacks can still update the UI.
 		if (this.ViewController != null && this.ViewController.IsLogOpen())
 		{
-			this.ViewController.method_75();
+			this.ViewController.CloseLog();
 		}
 		if (this.ViewController != null)
 		{
-			this.ViewController.method_20();
-			this.ViewController.Event_1 -= this.ReportPlaybackPosition;
-			this.ViewController.Event_0 -= this.ApplyDataloggingState;
-			this.ViewController.Event_7 -= this.ApplyDurationChange;
+			this.ViewController.Disconnect();
+			this.ViewController.SampleReceived -= this.ReportPlaybackPosition;
+			this.ViewController.StateChanged -= this.ApplyDataloggingState;
+			this.ViewController.DurationChanged -= this.ApplyDurationChange;
 			this.ViewController = null;
 		}
 		if (this.DataGridForm != null)
@@ -789,7 +789,7 @@ partial class FrmMain : Form
 		if (this.AppSettings != null)
 		{
 			this.AppSettings.MainWindowState = (int)base.WindowState;
-			this.AppSettings.method_2();
+			this.AppSettings.Save();
 		}
         // Saved last so the dtPeakShown value and other Properties settings changed during
         // shutdown are persisted.
@@ -971,7 +971,7 @@ partial class FrmMain : Form
 
 	private void closeRomToolStripMenuItem_Click(object sender, EventArgs e)
 	{
-		this.TuneManager.method_68();
+		this.TuneManager.CloseRom();
 	}
 
 	private void exitToolStripMenuItem1_Click(object sender, EventArgs e)
@@ -981,6 +981,6 @@ partial class FrmMain : Form
 
 	private void saveAsToolStripMenuItem_Click(object sender, EventArgs e)
 	{
-		this.TuneManager.method_70(false);
+		this.TuneManager.SaveAs(false);
 	}
 }

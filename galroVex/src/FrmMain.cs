@@ -568,14 +568,14 @@ internal partial class FrmMain : Form
             {
                 text = fileInfo.FullName;
                 Settings.Default.romFilePath = fileInfo.Directory.ToString();
-                TuneManager.method_62(text);
+                TuneManager.OpenFile(text);
             }
             // A ".cal" argument ends the method at once. The open-last step and the Locked dt.cal
             // step below are then skipped.
             if (fileInfo.Extension == ".cal" && fileInfo.Exists)
             {
                 Settings.Default.romFilePath = fileInfo.Directory.ToString();
-                TuneManager.method_66(fileInfo.FullName);
+                TuneManager.OpenCalFile(fileInfo.FullName);
                 return;
             }
         }
@@ -583,7 +583,7 @@ internal partial class FrmMain : Form
         // bool_9 and feature const_11 are both on and the slot is not empty.
         if (AppSettings.bool_9 && LicenseManager.IsFeatureEnabled(FeatureFlag.const_11) && AppSettings.string_0[0] !=  string.Empty)
         {
-            TuneManager.method_62(AppSettings.string_0[0]);
+            TuneManager.OpenFile(AppSettings.string_0[0]);
         }
         // Locked builds load settings\dt.cal when it exists and mark it "Saved". Datalog connect
         // is enabled whether or not the file exists.
@@ -592,9 +592,9 @@ internal partial class FrmMain : Form
             FileInfo fileInfo2 = new FileInfo(Application.StartupPath + "\\settings\\dt.cal");
             if (fileInfo2.Exists)
             {
-                TuneManager.method_66(Application.StartupPath + "\\settings\\dt.cal");
-                TuneManager.method_26("Saved");
-                TuneManager.method_24("Saved");
+                TuneManager.OpenCalFile(Application.StartupPath + "\\settings\\dt.cal");
+                TuneManager.ShowRomTitle("Saved");
+                TuneManager.ShowRomFileName("Saved");
             }
             fileInfo2 = null;
             dlConnectToolStripMenuItem.Enabled = true;
@@ -611,47 +611,47 @@ internal partial class FrmMain : Form
         try
         {
             AppSettings = new AppConfig();
-            AppSettings.Event_2 += RebuildMruMenus;
-            AppSettings.Event_1 += UpdateWidebandStatus;
+            AppSettings.RecentFilesChanged += RebuildMruMenus;
+            AppSettings.SettingsChanged += UpdateWidebandStatus;
             // If the settings fail to initialise, the application is told to exit.
-            if (!AppSettings.method_1())
+            if (!AppSettings.Load())
             {
                 Application.Exit();
             }
             // Order matters. AppSettings must exist before EcuDataStore takes it by ref, and
             // TuneManager must exist before the license manager and settings are linked to it.
             TuneManager = new EcuDataStore(ref AppSettings, ref LicenseManager);
-            TuneManager.Event_2 += ApplyRomTitle;
-            TuneManager.Event_3 += ApplyRomFileName;
-            TuneManager.Event_4 += RefreshRomState;
+            TuneManager.RomTitleChanged += ApplyRomTitle;
+            TuneManager.RomFileNameChanged += ApplyRomFileName;
+            TuneManager.RomChanged += RefreshRomState;
             LicenseManager.SetStatusReporter(ref TuneManager);
-            AppSettings.method_0(ref TuneManager);
+            AppSettings.Initialize(ref TuneManager);
             LoggerService = new LoggerService(TuneManager);
-            LoggerService.Event_1 += UpdateUndoRedoStatus;
+            LoggerService.HistoryChanged += UpdateUndoRedoStatus;
             SharedState = new SharedState();
             Resize += FrmMain_Resize;
             ToolsHelper = new ToolsHelper();
-            ToolsHelper.method_0(ref TuneManager);
+            ToolsHelper.Initialize(ref TuneManager);
             ViewController = new ConnectionSettings();
             // The emulator and datalog controllers get ViewController here, before
-            // ViewController.method_0 wires it to them. ViewController must therefore be created
+            // ViewController.Initialize wires it to them. ViewController must therefore be created
             // first and configured afterwards.
             EmulatorController = new EmulatorController(ref TuneManager, ref AppSettings, ref ViewController, ref MainForm, ref SharedState);
             DatalogController = new DatalogController(ref TuneManager, ref AppSettings, ref ViewController, ref MainForm, ref SharedState);
             // TuneManager is handed the logger, view and tools objects only after all three exist.
-            TuneManager.method_0(ref LoggerService, ref ViewController, ref ToolsHelper);
-            ViewController.method_0(ref TuneManager, ref AppSettings, ref EmulatorController, ref SharedState, ref MainForm);
-            ViewController.Event_0 += ApplyDataloggingState;
-            ViewController.Event_7 += ApplyDurationChange;
-            ViewController.Event_1 += ReportPlaybackPosition;
+            TuneManager.Initialize(ref LoggerService, ref ViewController, ref ToolsHelper);
+            ViewController.Initialize(ref TuneManager, ref AppSettings, ref EmulatorController, ref SharedState, ref MainForm);
+            ViewController.StateChanged += ApplyDataloggingState;
+            ViewController.DurationChanged += ApplyDurationChange;
+            ViewController.SampleReceived += ReportPlaybackPosition;
             EmulatorController.StateChanged += ReportEmulatorState;
             EmulatorController.Progress += ReportEmulatorProgress;
             // The emulator and calibration controllers are linked back into TuneManager once they
             // have been created.
-            TuneManager.method_2(ref EmulatorController);
+            TuneManager.SetEmulatorController(ref EmulatorController);
             CalibrationController = new CalibrationController();
-            CalibrationController.method_0(ref TuneManager, ref AppSettings, ref ViewController);
-            TuneManager.method_1(ref CalibrationController);
+            CalibrationController.Initialize(ref TuneManager, ref AppSettings, ref ViewController);
+            TuneManager.SetCalibrationController(ref CalibrationController);
             // The trackbar is hosted in the datalogging tool strip as a timeline. Arrow keys move
             // it by 2 and Page keys by 100.
             TimelineTrackBar = new TrackBar();
@@ -707,7 +707,7 @@ internal partial class FrmMain : Form
     }
 
     /// <summary>
-    /// Checks whether a live record's index (byte_9) has run past the last column of the map table.
+    /// Checks whether a live record's index (LoadColumn) has run past the last column of the map table.
     /// If it has, the user may be warned and the index is clamped.
     /// </summary>
     private void HandleMapOverflow(ref ConfigRecord record)
@@ -716,29 +716,29 @@ internal partial class FrmMain : Form
         // at the end runs for every overflowing record.
         // The valid indexes run from 0 to count - 1. For a count of 24, an index of 24 or above
         // counts as overflow.
-        if (record.byte_9 > TuneManager.class22_0.method_11() - 1)
+        if (record.LoadColumn > TuneManager.AppSettings.GetLoadColumnCount() - 1)
         {
-            if (!TuneManager.method_42())
+            if (!TuneManager.IsTpsIndexed())
             {
                 // The prompt appears only for indexes above 23 and never in the datalogger
                 // version.
-                if (record.byte_9 > 23 && !OverflowWarningShown && TuneManager.class6_0.GetVersion() != galroVexVersions.datalogger)
+                if (record.LoadColumn > 23 && !OverflowWarningShown && TuneManager.class6_0.GetVersion() != galroVexVersions.datalogger)
                 {
                     // If the current load is below column 1's load, the low end of the table is
                     // the cause. Otherwise the load is past the last column.
-                    if (record.byte_4 < TuneManager.method_165(0))
+                    if (record.ManifoldPressure < TuneManager.GetLoadByte(0))
                     {
                         OverflowWarningShown = true;
                         // The offered new column-1 value is three raw steps below the current
-                        // load. For a raw byte_4 of 50, the value shown and written is
+                        // load. For a raw ManifoldPressure of 50, the value shown and written is
                         // GetMapLoad(47).
-                        DialogResult dialogResult = MessageBox.Show("Overflow happen on table lookup. Possible cause current mbar is lower then mbar column1." + Environment.NewLine + "Current mbar is " + TuneManager.GetMapLoad(record.byte_4) + " and colomn 1 load index is " + TuneManager.method_163(0) + Environment.NewLine + "Would like to lower column 1 mbar to " + TuneManager.GetMapLoad(record.byte_4 - 3) + "?", "galroVex", MessageBoxButtons.YesNo, MessageBoxIcon.Hand);
+                        DialogResult dialogResult = MessageBox.Show("Overflow happen on table lookup. Possible cause current mbar is lower then mbar column1." + Environment.NewLine + "Current mbar is " + TuneManager.GetMapLoad(record.ManifoldPressure) + " and colomn 1 load index is " + TuneManager.GetLoad(0) + Environment.NewLine + "Would like to lower column 1 mbar to " + TuneManager.GetMapLoad(record.ManifoldPressure - 3) + "?", "galroVex", MessageBoxButtons.YesNo, MessageBoxIcon.Hand);
                         if (dialogResult == DialogResult.Yes)
                         {
-                            int value = TuneManager.GetMapLoad(record.byte_4 - 3);
-                            TuneManager.method_173(0, value);
-                            // After column 1 is changed, method_53 is called.
-                            TuneManager.method_53();
+                            int value = TuneManager.GetMapLoad(record.ManifoldPressure - 3);
+                            TuneManager.SetLoad(0, value);
+                            // After column 1 is changed, RefreshTables is called.
+                            TuneManager.RefreshTables();
                         }
                     }
                     else
@@ -750,13 +750,13 @@ internal partial class FrmMain : Form
             }
             else if (!OverflowWarningShown)
             {
-                // This branch runs when method_42 returns true, and shows its own message.
+                // This branch runs when IsTpsIndexed returns true, and shows its own message.
                 OverflowWarningShown = true;
                 MessageBox.Show("Overflow happened no table lookup. please set tps range(loading indexing) properly");
             }
-            // The index is clamped to one below AppSettings.method_11(), so later lookups stay
+            // The index is clamped to one below AppSettings.GetLoadColumnCount(), so later lookups stay
             // inside the table.
-            record.byte_9 = (byte)(AppSettings.method_11() - 1);
+            record.LoadColumn = (byte)(AppSettings.GetLoadColumnCount() - 1);
         }
     }
 

@@ -6,6 +6,6 @@ using galroVex.Data;
 
 class HistoryEntry
 {
-   public int int_0;
-   public string string_0;
+   public int Index;
+   public string Label;
 }

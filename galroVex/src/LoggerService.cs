@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Undo and redo history of the tune. Each step has a label and the bytes it changed, with their
-/// old and new values; EcuDataStore opens a step with method_155 and closes it with method_153.
+/// old and new values; EcuDataStore opens a step with BeginUndoStep and closes it with EndUndoStep.
 /// </summary>
 class LoggerService
 {
@@ -15,7 +15,7 @@ class LoggerService
       public List<byte> NewValues = new List<byte>();
    }
 
-   public event Action Event_1;
+   public event Action HistoryChanged;
 
    private EcuDataStore store;
    private Step current;
@@ -72,13 +72,13 @@ class LoggerService
 
    public void Notify()
    {
-      if (this.Event_1 != null)
+      if (this.HistoryChanged != null)
       {
-         this.Event_1();
+         this.HistoryChanged();
       }
    }
 
-   public bool method_1()
+   public bool CanUndo()
    {
       return this.undoSteps.Count > 0;
    }
@@ -89,13 +89,13 @@ class LoggerService
    }
 
    /// <summary>Undo history, latest step first.</summary>
-   public List<HistoryEntry> method_13()
+   public List<HistoryEntry> GetUndoHistory()
    {
       return Entries(this.undoSteps);
    }
 
    /// <summary>Redo history, next step first.</summary>
-   public List<HistoryEntry> method_14()
+   public List<HistoryEntry> GetRedoHistory()
    {
       return Entries(this.redoSteps);
    }
@@ -106,15 +106,15 @@ class LoggerService
       for (int i = steps.Count - 1; i >= 0; i--)
       {
          HistoryEntry entry = new HistoryEntry();
-         entry.int_0 = i;
-         entry.string_0 = steps[i].Label;
+         entry.Index = i;
+         entry.Label = steps[i].Label;
          list.Add(entry);
       }
       return list;
    }
 
    /// <summary>Undo: puts back the old values of the latest step, last write first.</summary>
-   public void method_4()
+   public void Undo()
    {
       if (this.undoSteps.Count == 0)
       {
@@ -131,7 +131,7 @@ class LoggerService
    }
 
    /// <summary>Redo: writes the new values of the step undone last.</summary>
-   public void method_7()
+   public void Redo()
    {
       if (this.redoSteps.Count == 0)
       {

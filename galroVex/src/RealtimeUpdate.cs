@@ -6,6 +6,6 @@ using galroVex.Data;
 
 struct RealtimeUpdate
 {
-   public byte byte_0;
-   public long long_0;
+   public byte Value;
+   public long Address;
 }

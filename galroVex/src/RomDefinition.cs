@@ -1,11 +1,11 @@
 /// <summary>
 /// Where each calibration item sits in the 32768-byte image. Every address lies in the calibration
-/// region, from long_89 to the end of the image, and no two items overlap.
+/// region, from CalibrationStart to the end of the image, and no two items overlap.
 /// </summary>
 class RomDefinition
 {
    // Calibration region and header
-   public long long_89 = 0x4000;
+   public long CalibrationStart = 0x4000;
    public long RomTitle = 0x4000;
    public long RomVersion = 0x4010;
    public long FileVersion = 0x4018;
@@ -14,10 +14,10 @@ class RomDefinition
    public long LoadMode = 0x401C;
 
    // Flag bytes
-   public long long_88 = 0x4020;
-   public long long_78 = 0x4021;
-   public long long_25 = 0x4022;
-   public long long_24 = 0x4023;
+   public long KillInjectorsFlag = 0x4020;
+   public long FuelPumpFlag = 0x4021;
+   public long SecondaryMapsOnlyFlag = 0x4022;
+   public long HighCamOnlyFlag = 0x4023;
 
    // MAP sensor range: mbar at raw 0 and at raw 255, signed 16-bit (EcuDataStore.GetMapLoad)
    public long MapSensorLow = 0x4024;
@@ -47,10 +47,10 @@ class RomDefinition
    public long GearRatios = 0x5210;
 
    // Parameter pages
-   public long long_258 = 0x5300;
-   public long long_259 = 0x5340;
-   public long long_260 = 0x5380;
-   public long long_261 = 0x53C0;
+   public long EbcGearLo = 0x5300;
+   public long EbcGearHi = 0x5340;
+   public long EbcRpmLo = 0x5380;
+   public long EbcRpmHi = 0x53C0;
    public long EbcOutputSelect = 0x5400;
    public long EbcPurgeSelect = 0x5401;
    public long EbcSolenoidType = 0x5402;

@@ -9,7 +9,7 @@ class SharedState
 {
    public List<string> Messages = new List<string>();
 
-   public void method_0(string message)
+   public void AddMessage(string message)
    {
       lock (this.Messages)
       {

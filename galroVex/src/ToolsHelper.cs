@@ -11,13 +11,13 @@ class ToolsHelper
    private List<byte[]> snapshots = new List<byte[]>();
    private EcuDataStore tuneManager;
 
-   public void method_0(ref EcuDataStore tuneManager)
+   public void Initialize(ref EcuDataStore tuneManager)
    {
       this.tuneManager = tuneManager;
    }
 
    /// <summary>Takes a snapshot of the loaded tune.</summary>
-   public void method_2()
+   public void TakeSnapshot()
    {
       if (!this.tuneManager.IsRomLoaded())
       {
@@ -31,11 +31,11 @@ class ToolsHelper
    public void RestoreSnapshot(int index)
    {
       byte[] image = this.snapshots[index];
-      this.tuneManager.method_155("Snapshot " + this.SnapshotNames[index]);
+      this.tuneManager.BeginUndoStep("Snapshot " + this.SnapshotNames[index]);
       for (int i = 0; i < image.Length; i++)
       {
-         this.tuneManager.method_149(i, image[i]);
+         this.tuneManager.WriteByte(i, image[i]);
       }
-      this.tuneManager.method_153();
+      this.tuneManager.EndUndoStep();
    }
 }

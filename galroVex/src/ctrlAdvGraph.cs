@@ -11,7 +11,7 @@ using galroVex.Data;
 class ctrlAdvGraph : UserControl
 {
    // Radius of the mark drawn at each value; 0 draws lines only.
-   public float float_0;
+   public float MarkerRadius;
 
    private static readonly Color[] lineColors = new Color[] { Color.Blue, Color.Red, Color.DarkGreen, Color.DarkOrange };
    private EcuDataStore dataStore;
@@ -26,30 +26,30 @@ class ctrlAdvGraph : UserControl
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore dataStore, ref AppConfig class22_0)
+   public void Initialize(ref EcuDataStore dataStore, ref AppConfig appConfig)
    {
       this.dataStore = dataStore;
-      this.config = class22_0;
+      this.config = appConfig;
    }
 
-   public void method_2(ctrlAdvTable[] p1)
+   public void SetTables(ctrlAdvTable[] tables)
    {
-      this.tables = p1;
+      this.tables = tables;
    }
 
-   public void method_4(float p1)
+   public void SetMinimum(float minimum)
    {
-      this.minimum = p1;
+      this.minimum = minimum;
    }
 
-   public void method_6(float p1)
+   public void SetMaximum(float maximum)
    {
-      this.maximum = p1;
+      this.maximum = maximum;
    }
 
-   public void method_8(string p1)
+   public void SetLabel(string label)
    {
-      this.label = p1;
+      this.label = label;
    }
 
    private void ctrlAdvGraph_Paint(object sender, PaintEventArgs e)
@@ -133,9 +133,9 @@ class ctrlAdvGraph : UserControl
             }
             foreach (PointF p in screen)
             {
-               if (this.float_0 > 0f)
+               if (this.MarkerRadius > 0f)
                {
-                  g.DrawEllipse(pen, p.X - this.float_0, p.Y - this.float_0, this.float_0 * 2f, this.float_0 * 2f);
+                  g.DrawEllipse(pen, p.X - this.MarkerRadius, p.Y - this.MarkerRadius, this.MarkerRadius * 2f, this.MarkerRadius * 2f);
                }
             }
          }

@@ -13,18 +13,18 @@ class ctrlAdvTable : UserControl
    public delegate void CellValidatingHandler(DataGridViewCellValidatingEventArgs e);
    public delegate void CellValueNeededHandler(DataGridViewCellValueEventArgs e);
    public delegate void CellValuePushedHandler(DataGridViewCellValueEventArgs e);
-   public event ctrlAdvTable.CellValueNeededHandler Event_0;
-   public event ctrlAdvTable.CellValuePushedHandler Event_1;
-   public event ctrlAdvTable.CellValidatingHandler Event_2;
-   public event ctrlAdvTable.SelectionChangedHandler Event_3;
+   public event ctrlAdvTable.CellValueNeededHandler CellValueNeeded;
+   public event ctrlAdvTable.CellValuePushedHandler CellValuePushed;
+   public event ctrlAdvTable.CellValidatingHandler CellValidating;
+   public event ctrlAdvTable.SelectionChangedHandler SelectionChanged;
    public event ctrlAdvTable.GraphRequestedHandler GraphRequested;
    public delegate void GraphRequestedHandler(ctrlAdvGraph graph);
    public delegate void SelectionChangedHandler(DataGridViewSelectedCellCollection selectedCells);
    public DataGridView grid;
    // Column width in pixels.
-   public int int_2;
+   public int ColumnWidth;
    // Row header texts.
-   public string[] string_1;
+   public string[] RowHeaders;
 
    private EcuDataStore dataStore;
    private ctrlAdvGraph graph;
@@ -44,93 +44,93 @@ class ctrlAdvTable : UserControl
    }
 
    // Values are pulled only while a tune is loaded in the bound store.
-   public void method_1(ref EcuDataStore dataStore)
+   public void Initialize(ref EcuDataStore dataStore)
    {
       this.dataStore = dataStore;
    }
 
-   public void method_4(int p1)
+   public void SetColumnCount(int columnCount)
    {
-      this.columnCount = p1;
+      this.columnCount = columnCount;
    }
 
-   public void method_6(int p1)
+   public void SetRowCount(int rowCount)
    {
-      this.rowCount = p1;
+      this.rowCount = rowCount;
    }
 
-   public void SetIncrementAmount(double p1)
+   public void SetIncrementAmount(double incrementAmount)
    {
-      this.increment = p1;
+      this.increment = incrementAmount;
    }
 
-   public void SetAutoResize(bool p1)
+   public void SetAutoResize(bool autoResize)
    {
-      this.autoResize = p1;
+      this.autoResize = autoResize;
    }
 
-   public void method_17(bool p1)
+   public void SetEditable(bool editable)
    {
-      this.editable = p1;
+      this.editable = editable;
    }
 
-   public void method_19(bool p1)
+   public void SetShowRowHeaders(bool showRowHeaders)
    {
-      this.showRowHeaders = p1;
+      this.showRowHeaders = showRowHeaders;
    }
 
-   public void method_21(bool p1)
+   public void SetShowGraph(bool showGraph)
    {
-      this.showGraph = p1;
+      this.showGraph = showGraph;
    }
 
    // Marks the selected columns on the graph.
-   public void method_23(bool p1)
+   public void SetShowSelection(bool showSelection)
    {
-      this.showSelection = p1;
+      this.showSelection = showSelection;
    }
 
-   public void method_25(Sensors p1)
+   public void SetSensor(Sensors sensor)
    {
-      this.sensor = p1;
+      this.sensor = sensor;
    }
 
    // parmVeCorrection sets the row headers and editing under these names.
-   public void SetMergeRows(bool p1)
+   public void SetMergeRows(bool mergeRows)
    {
-      this.method_19(p1);
+      this.SetShowRowHeaders(mergeRows);
    }
 
-   public void SetMergeColumns(bool p1)
+   public void SetMergeColumns(bool mergeColumns)
    {
-      this.method_17(p1);
+      this.SetEditable(mergeColumns);
    }
 
    // Builds the columns and rows from the settings above.
-   public void method_28()
+   public void BuildTable()
    {
       this.grid.Columns.Clear();
       for (int i = 0; i < this.columnCount; i++)
       {
          DataGridViewTextBoxColumn column = new DataGridViewTextBoxColumn();
          column.SortMode = DataGridViewColumnSortMode.NotSortable;
-         if (this.int_2 > 0)
+         if (this.ColumnWidth > 0)
          {
-            column.Width = this.int_2;
+            column.Width = this.ColumnWidth;
          }
          this.grid.Columns.Add(column);
       }
       this.grid.RowCount = this.rowCount;
       this.grid.AutoSizeColumnsMode = this.autoResize ? DataGridViewAutoSizeColumnsMode.Fill : DataGridViewAutoSizeColumnsMode.None;
       this.grid.ReadOnly = !this.editable;
-      this.grid.RowHeadersVisible = this.showRowHeaders && this.string_1 != null;
+      this.grid.RowHeadersVisible = this.showRowHeaders && this.RowHeaders != null;
       if (this.grid.RowHeadersVisible)
       {
          int width = 0;
-         for (int i = 0; i < this.rowCount && i < this.string_1.Length; i++)
+         for (int i = 0; i < this.rowCount && i < this.RowHeaders.Length; i++)
          {
-            this.grid.Rows[i].HeaderCell.Value = this.string_1[i];
-            width = Math.Max(width, TextRenderer.MeasureText(this.string_1[i], this.grid.Font).Width);
+            this.grid.Rows[i].HeaderCell.Value = this.RowHeaders[i];
+            width = Math.Max(width, TextRenderer.MeasureText(this.RowHeaders[i], this.grid.Font).Width);
          }
          this.grid.RowHeadersWidth = width + 24;
       }
@@ -138,11 +138,11 @@ class ctrlAdvTable : UserControl
 
    public void ResetTable()
    {
-      this.method_28();
+      this.BuildTable();
    }
 
    // Shows the store's current values.
-   public void method_26()
+   public void RefreshTable()
    {
       this.grid.Invalidate();
       if (this.graph != null)
@@ -160,7 +160,7 @@ class ctrlAdvTable : UserControl
    internal List<PointF> GetPoints()
    {
       List<PointF> points = new List<PointF>();
-      if (this.dataStore == null || !this.dataStore.IsRomLoaded() || this.Event_0 == null || this.rowCount < 2)
+      if (this.dataStore == null || !this.dataStore.IsRomLoaded() || this.CellValueNeeded == null || this.rowCount < 2)
       {
          return points;
       }
@@ -187,7 +187,7 @@ class ctrlAdvTable : UserControl
    private float GetValue(int column, int row)
    {
       DataGridViewCellValueEventArgs e = new DataGridViewCellValueEventArgs(column, row);
-      this.Event_0(e);
+      this.CellValueNeeded(e);
       return Convert.ToSingle(e.Value);
    }
 
@@ -199,9 +199,9 @@ class ctrlAdvTable : UserControl
          return;
       }
       this.graph = new ctrlAdvGraph();
-      this.graph.method_8(this.string_1 != null && this.string_1.Length > 1 ? this.string_1[1] : null);
-      this.graph.method_2(new ctrlAdvTable[] { this });
-      this.graph.method_0(ref this.dataStore, ref this.dataStore.class22_0);
+      this.graph.SetLabel(this.RowHeaders != null && this.RowHeaders.Length > 1 ? this.RowHeaders[1] : null);
+      this.graph.SetTables(new ctrlAdvTable[] { this });
+      this.graph.Initialize(ref this.dataStore, ref this.dataStore.AppSettings);
       this.GraphRequested(this.graph);
    }
 
@@ -223,9 +223,9 @@ class ctrlAdvTable : UserControl
 
    private void grid_CellValueNeeded(object sender, DataGridViewCellValueEventArgs e)
    {
-      if (this.Event_0 != null && this.dataStore != null && this.dataStore.IsRomLoaded())
+      if (this.CellValueNeeded != null && this.dataStore != null && this.dataStore.IsRomLoaded())
       {
-         this.Event_0(e);
+         this.CellValueNeeded(e);
          // Cells hold text, so what is typed reaches the owner's checks as text.
          e.Value = string.Format("{0:0.##}", e.Value);
       }
@@ -233,9 +233,9 @@ class ctrlAdvTable : UserControl
 
    private void grid_CellValuePushed(object sender, DataGridViewCellValueEventArgs e)
    {
-      if (this.Event_1 != null)
+      if (this.CellValuePushed != null)
       {
-         this.Event_1(e);
+         this.CellValuePushed(e);
       }
       if (this.graph != null)
       {
@@ -245,9 +245,9 @@ class ctrlAdvTable : UserControl
 
    private void grid_CellValidating(object sender, DataGridViewCellValidatingEventArgs e)
    {
-      if (this.Event_2 != null)
+      if (this.CellValidating != null)
       {
-         this.Event_2(e);
+         this.CellValidating(e);
       }
    }
 
@@ -258,14 +258,14 @@ class ctrlAdvTable : UserControl
       e.ThrowException = false;
       this.grid.CancelEdit();
       this.grid.Focus();
-      this.dataStore.method_153();
+      this.dataStore.EndUndoStep();
    }
 
    private void grid_SelectionChanged(object sender, EventArgs e)
    {
-      if (this.Event_3 != null)
+      if (this.SelectionChanged != null)
       {
-         this.Event_3(this.grid.SelectedCells);
+         this.SelectionChanged(this.grid.SelectedCells);
       }
       if (this.graph != null)
       {
@@ -276,7 +276,7 @@ class ctrlAdvTable : UserControl
    // Page Up / Page Down step the selected cells by the increment amount.
    private void grid_KeyDown(object sender, KeyEventArgs e)
    {
-      if (!this.editable || this.Event_0 == null || this.Event_1 == null || (e.KeyCode != Keys.PageUp && e.KeyCode != Keys.PageDown))
+      if (!this.editable || this.CellValueNeeded == null || this.CellValuePushed == null || (e.KeyCode != Keys.PageUp && e.KeyCode != Keys.PageDown))
       {
          return;
       }

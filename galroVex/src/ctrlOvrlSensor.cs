@@ -17,24 +17,24 @@ class ctrlOvrlSensor : UserControl
    /// <summary>
    /// The list needs nothing from the store.
    /// </summary>
-   public void method_0(ref EcuDataStore conversionTools)
+   public void Initialize(ref EcuDataStore conversionTools)
    {
    }
 
-   public void method_1()
+   public void FillSensorList()
    {
       this.cmbSensor.Items.Clear();
       this.cmbSensor.Items.AddRange(Enum.GetNames(typeof(Sensors)));
    }
 
-   public Sensors method_3()
+   public Sensors GetSensor()
    {
       return (Sensors)this.cmbSensor.SelectedIndex;
    }
 
-   public void method_4(Sensors p1)
+   public void SetSensor(Sensors sensor)
    {
-      this.cmbSensor.SelectedIndex = (int)p1;
+      this.cmbSensor.SelectedIndex = (int)sensor;
    }
 
    private void InitializeComponent()

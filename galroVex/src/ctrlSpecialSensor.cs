@@ -12,21 +12,21 @@ class ctrlSpecialSensor : UserControl
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore conversionTools)
+   public void Initialize(ref EcuDataStore conversionTools)
    {
       this.cmbSensor.Items.Clear();
       this.cmbSensor.Items.Add("None");
       this.cmbSensor.Items.AddRange(ConfigRecord.Names);
    }
 
-   public int method_1()
+   public int GetSensorIndex()
    {
       return this.cmbSensor.SelectedIndex;
    }
 
-   public void method_2(int p1)
+   public void SetSensorIndex(int sensorIndex)
    {
-      this.cmbSensor.SelectedIndex = p1;
+      this.cmbSensor.SelectedIndex = sensorIndex;
    }
 
    private void InitializeComponent()

@@ -11,11 +11,11 @@ class frmAboutBox : Form
    private Label lblEdition;
    private Button btnOk;
 
-   public frmAboutBox(FrmMain p1)
+   public frmAboutBox(FrmMain mainForm)
    {
       this.InitializeComponent();
-      this.lblVersion.Text = "Version " + p1.GetVersionString();
-      this.lblEdition.Text = "Edition: " + p1.LicenseManager.GetEditionInfo();
+      this.lblVersion.Text = "Version " + mainForm.GetVersionString();
+      this.lblEdition.Text = "Edition: " + mainForm.LicenseManager.GetEditionInfo();
    }
 
    private void InitializeComponent()

@@ -1,7 +1,7 @@
 /// <summary>
-/// Load scalar for alpha-N (EcuDataStore.method_41): the throttle position (percent) of each load
+/// Load scalar for alpha-N (EcuDataStore.IsAlphaN): the throttle position (percent) of each load
 /// column of the chosen tables, in the map set the tables window shows. The load axis then holds
-/// throttle bytes; method_173 takes mbar, so the byte goes through GetMapLoad.
+/// throttle bytes; SetLoad takes mbar, so the byte goes through GetMapLoad.
 /// </summary>
 class frmAlphanScalar : frmGridDialog
 {
@@ -13,11 +13,11 @@ class frmAlphanScalar : frmGridDialog
 
    protected override object Value(int column)
    {
-      return this.tuneManager.ByteToPercent(this.tuneManager.method_165(column));
+      return this.tuneManager.ByteToPercent(this.tuneManager.GetLoadByte(column));
    }
 
    protected override void Write(int column, string text)
    {
-      this.tuneManager.method_173(column, this.tuneManager.GetMapLoad(this.tuneManager.PercentToByte(double.Parse(text))));
+      this.tuneManager.SetLoad(column, this.tuneManager.GetMapLoad(this.tuneManager.PercentToByte(double.Parse(text))));
    }
 }

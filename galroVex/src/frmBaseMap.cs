@@ -24,7 +24,7 @@ class frmBaseMap : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager)
+   public void Initialize(ref EcuDataStore tuneManager)
    {
       this.tuneManager = tuneManager;
       this.lstBaseMaps.Items.Clear();
@@ -39,7 +39,7 @@ class frmBaseMap : Form
 
    private void btnOk_Click(object sender, EventArgs e)
    {
-      if (this.lstBaseMaps.SelectedItem == null || !this.tuneManager.method_68())
+      if (this.lstBaseMaps.SelectedItem == null || !this.tuneManager.CloseRom())
       {
          return;
       }

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// Boost tables: which tables the ECU uses, as the byte at Definition.BoostTables. The values are
-/// those of the table choice in AppConfig.method_12: 0 NA, 1 1.7 bar, 2 2.5 bar, 3 3 bar.
+/// those of the table choice in AppConfig.SetTableSet: 0 NA, 1 1.7 bar, 2 2.5 bar, 3 3 bar.
 /// </summary>
 class frmBoostTableSetup : Form
 {
@@ -23,17 +23,17 @@ class frmBoostTableSetup : Form
       this.choices = new RadioButton[] { this.rbNA, this.rb17bar, this.rb25bar, this.rb3bar };
    }
 
-   public void method_0(ref EcuDataStore tuneManager)
+   public void Initialize(ref EcuDataStore tuneManager)
    {
       this.tuneManager = tuneManager;
-      this.choices[Math.Min((int)tuneManager.method_150(tuneManager.Definition.BoostTables), 3)].Checked = true;
+      this.choices[Math.Min((int)tuneManager.ReadByte(tuneManager.Definition.BoostTables), 3)].Checked = true;
    }
 
    private void btnOK_Click(object sender, EventArgs e)
    {
-      this.tuneManager.method_155("Boost tables");
-      this.tuneManager.method_149(this.tuneManager.Definition.BoostTables, (byte)Array.FindIndex(this.choices, delegate (RadioButton rb) { return rb.Checked; }));
-      this.tuneManager.method_153();
+      this.tuneManager.BeginUndoStep("Boost tables");
+      this.tuneManager.WriteByte(this.tuneManager.Definition.BoostTables, (byte)Array.FindIndex(this.choices, delegate (RadioButton rb) { return rb.Checked; }));
+      this.tuneManager.EndUndoStep();
       base.DialogResult = DialogResult.OK;
    }
 

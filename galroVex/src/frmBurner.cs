@@ -28,7 +28,7 @@ class frmBurner : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref DatalogController datalogController, ref EcuDataStore tuneManager)
+   public void Initialize(ref DatalogController datalogController, ref EcuDataStore tuneManager)
    {
       this.datalogController = datalogController;
       this.tuneManager = tuneManager;
@@ -48,7 +48,7 @@ class frmBurner : Form
             return;
          }
       }
-      else if (!this.tuneManager.method_68())
+      else if (!this.tuneManager.CloseRom())
       {
          // Read first closes the tune, asking about unsaved edits; Cancel keeps them.
          this.MSG.Text = "Read cancelled";

@@ -18,7 +18,7 @@ class frmChartTemplates : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref AppConfig appSettings)
+   public void Initialize(ref EcuDataStore tuneManager, ref AppConfig appSettings)
    {
       this.settingsStore = appSettings;
       for (int i = 0; i < this.lstGraph.Length; i++)

@@ -18,10 +18,10 @@ class frmCommErrors : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref SharedState sharedState, FrmMain p2)
+   public void Initialize(ref SharedState sharedState, FrmMain mainForm)
    {
       this.sharedState = sharedState;
-      this.mainForm = p2;
+      this.mainForm = mainForm;
       this.timer1_Tick(null, null);
       this.timer1.Start();
    }

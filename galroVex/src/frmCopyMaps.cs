@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// Copies the four tables (fuel and ignition, low and high cam) of one map set onto the other:
-/// Tag 1 primary to secondary, Tag 2 secondary to primary. The caller sets Tag after method_0,
+/// Tag 1 primary to secondary, Tag 2 secondary to primary. The caller sets Tag after Initialize,
 /// so it is read on Load and on OK.
 /// </summary>
 class frmCopyMaps : Form
@@ -18,7 +18,7 @@ class frmCopyMaps : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager)
+   public void Initialize(ref EcuDataStore tuneManager)
    {
       this.tuneManager = tuneManager;
    }
@@ -35,15 +35,15 @@ class frmCopyMaps : Form
    {
       int from = (int)base.Tag == 1 ? 0 : 4;
       int to = 4 - from;
-      this.tuneManager.method_155((int)base.Tag == 1 ? "Copy primary maps to secondary" : "Copy secondary maps to primary");
+      this.tuneManager.BeginUndoStep((int)base.Tag == 1 ? "Copy primary maps to secondary" : "Copy secondary maps to primary");
       for (int table = 0; table < 4; table++)
       {
-         for (int i = 0; i < this.tuneManager.method_32() * this.tuneManager.method_33(); i++)
+         for (int i = 0; i < this.tuneManager.GetRpmRowCount() * this.tuneManager.GetMaxLoadColumnCount(); i++)
          {
-            this.tuneManager.method_149(this.tuneManager.TableAddress(to + table) + i, this.tuneManager.method_150(this.tuneManager.TableAddress(from + table) + i));
+            this.tuneManager.WriteByte(this.tuneManager.TableAddress(to + table) + i, this.tuneManager.ReadByte(this.tuneManager.TableAddress(from + table) + i));
          }
       }
-      this.tuneManager.method_153();
+      this.tuneManager.EndUndoStep();
       base.DialogResult = DialogResult.OK;
    }
 

@@ -19,7 +19,7 @@ class frmCopyScalar : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager)
+   public void Initialize(ref EcuDataStore tuneManager)
    {
       this.tuneManager = tuneManager;
    }
@@ -41,12 +41,12 @@ class frmCopyScalar : Form
          from = to;
          to = primary;
       }
-      this.tuneManager.method_155(this.Text);
-      for (int i = 0; i < (map ? this.tuneManager.method_33() : this.tuneManager.method_32()); i++)
+      this.tuneManager.BeginUndoStep(this.Text);
+      for (int i = 0; i < (map ? this.tuneManager.GetMaxLoadColumnCount() : this.tuneManager.GetRpmRowCount()); i++)
       {
-         this.tuneManager.method_149(to + i, this.tuneManager.method_150(from + i));
+         this.tuneManager.WriteByte(to + i, this.tuneManager.ReadByte(from + i));
       }
-      this.tuneManager.method_153();
+      this.tuneManager.EndUndoStep();
       base.DialogResult = DialogResult.OK;
    }
 

@@ -22,19 +22,19 @@ class frmDataGrid : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref ConnectionSettings viewController, FrmMain p4)
+   public void Initialize(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref ConnectionSettings viewController, FrmMain mainForm)
    {
       this.store = tuneManager;
       this.viewController = viewController;
-      this.mainForm = p4;
-      this.viewController.Event_1 += this.ShowRecord;
-      this.method_2();
+      this.mainForm = mainForm;
+      this.viewController.SampleReceived += this.ShowRecord;
+      this.RebuildRows();
    }
 
    /// <summary>
    /// Rebuilds the rows and shows the last record again (units may have changed).
    /// </summary>
-   public void method_2()
+   public void RebuildRows()
    {
       this.grid.Rows.Clear();
       foreach (string name in ConfigRecord.Names)
@@ -61,7 +61,7 @@ class frmDataGrid : Form
 
    private void frmDataGrid_FormClosed(object sender, FormClosedEventArgs e)
    {
-      this.viewController.Event_1 -= this.ShowRecord;
+      this.viewController.SampleReceived -= this.ShowRecord;
       this.mainForm.DataGridForm = null;
    }
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// Auto-save of recordings: saved into a folder when the recording stops, and/or every few minutes
-/// while it runs (ConnectionSettings.method_23 / method_25).
+/// while it runs (ConnectionSettings.IsAutoSaveOnStop / IsAutoSaveTimed).
 /// </summary>
 class frmDatalogAutoSave : Form
 {
@@ -23,11 +23,11 @@ class frmDatalogAutoSave : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref ConnectionSettings viewController)
+   public void Initialize(ref EcuDataStore tuneManager, ref ConnectionSettings viewController)
    {
       this.viewController = viewController;
-      this.chkOnStop.Checked = viewController.method_23();
-      this.chkTimed.Checked = viewController.method_25();
+      this.chkOnStop.Checked = viewController.IsAutoSaveOnStop();
+      this.chkTimed.Checked = viewController.IsAutoSaveTimed();
       this.numMinutes.Value = viewController.AutoSaveMinutes;
       this.txtbFolder.Text = viewController.AutoSaveFolder;
    }

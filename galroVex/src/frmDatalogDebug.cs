@@ -21,13 +21,13 @@ class frmDatalogDebug : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref ConnectionSettings ecuConnection, ref EmulatorController emulatorConnection, ref AppConfig settingsStore, bool p4)
+   public void Initialize(ref ConnectionSettings ecuConnection, ref EmulatorController emulatorConnection, ref AppConfig settingsStore, bool emulatorMode)
    {
       this.ecuConnection = ecuConnection;
       this.emulatorConnection = emulatorConnection;
       this.settingsStore = settingsStore;
-      this.emulatorMode = p4;
-      this.Text = p4 ? "Emulator debug" : "Datalog debug";
+      this.emulatorMode = emulatorMode;
+      this.Text = emulatorMode ? "Emulator debug" : "Datalog debug";
    }
 
    private void frmDatalogDebug_Shown(object sender, EventArgs e)
@@ -35,10 +35,10 @@ class frmDatalogDebug : Form
       this.Refresh();
       if (!this.emulatorMode)
       {
-         if (!this.ecuConnection.method_17() && this.ecuConnection.method_18())
+         if (!this.ecuConnection.IsPortOpen() && this.ecuConnection.TryOpenPort())
          {
-            this.textBox1.AppendText("DT: ECU " + (this.ecuConnection.method_28() ? "answers" : "does not answer") + " on " + this.settingsStore.string_1 + Environment.NewLine);
-            this.ecuConnection.method_20();
+            this.textBox1.AppendText("DT: ECU " + (this.ecuConnection.IsEcuPresent() ? "answers" : "does not answer") + " on " + this.settingsStore.string_1 + Environment.NewLine);
+            this.ecuConnection.Disconnect();
          }
       }
       else if (!this.emulatorConnection.GetConnected() && this.emulatorConnection.OpenPort())
@@ -55,7 +55,7 @@ class frmDatalogDebug : Form
    {
       frmDatalogDebug none = null;
       this.emulatorConnection.SetDatalogForm(ref none);
-      this.ecuConnection.method_33(ref none, false);
+      this.ecuConnection.SetDatalogForm(ref none, false);
    }
 
    private void InitializeComponent()

@@ -16,7 +16,7 @@ class frmEmulatorProgress : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EmulatorController self)
+   public void Initialize(ref EmulatorController self)
    {
       this.emulator = self;
       this.emulator.Progress += new EmulatorController.EmulatorStateHandler(this.emulator_Progress);

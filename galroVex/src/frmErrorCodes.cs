@@ -18,11 +18,11 @@ class frmErrorCodes : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref ConnectionSettings viewController, FrmMain p3)
+   public void Initialize(ref EcuDataStore tuneManager, ref ConnectionSettings viewController, FrmMain mainForm)
    {
       this.viewController = viewController;
-      this.mainForm = p3;
-      this.viewController.Event_1 += this.ShowCodes;
+      this.mainForm = mainForm;
+      this.viewController.SampleReceived += this.ShowCodes;
       this.ShowCodes(new ConfigRecord());
    }
 
@@ -46,13 +46,13 @@ class frmErrorCodes : Form
 
    private void btnClear_Click(object sender, EventArgs e)
    {
-      this.viewController.method_30();
+      this.viewController.ClearTroubleCodes();
       this.ShowCodes(new ConfigRecord());
    }
 
    private void frmErrorCodes_FormClosed(object sender, FormClosedEventArgs e)
    {
-      this.viewController.Event_1 -= this.ShowCodes;
+      this.viewController.SampleReceived -= this.ShowCodes;
       this.mainForm.ErrorCodesForm = null;
    }
 

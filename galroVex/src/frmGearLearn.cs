@@ -41,11 +41,11 @@ class frmGearLearn : frmGridDialog
       base.FormClosed += new FormClosedEventHandler(this.frmGearLearn_FormClosed);
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref ConnectionSettings viewController)
+   public void Initialize(ref EcuDataStore tuneManager, ref ConnectionSettings viewController)
    {
       this.viewController = viewController;
-      this.method_0(ref tuneManager);
-      this.viewController.Event_1 += this.ShowLiveRecord;
+      this.Initialize(ref tuneManager);
+      this.viewController.SampleReceived += this.ShowLiveRecord;
    }
 
    protected override int RowCount
@@ -68,12 +68,12 @@ class frmGearLearn : frmGridDialog
    /// </summary>
    private void ShowLiveRecord(ConfigRecord record)
    {
-      int rpm = this.tuneManager.method_187(record.byte_0);
-      this.lblLive.Text = "Live: " + rpm + " rpm, " + record.byte_6 + " km/h";
-      this.btnLearn.Enabled = record.byte_6 > 0;
-      if (record.byte_6 > 0)
+      int rpm = this.tuneManager.ByteToRpm(record.Rpm);
+      this.lblLive.Text = "Live: " + rpm + " rpm, " + record.Speed + " km/h";
+      this.btnLearn.Enabled = record.Speed > 0;
+      if (record.Speed > 0)
       {
-         this.liveRatio = (double)rpm / record.byte_6;
+         this.liveRatio = (double)rpm / record.Speed;
       }
    }
 
@@ -84,6 +84,6 @@ class frmGearLearn : frmGridDialog
 
    private void frmGearLearn_FormClosed(object sender, FormClosedEventArgs e)
    {
-      this.viewController.Event_1 -= this.ShowLiveRecord;
+      this.viewController.SampleReceived -= this.ShowLiveRecord;
    }
 }

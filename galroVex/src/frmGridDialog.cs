@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 /// <summary>
 /// A dialog that edits one value a row of the tune in a grid (the load and rpm scalars, gear learn):
-/// method_0 fills the rows as text, so an entry that is no number stays for OK to mark; OK checks
+/// Initialize fills the rows as text, so an entry that is no number stays for OK to mark; OK checks
 /// every entry before anything is written, so a bad one writes nothing, then writes them all as one
 /// undo step labelled with the dialog's title.
 /// </summary>
@@ -24,14 +24,14 @@ abstract class frmGridDialog : Form
 
    protected virtual int RowCount
    {
-      get { return this.tuneManager.class22_0.method_11(); }
+      get { return this.tuneManager.AppSettings.GetLoadColumnCount(); }
    }
 
    protected abstract object Value(int row);
 
    protected abstract void Write(int row, string text);
 
-   public virtual void method_0(ref EcuDataStore tuneManager)
+   public virtual void Initialize(ref EcuDataStore tuneManager)
    {
       this.tuneManager = tuneManager;
       for (int i = 0; i < this.RowCount; i++)
@@ -47,18 +47,18 @@ abstract class frmGridDialog : Form
       {
          DataGridViewCell cell = row.Cells[1];
          string text = Convert.ToString(cell.Value);
-         cell.ErrorText = (this.integers ? this.tuneManager.method_256(text) : this.tuneManager.method_252(text)) ? string.Empty : this.integers ? "Integer required" : "Number required";
+         cell.ErrorText = (this.integers ? this.tuneManager.IsInteger(text) : this.tuneManager.IsNumber(text)) ? string.Empty : this.integers ? "Integer required" : "Number required";
          if (cell.ErrorText.Length > 0)
          {
             return;
          }
       }
-      this.tuneManager.method_155(this.Text);
+      this.tuneManager.BeginUndoStep(this.Text);
       foreach (DataGridViewRow row in this.grid.Rows)
       {
          this.Write(row.Index, Convert.ToString(row.Cells[1].Value));
       }
-      this.tuneManager.method_153();
+      this.tuneManager.EndUndoStep();
       base.DialogResult = DialogResult.OK;
    }
 

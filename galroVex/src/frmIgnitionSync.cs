@@ -18,17 +18,17 @@ class frmIgnitionSync : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager)
+   public void Initialize(ref EcuDataStore tuneManager)
    {
       this.tuneManager = tuneManager;
-      this.numOffset.Value = (decimal)tuneManager.BitsToDeg(tuneManager.method_150(tuneManager.Definition.IgnitionOffset));
+      this.numOffset.Value = (decimal)tuneManager.BitsToDeg(tuneManager.ReadByte(tuneManager.Definition.IgnitionOffset));
    }
 
    private void btnOK_Click(object sender, EventArgs e)
    {
-      this.tuneManager.method_155("Ignition sync");
-      this.tuneManager.method_149(this.tuneManager.Definition.IgnitionOffset, this.tuneManager.ValueToDeg((float)this.numOffset.Value));
-      this.tuneManager.method_153();
+      this.tuneManager.BeginUndoStep("Ignition sync");
+      this.tuneManager.WriteByte(this.tuneManager.Definition.IgnitionOffset, this.tuneManager.ValueToDeg((float)this.numOffset.Value));
+      this.tuneManager.EndUndoStep();
       base.DialogResult = DialogResult.OK;
    }
 

@@ -23,13 +23,13 @@ class frmInjectorCal : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref ConnectionSettings viewController)
+   public void Initialize(ref EcuDataStore tuneManager, ref ConnectionSettings viewController)
    {
       this.tuneManager = tuneManager;
       this.viewController = viewController;
       this.numSize.Value = tuneManager.ReadBuf16(tuneManager.Definition.InjectorSize);
-      this.numDeadTime.Value = tuneManager.method_150(tuneManager.Definition.InjectorDeadTime) / 100m;
-      this.viewController.Event_1 += this.ShowLiveRecord;
+      this.numDeadTime.Value = tuneManager.ReadByte(tuneManager.Definition.InjectorDeadTime) / 100m;
+      this.viewController.SampleReceived += this.ShowLiveRecord;
    }
 
    private void ShowLiveRecord(ConfigRecord record)
@@ -39,16 +39,16 @@ class frmInjectorCal : Form
 
    private void btnOK_Click(object sender, EventArgs e)
    {
-      this.tuneManager.method_155("Injector calibration");
+      this.tuneManager.BeginUndoStep("Injector calibration");
       this.tuneManager.WriteBuf(this.tuneManager.Definition.InjectorSize, (long)this.numSize.Value);
-      this.tuneManager.method_149(this.tuneManager.Definition.InjectorDeadTime, (byte)(this.numDeadTime.Value * 100m));
-      this.tuneManager.method_153();
+      this.tuneManager.WriteByte(this.tuneManager.Definition.InjectorDeadTime, (byte)(this.numDeadTime.Value * 100m));
+      this.tuneManager.EndUndoStep();
       base.DialogResult = DialogResult.OK;
    }
 
    private void frmInjectorCal_FormClosed(object sender, FormClosedEventArgs e)
    {
-      this.viewController.Event_1 -= this.ShowLiveRecord;
+      this.viewController.SampleReceived -= this.ShowLiveRecord;
    }
 
    private void InitializeComponent()

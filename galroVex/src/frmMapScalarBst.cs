@@ -9,19 +9,19 @@ class frmMapScalarBst : frmGridDialog
       this.Text = "Boost load scalar";
    }
 
-   public override void method_0(ref EcuDataStore tuneManager)
+   public override void Initialize(ref EcuDataStore tuneManager)
    {
-      this.colValue.HeaderText = "Boost (" + tuneManager.class22_0.mapSensorUnits_1 + ")";
-      base.method_0(ref tuneManager);
+      this.colValue.HeaderText = "Boost (" + tuneManager.AppSettings.mapSensorUnits_1 + ")";
+      base.Initialize(ref tuneManager);
    }
 
    protected override object Value(int column)
    {
-      return this.tuneManager.method_245(this.tuneManager.method_163((byte)column)).ToString("0.##");
+      return this.tuneManager.MbarToBoost(this.tuneManager.GetLoad((byte)column)).ToString("0.##");
    }
 
    protected override void Write(int column, string text)
    {
-      this.tuneManager.method_173(column, this.tuneManager.method_250(float.Parse(text)));
+      this.tuneManager.SetLoad(column, this.tuneManager.BoostToMbar(float.Parse(text)));
    }
 }

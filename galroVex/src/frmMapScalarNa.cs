@@ -18,11 +18,11 @@ class frmMapScalarNa : frmGridDialog
 
    protected override object Value(int column)
    {
-      return this.tuneManager.method_163((byte)column);
+      return this.tuneManager.GetLoad((byte)column);
    }
 
    protected override void Write(int column, string text)
    {
-      this.tuneManager.method_173(column, int.Parse(text));
+      this.tuneManager.SetLoad(column, int.Parse(text));
    }
 }

@@ -1,5 +1,5 @@
 /// <summary>
-/// Load scalar for TPS load indexing (EcuDataStore.method_42): the alpha-N scalar's throttle
+/// Load scalar for TPS load indexing (EcuDataStore.IsTpsIndexed): the alpha-N scalar's throttle
 /// positions under its own title and undo label.
 /// </summary>
 class frmMapScalarTPS : frmAlphanScalar

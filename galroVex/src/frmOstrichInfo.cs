@@ -21,7 +21,7 @@ class frmOstrichInfo : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref EmulatorController emulatorController)
+   public void Initialize(ref EcuDataStore tuneManager, ref EmulatorController emulatorController)
    {
       this.tuneManager = tuneManager;
       this.emulatorController = emulatorController;
@@ -46,7 +46,7 @@ class frmOstrichInfo : Form
       {
          serial += emulatorController.serialNumber[i].ToString("X2");
       }
-      this.lblInfo.Text = "Emulator: " + this.tuneManager.class22_0.emulatorMode_0.ToString() + Environment.NewLine
+      this.lblInfo.Text = "Emulator: " + this.tuneManager.AppSettings.emulatorMode_0.ToString() + Environment.NewLine
          + "Type: " + emulatorController.moatesType.ToString() + " (id " + emulatorController.emulatorId + ")" + Environment.NewLine
          + "Firmware: " + emulatorController.firmwareMajor.ToString() + "." + emulatorController.firmwareMinor.ToString("00") + Environment.NewLine
          + "Serial: " + serial + Environment.NewLine

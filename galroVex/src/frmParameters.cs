@@ -21,11 +21,11 @@ class frmParameters : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager, FrmMain p2)
+   public void Initialize(ref EcuDataStore tuneManager, FrmMain mainForm)
    {
       this.dataStore = tuneManager;
-      this.mainForm = p2;
-      this.dataStore.Event_4 += new EcuDataStore.ConnectionChangedHandler(this.dataStore_Event_4);
+      this.mainForm = mainForm;
+      this.dataStore.RomChanged += new EcuDataStore.ConnectionChangedHandler(this.dataStore_Event_4);
       this.dataStore_Event_4();
    }
 
@@ -59,7 +59,7 @@ class frmParameters : Form
    // Lets the Parameters button open the window again.
    private void frmParameters_FormClosed(object sender, FormClosedEventArgs e)
    {
-      this.dataStore.Event_4 -= new EcuDataStore.ConnectionChangedHandler(this.dataStore_Event_4);
+      this.dataStore.RomChanged -= new EcuDataStore.ConnectionChangedHandler(this.dataStore_Event_4);
       this.mainForm.ParametersForm = null;
    }
 

@@ -18,14 +18,14 @@ class frmQuickAdjust : Form
    public void Initialize(ref EcuDataStore tuneManager)
    {
       this.dataStore = tuneManager;
-      AppConfig config = this.dataStore.class22_0;
+      AppConfig config = this.dataStore.AppSettings;
       this.percent = false;
       if (!EcuDataStore.IsFuelTable(this.dataStore.ShownTable))
       {
          this.lblAmount.Text = "Ignition (deg):";
          this.txtbAmount.Text = config.float_0.ToString();
       }
-      else if (this.dataStore.method_6() == FuelDisplayMode.fuelRaw)
+      else if (this.dataStore.GetFuelDisplayMode() == FuelDisplayMode.fuelRaw)
       {
          this.lblAmount.Text = "Fuel value:";
          this.txtbAmount.Text = config.float_2.ToString();
@@ -38,10 +38,10 @@ class frmQuickAdjust : Form
       }
    }
 
-   public void SetDirection(AdjustDirection p1)
+   public void SetDirection(AdjustDirection direction)
    {
-      this.direction = p1;
-      this.Text = (p1 == AdjustDirection.Increase) ? "Raise selected cells" : "Lower selected cells";
+      this.direction = direction;
+      this.Text = (direction == AdjustDirection.Increase) ? "Raise selected cells" : "Lower selected cells";
    }
 
    /// <summary>
@@ -49,7 +49,7 @@ class frmQuickAdjust : Form
    /// </summary>
    internal void btnOk_Click(object sender, EventArgs e)
    {
-      if (!this.dataStore.method_252(this.txtbAmount.Text))
+      if (!this.dataStore.IsNumber(this.txtbAmount.Text))
       {
          return;
       }
@@ -58,14 +58,14 @@ class frmQuickAdjust : Form
       {
          amount = -amount;
       }
-      this.dataStore.method_155("Quick adjust");
+      this.dataStore.BeginUndoStep("Quick adjust");
       foreach (Point cell in this.dataStore.SelectedCells)
       {
-         double value = this.dataStore.method_174((byte)cell.X, (byte)cell.Y);
+         double value = this.dataStore.GetShownTableValue((byte)cell.X, (byte)cell.Y);
          value = this.percent ? value * (1.0 + amount / 100.0) : value + amount;
          this.dataStore.SetTableValue(this.dataStore.ShownTable, cell.Y, cell.X, value);
       }
-      this.dataStore.method_153();
+      this.dataStore.EndUndoStep();
       base.DialogResult = DialogResult.OK;
    }
 

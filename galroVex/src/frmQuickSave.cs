@@ -17,7 +17,7 @@ class frmQuickSave : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref ToolsHelper toolsHelper, ref EcuDataStore tuneManager)
+   public void Initialize(ref ToolsHelper toolsHelper, ref EcuDataStore tuneManager)
    {
       this.toolsHelper = toolsHelper;
       this.tuneManager = tuneManager;

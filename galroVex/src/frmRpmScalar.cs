@@ -14,12 +14,12 @@ class frmRpmScalar : frmGridDialog
 
    protected override int RowCount
    {
-      get { return this.tuneManager.IsRomLoaded() ? this.tuneManager.method_32() : 0; }
+      get { return this.tuneManager.IsRomLoaded() ? this.tuneManager.GetRpmRowCount() : 0; }
    }
 
    protected override object Value(int row)
    {
-      return this.tuneManager.method_159((byte)row);
+      return this.tuneManager.GetRpm((byte)row);
    }
 
    protected override void Write(int row, string text)

@@ -27,7 +27,7 @@ class frmSensorSetup : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref AppConfig appSettings)
+   public void Initialize(ref EcuDataStore tuneManager, ref AppConfig appSettings)
    {
       this.settingsStore = appSettings;
       this.rCelcius.Checked = appSettings.temperatureUnits_0 == TemperatureUnits.C;

@@ -30,10 +30,10 @@ internal partial class frmSettings : System.Windows.Forms.Form
                     settingsStore.float_2 = Single.Parse(this.txtbAdjFuelTableFv.Text);
                     if (settingsStore.airFuelUnits_0 == galroVex.Data.AirFuelUnits.afr)
                     {
-                        // In AFR units the typed value goes through method_240 before storing. In
+                        // In AFR units the typed value goes through AfrToLambda before storing. In
                         // lambda units it is stored as typed. The same rule applies to every AFR
                         // field below.
-                        settingsStore.float_4 = (float)this.conversionTools.method_240(Double.Parse(this.txtbAdjTargetAf.Text));
+                        settingsStore.float_4 = (float)this.conversionTools.AfrToLambda(Double.Parse(this.txtbAdjTargetAf.Text));
                     }
                     else
                     {
@@ -206,15 +206,15 @@ internal partial class frmSettings : System.Windows.Forms.Form
             {
                 try
                 {
-                    // TPS limits are converted through method_228, and ECT/IAT limits through
-                    // method_230, before storing. MAP and RPM limits are stored as typed.
-                    settingsStore.int_26 = conversionTools.method_228(int.Parse(this.txtbTpsMin.Text));
-                    settingsStore.int_27 = conversionTools.method_228(int.Parse(this.txtbTpsMax.Text));
+                    // TPS limits are converted through TpsPercentToByte, and ECT/IAT limits through
+                    // TemperatureToByte, before storing. MAP and RPM limits are stored as typed.
+                    settingsStore.int_26 = conversionTools.TpsPercentToByte(int.Parse(this.txtbTpsMin.Text));
+                    settingsStore.int_27 = conversionTools.TpsPercentToByte(int.Parse(this.txtbTpsMax.Text));
 
                     if (settingsStore.airFuelUnits_0 == galroVex.Data.AirFuelUnits.afr)
                     {
-                        settingsStore.double_7 = conversionTools.method_240(Double.Parse(this.txtbAfrMin.Text));
-                        settingsStore.double_8 = conversionTools.method_240(Double.Parse(this.txtbAfrMax.Text));
+                        settingsStore.double_7 = conversionTools.AfrToLambda(Double.Parse(this.txtbAfrMin.Text));
+                        settingsStore.double_8 = conversionTools.AfrToLambda(Double.Parse(this.txtbAfrMax.Text));
                     }
                     else
                     {
@@ -226,10 +226,10 @@ internal partial class frmSettings : System.Windows.Forms.Form
                     settingsStore.int_31 = int.Parse(this.txtbMapMax.Text);
                     settingsStore.int_28 = int.Parse(this.txtbRpmMin.Text);
                     settingsStore.int_29 = int.Parse(this.txtbRpmMax.Text);
-                    settingsStore.int_32 = conversionTools.method_230(Double.Parse(this.txtbEctMin.Text));
-                    settingsStore.int_33 = conversionTools.method_230(Double.Parse(this.txtbEctMax.Text));
-                    settingsStore.int_34 = conversionTools.method_230(Double.Parse(this.txtbIatMin.Text));
-                    settingsStore.int_35 = conversionTools.method_230(Double.Parse(this.txtbIatMax.Text));
+                    settingsStore.int_32 = conversionTools.TemperatureToByte(Double.Parse(this.txtbEctMin.Text));
+                    settingsStore.int_33 = conversionTools.TemperatureToByte(Double.Parse(this.txtbEctMax.Text));
+                    settingsStore.int_34 = conversionTools.TemperatureToByte(Double.Parse(this.txtbIatMin.Text));
+                    settingsStore.int_35 = conversionTools.TemperatureToByte(Double.Parse(this.txtbIatMax.Text));
                     // bool_46 must have at least six entries, one per gear checkbox.
                     settingsStore.bool_46[0] = this.gear0.Checked;
                     settingsStore.bool_46[1] = this.gear1.Checked;
@@ -245,9 +245,9 @@ internal partial class frmSettings : System.Windows.Forms.Form
 
                     if (settingsStore.airFuelUnits_0 == galroVex.Data.AirFuelUnits.afr)
                     {
-                        settingsStore.double_10 = conversionTools.method_240(Double.Parse(this.txtbAfrTLowMbarExtra.Text));
-                        settingsStore.double_11 = conversionTools.method_240(Double.Parse(this.txtbAfrTHighExtra.Text));
-                        settingsStore.double_12 = conversionTools.method_240(Double.Parse(this.txtbAfrTHigh.Text));
+                        settingsStore.double_10 = conversionTools.AfrToLambda(Double.Parse(this.txtbAfrTLowMbarExtra.Text));
+                        settingsStore.double_11 = conversionTools.AfrToLambda(Double.Parse(this.txtbAfrTHighExtra.Text));
+                        settingsStore.double_12 = conversionTools.AfrToLambda(Double.Parse(this.txtbAfrTHigh.Text));
                     }
                     else
                     {
@@ -282,17 +282,17 @@ internal partial class frmSettings : System.Windows.Forms.Form
                 {
                     if (settingsStore.airFuelUnits_0 == galroVex.Data.AirFuelUnits.afr)
                     {
-                        settingsStore.double_2 = conversionTools.method_240(Double.Parse(this.txtbWbOffset.Text));
+                        settingsStore.double_2 = conversionTools.AfrToLambda(Double.Parse(this.txtbWbOffset.Text));
                     }
                     else
                     {
                         settingsStore.double_2 = Double.Parse(this.txtbWbOffset.Text);
                     }
                     settingsStore.double_3 = Double.Parse(this.txtbGas.Text);
-                    // double_0 is stored before method_30 is called, so method_30 sees the new
+                    // double_0 is stored before BuildWidebandTable is called, so BuildWidebandTable sees the new
                     // calibration.
                     settingsStore.double_0 = ReadWidebandGridValues();
-                    settingsStore.method_30();
+                    settingsStore.BuildWidebandTable();
                     // If no radio button is checked, wbinput_0 keeps its previous value.
                     if (this.rbWbO2.Checked)
                     {
@@ -480,24 +480,24 @@ internal partial class frmSettings : System.Windows.Forms.Form
                     settingsStore.bool_53 = this.chkOvrl1_Enable.Checked;
                     settingsStore.int_52 = this.trkOvrl1_Sample.Value;
                     settingsStore.bool_54 = this.chkOvrl1_UseColor.Checked;
-                    settingsStore.sensors_0 = ctrlOvrl1_Sensor.method_3();
+                    settingsStore.sensors_0 = ctrlOvrl1_Sensor.GetSensor();
 
                     settingsStore.bool_55 = this.chkOvrl2_Enable.Checked;
                     settingsStore.int_53 = this.trkOvrl2_Sample.Value;
                     settingsStore.bool_56 = this.chkOvrl2_UseColor.Checked;
-                    settingsStore.sensors_1 = ctrlOvrl2_Sensor.method_3();
+                    settingsStore.sensors_1 = ctrlOvrl2_Sensor.GetSensor();
 
                     settingsStore.bool_57 = this.chkOvrl3_Enable.Checked;
                     settingsStore.int_54 = this.trkOvrl3_Sample.Value;
                     settingsStore.bool_58 = this.chkOvrl3_UseColor.Checked;
-                    settingsStore.sensors_2 = ctrlOvrl3_Sensor.method_3();
+                    settingsStore.sensors_2 = ctrlOvrl3_Sensor.GetSensor();
 
-                    settingsStore.int_43 = conversionTools.method_228(int.Parse(this.txtbOvrlTpsMax.Text));
-                    settingsStore.int_42 = conversionTools.method_228(int.Parse(this.txtbOvrlTpsMin.Text));
+                    settingsStore.int_43 = conversionTools.TpsPercentToByte(int.Parse(this.txtbOvrlTpsMax.Text));
+                    settingsStore.int_42 = conversionTools.TpsPercentToByte(int.Parse(this.txtbOvrlTpsMin.Text));
                     if (settingsStore.airFuelUnits_0 == galroVex.Data.AirFuelUnits.afr)
                     {
-                        settingsStore.double_16 = conversionTools.method_240(Double.Parse(this.txtbOvrlAfrMin.Text));
-                        settingsStore.double_17 = conversionTools.method_240(Double.Parse(this.txtbOvrlAfrMax.Text));
+                        settingsStore.double_16 = conversionTools.AfrToLambda(Double.Parse(this.txtbOvrlAfrMin.Text));
+                        settingsStore.double_17 = conversionTools.AfrToLambda(Double.Parse(this.txtbOvrlAfrMax.Text));
                     }
                     else
                     {
@@ -510,10 +510,10 @@ internal partial class frmSettings : System.Windows.Forms.Form
 
                     settingsStore.int_44 = int.Parse(this.txtbOvrlRpmMin.Text);
                     settingsStore.int_45 = int.Parse(this.txtbOvrlRpmMax.Text);
-                    settingsStore.int_48 = conversionTools.method_230(Double.Parse(this.txtbOvrlEctMin.Text));
-                    settingsStore.int_49 = conversionTools.method_230(Double.Parse(this.txtbOvrlEctMax.Text));
-                    settingsStore.int_50 = conversionTools.method_230(Double.Parse(this.txtbOvrlIatMin.Text));
-                    settingsStore.int_51 = conversionTools.method_230(Double.Parse(this.txtbOvrlIatMax.Text));
+                    settingsStore.int_48 = conversionTools.TemperatureToByte(Double.Parse(this.txtbOvrlEctMin.Text));
+                    settingsStore.int_49 = conversionTools.TemperatureToByte(Double.Parse(this.txtbOvrlEctMax.Text));
+                    settingsStore.int_50 = conversionTools.TemperatureToByte(Double.Parse(this.txtbOvrlIatMin.Text));
+                    settingsStore.int_51 = conversionTools.TemperatureToByte(Double.Parse(this.txtbOvrlIatMax.Text));
                     // The checkbox order is reversed after the first: Option5 goes to index 1 and
                     // Option1 goes to index 5.
                     settingsStore.bool_52[0] = this.chkOvrl1Option0.Checked;
@@ -535,15 +535,15 @@ internal partial class frmSettings : System.Windows.Forms.Form
             {
                 try
                 {
-                    settingsStore.int_55 = ctrlSpecialSensor1.method_1();
-                    settingsStore.int_56 = ctrlSpecialSensor2.method_1();
-                    settingsStore.int_57 = ctrlSpecialSensor3.method_1();
-                    settingsStore.int_58 = ctrlSpecialSensor4.method_1();
-                    settingsStore.int_59 = ctrlSpecialSensor5.method_1();
+                    settingsStore.int_55 = ctrlSpecialSensor1.GetSensorIndex();
+                    settingsStore.int_56 = ctrlSpecialSensor2.GetSensorIndex();
+                    settingsStore.int_57 = ctrlSpecialSensor3.GetSensorIndex();
+                    settingsStore.int_58 = ctrlSpecialSensor4.GetSensorIndex();
+                    settingsStore.int_59 = ctrlSpecialSensor5.GetSensorIndex();
                     settingsStore.bool_59 = this.chkSpecialSensor.Checked;
-                    settingsStore.int_60 = ctrlSpecialSensor6.method_1();
-                    settingsStore.int_61 = ctrlSpecialSensor7.method_1();
-                    settingsStore.int_62 = ctrlSpecialSensor8.method_1();
+                    settingsStore.int_60 = ctrlSpecialSensor6.GetSensorIndex();
+                    settingsStore.int_61 = ctrlSpecialSensor7.GetSensorIndex();
+                    settingsStore.int_62 = ctrlSpecialSensor8.GetSensorIndex();
                 }
                 catch (Exception ex)
                 {
@@ -557,10 +557,10 @@ internal partial class frmSettings : System.Windows.Forms.Form
         private void frmSettings_Load(object sender, System.EventArgs e)
         {
             // The loader is created only once and is reused by later openings of the dialog.
-            if (this.ecuConnection.class12_0 == null)
+            if (this.ecuConnection.WidebandPortList == null)
             {
-                this.ecuConnection.class12_0 = new FormDataLoader(ref this.conversionTools);
-                this.ecuConnection.class12_0.method_0();
+                this.ecuConnection.WidebandPortList = new FormDataLoader(ref this.conversionTools);
+                this.ecuConnection.WidebandPortList.RefreshPortNames();
             }
             this.helpPath = this.tabControl1.SelectedTab.Name;
             this.grpOvrl.Enabled = (this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_50) || this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_51) || this.conversionTools.class6_0.IsFeatureEnabled(FeatureFlag.const_52));
@@ -653,21 +653,21 @@ internal partial class frmSettings : System.Windows.Forms.Form
         {
             // Saves only the tab currently named by helpPath. Other tabs were already stored when
             // the user left them, because tabControl1_SelectedIndexChanged applies each tab on the
-            // way out. If a tab that stops its caller fails to parse, method_2 and method_15 are
+            // way out. If a tab that stops its caller fails to parse, Save and NotifySettingsChanged are
             // skipped, nothing is persisted and the dialog stays open.
             if (!this.ApplyTabSettings()) return;
-            this.settingsStore.method_2();
-            this.settingsStore.method_15();
+            this.settingsStore.Save();
+            this.settingsStore.NotifySettingsChanged();
             this.DialogResult = DialogResult.OK;
 
         }
 
         private void btnCancel_Click(object sender, System.EventArgs e)
         {
-            // Close comes first, then method_15 runs. Values already applied from tabs that were
+            // Close comes first, then NotifySettingsChanged runs. Values already applied from tabs that were
             // left stay in settingsStore.
             this.Close();
-            this.settingsStore.method_15();
+            this.settingsStore.NotifySettingsChanged();
         }
 
         private void lstQuickLambda_SelectedIndexChanged(object sender, System.EventArgs e)
@@ -883,7 +883,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
         {
             TextBox Box = (TextBox)sender;
 
-            if (!conversionTools.method_252(Box.Text.ToString()))
+            if (!conversionTools.IsNumber(Box.Text.ToString()))
             {
                 this.inputErrors.SetError(Box, "Invalid input, Interger required");
                 // Cancelling keeps focus in the box until a valid value is entered.

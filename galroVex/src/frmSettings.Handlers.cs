@@ -13,9 +13,9 @@ internal partial class frmSettings : Form
         {
             TextBox txt = (TextBox)sender;
 
-            // Cancelling validation keeps focus in the box until method_255 accepts the text; an
+            // Cancelling validation keeps focus in the box until ValidateDouble accepts the text; an
             // empty message clears the error icon.
-            if(!conversionTools.method_255(txt.Text.ToString()))
+            if(!conversionTools.ValidateDouble(txt.Text.ToString()))
             {
                 inputErrors.SetError(txt, "Invalid input, double required");
                 e.Cancel = true;
@@ -37,7 +37,7 @@ internal partial class frmSettings : Form
             // and closed again.
             if (settingsStore.bool_27)
             {
-                if (ecuConnection.method_27())
+                if (ecuConnection.AutoScanEcu())
                 {
                     MessageBox.Show("Found ECU", "ISR Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                     lstDtComm.SelectedIndex = lstDtComm.FindString(settingsStore.string_1);
@@ -47,11 +47,11 @@ internal partial class frmSettings : Form
             {
                 try
                 {
-                    // method_18 returning false aborts without a message; method_20 runs only
+                    // TryOpenPort returning false aborts without a message; Disconnect runs only
                     // after a successful open so the port is not left held after the probe.
-                    if (!ecuConnection.method_18()) return;
-                    if (ecuConnection.method_28()) MessageBox.Show("Found ECU on " + settingsStore.string_1, "ISR Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                    ecuConnection.method_20();
+                    if (!ecuConnection.TryOpenPort()) return;
+                    if (ecuConnection.IsEcuPresent()) MessageBox.Show("Found ECU on " + settingsStore.string_1, "ISR Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                    ecuConnection.Disconnect();
                 }
                 catch (Exception ex)
                 {
@@ -73,7 +73,7 @@ internal partial class frmSettings : Form
                 {
                     if (settingsStore.bool_31)  // ISR is emulator
                     {
-                        if (ecuConnection.method_27())
+                        if (ecuConnection.AutoScanEcu())
                         {
                             lstEmuPort.SelectedIndex = lstEmuPort.FindString(settingsStore.string_2);
                             MessageBox.Show("Found " + settingsStore.emulatorMode_0.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -112,7 +112,7 @@ internal partial class frmSettings : Form
                 }
                 else if (settingsStore.bool_31 && settingsStore.emulatorMode_0 == EmulatorMode.Demon)
                 {
-                    if (!ecuConnection.method_18()) return;
+                    if (!ecuConnection.TryOpenPort()) return;
                     try
                     {
                         if (emulatorConnection.IsEmulatorPresent()) MessageBox.Show("Found " + settingsStore.emulatorMode_0.ToString() + " on: " + settingsStore.string_2.ToString(), "Emulator Notification", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -121,7 +121,7 @@ internal partial class frmSettings : Form
                     {
                         MessageBox.Show(ex.Message);
                     }
-                    ecuConnection.method_20();
+                    ecuConnection.Disconnect();
                 }
             }
         }
@@ -427,18 +427,18 @@ internal partial class frmSettings : Form
             TemperatureUnits temperatureUnits = settingsStore.temperatureUnits_0;
 
             // The unit toggle round-trips the four temperature limits: stored bytes are shown in
-            // the current unit, parsed back through method_230, then the unit flag is flipped and
+            // the current unit, parsed back through TemperatureToByte, then the unit flag is flipped and
             // the fields are redrawn. The byte.Parse calls throw if a stored limit is outside
             // 0..255, and double.Parse throws on text that is not a number.
-            txtbEctMin.Text = conversionTools.method_191(byte.Parse(settingsStore.int_32.ToString())).ToString();
-            txtbEctMax.Text = conversionTools.method_191(byte.Parse(settingsStore.int_33.ToString())).ToString();
-            txtbIatMin.Text = conversionTools.method_191(byte.Parse(settingsStore.int_34.ToString())).ToString();
-            txtbIatMax.Text = conversionTools.method_191(byte.Parse(settingsStore.int_35.ToString())).ToString();
+            txtbEctMin.Text = conversionTools.ByteToTemperature(byte.Parse(settingsStore.int_32.ToString())).ToString();
+            txtbEctMax.Text = conversionTools.ByteToTemperature(byte.Parse(settingsStore.int_33.ToString())).ToString();
+            txtbIatMin.Text = conversionTools.ByteToTemperature(byte.Parse(settingsStore.int_34.ToString())).ToString();
+            txtbIatMax.Text = conversionTools.ByteToTemperature(byte.Parse(settingsStore.int_35.ToString())).ToString();
 
-            settingsStore.int_32 = conversionTools.method_230(double.Parse(txtbEctMin.Text));
-            settingsStore.int_33 = conversionTools.method_230(double.Parse(txtbEctMax.Text));
-            settingsStore.int_34 = conversionTools.method_230(double.Parse(txtbIatMin.Text));
-            settingsStore.int_35 = conversionTools.method_230(double.Parse(txtbIatMax.Text));
+            settingsStore.int_32 = conversionTools.TemperatureToByte(double.Parse(txtbEctMin.Text));
+            settingsStore.int_33 = conversionTools.TemperatureToByte(double.Parse(txtbEctMax.Text));
+            settingsStore.int_34 = conversionTools.TemperatureToByte(double.Parse(txtbIatMin.Text));
+            settingsStore.int_35 = conversionTools.TemperatureToByte(double.Parse(txtbIatMax.Text));
 
             // The flag is flipped from the value captured before the limits were rewritten, so
             // each CheckedChanged on either radio button switches the unit exactly once;
@@ -447,10 +447,10 @@ internal partial class frmSettings : Form
             if (temperatureUnits == TemperatureUnits.C) settingsStore.temperatureUnits_0 = TemperatureUnits.F;
             else settingsStore.temperatureUnits_0 = TemperatureUnits.C;
 
-            txtbEctMin.Text = conversionTools.method_191(byte.Parse(settingsStore.int_32.ToString())).ToString();
-            txtbEctMax.Text = conversionTools.method_191(byte.Parse(settingsStore.int_33.ToString())).ToString();
-            txtbIatMin.Text = conversionTools.method_191(byte.Parse(settingsStore.int_34.ToString())).ToString();
-            txtbIatMax.Text = conversionTools.method_191(byte.Parse(settingsStore.int_35.ToString())).ToString();        
+            txtbEctMin.Text = conversionTools.ByteToTemperature(byte.Parse(settingsStore.int_32.ToString())).ToString();
+            txtbEctMax.Text = conversionTools.ByteToTemperature(byte.Parse(settingsStore.int_33.ToString())).ToString();
+            txtbIatMin.Text = conversionTools.ByteToTemperature(byte.Parse(settingsStore.int_34.ToString())).ToString();
+            txtbIatMax.Text = conversionTools.ByteToTemperature(byte.Parse(settingsStore.int_35.ToString())).ToString();        
         }
 
         /// <summary>
@@ -502,7 +502,7 @@ internal partial class frmSettings : Form
 
         private void frmSettings_HelpRequested(object sender, HelpEventArgs e)
         {
-            Help.ShowHelp(this, conversionTools.string_0, HelpNavigator.Topic, "galroVex Settings.htm");
+            Help.ShowHelp(this, conversionTools.HelpFile, HelpNavigator.Topic, "galroVex Settings.htm");
         }
 
         private void btnSelectedColor_Click(object sender, EventArgs e)
@@ -535,15 +535,15 @@ internal partial class frmSettings : Form
         private void btnSetPrimAfr_Click(object sender, EventArgs e)
         {
             if (!ApplyTabSettings()) return;
-            // Settings are applied before method_4 so it works on the values in the dialog; false
+            // Settings are applied before SetAfrInput so it works on the values in the dialog; false
             // selects the primary sensor, true the secondary.
-            settingsStore.method_4(false);
+            settingsStore.SetAfrInput(false);
         }
 
         private void btnSetSecAfr_Click(object sender, EventArgs e)
         {
             ApplyTabSettings();
-            settingsStore.method_4(true);
+            settingsStore.SetAfrInput(true);
         }
 
         private void cmbGasType_SelectedIndexChanged(object sender, EventArgs e)
@@ -624,8 +624,8 @@ internal partial class frmSettings : Form
             // The debug form is attached to the connections before it is shown and is closed,
             // disposed and cleared after ShowDialog returns, so no reference outlives the dialog.
             datalogDebugForm = new frmDatalogDebug();
-            ecuConnection.method_33(ref this.datalogDebugForm, true);
-            datalogDebugForm.method_0(ref ecuConnection, ref emulatorConnection, ref settingsStore, false);
+            ecuConnection.SetDatalogForm(ref this.datalogDebugForm, true);
+            datalogDebugForm.Initialize(ref ecuConnection, ref emulatorConnection, ref settingsStore, false);
             datalogDebugForm.ShowDialog();
             datalogDebugForm.Close();
             datalogDebugForm.Dispose();
@@ -641,9 +641,9 @@ internal partial class frmSettings : Form
             // emulator traffic runs over that link.
             if (settingsStore.bool_31 && settingsStore.emulatorMode_0 == EmulatorMode.Demon)
             {
-                ecuConnection.method_33(ref datalogDebugForm, false);
+                ecuConnection.SetDatalogForm(ref datalogDebugForm, false);
             }
-            datalogDebugForm.method_0(ref ecuConnection, ref emulatorConnection, ref settingsStore, true);
+            datalogDebugForm.Initialize(ref ecuConnection, ref emulatorConnection, ref settingsStore, true);
             datalogDebugForm.ShowDialog();
             datalogDebugForm.Close();
             datalogDebugForm.Dispose();
@@ -729,9 +729,9 @@ internal partial class frmSettings : Form
         {
             if (this.suppressEvents) return;
             this.ApplyTabSettings();
-            // After the direct wideband type is applied, class12_0.method_0 runs before LoadTabSettings,
+            // After the direct wideband type is applied, class12_0.RefreshPortNames runs before LoadTabSettings,
             // so that call sees the new type when the displays are refreshed.
-            this.ecuConnection.class12_0.method_0();
+            this.ecuConnection.WidebandPortList.RefreshPortNames();
             this.LoadTabSettings();
         }
     }

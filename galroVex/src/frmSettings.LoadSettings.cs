@@ -16,22 +16,22 @@ internal partial class frmSettings : Form
         this.conversionTools = dataStore;
         this.ecuConnection = connectionSettings;
         this.emulatorConnection = emulatorController;
-        // Each overlay sensor control gets the data store through method_0 before method_1 is
-        // called on it. The special sensor controls below only receive method_0.
-        this.ctrlOvrl1_Sensor.method_0(ref this.conversionTools);
-        this.ctrlOvrl1_Sensor.method_1();
-        this.ctrlOvrl2_Sensor.method_0(ref this.conversionTools);
-        this.ctrlOvrl2_Sensor.method_1();
-        this.ctrlOvrl3_Sensor.method_0(ref this.conversionTools);
-        this.ctrlOvrl3_Sensor.method_1();
-        this.ctrlSpecialSensor1.method_0(ref this.conversionTools);
-        this.ctrlSpecialSensor2.method_0(ref this.conversionTools);
-        this.ctrlSpecialSensor3.method_0(ref this.conversionTools);
-        this.ctrlSpecialSensor4.method_0(ref this.conversionTools);
-        this.ctrlSpecialSensor5.method_0(ref this.conversionTools);
-        this.ctrlSpecialSensor6.method_0(ref this.conversionTools);
-        this.ctrlSpecialSensor7.method_0(ref this.conversionTools);
-        this.ctrlSpecialSensor8.method_0(ref this.conversionTools);
+        // Each overlay sensor control gets the data store through Initialize before FillSensorList is
+        // called on it. The special sensor controls below only receive Initialize.
+        this.ctrlOvrl1_Sensor.Initialize(ref this.conversionTools);
+        this.ctrlOvrl1_Sensor.FillSensorList();
+        this.ctrlOvrl2_Sensor.Initialize(ref this.conversionTools);
+        this.ctrlOvrl2_Sensor.FillSensorList();
+        this.ctrlOvrl3_Sensor.Initialize(ref this.conversionTools);
+        this.ctrlOvrl3_Sensor.FillSensorList();
+        this.ctrlSpecialSensor1.Initialize(ref this.conversionTools);
+        this.ctrlSpecialSensor2.Initialize(ref this.conversionTools);
+        this.ctrlSpecialSensor3.Initialize(ref this.conversionTools);
+        this.ctrlSpecialSensor4.Initialize(ref this.conversionTools);
+        this.ctrlSpecialSensor5.Initialize(ref this.conversionTools);
+        this.ctrlSpecialSensor6.Initialize(ref this.conversionTools);
+        this.ctrlSpecialSensor7.Initialize(ref this.conversionTools);
+        this.ctrlSpecialSensor8.Initialize(ref this.conversionTools);
     }
 
     /// <summary>
@@ -51,11 +51,11 @@ internal partial class frmSettings : Form
             this.txtbAdjFuelTablePrecent.Text = this.settingsStore.float_1.ToString();
             this.txtbAdjFuelTableSwitch.Text = this.settingsStore.float_3.ToString();
             this.txtbAdjFuelTableFv.Text = this.settingsStore.float_2.ToString();
-            // Target AF is stored in one form and shown through method_241 only when the unit is
+            // Target AF is stored in one form and shown through LambdaToAfr only when the unit is
             // afr. In lambda mode the stored value is shown as it is.
             if (this.settingsStore.airFuelUnits_0 == AirFuelUnits.afr)
             {
-                this.txtbAdjTargetAf.Text = this.conversionTools.method_241(this.settingsStore.float_4).ToString();
+                this.txtbAdjTargetAf.Text = this.conversionTools.LambdaToAfr(this.settingsStore.float_4).ToString();
             }
             else
             {
@@ -210,9 +210,9 @@ internal partial class frmSettings : Form
                     }
                     if (this.settingsStore.airFuelUnits_0 == AirFuelUnits.afr)
                     {
-                        // The wideband offset is converted with method_241 for afr display,
+                        // The wideband offset is converted with LambdaToAfr for afr display,
                         // formatted to two decimals, and the label is switched to match the unit.
-                        this.txtbWbOffset.Text = this.conversionTools.method_241(this.settingsStore.double_2).ToString("0.00");
+                        this.txtbWbOffset.Text = this.conversionTools.LambdaToAfr(this.settingsStore.double_2).ToString("0.00");
                         this.lblWbOffset.Text = "Afr";
                     }
                     else
@@ -251,14 +251,14 @@ internal partial class frmSettings : Form
                         default:
                             throw new Exception("Error wideband input out of range; config says: " + this.settingsStore.wbinput_0);
                     }
-                    // The port list is rebuilt only when class12_0 exists. Otherwise the combo
+                    // The port list is rebuilt only when WidebandPortList exists. Otherwise the combo
                     // keeps whatever items it had before.
-                    if (this.ecuConnection.class12_0 != null)
+                    if (this.ecuConnection.WidebandPortList != null)
                     {
                         this.cmbWidebandSerialPort.Items.Clear();
-                        for (int i = 0; i < this.ecuConnection.class12_0.string_0.Length; i++)
+                        for (int i = 0; i < this.ecuConnection.WidebandPortList.PortNames.Length; i++)
                         {
-                            this.cmbWidebandSerialPort.Items.Add(this.ecuConnection.class12_0.string_0[i]);
+                            this.cmbWidebandSerialPort.Items.Add(this.ecuConnection.WidebandPortList.PortNames[i]);
                         }
                         // A stored index that no longer fits the rebuilt port list, for example
                         // after a port disappears, is ignored on purpose. The combo then keeps no
@@ -369,13 +369,13 @@ internal partial class frmSettings : Form
                 {
                     // TPS limits go through ToString and byte.Parse, so a stored value outside 0
                     // to 255 throws OverflowException. In range, the byte is converted with
-                    // method_198 for display.
-                    this.txtbTpsMin.Text = this.conversionTools.method_198(byte.Parse(this.settingsStore.int_26.ToString())).ToString();
-                    this.txtbTpsMax.Text = this.conversionTools.method_198(byte.Parse(this.settingsStore.int_27.ToString())).ToString();
+                    // ByteToTpsPercent for display.
+                    this.txtbTpsMin.Text = this.conversionTools.ByteToTpsPercent(byte.Parse(this.settingsStore.int_26.ToString())).ToString();
+                    this.txtbTpsMax.Text = this.conversionTools.ByteToTpsPercent(byte.Parse(this.settingsStore.int_27.ToString())).ToString();
                     if (this.settingsStore.airFuelUnits_0 == AirFuelUnits.afr)
                     {
-                        this.txtbAfrMin.Text = this.conversionTools.method_241(this.settingsStore.double_7).ToString();
-                        this.txtbAfrMax.Text = this.conversionTools.method_241(this.settingsStore.double_8).ToString();
+                        this.txtbAfrMin.Text = this.conversionTools.LambdaToAfr(this.settingsStore.double_7).ToString();
+                        this.txtbAfrMax.Text = this.conversionTools.LambdaToAfr(this.settingsStore.double_8).ToString();
                     }
                     else
                     {
@@ -387,13 +387,13 @@ internal partial class frmSettings : Form
                     this.txtbMapMax.Text = this.settingsStore.int_31.ToString();
                     this.txtbRpmMin.Text = this.settingsStore.int_28.ToString();
                     this.txtbRpmMax.Text = this.settingsStore.int_29.ToString();
-                    // ECT and IAT limits are stored as raw bytes and converted with method_191
+                    // ECT and IAT limits are stored as raw bytes and converted with ByteToTemperature
                     // into the temperature unit shown in the labels below. They are shown as whole
                     // numbers.
-                    this.txtbEctMin.Text = this.conversionTools.method_191(byte.Parse(this.settingsStore.int_32.ToString())).ToString("0");
-                    this.txtbEctMax.Text = this.conversionTools.method_191(byte.Parse(this.settingsStore.int_33.ToString())).ToString("0");
-                    this.txtbIatMin.Text = this.conversionTools.method_191(byte.Parse(this.settingsStore.int_34.ToString())).ToString("0");
-                    this.txtbIatMax.Text = this.conversionTools.method_191(byte.Parse(this.settingsStore.int_35.ToString())).ToString("0");
+                    this.txtbEctMin.Text = this.conversionTools.ByteToTemperature(byte.Parse(this.settingsStore.int_32.ToString())).ToString("0");
+                    this.txtbEctMax.Text = this.conversionTools.ByteToTemperature(byte.Parse(this.settingsStore.int_33.ToString())).ToString("0");
+                    this.txtbIatMin.Text = this.conversionTools.ByteToTemperature(byte.Parse(this.settingsStore.int_34.ToString())).ToString("0");
+                    this.txtbIatMax.Text = this.conversionTools.ByteToTemperature(byte.Parse(this.settingsStore.int_35.ToString())).ToString("0");
                     this.lblEct.Text = this.settingsStore.temperatureUnits_0.ToString();
                     this.lblIat.Text = this.settingsStore.temperatureUnits_0.ToString();
                     // bool_46 must have at least 6 entries, one per gear checkbox from 0 to 5.
@@ -413,9 +413,9 @@ internal partial class frmSettings : Form
                     this.lblTargetAfrL.Text = this.settingsStore.airFuelUnits_0.ToString() + ":";
                     if (this.settingsStore.airFuelUnits_0 == AirFuelUnits.afr)
                     {
-                        this.txtbAfrTLowMbarExtra.Text = this.conversionTools.method_241(this.settingsStore.double_10).ToString();
-                        this.txtbAfrTHighExtra.Text = this.conversionTools.method_241(this.settingsStore.double_11).ToString();
-                        this.txtbAfrTHigh.Text = this.conversionTools.method_241(this.settingsStore.double_12).ToString();
+                        this.txtbAfrTLowMbarExtra.Text = this.conversionTools.LambdaToAfr(this.settingsStore.double_10).ToString();
+                        this.txtbAfrTHighExtra.Text = this.conversionTools.LambdaToAfr(this.settingsStore.double_11).ToString();
+                        this.txtbAfrTHigh.Text = this.conversionTools.LambdaToAfr(this.settingsStore.double_12).ToString();
                     }
                     else
                     {
@@ -497,21 +497,21 @@ internal partial class frmSettings : Form
                     // The sample trackbars throw if the stored value lies outside their range.
                     this.trkOvrl1_Sample.Value = this.settingsStore.int_52;
                     this.chkOvrl1_UseColor.Checked = this.settingsStore.bool_54;
-                    this.ctrlOvrl1_Sensor.method_4(this.settingsStore.sensors_0);
+                    this.ctrlOvrl1_Sensor.SetSensor(this.settingsStore.sensors_0);
                     this.chkOvrl2_Enable.Checked = this.settingsStore.bool_55;
                     this.trkOvrl2_Sample.Value = this.settingsStore.int_53;
                     this.chkOvrl2_UseColor.Checked = this.settingsStore.bool_56;
-                    this.ctrlOvrl2_Sensor.method_4(this.settingsStore.sensors_1);
+                    this.ctrlOvrl2_Sensor.SetSensor(this.settingsStore.sensors_1);
                     this.chkOvrl3_Enable.Checked = this.settingsStore.bool_57;
                     this.trkOvrl3_Sample.Value = this.settingsStore.int_54;
                     this.chkOvrl3_UseColor.Checked = this.settingsStore.bool_58;
-                    this.ctrlOvrl3_Sensor.method_4(this.settingsStore.sensors_2);
-                    this.txtbOvrlTpsMin.Text = this.conversionTools.method_198(byte.Parse(this.settingsStore.int_42.ToString())).ToString();
-                    this.txtbOvrlTpsMax.Text = this.conversionTools.method_198(byte.Parse(this.settingsStore.int_43.ToString())).ToString();
+                    this.ctrlOvrl3_Sensor.SetSensor(this.settingsStore.sensors_2);
+                    this.txtbOvrlTpsMin.Text = this.conversionTools.ByteToTpsPercent(byte.Parse(this.settingsStore.int_42.ToString())).ToString();
+                    this.txtbOvrlTpsMax.Text = this.conversionTools.ByteToTpsPercent(byte.Parse(this.settingsStore.int_43.ToString())).ToString();
                     if (this.settingsStore.airFuelUnits_0 == AirFuelUnits.afr)
                     {
-                        this.txtbOvrlAfrMin.Text = this.conversionTools.method_241(this.settingsStore.double_16).ToString();
-                        this.txtbOvrlAfrMax.Text = this.conversionTools.method_241(this.settingsStore.double_17).ToString();
+                        this.txtbOvrlAfrMin.Text = this.conversionTools.LambdaToAfr(this.settingsStore.double_16).ToString();
+                        this.txtbOvrlAfrMax.Text = this.conversionTools.LambdaToAfr(this.settingsStore.double_17).ToString();
                     }
                     else
                     {
@@ -523,10 +523,10 @@ internal partial class frmSettings : Form
                     this.txtbOvrlLoadMax.Text = this.settingsStore.int_47.ToString();
                     this.txtbOvrlRpmMin.Text = this.settingsStore.int_44.ToString();
                     this.txtbOvrlRpmMax.Text = this.settingsStore.int_45.ToString();
-                    this.txtbOvrlEctMin.Text = this.conversionTools.method_191(byte.Parse(this.settingsStore.int_48.ToString())).ToString("0");
-                    this.txtbOvrlEctMax.Text = this.conversionTools.method_191(byte.Parse(this.settingsStore.int_49.ToString())).ToString("0");
-                    this.txtbOvrlIatMin.Text = this.conversionTools.method_191(byte.Parse(this.settingsStore.int_50.ToString())).ToString("0");
-                    this.txtbOvrlIatMax.Text = this.conversionTools.method_191(byte.Parse(this.settingsStore.int_51.ToString())).ToString("0");
+                    this.txtbOvrlEctMin.Text = this.conversionTools.ByteToTemperature(byte.Parse(this.settingsStore.int_48.ToString())).ToString("0");
+                    this.txtbOvrlEctMax.Text = this.conversionTools.ByteToTemperature(byte.Parse(this.settingsStore.int_49.ToString())).ToString("0");
+                    this.txtbOvrlIatMin.Text = this.conversionTools.ByteToTemperature(byte.Parse(this.settingsStore.int_50.ToString())).ToString("0");
+                    this.txtbOvrlIatMax.Text = this.conversionTools.ByteToTemperature(byte.Parse(this.settingsStore.int_51.ToString())).ToString("0");
                     this.lblOvrlEct.Text = this.settingsStore.temperatureUnits_0.ToString();
                     this.lblOvrlIat.Text = this.settingsStore.temperatureUnits_0.ToString();
                     // The bool_52 entries are not in checkbox order: index 1 goes to Option5 and
@@ -541,15 +541,15 @@ internal partial class frmSettings : Form
                 }
                 else if (this.tabControl1.SelectedTab.Name == this.tabSpecialSensor.Name)
                 {
-                    this.ctrlSpecialSensor1.method_2(this.settingsStore.int_55);
-                    this.ctrlSpecialSensor2.method_2(this.settingsStore.int_56);
-                    this.ctrlSpecialSensor3.method_2(this.settingsStore.int_57);
-                    this.ctrlSpecialSensor4.method_2(this.settingsStore.int_58);
-                    this.ctrlSpecialSensor5.method_2(this.settingsStore.int_59);
+                    this.ctrlSpecialSensor1.SetSensorIndex(this.settingsStore.int_55);
+                    this.ctrlSpecialSensor2.SetSensorIndex(this.settingsStore.int_56);
+                    this.ctrlSpecialSensor3.SetSensorIndex(this.settingsStore.int_57);
+                    this.ctrlSpecialSensor4.SetSensorIndex(this.settingsStore.int_58);
+                    this.ctrlSpecialSensor5.SetSensorIndex(this.settingsStore.int_59);
                     this.chkSpecialSensor.Checked = this.settingsStore.bool_59;
-                    this.ctrlSpecialSensor6.method_2(this.settingsStore.int_60);
-                    this.ctrlSpecialSensor7.method_2(this.settingsStore.int_61);
-                    this.ctrlSpecialSensor8.method_2(this.settingsStore.int_62);
+                    this.ctrlSpecialSensor6.SetSensorIndex(this.settingsStore.int_60);
+                    this.ctrlSpecialSensor7.SetSensorIndex(this.settingsStore.int_61);
+                    this.ctrlSpecialSensor8.SetSensorIndex(this.settingsStore.int_62);
                 }
             }
             else

@@ -25,13 +25,13 @@ class frmTpsCalc : Form
       this.InitializeComponent();
    }
 
-   public void method_0(ref EcuDataStore tuneManager, ref ConnectionSettings viewController)
+   public void Initialize(ref EcuDataStore tuneManager, ref ConnectionSettings viewController)
    {
       this.tuneManager = tuneManager;
       this.viewController = viewController;
-      this.numMin.Value = tuneManager.method_150(tuneManager.Definition.TpsMin);
-      this.numMax.Value = tuneManager.method_150(tuneManager.Definition.TpsMax);
-      this.viewController.Event_1 += this.ShowLiveRecord;
+      this.numMin.Value = tuneManager.ReadByte(tuneManager.Definition.TpsMin);
+      this.numMax.Value = tuneManager.ReadByte(tuneManager.Definition.TpsMax);
+      this.viewController.SampleReceived += this.ShowLiveRecord;
    }
 
    /// <summary>
@@ -39,8 +39,8 @@ class frmTpsCalc : Form
    /// </summary>
    private void ShowLiveRecord(ConfigRecord record)
    {
-      this.liveTps = record.byte_3;
-      this.lblLive.Text = "Live throttle: " + record.byte_3 + " (" + this.tuneManager.method_198(record.byte_3) + " %)";
+      this.liveTps = record.ThrottlePosition;
+      this.lblLive.Text = "Live throttle: " + record.ThrottlePosition + " (" + this.tuneManager.ByteToTpsPercent(record.ThrottlePosition) + " %)";
       this.btnSetMin.Enabled = true;
       this.btnSetMax.Enabled = true;
    }
@@ -57,16 +57,16 @@ class frmTpsCalc : Form
 
    private void btnOK_Click(object sender, EventArgs e)
    {
-      this.tuneManager.method_155("TPS calibration");
-      this.tuneManager.method_149(this.tuneManager.Definition.TpsMin, (byte)this.numMin.Value);
-      this.tuneManager.method_149(this.tuneManager.Definition.TpsMax, (byte)this.numMax.Value);
-      this.tuneManager.method_153();
+      this.tuneManager.BeginUndoStep("TPS calibration");
+      this.tuneManager.WriteByte(this.tuneManager.Definition.TpsMin, (byte)this.numMin.Value);
+      this.tuneManager.WriteByte(this.tuneManager.Definition.TpsMax, (byte)this.numMax.Value);
+      this.tuneManager.EndUndoStep();
       base.DialogResult = DialogResult.OK;
    }
 
    private void frmTpsCalc_FormClosed(object sender, FormClosedEventArgs e)
    {
-      this.viewController.Event_1 -= this.ShowLiveRecord;
+      this.viewController.SampleReceived -= this.ShowLiveRecord;
    }
 
    private void InitializeComponent()

@@ -13,7 +13,7 @@ internal class parmEbcGear : UserControl
         this.dataStore = rm;
 
         dataStore.DataChanged += new EcuDataStore.DataChangedHandler(updateLabels);
-        dataStore.Event_4 += new EcuDataStore.ConnectionChangedHandler(updateLabels);
+        dataStore.RomChanged += new EcuDataStore.ConnectionChangedHandler(updateLabels);
 
         // InitializeComponent must run first: it creates both tables and the graph, and also
         // applies designer defaults that the calls below then overwrite.
@@ -21,62 +21,62 @@ internal class parmEbcGear : UserControl
 
         #region ctrlAdvTable ebcGearLo
 
-        ctrlAdvTableLo.method_19(true);
-        ctrlAdvTableLo.method_17(true);
+        ctrlAdvTableLo.SetShowRowHeaders(true);
+        ctrlAdvTableLo.SetEditable(true);
 
-        ctrlAdvTableLo.method_6(2);
-        ctrlAdvTableLo.method_4(5);
+        ctrlAdvTableLo.SetRowCount(2);
+        ctrlAdvTableLo.SetColumnCount(5);
         // Both tables are configured identically apart from their handlers, so the graph can
         // overlay them on one scale.
-        ctrlAdvTableLo.int_2 = 42;
-        ctrlAdvTableLo.string_1 = new string[] { "Gear", "Target(psi)" };
+        ctrlAdvTableLo.ColumnWidth = 42;
+        ctrlAdvTableLo.RowHeaders = new string[] { "Gear", "Target(psi)" };
         
 
         // Asscociate the event handlers.
-        ctrlAdvTableLo.Event_2 += new ctrlAdvTable.CellValidatingHandler(dataGridView1_CellValidating);
-        ctrlAdvTableLo.Event_0 += new ctrlAdvTable.CellValueNeededHandler(dataGridView1_CellValueNeeded);
-        ctrlAdvTableLo.Event_1 += new ctrlAdvTable.CellValuePushedHandler(dataGridView1_CellValuePushed);
-        ctrlAdvTableLo.method_21(true);
-        ctrlAdvTableLo.method_25(galroVex.Data.Sensors.gear);
-        ctrlAdvTableLo.Event_3 += new ctrlAdvTable.SelectionChangedHandler(dataGridView1_SelectionChanged);
-        ctrlAdvTableLo.method_1(ref this.dataStore);
-        ctrlAdvTableLo.method_28();
+        ctrlAdvTableLo.CellValidating += new ctrlAdvTable.CellValidatingHandler(dataGridView1_CellValidating);
+        ctrlAdvTableLo.CellValueNeeded += new ctrlAdvTable.CellValueNeededHandler(dataGridView1_CellValueNeeded);
+        ctrlAdvTableLo.CellValuePushed += new ctrlAdvTable.CellValuePushedHandler(dataGridView1_CellValuePushed);
+        ctrlAdvTableLo.SetShowGraph(true);
+        ctrlAdvTableLo.SetSensor(galroVex.Data.Sensors.gear);
+        ctrlAdvTableLo.SelectionChanged += new ctrlAdvTable.SelectionChangedHandler(dataGridView1_SelectionChanged);
+        ctrlAdvTableLo.Initialize(ref this.dataStore);
+        ctrlAdvTableLo.BuildTable();
 
         #endregion
         #region ctrlAdvTable ebcGearHi
 
 
-        ctrlAdvTableHi.method_19(true);
-        ctrlAdvTableHi.method_17(true);
+        ctrlAdvTableHi.SetShowRowHeaders(true);
+        ctrlAdvTableHi.SetEditable(true);
 
-        ctrlAdvTableHi.method_6(2);
-        ctrlAdvTableHi.method_4(5);
-        ctrlAdvTableHi.int_2 = 42;
-        ctrlAdvTableHi.string_1 = new string[] { "Gear", "Target(psi)" };
+        ctrlAdvTableHi.SetRowCount(2);
+        ctrlAdvTableHi.SetColumnCount(5);
+        ctrlAdvTableHi.ColumnWidth = 42;
+        ctrlAdvTableHi.RowHeaders = new string[] { "Gear", "Target(psi)" };
 
 
         // Asscociate the event handlers.
-        ctrlAdvTableHi.Event_2 += new ctrlAdvTable.CellValidatingHandler(dataGridView2_CellValidating);
-        ctrlAdvTableHi.Event_0 += new ctrlAdvTable.CellValueNeededHandler(dataGridView2_CellValueNeeded);
-        ctrlAdvTableHi.Event_1 += new ctrlAdvTable.CellValuePushedHandler(dataGridView2_CellValuePushed);
-        ctrlAdvTableHi.method_21(true);
-        ctrlAdvTableHi.method_25(galroVex.Data.Sensors.gear);
-        ctrlAdvTableHi.Event_3 += new ctrlAdvTable.SelectionChangedHandler(dataGridView2_SelectionChanged);
-        ctrlAdvTableHi.method_1(ref this.dataStore);
-        ctrlAdvTableHi.method_28();
+        ctrlAdvTableHi.CellValidating += new ctrlAdvTable.CellValidatingHandler(dataGridView2_CellValidating);
+        ctrlAdvTableHi.CellValueNeeded += new ctrlAdvTable.CellValueNeededHandler(dataGridView2_CellValueNeeded);
+        ctrlAdvTableHi.CellValuePushed += new ctrlAdvTable.CellValuePushedHandler(dataGridView2_CellValuePushed);
+        ctrlAdvTableHi.SetShowGraph(true);
+        ctrlAdvTableHi.SetSensor(galroVex.Data.Sensors.gear);
+        ctrlAdvTableHi.SelectionChanged += new ctrlAdvTable.SelectionChangedHandler(dataGridView2_SelectionChanged);
+        ctrlAdvTableHi.Initialize(ref this.dataStore);
+        ctrlAdvTableHi.BuildTable();
 
         #endregion
         #region ctrlAdvGraph ebcGear
 
-        // Graph axis limits are both passed through method_245, the same conversion used for
+        // Graph axis limits are both passed through MbarToBoost, the same conversion used for
         // displayed cell values, so plotted points and axis agree.
-        ctrlAdvGraph1.method_4(dataStore.method_245(dataStore.class22_0.int_6));
-        ctrlAdvGraph1.method_6(dataStore.method_245(dataStore.GetMapLoad(255)));
-        ctrlAdvGraph1.method_8(ctrlAdvTableLo.string_1[1]);
+        ctrlAdvGraph1.SetMinimum(dataStore.MbarToBoost(dataStore.AppSettings.int_6));
+        ctrlAdvGraph1.SetMaximum(dataStore.MbarToBoost(dataStore.GetMapLoad(255)));
+        ctrlAdvGraph1.SetLabel(ctrlAdvTableLo.RowHeaders[1]);
         // Both tables feed one graph; any edit or selection change in either must invalidate it.
-        ctrlAdvGraph1.method_2(new ctrlAdvTable[] { ctrlAdvTableLo, ctrlAdvTableHi });
-        ctrlAdvGraph1.float_0 = 4;
-        ctrlAdvGraph1.method_0(ref this.dataStore, ref dataStore.class22_0);
+        ctrlAdvGraph1.SetTables(new ctrlAdvTable[] { ctrlAdvTableLo, ctrlAdvTableHi });
+        ctrlAdvGraph1.MarkerRadius = 4;
+        ctrlAdvGraph1.Initialize(ref this.dataStore, ref dataStore.AppSettings);
         #endregion
     }
 
@@ -97,15 +97,15 @@ void dataGridView1_SelectionChanged(DataGridViewSelectedCellCollection selectedC
 private void dataGridView1_CellValuePushed(DataGridViewCellValueEventArgs e)
 {
     // Push the setting to the data store.
-    dataStore.method_155("Ebc Gear table Lo");
+    dataStore.BeginUndoStep("Ebc Gear table Lo");
 
     // Only row 1 holds editable targets; row 0 is the gear number column header, so pushes to it
     // are ignored.
     if(e.RowIndex == 1)
-        dataStore.method_149(dataStore.Definition.long_258 + e.ColumnIndex + 1L, dataStore.method_226(dataStore.method_250(float.Parse(e.Value.ToString()))));
+        dataStore.WriteByte(dataStore.Definition.EbcGearLo + e.ColumnIndex + 1L, dataStore.MbarToLoadByte(dataStore.BoostToMbar(float.Parse(e.Value.ToString()))));
     
 
-    dataStore.method_153();
+    dataStore.EndUndoStep();
 
     ctrlAdvGraph1.Invalidate();
 }
@@ -116,14 +116,14 @@ private void dataGridView1_CellValueNeeded(DataGridViewCellValueEventArgs e)
     if (e.RowIndex == 0) e.Value = e.ColumnIndex + 1;
     // Gear labels are 1-based (column 0 shows 1), and the target read uses the same base + column
     // + 1 offset as the write.
-    if (e.RowIndex == 1) e.Value = dataStore.method_245(dataStore.GetMapLoad(dataStore.method_150(dataStore.Definition.long_258 + e.ColumnIndex + 1L))).ToString("0.00");
+    if (e.RowIndex == 1) e.Value = dataStore.MbarToBoost(dataStore.GetMapLoad(dataStore.ReadByte(dataStore.Definition.EbcGearLo + e.ColumnIndex + 1L))).ToString("0.00");
 }
 
 private void dataGridView1_CellValidating(DataGridViewCellValidatingEventArgs e)
 {
     // Validate the input
     if(e.RowIndex == 1)
-        e.Cancel = !dataStore.method_252(e.FormattedValue.ToString());
+        e.Cancel = !dataStore.IsNumber(e.FormattedValue.ToString());
 
     if (e.Cancel)
     {
@@ -139,12 +139,12 @@ private void dataGridView1_CellValidating(DataGridViewCellValidatingEventArgs e)
 void dataGridView2_CellValuePushed(DataGridViewCellValueEventArgs e)
 {
     // Push the setting to the data store.
-    dataStore.method_155("Ebc Gear table Hi");
+    dataStore.BeginUndoStep("Ebc Gear table Hi");
 
     if (e.RowIndex == 1)
-        dataStore.method_149(dataStore.Definition.long_259 + e.ColumnIndex + 1L, dataStore.method_226(dataStore.method_250(float.Parse(e.Value.ToString()))));
+        dataStore.WriteByte(dataStore.Definition.EbcGearHi + e.ColumnIndex + 1L, dataStore.MbarToLoadByte(dataStore.BoostToMbar(float.Parse(e.Value.ToString()))));
 
-    dataStore.method_153();
+    dataStore.EndUndoStep();
 
     ctrlAdvGraph1.Invalidate();
 }
@@ -153,14 +153,14 @@ private void dataGridView2_CellValueNeeded(DataGridViewCellValueEventArgs e)
 {
     // Pull the settings from the data store.
     if (e.RowIndex == 0) e.Value = e.ColumnIndex + 1;
-    if (e.RowIndex == 1) e.Value = dataStore.method_245(dataStore.GetMapLoad(dataStore.method_150(dataStore.Definition.long_259 + e.ColumnIndex + 1L))).ToString("0.00");
+    if (e.RowIndex == 1) e.Value = dataStore.MbarToBoost(dataStore.GetMapLoad(dataStore.ReadByte(dataStore.Definition.EbcGearHi + e.ColumnIndex + 1L))).ToString("0.00");
 }
 
 private void dataGridView2_CellValidating(DataGridViewCellValidatingEventArgs e)
 {
     // Validate the input
     if (e.RowIndex == 1)
-        e.Cancel = !dataStore.method_252(e.FormattedValue.ToString());
+        e.Cancel = !dataStore.IsNumber(e.FormattedValue.ToString());
 
     if (e.Cancel)
     {
@@ -188,8 +188,8 @@ private void updateLabels()
 #region insertcode_method_declarations(galroVex)
 private void parmEbcGear_Load(object sender, System.EventArgs e)
 {
-    ctrlAdvTableLo.method_26();
-    ctrlAdvTableHi.method_26();
+    ctrlAdvTableLo.RefreshTable();
+    ctrlAdvTableHi.RefreshTable();
 
     // Update the graph.
     ctrlAdvGraph1.Invalidate();
@@ -211,7 +211,7 @@ private void parmEbcGear_Load(object sender, System.EventArgs e)
         if (disposing && (this.components != null))
         {
             dataStore.DataChanged -= new EcuDataStore.DataChangedHandler(updateLabels);
-            dataStore.Event_4 -= new EcuDataStore.ConnectionChangedHandler(updateLabels);
+            dataStore.RomChanged -= new EcuDataStore.ConnectionChangedHandler(updateLabels);
             this.components.Dispose();
         }
         base.Dispose(disposing);
@@ -262,12 +262,12 @@ private void parmEbcGear_Load(object sender, System.EventArgs e)
         this.ctrlAdvGraph1.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) 
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
-        this.ctrlAdvGraph1.method_8(null);
+        this.ctrlAdvGraph1.SetLabel(null);
         this.ctrlAdvGraph1.Location = new System.Drawing.Point(3, 16);
-        this.ctrlAdvGraph1.method_6(0F);
-        this.ctrlAdvGraph1.method_4(0F);
+        this.ctrlAdvGraph1.SetMaximum(0F);
+        this.ctrlAdvGraph1.SetMinimum(0F);
         this.ctrlAdvGraph1.Name = "ctrlAdvGraph1";
-        this.ctrlAdvGraph1.method_2(null);
+        this.ctrlAdvGraph1.SetTables(null);
         this.ctrlAdvGraph1.Size = new System.Drawing.Size(464, 146);
         this.ctrlAdvGraph1.TabIndex = 3;
         // 
@@ -285,15 +285,15 @@ private void parmEbcGear_Load(object sender, System.EventArgs e)
         // 
         // ctrlAdvTableHi
         // 
-        this.ctrlAdvTableHi.method_4(0);
-        this.ctrlAdvTableHi.method_21(false);
-        this.ctrlAdvTableHi.method_23(true);
+        this.ctrlAdvTableHi.SetColumnCount(0);
+        this.ctrlAdvTableHi.SetShowGraph(false);
+        this.ctrlAdvTableHi.SetShowSelection(true);
         this.ctrlAdvTableHi.Location = new System.Drawing.Point(6, 19);
         this.ctrlAdvTableHi.Name = "ctrlAdvTableHi";
-        this.ctrlAdvTableHi.method_6(0);
-        this.ctrlAdvTableHi.method_25(galroVex.Data.Sensors.rpm);
-        this.ctrlAdvTableHi.method_19(false);
-        this.ctrlAdvTableHi.method_17(false);
+        this.ctrlAdvTableHi.SetRowCount(0);
+        this.ctrlAdvTableHi.SetSensor(galroVex.Data.Sensors.rpm);
+        this.ctrlAdvTableHi.SetShowRowHeaders(false);
+        this.ctrlAdvTableHi.SetEditable(false);
         this.ctrlAdvTableHi.Size = new System.Drawing.Size(461, 51);
         this.ctrlAdvTableHi.TabIndex = 1;
         // 
@@ -311,15 +311,15 @@ private void parmEbcGear_Load(object sender, System.EventArgs e)
         // 
         // ctrlAdvTableLo
         // 
-        this.ctrlAdvTableLo.method_4(0);
-        this.ctrlAdvTableLo.method_21(false);
-        this.ctrlAdvTableLo.method_23(true);
+        this.ctrlAdvTableLo.SetColumnCount(0);
+        this.ctrlAdvTableLo.SetShowGraph(false);
+        this.ctrlAdvTableLo.SetShowSelection(true);
         this.ctrlAdvTableLo.Location = new System.Drawing.Point(6, 19);
         this.ctrlAdvTableLo.Name = "ctrlAdvTableLo";
-        this.ctrlAdvTableLo.method_6(0);
-        this.ctrlAdvTableLo.method_25(galroVex.Data.Sensors.rpm);
-        this.ctrlAdvTableLo.method_19(false);
-        this.ctrlAdvTableLo.method_17(false);
+        this.ctrlAdvTableLo.SetRowCount(0);
+        this.ctrlAdvTableLo.SetSensor(galroVex.Data.Sensors.rpm);
+        this.ctrlAdvTableLo.SetShowRowHeaders(false);
+        this.ctrlAdvTableLo.SetEditable(false);
         this.ctrlAdvTableLo.Size = new System.Drawing.Size(461, 51);
         this.ctrlAdvTableLo.TabIndex = 0;
         // 

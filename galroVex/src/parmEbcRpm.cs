@@ -12,53 +12,53 @@ class parmEbcRpm : UserControl
    {
       this.dataStore = rm;
       this.dataStore.DataChanged += new EcuDataStore.DataChangedHandler(this.dataStore_Changed);
-      this.dataStore.Event_4 += new EcuDataStore.ConnectionChangedHandler(this.dataStore_Changed);
+      this.dataStore.RomChanged += new EcuDataStore.ConnectionChangedHandler(this.dataStore_Changed);
       this.InitializeComponent();
       // When either table base is zero, the constructor stops here, so neither table gets its
       // column count, row count, headers or cell handlers, and the graph is never bound to data.
-      if (this.dataStore.Definition.long_260 == 0L || this.dataStore.Definition.long_261 == 0L)
+      if (this.dataStore.Definition.EbcRpmLo == 0L || this.dataStore.Definition.EbcRpmHi == 0L)
       {
          return;
       }
-      this.ctrlAdvTableLo.method_19(true);
-      this.ctrlAdvTableLo.method_17(true);
-      this.ctrlAdvTableLo.method_6(2);
-      this.ctrlAdvTableLo.method_4(11);
-      this.ctrlAdvTableLo.int_2 = 42;
-      this.ctrlAdvTableLo.string_1 = new string[] { "Rpm", "Target(psi)" };
-      this.ctrlAdvTableLo.Event_2 += new ctrlAdvTable.CellValidatingHandler(this.tableLoCellValidating);
-      this.ctrlAdvTableLo.Event_0 += new ctrlAdvTable.CellValueNeededHandler(this.tableLoCellValueNeeded);
-      this.ctrlAdvTableLo.Event_1 += new ctrlAdvTable.CellValuePushedHandler(this.tableLoCellValuePushed);
-      this.ctrlAdvTableLo.method_23(false);
-      this.ctrlAdvTableLo.method_21(true);
-      this.ctrlAdvTableLo.method_25(Sensors.rpm);
-      this.ctrlAdvTableLo.Event_3 += new ctrlAdvTable.SelectionChangedHandler(this.tableLoSelectionChanged);
-      this.ctrlAdvTableLo.method_1(ref this.dataStore);
-      this.ctrlAdvTableLo.method_28();
-      this.ctrlAdvTableHi.method_19(true);
-      this.ctrlAdvTableHi.method_17(true);
-      this.ctrlAdvTableHi.method_6(2);
-      this.ctrlAdvTableHi.method_4(11);
-      this.ctrlAdvTableHi.int_2 = 42;
-      this.ctrlAdvTableHi.string_1 = new string[] { "Rpm", "Target(psi)" };
-      this.ctrlAdvTableHi.Event_2 += new ctrlAdvTable.CellValidatingHandler(this.tableHiCellValidating);
-      this.ctrlAdvTableHi.Event_0 += new ctrlAdvTable.CellValueNeededHandler(this.tableHiCellValueNeeded);
-      this.ctrlAdvTableHi.Event_1 += new ctrlAdvTable.CellValuePushedHandler(this.tableHiCellValuePushed);
-      this.ctrlAdvTableHi.method_23(false);
-      this.ctrlAdvTableHi.method_21(true);
-      this.ctrlAdvTableHi.method_25(Sensors.rpm);
-      this.ctrlAdvTableHi.Event_3 += new ctrlAdvTable.SelectionChangedHandler(this.tableHiSelectionChanged);
-      this.ctrlAdvTableHi.method_1(ref this.dataStore);
-      this.ctrlAdvTableHi.method_28();
+      this.ctrlAdvTableLo.SetShowRowHeaders(true);
+      this.ctrlAdvTableLo.SetEditable(true);
+      this.ctrlAdvTableLo.SetRowCount(2);
+      this.ctrlAdvTableLo.SetColumnCount(11);
+      this.ctrlAdvTableLo.ColumnWidth = 42;
+      this.ctrlAdvTableLo.RowHeaders = new string[] { "Rpm", "Target(psi)" };
+      this.ctrlAdvTableLo.CellValidating += new ctrlAdvTable.CellValidatingHandler(this.tableLoCellValidating);
+      this.ctrlAdvTableLo.CellValueNeeded += new ctrlAdvTable.CellValueNeededHandler(this.tableLoCellValueNeeded);
+      this.ctrlAdvTableLo.CellValuePushed += new ctrlAdvTable.CellValuePushedHandler(this.tableLoCellValuePushed);
+      this.ctrlAdvTableLo.SetShowSelection(false);
+      this.ctrlAdvTableLo.SetShowGraph(true);
+      this.ctrlAdvTableLo.SetSensor(Sensors.rpm);
+      this.ctrlAdvTableLo.SelectionChanged += new ctrlAdvTable.SelectionChangedHandler(this.tableLoSelectionChanged);
+      this.ctrlAdvTableLo.Initialize(ref this.dataStore);
+      this.ctrlAdvTableLo.BuildTable();
+      this.ctrlAdvTableHi.SetShowRowHeaders(true);
+      this.ctrlAdvTableHi.SetEditable(true);
+      this.ctrlAdvTableHi.SetRowCount(2);
+      this.ctrlAdvTableHi.SetColumnCount(11);
+      this.ctrlAdvTableHi.ColumnWidth = 42;
+      this.ctrlAdvTableHi.RowHeaders = new string[] { "Rpm", "Target(psi)" };
+      this.ctrlAdvTableHi.CellValidating += new ctrlAdvTable.CellValidatingHandler(this.tableHiCellValidating);
+      this.ctrlAdvTableHi.CellValueNeeded += new ctrlAdvTable.CellValueNeededHandler(this.tableHiCellValueNeeded);
+      this.ctrlAdvTableHi.CellValuePushed += new ctrlAdvTable.CellValuePushedHandler(this.tableHiCellValuePushed);
+      this.ctrlAdvTableHi.SetShowSelection(false);
+      this.ctrlAdvTableHi.SetShowGraph(true);
+      this.ctrlAdvTableHi.SetSensor(Sensors.rpm);
+      this.ctrlAdvTableHi.SelectionChanged += new ctrlAdvTable.SelectionChangedHandler(this.tableHiSelectionChanged);
+      this.ctrlAdvTableHi.Initialize(ref this.dataStore);
+      this.ctrlAdvTableHi.BuildTable();
 
-      // The graph's bounds come from the data store, method_245 of class22_0.int_6 and of
+      // The graph's bounds come from the data store, MbarToBoost of AppSettings.int_6 and of
       // GetMapLoad(0xff). Its label is taken from the Lo table's second header, so both tables
       // share it.
-      this.ctrlAdvGraph1.method_4(this.dataStore.method_245(this.dataStore.class22_0.int_6));
-      this.ctrlAdvGraph1.method_6(this.dataStore.method_245(this.dataStore.GetMapLoad(0xff)));
-      this.ctrlAdvGraph1.method_8(this.ctrlAdvTableLo.string_1[1]);
-      this.ctrlAdvGraph1.method_2(new ctrlAdvTable[] { this.ctrlAdvTableLo, this.ctrlAdvTableHi });
-      this.ctrlAdvGraph1.method_0(ref this.dataStore, ref this.dataStore.class22_0);
+      this.ctrlAdvGraph1.SetMinimum(this.dataStore.MbarToBoost(this.dataStore.AppSettings.int_6));
+      this.ctrlAdvGraph1.SetMaximum(this.dataStore.MbarToBoost(this.dataStore.GetMapLoad(0xff)));
+      this.ctrlAdvGraph1.SetLabel(this.ctrlAdvTableLo.RowHeaders[1]);
+      this.ctrlAdvGraph1.SetTables(new ctrlAdvTable[] { this.ctrlAdvTableLo, this.ctrlAdvTableHi });
+      this.ctrlAdvGraph1.Initialize(ref this.dataStore, ref this.dataStore.AppSettings);
    }
 
    protected override void Dispose(bool disposing)
@@ -66,7 +66,7 @@ class parmEbcRpm : UserControl
       if (disposing && (this.components != null))
       {
          this.dataStore.DataChanged -= new EcuDataStore.DataChangedHandler(this.dataStore_Changed);
-         this.dataStore.Event_4 -= new EcuDataStore.ConnectionChangedHandler(this.dataStore_Changed);
+         this.dataStore.RomChanged -= new EcuDataStore.ConnectionChangedHandler(this.dataStore_Changed);
          this.components.Dispose();
       }
       base.Dispose(disposing);
@@ -115,12 +115,12 @@ class parmEbcRpm : UserControl
       this.groupBox4.TabStop = false;
       this.groupBox4.Text = "Ebc Rpm Based Target Graph:";
       this.ctrlAdvGraph1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-      this.ctrlAdvGraph1.method_8(null);
+      this.ctrlAdvGraph1.SetLabel(null);
       this.ctrlAdvGraph1.Location = new Point(3, 0x10);
-      this.ctrlAdvGraph1.method_6(0f);
-      this.ctrlAdvGraph1.method_4(0f);
+      this.ctrlAdvGraph1.SetMaximum(0f);
+      this.ctrlAdvGraph1.SetMinimum(0f);
       this.ctrlAdvGraph1.Name = "ctrlAdvGraph1";
-      this.ctrlAdvGraph1.method_2(null);
+      this.ctrlAdvGraph1.SetTables(null);
       this.ctrlAdvGraph1.Size = new Size(0x250, 0x92);
       this.ctrlAdvGraph1.TabIndex = 3;
       this.groupBox3.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
@@ -133,17 +133,17 @@ class parmEbcRpm : UserControl
       this.groupBox3.Text = "High Boost Setting:";
       this.ctrlAdvTableHi.SetIncrementAmount(1.0);
       this.ctrlAdvTableHi.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-      this.ctrlAdvTableHi.method_4(0);
-      this.ctrlAdvTableHi.method_21(false);
-      this.ctrlAdvTableHi.method_23(true);
+      this.ctrlAdvTableHi.SetColumnCount(0);
+      this.ctrlAdvTableHi.SetShowGraph(false);
+      this.ctrlAdvTableHi.SetShowSelection(true);
       this.ctrlAdvTableHi.Location = new Point(6, 0x13);
       this.ctrlAdvTableHi.Name = "ctrlAdvTableHi";
-      this.ctrlAdvTableHi.method_6(0);
+      this.ctrlAdvTableHi.SetRowCount(0);
 
-      this.ctrlAdvTableHi.method_25(Sensors.rpm);
+      this.ctrlAdvTableHi.SetSensor(Sensors.rpm);
 
-      this.ctrlAdvTableHi.method_19(false);
-      this.ctrlAdvTableHi.method_17(false);
+      this.ctrlAdvTableHi.SetShowRowHeaders(false);
+      this.ctrlAdvTableHi.SetEditable(false);
       this.ctrlAdvTableHi.Size = new Size(0x24e, 0x2b);
       this.ctrlAdvTableHi.TabIndex = 1;
       this.groupBox2.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
@@ -156,15 +156,15 @@ class parmEbcRpm : UserControl
       this.groupBox2.Text = "Low Boost Setting:";
       this.ctrlAdvTableLo.SetIncrementAmount(1.0);
       this.ctrlAdvTableLo.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-      this.ctrlAdvTableLo.method_4(0);
-      this.ctrlAdvTableLo.method_21(false);
-      this.ctrlAdvTableLo.method_23(true);
+      this.ctrlAdvTableLo.SetColumnCount(0);
+      this.ctrlAdvTableLo.SetShowGraph(false);
+      this.ctrlAdvTableLo.SetShowSelection(true);
       this.ctrlAdvTableLo.Location = new Point(6, 0x13);
       this.ctrlAdvTableLo.Name = "ctrlAdvTableLo";
-      this.ctrlAdvTableLo.method_6(0);
-      this.ctrlAdvTableLo.method_25(Sensors.rpm);
-      this.ctrlAdvTableLo.method_19(false);
-      this.ctrlAdvTableLo.method_17(false);
+      this.ctrlAdvTableLo.SetRowCount(0);
+      this.ctrlAdvTableLo.SetSensor(Sensors.rpm);
+      this.ctrlAdvTableLo.SetShowRowHeaders(false);
+      this.ctrlAdvTableLo.SetEditable(false);
       this.ctrlAdvTableLo.Size = new Size(0x24e, 0x2b);
       this.ctrlAdvTableLo.TabIndex = 0;
       base.AutoScaleDimensions = new SizeF(6f, 13f);
@@ -193,24 +193,24 @@ class parmEbcRpm : UserControl
 
    private void tableLoCellValuePushed(DataGridViewCellValueEventArgs e)
    {
-      // method_155 runs before the write and method_153 after it, so every pushed cell sits
+      // BeginUndoStep runs before the write and EndUndoStep after it, so every pushed cell sits
       // between this pair and carries the table's name.
-      this.dataStore.method_155("Ebc Rpm table Lo");
+      this.dataStore.BeginUndoStep("Ebc Rpm table Lo");
       if (e.RowIndex == 0)
       {
-         // Each column owns two adjacent calibration cells from long_260: the rpm key at base +
+         // Each column owns two adjacent calibration cells from EbcRpmLo: the rpm key at base +
          // 2*column and the target at base + 2*column + 1. Example: column 3 writes its rpm at
          // base + 6 and its target at base + 7.
-         this.dataStore.method_149(this.dataStore.Definition.long_260 + (e.ColumnIndex * 2L), this.dataStore.method_217(int.Parse(e.Value.ToString())));
+         this.dataStore.WriteByte(this.dataStore.Definition.EbcRpmLo + (e.ColumnIndex * 2L), this.dataStore.RpmToByte(int.Parse(e.Value.ToString())));
       }
       else if (e.RowIndex == 1)
       {
-         // The typed psi value passes through method_250 and method_226 on the way to the stored
-         // cell. The read path in tableLoCellValueNeeded applies GetMapLoad and method_245, so
+         // The typed psi value passes through BoostToMbar and MbarToLoadByte on the way to the stored
+         // cell. The read path in tableLoCellValueNeeded applies GetMapLoad and MbarToBoost, so
          // changes to either chain should keep the two in step.
-         this.dataStore.method_149((this.dataStore.Definition.long_260 + (e.ColumnIndex * 2L)) + 1L, this.dataStore.method_226(this.dataStore.method_250(float.Parse(e.Value.ToString()))));
+         this.dataStore.WriteByte((this.dataStore.Definition.EbcRpmLo + (e.ColumnIndex * 2L)) + 1L, this.dataStore.MbarToLoadByte(this.dataStore.BoostToMbar(float.Parse(e.Value.ToString()))));
       }
-      this.dataStore.method_153();
+      this.dataStore.EndUndoStep();
       this.ctrlAdvGraph1.Invalidate();
    }
 
@@ -220,11 +220,11 @@ class parmEbcRpm : UserControl
       {
          // Row 0 reads the rpm key at even offsets and row 1 reads the target at odd offsets,
          // matching the layout written in tableLoCellValuePushed.
-         e.Value = this.dataStore.method_187(this.dataStore.method_150(this.dataStore.Definition.long_260 + (e.ColumnIndex * 2)));
+         e.Value = this.dataStore.ByteToRpm(this.dataStore.ReadByte(this.dataStore.Definition.EbcRpmLo + (e.ColumnIndex * 2)));
       }
       else if (e.RowIndex == 1)
       {
-         e.Value = this.dataStore.method_245(this.dataStore.GetMapLoad(this.dataStore.method_150((this.dataStore.Definition.long_260 + (e.ColumnIndex * 2L)) + 1L)));
+         e.Value = this.dataStore.MbarToBoost(this.dataStore.GetMapLoad(this.dataStore.ReadByte((this.dataStore.Definition.EbcRpmLo + (e.ColumnIndex * 2L)) + 1L)));
       }
    }
 
@@ -232,11 +232,11 @@ class parmEbcRpm : UserControl
    {
       if (e.RowIndex == 0)
       {
-         e.Cancel = !this.dataStore.method_256(e.FormattedValue.ToString());
+         e.Cancel = !this.dataStore.IsInteger(e.FormattedValue.ToString());
       }
       else if (e.RowIndex == 1)
       {
-         e.Cancel = !this.dataStore.method_252(e.FormattedValue.ToString());
+         e.Cancel = !this.dataStore.IsNumber(e.FormattedValue.ToString());
       }
       if (e.Cancel)
       {
@@ -250,17 +250,17 @@ class parmEbcRpm : UserControl
 
    private void tableHiCellValuePushed(DataGridViewCellValueEventArgs e)
    {
-      this.dataStore.method_155("Ebc Rpm table Hi");
+      this.dataStore.BeginUndoStep("Ebc Rpm table Hi");
       if (e.RowIndex == 0)
       {
-         // Same two-cells-per-column layout as the low table, but based on long_261.
-         this.dataStore.method_149(this.dataStore.Definition.long_261 + (e.ColumnIndex * 2L), this.dataStore.method_217(int.Parse(e.Value.ToString())));
+         // Same two-cells-per-column layout as the low table, but based on EbcRpmHi.
+         this.dataStore.WriteByte(this.dataStore.Definition.EbcRpmHi + (e.ColumnIndex * 2L), this.dataStore.RpmToByte(int.Parse(e.Value.ToString())));
       }
       else if (e.RowIndex == 1)
       {
-         this.dataStore.method_149((this.dataStore.Definition.long_261 + (e.ColumnIndex * 2L)) + 1L, this.dataStore.method_226(this.dataStore.method_250(float.Parse(e.Value.ToString()))));
+         this.dataStore.WriteByte((this.dataStore.Definition.EbcRpmHi + (e.ColumnIndex * 2L)) + 1L, this.dataStore.MbarToLoadByte(this.dataStore.BoostToMbar(float.Parse(e.Value.ToString()))));
       }
-      this.dataStore.method_153();
+      this.dataStore.EndUndoStep();
       this.ctrlAdvGraph1.Invalidate();
    }
 
@@ -268,11 +268,11 @@ class parmEbcRpm : UserControl
    {
       if (e.RowIndex == 0)
       {
-         e.Value = this.dataStore.method_187(this.dataStore.method_150(this.dataStore.Definition.long_261 + (e.ColumnIndex * 2)));
+         e.Value = this.dataStore.ByteToRpm(this.dataStore.ReadByte(this.dataStore.Definition.EbcRpmHi + (e.ColumnIndex * 2)));
       }
       else if (e.RowIndex == 1)
       {
-         e.Value = this.dataStore.method_245(this.dataStore.GetMapLoad(this.dataStore.method_150((this.dataStore.Definition.long_261 + (e.ColumnIndex * 2L)) + 1L)));
+         e.Value = this.dataStore.MbarToBoost(this.dataStore.GetMapLoad(this.dataStore.ReadByte((this.dataStore.Definition.EbcRpmHi + (e.ColumnIndex * 2L)) + 1L)));
       }
    }
 
@@ -280,11 +280,11 @@ class parmEbcRpm : UserControl
    {
       if (e.RowIndex == 0)
       {
-         e.Cancel = !this.dataStore.method_256(e.FormattedValue.ToString());
+         e.Cancel = !this.dataStore.IsInteger(e.FormattedValue.ToString());
       }
       else if (e.RowIndex == 1)
       {
-         e.Cancel = !this.dataStore.method_252(e.FormattedValue.ToString());
+         e.Cancel = !this.dataStore.IsNumber(e.FormattedValue.ToString());
       }
       if (e.Cancel)
       {
@@ -297,7 +297,7 @@ class parmEbcRpm : UserControl
    }
 
    /// <summary>
-   /// This is subscribed to both DataChanged and Event_4. It reloads the tables only when IsRomLoaded
+   /// This is subscribed to both DataChanged and RomChanged. It reloads the tables only when IsRomLoaded
    /// returns true; otherwise the grids are left as they are.
    /// </summary>
    private void dataStore_Changed()
@@ -316,8 +316,8 @@ class parmEbcRpm : UserControl
    /// </summary>
    private void parmEbcRpm_Load(object sender, EventArgs e)
    {
-      this.ctrlAdvTableLo.method_26();
-      this.ctrlAdvTableHi.method_26();
+      this.ctrlAdvTableLo.RefreshTable();
+      this.ctrlAdvTableHi.RefreshTable();
 
    }
 

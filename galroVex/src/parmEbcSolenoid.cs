@@ -34,7 +34,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         InitializeComponent();
         ecuData = rm;
         ecuData.DataChanged += new EcuDataStore.DataChangedHandler(OnDataChanged);
-        ecuData.Event_4 += new EcuDataStore.ConnectionChangedHandler(OnDataChanged);
+        ecuData.RomChanged += new EcuDataStore.ConnectionChangedHandler(OnDataChanged);
         // The whole page stays disabled unless the calibration has both the output select and
         // solenoid type addresses.
         groupBox1.Enabled = ecuData.AreAddressesSupported(new long[]
@@ -54,46 +54,46 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         {
             return;
         }
-        ecuData.method_155("Ebc Settings");
+        ecuData.BeginUndoStep("Ebc Settings");
         // With a purge address present, the second block overrides the first: choosing purge
         // clears output select and sets purge select to 255.
         if (ecuData.Definition.EbcPurgeSelect != 0L)
         {
             if (rbEgr.Checked)
             {
-                ecuData.method_149(ecuData.Definition.EbcPurgeSelect, 0);
-                ecuData.method_149(ecuData.Definition.EbcOutputSelect, 0);
+                ecuData.WriteByte(ecuData.Definition.EbcPurgeSelect, 0);
+                ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 0);
             }
             else
             {
-                ecuData.method_149(ecuData.Definition.EbcPurgeSelect, 0);
-                ecuData.method_149(ecuData.Definition.EbcOutputSelect, 255);
+                ecuData.WriteByte(ecuData.Definition.EbcPurgeSelect, 0);
+                ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 255);
             }
             if (rbPurge.Checked)
             {
-                ecuData.method_149(ecuData.Definition.EbcOutputSelect, 0);
-                ecuData.method_149(ecuData.Definition.EbcPurgeSelect, 255);
+                ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 0);
+                ecuData.WriteByte(ecuData.Definition.EbcPurgeSelect, 255);
             }
             else
             {
-                ecuData.method_149(ecuData.Definition.EbcPurgeSelect, 0);
+                ecuData.WriteByte(ecuData.Definition.EbcPurgeSelect, 0);
             }
         }
         else if (rbEgr.Checked)
         {
-            ecuData.method_149(ecuData.Definition.EbcOutputSelect, 0);
+            ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 0);
         }
         else
         {
-            ecuData.method_149(ecuData.Definition.EbcOutputSelect, 255);
+            ecuData.WriteByte(ecuData.Definition.EbcOutputSelect, 255);
         }
         if (rbNC.Checked)
         {
-            ecuData.method_149(ecuData.Definition.EbcSolenoidType, 255);
+            ecuData.WriteByte(ecuData.Definition.EbcSolenoidType, 255);
         }
         else
         {
-            ecuData.method_149(ecuData.Definition.EbcSolenoidType, 0);
+            ecuData.WriteByte(ecuData.Definition.EbcSolenoidType, 0);
         }
         // An address of zero means the calibration lacks this setting, so it is skipped here and
         // its control is disabled on load.
@@ -101,11 +101,11 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         {
             // The text is parsed with double.Parse, so it must already have passed Validating or
             // this throws.
-            ecuData.method_149(ecuData.Definition.EbcMaxDuty, ecuData.PercentToByte(double.Parse(txtbMaxDuty.Text)));
+            ecuData.WriteByte(ecuData.Definition.EbcMaxDuty, ecuData.PercentToByte(double.Parse(txtbMaxDuty.Text)));
         }
         if (ecuData.Definition.EbcMinDuty != 0L)
         {
-            ecuData.method_149(ecuData.Definition.EbcMinDuty, ecuData.PercentToByte(double.Parse(txtbMinDuty.Text)));
+            ecuData.WriteByte(ecuData.Definition.EbcMinDuty, ecuData.PercentToByte(double.Parse(txtbMinDuty.Text)));
         }
         if (ecuData.Definition.EbcFrequency != 0L)
         {
@@ -113,7 +113,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
             // list.
             ecuData.WriteBuf(ecuData.Definition.EbcFrequency, GetFrequencyValue());
         }
-        ecuData.method_153();
+        ecuData.EndUndoStep();
         // Reloading after the write shows the values as stored, after byte rounding.
         parmEbcSolenoid_Load(null, null);
     }
@@ -137,7 +137,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         {
             // Any nonzero output select byte reads as the A17 choice, so 255 and every other
             // nonzero byte map to it.
-            if (ecuData.method_150(ecuData.Definition.EbcOutputSelect) == 0)
+            if (ecuData.ReadByte(ecuData.Definition.EbcOutputSelect) == 0)
             {
                 rbEgr.Checked = true;
                 rbAtlock.Checked = false;
@@ -149,7 +149,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
             }
             rbPurge.Enabled = true;
             rbPurge.Visible = true;
-            if (ecuData.method_150(ecuData.Definition.EbcPurgeSelect) == 0)
+            if (ecuData.ReadByte(ecuData.Definition.EbcPurgeSelect) == 0)
             {
                 rbPurge.Checked = false;
             }
@@ -160,7 +160,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         }
         else
         {
-            if (ecuData.method_150(ecuData.Definition.EbcOutputSelect) == 0)
+            if (ecuData.ReadByte(ecuData.Definition.EbcOutputSelect) == 0)
             {
                 rbEgr.Checked = true;
                 rbAtlock.Checked = false;
@@ -174,7 +174,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         }
         // Zero means normally open; any other byte means normally closed, and 255 is written for
         // it.
-        if (ecuData.method_150(ecuData.Definition.EbcSolenoidType) == 0)
+        if (ecuData.ReadByte(ecuData.Definition.EbcSolenoidType) == 0)
         {
             rbNC.Checked = false;
             rbNO.Checked = true;
@@ -187,12 +187,12 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         txtbMaxDuty.Enabled = ecuData.Definition.EbcMaxDuty != 0L;
         if (ecuData.Definition.EbcMaxDuty != 0L)
         {
-            txtbMaxDuty.Text = ecuData.ByteToPercent(ecuData.method_150(ecuData.Definition.EbcMaxDuty)).ToString();
+            txtbMaxDuty.Text = ecuData.ByteToPercent(ecuData.ReadByte(ecuData.Definition.EbcMaxDuty)).ToString();
         }
         txtbMinDuty.Enabled = ecuData.Definition.EbcMinDuty != 0L;
         if (ecuData.Definition.EbcMinDuty != 0L)
         {
-            txtbMinDuty.Text = ecuData.ByteToPercent(ecuData.method_150(ecuData.Definition.EbcMinDuty)).ToString();
+            txtbMinDuty.Text = ecuData.ByteToPercent(ecuData.ReadByte(ecuData.Definition.EbcMinDuty)).ToString();
         }
         cmbHz.Enabled = ecuData.Definition.EbcFrequency != 0L;
         if (ecuData.Definition.EbcFrequency != 0L)
@@ -229,7 +229,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
             return;
         }
         System.Windows.Forms.TextBox textBox = (System.Windows.Forms.TextBox)sender;
-        if (!ecuData.method_252(textBox.Text.ToString()))
+        if (!ecuData.IsNumber(textBox.Text.ToString()))
         {
             errorProvider.SetError(textBox, "Invalid input, integer required");
             e.Cancel = true;
@@ -333,7 +333,7 @@ class parmEbcSolenoid : System.Windows.Forms.UserControl
         if (disposing && components != null)
         {
             ecuData.DataChanged -= new EcuDataStore.DataChangedHandler(OnDataChanged);
-            ecuData.Event_4 -= new EcuDataStore.ConnectionChangedHandler(OnDataChanged);
+            ecuData.RomChanged -= new EcuDataStore.ConnectionChangedHandler(OnDataChanged);
             components.Dispose();
         }
         base.Dispose(disposing);

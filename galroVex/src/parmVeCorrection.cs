@@ -30,7 +30,7 @@ internal class parmVeCorrection : UserControl
         // Both data reloads and connection changes go to the same handler, which re-reads every
         // control from the image.
         this.manager.DataChanged += new EcuDataStore.DataChangedHandler(manager_DataLoaded);
-        this.manager.Event_4 += new EcuDataStore.ConnectionChangedHandler(manager_DataLoaded);
+        this.manager.RomChanged += new EcuDataStore.ConnectionChangedHandler(manager_DataLoaded);
         // The table setup below runs after InitializeComponent, so it replaces the designer's
         // values (zero rows and columns, rpm axis, no graph, no merging).
         InitializeComponent();        
@@ -38,18 +38,18 @@ internal class parmVeCorrection : UserControl
         ctrlAdvTableVEFuel.SetMergeColumns(true);
         // Two rows by six columns: row 0 holds the coolant temperatures and row 1 the matching
         // fuel corrections.
-        ctrlAdvTableVEFuel.method_6(2);
-        ctrlAdvTableVEFuel.method_4(6);
-        ctrlAdvTableVEFuel.int_2 = 38;
-        ctrlAdvTableVEFuel.string_1 = new string[] { "ECT (" + this.manager.class22_0.temperatureUnits_0.ToString() + ")", "Fuel Correction" };
-        ctrlAdvTableVEFuel.Event_0 += new ctrlAdvTable.CellValueNeededHandler(ctrlAdvTableTioTrans_UpdateGridValue);
-        ctrlAdvTableVEFuel.Event_1 += new ctrlAdvTable.CellValuePushedHandler(ctrlAdvTableTioTrans_ProcessCell);
-        ctrlAdvTableVEFuel.Event_2 += new ctrlAdvTable.CellValidatingHandler(ctrlAdvTableTioTrans_ValidateCell);
-        ctrlAdvTableVEFuel.method_21(true);
-        ctrlAdvTableVEFuel.method_25(Sensors.ect);
-        ctrlAdvTableVEFuel.method_1(ref manager);
+        ctrlAdvTableVEFuel.SetRowCount(2);
+        ctrlAdvTableVEFuel.SetColumnCount(6);
+        ctrlAdvTableVEFuel.ColumnWidth = 38;
+        ctrlAdvTableVEFuel.RowHeaders = new string[] { "ECT (" + this.manager.AppSettings.temperatureUnits_0.ToString() + ")", "Fuel Correction" };
+        ctrlAdvTableVEFuel.CellValueNeeded += new ctrlAdvTable.CellValueNeededHandler(ctrlAdvTableTioTrans_UpdateGridValue);
+        ctrlAdvTableVEFuel.CellValuePushed += new ctrlAdvTable.CellValuePushedHandler(ctrlAdvTableTioTrans_ProcessCell);
+        ctrlAdvTableVEFuel.CellValidating += new ctrlAdvTable.CellValidatingHandler(ctrlAdvTableTioTrans_ValidateCell);
+        ctrlAdvTableVEFuel.SetShowGraph(true);
+        ctrlAdvTableVEFuel.SetSensor(Sensors.ect);
+        ctrlAdvTableVEFuel.Initialize(ref manager);
         ctrlAdvTableVEFuel.GraphRequested += new ctrlAdvTable.GraphRequestedHandler(ctrlAdvTableVEFuel_ConfigChanged);
-        ctrlAdvTableVEFuel.method_28(); 
+        ctrlAdvTableVEFuel.BuildTable(); 
 
     }
 
@@ -58,7 +58,7 @@ internal class parmVeCorrection : UserControl
         if (disposing && (this.components != null))
         {
             this.manager.DataChanged -= new EcuDataStore.DataChangedHandler(manager_DataLoaded);
-            this.manager.Event_4 -= new EcuDataStore.ConnectionChangedHandler(manager_DataLoaded);
+            this.manager.RomChanged -= new EcuDataStore.ConnectionChangedHandler(manager_DataLoaded);
             this.components.Dispose();
         }
         base.Dispose(disposing);
@@ -126,14 +126,14 @@ internal class parmVeCorrection : UserControl
         // 
         this.ctrlAdvTableVEFuel.SetIncrementAmount(1);
         this.ctrlAdvTableVEFuel.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-        this.ctrlAdvTableVEFuel.method_4(0);
+        this.ctrlAdvTableVEFuel.SetColumnCount(0);
         this.ctrlAdvTableVEFuel.SetAutoResize(true);
-        this.ctrlAdvTableVEFuel.method_21(false);
-        this.ctrlAdvTableVEFuel.method_19(true);
+        this.ctrlAdvTableVEFuel.SetShowGraph(false);
+        this.ctrlAdvTableVEFuel.SetShowRowHeaders(true);
         this.ctrlAdvTableVEFuel.Location = new System.Drawing.Point(6, 19);
         this.ctrlAdvTableVEFuel.Name = "ctrlAdvTableVEFuel";
-        this.ctrlAdvTableVEFuel.method_6(0);
-        this.ctrlAdvTableVEFuel.method_25(Sensors.rpm);
+        this.ctrlAdvTableVEFuel.SetRowCount(0);
+        this.ctrlAdvTableVEFuel.SetSensor(Sensors.rpm);
         this.ctrlAdvTableVEFuel.SetMergeRows(false);
         this.ctrlAdvTableVEFuel.SetMergeColumns(false);
         this.ctrlAdvTableVEFuel.Size = new System.Drawing.Size(415, 52);
@@ -241,7 +241,7 @@ internal class parmVeCorrection : UserControl
         {
             e.Cancel = !manager.ValidateTemperature(e.FormattedValue.ToString());
         }
-        else if (manager.class22_0.correctionUnits_0 == CorrectionUnits.multi)
+        else if (manager.AppSettings.correctionUnits_0 == CorrectionUnits.multi)
         {
             e.Cancel = !manager.ValidatePositiveDouble(e.FormattedValue.ToString());
         }
@@ -251,7 +251,7 @@ internal class parmVeCorrection : UserControl
         }
 
         // Invalid input marks the cell with an error text and keeps Cancel, so the edit is not
-        // committed and Event_1 does not run.
+        // committed and CellValuePushed does not run.
         if (e.Cancel)
         {
             ctrlAdvTableVEFuel.grid.CurrentCell.ErrorText = "Invalid input";
@@ -273,17 +273,17 @@ internal class parmVeCorrection : UserControl
     {
         // A version snapshot is taken before every cell write, so a single undo step covers one
         // cell.
-        manager.method_155("VE Overheat fuel",false);
+        manager.BeginUndoStep("VE Overheat fuel",false);
         if (e.RowIndex == 0)
         {
-            manager.method_149(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2, (byte)manager.method_230(Double.Parse(e.Value.ToString())));
+            manager.WriteByte(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2, (byte)manager.TemperatureToByte(Double.Parse(e.Value.ToString())));
         }
         else if (e.RowIndex==1)
         {
             // The input is converted in the correctionUnits_0 the cell is validated and shown in.
-            manager.method_149(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1, (byte)manager.ConvertPercentTo(float.Parse(e.Value.ToString()), manager.class22_0.correctionUnits_0 == CorrectionUnits.multi ? VeUnits.Multiplier : VeUnits.Percent));
+            manager.WriteByte(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1, (byte)manager.ConvertPercentTo(float.Parse(e.Value.ToString()), manager.AppSettings.correctionUnits_0 == CorrectionUnits.multi ? VeUnits.Multiplier : VeUnits.Percent));
         }
-        manager.method_153();
+        manager.EndUndoStep();
     
     }
 
@@ -292,11 +292,11 @@ internal class parmVeCorrection : UserControl
        
         if (e.RowIndex == 0)
         {
-            e.Value = manager.method_191(manager.method_150(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2));
+            e.Value = manager.ByteToTemperature(manager.ReadByte(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2));
         }
         else if (e.RowIndex == 1)
         {
-            e.Value = manager.ConvertPercent(manager.method_150(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1), manager.class22_0.correctionUnits_0 == CorrectionUnits.multi ? VeUnits.Multiplier : VeUnits.Percent).ToString("0.00");
+            e.Value = manager.ConvertPercent(manager.ReadByte(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2 + 1), manager.AppSettings.correctionUnits_0 == CorrectionUnits.multi ? VeUnits.Multiplier : VeUnits.Percent).ToString("0.00");
         }
         
     }
@@ -378,13 +378,13 @@ internal class parmVeCorrection : UserControl
         this.loading = true;
         // 0xFF in veOverheatMode means VE correction is disabled; any other byte means it is
         // enabled.
-        this.chkDisable.Checked = this.manager.method_150(this.manager.Definition.veOverheatMode) == (byte)255;
-        this.txtbMinEct.Text = this.manager.method_191(this.manager.method_150(this.manager.Definition.veOverheatMinECT)).ToString("0.00");
+        this.chkDisable.Checked = this.manager.ReadByte(this.manager.Definition.veOverheatMode) == (byte)255;
+        this.txtbMinEct.Text = this.manager.ByteToTemperature(this.manager.ReadByte(this.manager.Definition.veOverheatMinECT)).ToString("0.00");
         this.txtbMinEct.Enabled = !this.chkDisable.Checked;
-        this.lblEct.Text = this.manager.class22_0.temperatureUnits_0.ToString();
-        this.chkFuel.Checked = this.manager.method_150(this.manager.Definition.veOverheatFuel) == 0xFF;
+        this.lblEct.Text = this.manager.AppSettings.temperatureUnits_0.ToString();
+        this.chkFuel.Checked = this.manager.ReadByte(this.manager.Definition.veOverheatFuel) == 0xFF;
         // The step size follows the correction units: 0.05 for a multiplier and 5 for percent.
-        if (this.manager.class22_0.correctionUnits_0 == CorrectionUnits.multi)
+        if (this.manager.AppSettings.correctionUnits_0 == CorrectionUnits.multi)
         {
             this.ctrlAdvTableVEFuel.SetIncrementAmount(0.05);
         }
@@ -392,7 +392,7 @@ internal class parmVeCorrection : UserControl
         {
             this.ctrlAdvTableVEFuel.SetIncrementAmount(5);
         }
-        ctrlAdvTableVEFuel.method_26();
+        ctrlAdvTableVEFuel.RefreshTable();
 
         if (this.chkDisable.Checked)
         {
@@ -422,27 +422,27 @@ internal class parmVeCorrection : UserControl
         if (this.loading)
             return;
 
-        this.manager.method_155("VE settings");
+        this.manager.BeginUndoStep("VE settings");
         if (this.chkDisable.Checked)
         {
-            this.manager.method_149(this.manager.Definition.veOverheatMode, 0xFF);
+            this.manager.WriteByte(this.manager.Definition.veOverheatMode, 0xFF);
         }
         else
         {
-            this.manager.method_149(this.manager.Definition.veOverheatMode, 0x0);
+            this.manager.WriteByte(this.manager.Definition.veOverheatMode, 0x0);
         }
         if (this.chkFuel.Checked)
         {
-            this.manager.method_149(this.manager.Definition.veOverheatFuel, 0xFF);
+            this.manager.WriteByte(this.manager.Definition.veOverheatFuel, 0xFF);
         }
         else
         {
-            this.manager.method_149(this.manager.Definition.veOverheatFuel, 0x0);
+            this.manager.WriteByte(this.manager.Definition.veOverheatFuel, 0x0);
         }
         // Double.Parse throws when the text is not a number; the Validating handler is the only
         // check that runs first.
-        this.manager.method_149(this.manager.Definition.veOverheatMinECT, this.manager.method_230(Double.Parse(this.txtbMinEct.Text)));
-        this.manager.method_153();
+        this.manager.WriteByte(this.manager.Definition.veOverheatMinECT, this.manager.TemperatureToByte(Double.Parse(this.txtbMinEct.Text)));
+        this.manager.EndUndoStep();
     }
 
     

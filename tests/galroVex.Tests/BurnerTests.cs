@@ -83,7 +83,7 @@ public class BurnerTests : IDisposable
     private string Run(int operation)
     {
         frmBurner form = new frmBurner();
-        form.method_0(ref this.burner, ref this.store);
+        form.Initialize(ref this.burner, ref this.store);
         form.Tag = operation;
         form.Show();
         DateTime end = DateTime.Now.AddSeconds(30);
@@ -113,9 +113,9 @@ public class BurnerTests : IDisposable
         this.StartStandin(this.tune);
         this.store.update_rom(this.tune, false);
         Assert.Equal("Chip verified", this.Run(2));
-        this.store.method_155("test");
-        this.store.method_149(0x4000, (byte)(this.tune[0x4000] + 1));
-        this.store.method_153();
+        this.store.BeginUndoStep("test");
+        this.store.WriteByte(0x4000, (byte)(this.tune[0x4000] + 1));
+        this.store.EndUndoStep();
         Assert.Equal("Chip did not verify!", this.Run(2));
     }
 
@@ -132,9 +132,9 @@ public class BurnerTests : IDisposable
     public void ReadAsksAboutUnsavedEditsAndCancelKeepsThem()
     {
         this.store.update_rom(this.tune, false);
-        this.store.method_155("test");
-        this.store.method_149(0x4000, (byte)(this.tune[0x4000] + 1));
-        this.store.method_153();
+        this.store.BeginUndoStep("test");
+        this.store.WriteByte(0x4000, (byte)(this.tune[0x4000] + 1));
+        this.store.EndUndoStep();
         MainWindow.CloseNextMessageBox(DialogResult.Cancel);
         Assert.Equal("Read cancelled", this.Run(3));
         Assert.Equal((byte)(this.tune[0x4000] + 1), this.store.GetImage()[0x4000]);

@@ -40,10 +40,10 @@ public class DatalogTests : IDisposable
         this.config.int_25 = 20;
         this.store = new EcuDataStore(ref this.config, ref licence);
         this.emulator = new EmulatorController(ref this.store, ref this.config, ref this.connection, ref this.mainForm, ref this.shared);
-        this.connection.method_0(ref this.store, ref this.config, ref this.emulator, ref this.shared, ref this.mainForm);
-        this.connection.Event_1 += this.records.Add;
-        this.connection.Event_0 += (state, canRecord) => this.states.Add(state);
-        this.connection.Event_7 += (duration, text) => this.durations.Add(duration + " " + text);
+        this.connection.Initialize(ref this.store, ref this.config, ref this.emulator, ref this.shared, ref this.mainForm);
+        this.connection.SampleReceived += this.records.Add;
+        this.connection.StateChanged += (state, canRecord) => this.states.Add(state);
+        this.connection.DurationChanged += (duration, text) => this.durations.Add(duration + " " + text);
         Directory.CreateDirectory(this.dir);
         galroVex.Properties.Settings.Default.dtPeakShown = false;
     }
@@ -51,7 +51,7 @@ public class DatalogTests : IDisposable
     public void Dispose()
     {
         this.emulator.DisposeConnection();
-        this.connection.method_20();
+        this.connection.Disconnect();
         if (this.device != null)
         {
             MainWindow.End(this.device);
@@ -121,19 +121,19 @@ public class DatalogTests : IDisposable
         FrmDataDisplay display = new FrmDataDisplay();
         display.Initialize(ref this.store, ref this.config, ref this.connection, ref this.mainForm);
         frmDataGrid grid = new frmDataGrid();
-        grid.method_0(ref this.store, ref this.config, ref this.connection, this.mainForm);
-        this.connection.method_36();
+        grid.Initialize(ref this.store, ref this.config, ref this.connection, this.mainForm);
+        this.connection.ToggleConnection();
         this.Pump(() => this.records.Count >= 2);
         Assert.Equal(new[] { DataloggingState.Link, DataloggingState.Connected }, this.states.ToArray());
         // The stand-in starts at full load: about 7000 rpm, past the 24th load column.
-        Assert.InRange(this.records[0].byte_0 * 50, 6500, 7000);
-        Assert.Equal(1, this.records[0].byte_10 & 1);
-        Assert.True(this.records[0].byte_9 > 23);
+        Assert.InRange(this.records[0].Rpm * 50, 6500, 7000);
+        Assert.Equal(1, this.records[0].CamAndMapSet & 1);
+        Assert.True(this.records[0].LoadColumn > 23);
         Assert.StartsWith("RPM" + Environment.NewLine + this.records[this.records.Count - 1].Text(0, this.store), Find<Label>(display).Text);
         Assert.EndsWith(" rpm", (string)Find<DataGridView>(grid).Rows[0].Cells[1].Value);
-        this.connection.method_36();
+        this.connection.ToggleConnection();
         Assert.Equal(DataloggingState.Disconnected, this.states.Last());
-        Assert.False(this.connection.method_17());
+        Assert.False(this.connection.IsPortOpen());
     }
 
     [Fact]
@@ -141,11 +141,11 @@ public class DatalogTests : IDisposable
     {
         this.StartDevice();
         frmErrorCodes codes = new frmErrorCodes();
-        codes.method_0(ref this.store, ref this.connection, this.mainForm);
-        this.connection.method_36();
+        codes.Initialize(ref this.store, ref this.connection, this.mainForm);
+        this.connection.ToggleConnection();
         this.Pump(() => this.connection.HasTroubleCodes() && this.records.Count > 0);
         Assert.Equal("Code 3", Find<ListBox>(codes).Items[0]);
-        this.connection.method_30();
+        this.connection.ClearTroubleCodes();
         Assert.False(this.connection.HasTroubleCodes());
     }
 
@@ -153,14 +153,14 @@ public class DatalogTests : IDisposable
     public void A_silent_ECU_times_out_and_the_comm_errors_window_lists_it()
     {
         this.StartDevice();
-        this.connection.method_36();
+        this.connection.ToggleConnection();
         this.Pump(() => this.states.Contains(DataloggingState.Connected));
         this.device.Kill();
         this.device.WaitForExit();
         this.Pump(() => this.states.Contains(DataloggingState.Timeout));
         Assert.True(this.shared.Messages.Count >= this.config.int_13);
         frmCommErrors errors = new frmCommErrors();
-        errors.method_0(ref this.shared, this.mainForm);
+        errors.Initialize(ref this.shared, this.mainForm);
         Assert.Contains("Datalogging - ", (string)Find<ListBox>(errors).Items[0]);
     }
 
@@ -179,20 +179,20 @@ public class DatalogTests : IDisposable
         this.emulator.Get_rom();
         this.Pump(() => !this.emulator.GetBusy());
         Assert.Equal(image, this.store.GetImage());
-        Assert.True(this.connection.method_17());
+        Assert.True(this.connection.IsPortOpen());
     }
 
     [Fact]
     public void A_recording_is_saved_and_opens_as_a_log()
     {
         this.StartDevice();
-        this.connection.method_36();
+        this.connection.ToggleConnection();
         this.Pump(() => this.states.Contains(DataloggingState.Connected));
         Assert.False(this.connection.CanSaveLog());
-        this.connection.method_53();
+        this.connection.ToggleRecording();
         int start = this.records.Count;
         this.Pump(() => this.records.Count >= start + 5);
-        this.connection.method_53();
+        this.connection.ToggleRecording();
         Assert.Equal(DataloggingState.Connected, this.states.Last());
         Assert.True(this.connection.CanSaveLog());
         string path = Path.Combine(this.dir, "rec.dlg");
@@ -212,19 +212,19 @@ public class DatalogTests : IDisposable
     {
         this.StartDevice();
         frmDatalogAutoSave dialog = new frmDatalogAutoSave();
-        dialog.method_0(ref this.store, ref this.connection);
+        dialog.Initialize(ref this.store, ref this.connection);
         dialog.Show();
         Find<CheckBox>(dialog).Checked = true;
         dialog.Controls.OfType<TextBox>().Single().Text = this.dir;
         dialog.AcceptButton.PerformClick();
         dialog.Close();
-        Assert.True(this.connection.method_23());
-        this.connection.method_36();
+        Assert.True(this.connection.IsAutoSaveOnStop());
+        this.connection.ToggleConnection();
         this.Pump(() => this.states.Contains(DataloggingState.Connected));
-        this.connection.method_53();
+        this.connection.ToggleRecording();
         int start = this.records.Count;
         this.Pump(() => this.records.Count >= start + 3);
-        this.connection.method_53();
+        this.connection.ToggleRecording();
         string saved = Directory.GetFiles(this.dir, "log_*.dlg").Single();
         Assert.True(new FileInfo(saved).Length >= 3 * 19);
     }
@@ -234,15 +234,15 @@ public class DatalogTests : IDisposable
     {
         this.connection.OpenLog(this.WriteLog());
         Assert.Equal("9 00:00:00.900", this.durations.Last());
-        this.connection.method_70();
+        this.connection.PlayForward();
         Assert.Equal(DataloggingState.Playing, this.states.Last());
         this.Pump(() => this.states.Last() == DataloggingState.Pause);
         Assert.Equal(9, this.connection.PlaybackPosition);
         Assert.Equal(new long[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }, this.records.Select(r => r.SampleIndex));
-        this.connection.method_74();
+        this.connection.PlayReverse();
         Assert.Equal(DataloggingState.PlayingR, this.states.Last());
         this.Pump(() => this.connection.PlaybackPosition < 7);
-        this.connection.method_72();
+        this.connection.PausePlayback();
         int paused = this.connection.PlaybackPosition;
         Thread.Sleep(300);
         Application.DoEvents();
@@ -255,14 +255,14 @@ public class DatalogTests : IDisposable
     {
         this.connection.OpenLog(this.WriteLog());
         this.connection.SeekTo(6);
-        Assert.Equal(6 * 10, this.records.Last().byte_0);
-        this.connection.method_73();
+        Assert.Equal(6 * 10, this.records.Last().Rpm);
+        this.connection.StepForward();
         Assert.Equal(7, this.records.Last().SampleIndex);
         Assert.Equal(DataloggingState.Pause, this.states.Last());
-        this.connection.method_71();
+        this.connection.StopPlayback();
         Assert.Equal(0, this.connection.PlaybackPosition);
         Assert.Equal(DataloggingState.Stop, this.states.Last());
-        this.connection.method_75();
+        this.connection.CloseLog();
         Assert.False(this.connection.IsLogOpen());
         Assert.Equal("0 ", this.durations.Last());
         Assert.Equal(DataloggingState.Disconnected, this.states.Last());
@@ -297,11 +297,11 @@ public class DatalogTests : IDisposable
         this.connection.OpenLog(this.WriteLog());
         this.connection.SeekTo(9);
         this.connection.SeekTo(2);
-        display.method_1();
+        display.TogglePeaks();
         Assert.Equal("RPM" + Environment.NewLine + "1000 rpm  (4500)", Find<Label>(display).Text);
-        display.method_2();
+        display.ClearPeaks();
         Assert.Equal("RPM" + Environment.NewLine + "1000 rpm  (1000)", Find<Label>(display).Text);
-        display.method_1();
+        display.TogglePeaks();
         Assert.Equal("RPM" + Environment.NewLine + "1000 rpm", Find<Label>(display).Text);
     }
 
@@ -315,7 +315,7 @@ public class DatalogTests : IDisposable
         Assert.Equal("Time (ms),RPM,ECT,IAT,TPS,MAP,O2,Speed,Ignition,Battery,Column,AFR", lines[0]);
         Assert.Equal(11, lines.Length);
         Assert.StartsWith("100,500,20,20,20,1188,", lines[2]);
-        this.config.method_9(DataloggingTable.tableMinimal);
+        this.config.SetLoggingTable(DataloggingTable.tableMinimal);
         this.connection.ExportLog(path);
         lines = File.ReadAllLines(path);
         Assert.Equal("Time (ms),RPM,MAP,TPS,AFR,Column", lines[0]);
@@ -326,7 +326,7 @@ public class DatalogTests : IDisposable
     public void The_graph_template_picks_what_the_graphs_show()
     {
         frmChartTemplates templates = new frmChartTemplates();
-        templates.method_0(ref this.store, ref this.config);
+        templates.Initialize(ref this.store, ref this.config);
         templates.Show();
         ComboBox[] lists = templates.Controls.OfType<ComboBox>().ToArray();
         Assert.Equal(this.config.GraphSensors.Select(i => ConfigRecord.Names[i]), lists.Select(l => (string)l.SelectedItem));
@@ -340,7 +340,7 @@ public class DatalogTests : IDisposable
     public void Sensor_setup_switches_the_units_the_windows_show()
     {
         frmSensorSetup setup = new frmSensorSetup();
-        setup.method_0(ref this.store, ref this.config);
+        setup.Initialize(ref this.store, ref this.config);
         setup.Show();
         RadioButton[] radios = setup.Controls.OfType<GroupBox>().SelectMany(g => g.Controls.OfType<RadioButton>()).ToArray();
         radios.Single(r => r.Text == "Fahrenheit").Checked = true;

@@ -40,7 +40,7 @@ public class EmulatorTests : IDisposable
         this.store = new EcuDataStore(ref this.config, ref licence);
         this.store.update_rom(this.tune, false);
         this.emulator = new EmulatorController(ref this.store, ref this.config, ref connection, ref mainForm, ref this.shared);
-        this.store.method_2(ref this.emulator);
+        this.store.SetEmulatorController(ref this.emulator);
         this.closer.Tick += delegate
         {
             foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.Text.StartsWith("Emulator")).ToArray())
@@ -146,7 +146,7 @@ public class EmulatorTests : IDisposable
         this.emulator.ConnectEmulator(false);
         using (frmOstrichInfo info = new frmOstrichInfo())
         {
-            info.method_0(ref this.store, ref this.emulator);
+            info.Initialize(ref this.store, ref this.emulator);
             info.Show();
             Assert.Contains("Serial: " + serial + "\nVendor id: 1", info.Controls["lblInfo"].Text.Replace("\r", ""));
             ((Button)info.Controls["btnReset"]).PerformClick();
@@ -177,9 +177,9 @@ public class EmulatorTests : IDisposable
     public void Get_rom_cancelled_at_the_save_question_keeps_the_edits()
     {
         this.StartDevice(EmulatorMode.CobraRTP, this.deviceImage);
-        this.store.method_155("edit");
-        this.store.method_149(0x5000, (byte)~this.tune[0x5000]);
-        this.store.method_153();
+        this.store.BeginUndoStep("edit");
+        this.store.WriteByte(0x5000, (byte)~this.tune[0x5000]);
+        this.store.EndUndoStep();
         byte[] edited = this.store.GetImage();
         MainWindow.CloseNextMessageBox(DialogResult.Cancel);
         this.emulator.Get_rom();
@@ -213,7 +213,7 @@ public class EmulatorTests : IDisposable
         this.StartDevice(EmulatorMode.CobraRTP, this.tune);
         this.emulator.ConnectEmulator(false);
         Assert.Equal("Rom verified", this.Boxes(() => this.emulator.DownloadAndVerify()));
-        this.store.method_149(0x5000, (byte)~this.tune[0x5000]);
+        this.store.WriteByte(0x5000, (byte)~this.tune[0x5000]);
         Assert.Equal("Rom did not verify!", this.Boxes(() => this.emulator.DownloadAndVerify()));
     }
 
@@ -239,7 +239,7 @@ public class EmulatorTests : IDisposable
         this.emulator.ConnectEmulator(false);
         this.emulator.UploadCalibration();
         this.Wait();
-        long start = this.store.Definition.long_89;
+        long start = this.store.Definition.CalibrationStart;
         Assert.Equal(this.deviceImage.Take((int)start).Concat(this.tune.Skip((int)start)), this.ReadDevice());
     }
 
@@ -249,9 +249,9 @@ public class EmulatorTests : IDisposable
         this.StartDevice(EmulatorMode.CobraRTP, this.tune);
         this.config.bool_32 = true;
         this.emulator.ConnectEmulator(false);
-        this.store.method_155("edit");
-        this.store.method_149(0x5000, 0xA5);
-        this.store.method_153();
+        this.store.BeginUndoStep("edit");
+        this.store.WriteByte(0x5000, 0xA5);
+        this.store.EndUndoStep();
         // The edit waits in the realtime queue until the controller's timer hands it to a worker.
         System.Collections.ICollection queue = (System.Collections.ICollection)typeof(EmulatorController).GetField("realtimeQueue", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(this.emulator);
         this.Wait(() => queue.Count > 0);

@@ -50,11 +50,11 @@ static class MainWindow
             image[map.PrimaryLoadAxis + i] = image[map.SecondaryLoadAxis + i] = (byte)(10 + i * 10);
             image[map.PrimaryFuelLow + i] = (byte)(40 + i);
         }
-        image[map.long_89 + 100] = 0x5A;
+        image[map.CalibrationStart + 100] = 0x5A;
         string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + extension);
         if (extension == ".cal")
         {
-            image = image.Skip((int)map.long_89).ToArray();
+            image = image.Skip((int)map.CalibrationStart).ToArray();
         }
         File.WriteAllBytes(path, image);
         return path;

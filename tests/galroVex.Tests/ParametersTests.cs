@@ -29,7 +29,7 @@ public class ParametersTests
         EcuDataStore store = new EcuDataStore(ref config, ref licence);
         FrmMain main = new FrmMain();
         main.ParametersForm = new frmParameters();
-        main.ParametersForm.method_0(ref store, main);
+        main.ParametersForm.Initialize(ref store, main);
         main.ParametersForm.Show();
         TabControl tabs = (TabControl)main.ParametersForm.Controls.Find("tabControl1", true)[0];
         Assert.Empty(tabs.TabPages[0].Controls);
@@ -52,9 +52,9 @@ public class ParametersTests
         ctrlAdvTable lo = Find<ctrlAdvTable>(new parmEbcGear(ref store), "ctrlAdvTableLo");
 
         TypeInto(lo, 2, 1, "10");
-        Assert.Equal(store.method_226(store.method_250(10f)), store.method_150(store.Definition.long_258 + 3));
-        logger.method_4();
-        Assert.Equal(0, store.method_150(store.Definition.long_258 + 3));
+        Assert.Equal(store.MbarToLoadByte(store.BoostToMbar(10f)), store.ReadByte(store.Definition.EbcGearLo + 3));
+        logger.Undo();
+        Assert.Equal(0, store.ReadByte(store.Definition.EbcGearLo + 3));
     }
 
     [Fact]
@@ -66,12 +66,12 @@ public class ParametersTests
 
         Assert.Equal("Invalid input", TypeInto(hi, 1, 0, "abc").ErrorText);
         Assert.True(hi.grid.IsCurrentCellInEditMode);
-        Assert.Equal(0, store.method_150(store.Definition.long_261 + 2));
-        Assert.False(logger.method_1());
+        Assert.Equal(0, store.ReadByte(store.Definition.EbcRpmHi + 2));
+        Assert.False(logger.CanUndo());
         // The store is not left inside the failed step: the next entry writes and is undoable.
         TypeInto(hi, 1, 0, "3000");
-        Assert.Equal(store.method_217(3000), store.method_150(store.Definition.long_261 + 2));
-        Assert.True(logger.method_1());
+        Assert.Equal(store.RpmToByte(3000), store.ReadByte(store.Definition.EbcRpmHi + 2));
+        Assert.True(logger.CanUndo());
     }
 
     // A rejected entry stays in its cell to be fixed, or dropped with Esc, and writes nothing.
@@ -81,7 +81,7 @@ public class ParametersTests
         Assert.True(table.grid.IsCurrentCellInEditMode);
         Assert.Equal(text, table.grid.EditingControl.Text);
         table.grid.CancelEdit();
-        Assert.False(logger.method_1());
+        Assert.False(logger.CanUndo());
     }
 
     [Fact]
@@ -97,7 +97,7 @@ public class ParametersTests
         AssertRejected((ctrlAdvTable)gear.Controls.Find("ctrlAdvTableHi", true)[0], 2, 1, "abc", logger);
         AssertRejected(Find<ctrlAdvTable>(new parmEbcRpm(ref store), "ctrlAdvTableLo"), 1, 0, "abc", logger);
         // A multiplier below zero parses, but is not a valid correction.
-        store.class22_0.correctionUnits_0 = galroVex.Data.CorrectionUnits.multi;
+        store.AppSettings.correctionUnits_0 = galroVex.Data.CorrectionUnits.multi;
         AssertRejected(Find<ctrlAdvTable>(new parmVeCorrection(ref store), "ctrlAdvTableVEFuel"), 0, 1, "-1", logger);
     }
 
@@ -112,7 +112,7 @@ public class ParametersTests
         max.Focus();
         max.Text = "60";
         parm.Controls.Find("rbNC", true)[0].Focus();
-        Assert.Equal(store.PercentToByte(60), store.method_150(store.Definition.EbcMaxDuty));
+        Assert.Equal(store.PercentToByte(60), store.ReadByte(store.Definition.EbcMaxDuty));
     }
 
     [Fact]
@@ -122,7 +122,7 @@ public class ParametersTests
         EcuDataStore store = SetupDialogTests.NewStore(out logger);
         Find<RadioButton>(new parmEbcSolenoid(ref store), "rbNC").Checked = true;
 
-        Assert.Equal(255, store.method_150(store.Definition.EbcSolenoidType));
+        Assert.Equal(255, store.ReadByte(store.Definition.EbcSolenoidType));
     }
 
     [Fact]
@@ -130,15 +130,15 @@ public class ParametersTests
     {
         LoggerService logger;
         EcuDataStore store = SetupDialogTests.NewStore(out logger);
-        store.class22_0.correctionUnits_0 = galroVex.Data.CorrectionUnits.multi;
+        store.AppSettings.correctionUnits_0 = galroVex.Data.CorrectionUnits.multi;
         ctrlAdvTable table = Find<ctrlAdvTable>(new parmVeCorrection(ref store), "ctrlAdvTableVEFuel");
 
         TypeInto(table, 0, 1, "1.5");
-        Assert.Equal(192, store.method_150(store.Definition.VeOverheatFuelTemp + 1));
+        Assert.Equal(192, store.ReadByte(store.Definition.VeOverheatFuelTemp + 1));
         // In percent a negative correction is valid.
-        store.class22_0.correctionUnits_0 = galroVex.Data.CorrectionUnits.percentage;
+        store.AppSettings.correctionUnits_0 = galroVex.Data.CorrectionUnits.percentage;
         Assert.Equal("", TypeInto(table, 0, 1, "-10").ErrorText);
-        Assert.Equal(115, store.method_150(store.Definition.VeOverheatFuelTemp + 1));
+        Assert.Equal(115, store.ReadByte(store.Definition.VeOverheatFuelTemp + 1));
     }
 
     [Fact]
@@ -149,6 +149,6 @@ public class ParametersTests
         ctrlAdvTable ign = Find<ctrlAdvTable>(new galroVex.Controls.parmGPO2_if(ref store), "ctrlAdvTableIgn");
 
         TypeInto(ign, 4, 1, "-2.5");
-        Assert.Equal(store.ValueToDeg(-2.5f), store.method_150(store.Definition.base_gpo_2_ign + 9));
+        Assert.Equal(store.ValueToDeg(-2.5f), store.ReadByte(store.Definition.base_gpo_2_ign + 9));
     }
 }

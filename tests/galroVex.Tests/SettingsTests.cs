@@ -45,7 +45,7 @@ public class SettingsTests : IDisposable
         this.config.emulatorMode_0 = EmulatorMode.CobraRTP;
         this.store = new EcuDataStore(ref this.config, ref licence);
         this.emulator = new EmulatorController(ref this.store, ref this.config, ref this.connection, ref mainForm, ref shared);
-        this.connection.method_0(ref this.store, ref this.config, ref this.emulator, ref shared, ref mainForm);
+        this.connection.Initialize(ref this.store, ref this.config, ref this.emulator, ref shared, ref mainForm);
         this.closer.Tick += delegate
         {
             foreach (Form window in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
@@ -71,7 +71,7 @@ public class SettingsTests : IDisposable
         {
             this.dialog.Dispose();
         }
-        this.connection.method_20();
+        this.connection.Disconnect();
         this.devices.ForEach(MainWindow.End);
         Process.Start("rm", "-f " + this.ecuLink + " " + this.emuLink).WaitForExit();
         if (this.savedSettings != null)
@@ -150,10 +150,10 @@ public class SettingsTests : IDisposable
             Select(tab.Item1);
             Assert.Equal(tab.Item3, Get<TextBox>(tab.Item2).Text);
         }
-        Assert.Equal(Sensors.rpm, Get<ctrlOvrlSensor>("ctrlOvrl1_Sensor").method_3());
+        Assert.Equal(Sensors.rpm, Get<ctrlOvrlSensor>("ctrlOvrl1_Sensor").GetSensor());
         Assert.Equal(System.IO.Ports.SerialPort.GetPortNames().Length, Get<ComboBox>("cmbWidebandSerialPort").Items.Count);
         Select("tabSpecialSensor");
-        Assert.Equal(0, Get<ctrlSpecialSensor>("ctrlSpecialSensor1").method_1());
+        Assert.Equal(0, Get<ctrlSpecialSensor>("ctrlSpecialSensor1").GetSensorIndex());
         Assert.Empty(this.boxes);
         // Leaving the General tab unvisited since the load keeps what it showed.
         Assert.True(this.config.bool_7);
@@ -163,7 +163,7 @@ public class SettingsTests : IDisposable
     public void Save_stores_the_tabs_and_persists_them()
     {
         bool told = false;
-        this.config.Event_1 += () => told = true;
+        this.config.SettingsChanged += () => told = true;
         Open();
         Get<TextBox>("txtbAdjIgnTable").Text = "2.5";
         Select("tabDatalogDisplay");
@@ -171,7 +171,7 @@ public class SettingsTests : IDisposable
         Get<Button>("btnSave").PerformClick();
         Assert.True(told);
         AppConfig restarted = new AppConfig();
-        Assert.True(restarted.method_1());
+        Assert.True(restarted.Load());
         Assert.Equal(2.5f, restarted.float_0);
         Assert.Equal(12f, restarted.float_7);
         Assert.Empty(this.boxes);
@@ -181,7 +181,7 @@ public class SettingsTests : IDisposable
     public void Cancel_closes_and_keeps_left_tabs_in_memory_only()
     {
         bool told = false;
-        this.config.Event_1 += () => told = true;
+        this.config.SettingsChanged += () => told = true;
         File.Delete(AppConfig.SettingsFile);
         Open();
         Get<TextBox>("txtbAdjIgnTable").Text = "3";
@@ -346,7 +346,7 @@ public class SettingsTests : IDisposable
         Assert.StartsWith("General tab error: ", this.boxes[0]);
         Assert.Equal(this.boxes[0], this.boxes[1]);
         AppConfig restarted = new AppConfig();
-        Assert.True(restarted.method_1());
+        Assert.True(restarted.Load());
         Assert.Equal(2f, restarted.float_0);
     }
 
@@ -358,7 +358,7 @@ public class SettingsTests : IDisposable
         Select("tabDatalogging");
         Get<Button>("btnDtTest").PerformClick();
         Assert.Equal(new[] { "Found ECU on " + this.ecuLink }, this.boxes);
-        Assert.False(this.connection.method_17());
+        Assert.False(this.connection.IsPortOpen());
     }
 
     [Fact]

@@ -15,23 +15,23 @@ public class SetupDialogTests
         logger = new LoggerService(store);
         ConnectionSettings connection = null;
         ToolsHelper tools = null;
-        store.method_0(ref logger, ref connection, ref tools);
+        store.Initialize(ref logger, ref connection, ref tools);
         store.update_rom(new byte[32768], false);
         return store;
     }
 
     private static ConnectionSettings NewLink(EcuDataStore store)
     {
-        AppConfig config = store.class22_0;
+        AppConfig config = store.AppSettings;
         EmulatorController emulator = null;
         SharedState shared = null;
         FrmMain main = null;
         ConnectionSettings link = new ConnectionSettings();
-        link.method_0(ref store, ref config, ref emulator, ref shared, ref main);
+        link.Initialize(ref store, ref config, ref emulator, ref shared, ref main);
         return link;
     }
 
-    // Opens a datalog of the samples; the link shows the first one to its listeners (Event_1).
+    // Opens a datalog of the samples; the link shows the first one to its listeners (SampleReceived).
     private static void Play(ConnectionSettings link, params byte[][] samples)
     {
         string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".dlg");
@@ -66,7 +66,7 @@ public class SetupDialogTests
 
     private static string OnlyStep(LoggerService logger)
     {
-        return Assert.Single(logger.method_13()).string_0;
+        return Assert.Single(logger.GetUndoHistory()).Label;
     }
 
     [Fact]
@@ -74,11 +74,11 @@ public class SetupDialogTests
     {
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
-        store.method_149(store.Definition.TpsMax, 200);
+        store.WriteByte(store.Definition.TpsMax, 200);
         logger.Clear();
         ConnectionSettings link = NewLink(store);
         frmTpsCalc dialog = new frmTpsCalc();
-        dialog.method_0(ref store, ref link);
+        dialog.Initialize(ref store, ref link);
         Assert.Equal(200m, Find<NumericUpDown>(dialog, "numMax").Value);
 
         Play(link, new byte[] { 0, 0, 0, 25, 0, 0, 0, 0, 0, 0, 0 }, new byte[] { 0, 0, 0, 230, 0, 0, 0, 0, 0, 0, 0 });
@@ -86,8 +86,8 @@ public class SetupDialogTests
         link.SeekTo(1);
         Find<Button>(dialog, "btnSetMax").PerformClick();
         Ok(dialog);
-        Assert.Equal(25, store.method_150(store.Definition.TpsMin));
-        Assert.Equal(230, store.method_150(store.Definition.TpsMax));
+        Assert.Equal(25, store.ReadByte(store.Definition.TpsMin));
+        Assert.Equal(230, store.ReadByte(store.Definition.TpsMax));
         Assert.Equal("TPS calibration", OnlyStep(logger));
     }
 
@@ -97,10 +97,10 @@ public class SetupDialogTests
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
         frmIgnitionSync dialog = new frmIgnitionSync();
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         Find<NumericUpDown>(dialog, "numOffset").Value = -2.5m;
         Ok(dialog);
-        Assert.Equal(store.ValueToDeg(-2.5f), store.method_150(store.Definition.IgnitionOffset));
+        Assert.Equal(store.ValueToDeg(-2.5f), store.ReadByte(store.Definition.IgnitionOffset));
         Assert.Equal("Ignition sync", OnlyStep(logger));
     }
 
@@ -111,7 +111,7 @@ public class SetupDialogTests
         EcuDataStore store = NewStore(out logger);
         ConnectionSettings link = NewLink(store);
         frmInjectorCal dialog = new frmInjectorCal();
-        dialog.method_0(ref store, ref link);
+        dialog.Initialize(ref store, ref link);
         Play(link, new byte[] { 0, 0, 0, 0, 0, 0, 0, 0, 138, 0, 0 });
         Assert.Equal("Live battery: 13.8 V", Find<Label>(dialog, "lblLive").Text);
 
@@ -119,7 +119,7 @@ public class SetupDialogTests
         Find<NumericUpDown>(dialog, "numDeadTime").Value = 0.85m;
         Ok(dialog);
         Assert.Equal(550, store.ReadBuf16(store.Definition.InjectorSize));
-        Assert.Equal(85, store.method_150(store.Definition.InjectorDeadTime));
+        Assert.Equal(85, store.ReadByte(store.Definition.InjectorDeadTime));
         Assert.Equal("Injector calibration", OnlyStep(logger));
     }
 
@@ -128,14 +128,14 @@ public class SetupDialogTests
     {
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
-        store.method_149(store.Definition.BoostTables, 2);
+        store.WriteByte(store.Definition.BoostTables, 2);
         frmBoostTableSetup dialog = new frmBoostTableSetup();
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         Assert.True(Find<RadioButton>(dialog, "rb25bar").Checked);
 
         Find<RadioButton>(dialog, "rb3bar").Checked = true;
         Ok(dialog);
-        Assert.Equal(3, store.method_150(store.Definition.BoostTables));
+        Assert.Equal(3, store.ReadByte(store.Definition.BoostTables));
     }
 
     [Fact]
@@ -144,16 +144,16 @@ public class SetupDialogTests
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
         frmMapScalarNa dialog = new frmMapScalarNa();
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         DataGridView grid = Grid(dialog);
         Assert.Equal(12, grid.Rows.Count);
 
         grid[1, 0].Value = "500";
         grid[1, 11].Value = "1000";
         Ok(dialog);
-        Assert.Equal(store.method_226(500), store.method_165(0));
-        Assert.Equal(store.method_226(1000), store.method_165(11));
-        Assert.Equal(0, store.method_165(1));
+        Assert.Equal(store.MbarToLoadByte(500), store.GetLoadByte(0));
+        Assert.Equal(store.MbarToLoadByte(1000), store.GetLoadByte(11));
+        Assert.Equal(0, store.GetLoadByte(1));
         Assert.Equal("NA load scalar", OnlyStep(logger));
     }
 
@@ -163,7 +163,7 @@ public class SetupDialogTests
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
         frmMapScalarNa dialog = new frmMapScalarNa();
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         DataGridView grid = Grid(dialog);
         grid[1, 0].Value = "500";
         grid.CurrentCell = grid[1, 3];
@@ -173,8 +173,8 @@ public class SetupDialogTests
         Find<Button>(dialog, "btnOK").PerformClick();
         Assert.Equal("Integer required", grid[1, 3].ErrorText);
         Assert.Equal(DialogResult.None, dialog.DialogResult);
-        Assert.Equal(0, store.method_165(0));
-        Assert.False(logger.method_1());
+        Assert.Equal(0, store.GetLoadByte(0));
+        Assert.False(logger.CanUndo());
         dialog.Close();
     }
 
@@ -183,15 +183,15 @@ public class SetupDialogTests
     {
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
-        store.class22_0.mapSensorUnits_1 = MapSensorUnits.Bar;
+        store.AppSettings.mapSensorUnits_1 = MapSensorUnits.Bar;
         frmMapScalarBst dialog = new frmMapScalarBst();
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         DataGridView grid = Grid(dialog);
-        Assert.Equal(store.class22_0.method_11(), grid.Rows.Count);
+        Assert.Equal(store.AppSettings.GetLoadColumnCount(), grid.Rows.Count);
 
         grid[1, 1].Value = "1";
         Ok(dialog);
-        Assert.Equal(store.method_226(store.class22_0.int_6 + 1000), store.method_165(1));
+        Assert.Equal(store.MbarToLoadByte(store.AppSettings.int_6 + 1000), store.GetLoadByte(1));
         Assert.Equal("Boost load scalar", OnlyStep(logger));
     }
 
@@ -200,15 +200,15 @@ public class SetupDialogTests
     {
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
-        store.method_173(0, store.GetMapLoad(51));
+        store.SetLoad(0, store.GetMapLoad(51));
         frmAlphanScalar dialog = new frmAlphanScalar();
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         DataGridView grid = Grid(dialog);
         Assert.Equal("20", grid[1, 0].FormattedValue);
 
         grid[1, 0].Value = "100";
         Ok(dialog);
-        Assert.Equal(255, store.method_165(0));
+        Assert.Equal(255, store.GetLoadByte(0));
     }
 
     [Fact]
@@ -218,14 +218,14 @@ public class SetupDialogTests
         EcuDataStore store = NewStore(out logger);
         store.ShownTable = 4;
         frmRpmScalar dialog = new frmRpmScalar();
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         DataGridView grid = Grid(dialog);
         Assert.Equal(20, grid.Rows.Count);
 
         grid[1, 3].Value = "4000";
         Ok(dialog);
-        Assert.Equal(store.method_217(4000), store.method_150(store.Definition.SecondaryRpmAxis + 3));
-        Assert.Equal(0, store.method_150(store.Definition.PrimaryRpmAxis + 3));
+        Assert.Equal(store.RpmToByte(4000), store.ReadByte(store.Definition.SecondaryRpmAxis + 3));
+        Assert.Equal(0, store.ReadByte(store.Definition.PrimaryRpmAxis + 3));
         Assert.Equal("Rpm scalar", OnlyStep(logger));
     }
 
@@ -237,7 +237,7 @@ public class SetupDialogTests
         LicenseManager licence = new LicenseManager();
         EcuDataStore store = new EcuDataStore(ref config, ref licence);
         frmRpmScalar dialog = new frmRpmScalar();
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         Assert.Equal(0, Grid(dialog).Rows.Count);
         Ok(dialog);
     }
@@ -247,13 +247,13 @@ public class SetupDialogTests
     {
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
-        store.method_149(store.Definition.PrimaryLoadAxis + 23, 99);
+        store.WriteByte(store.Definition.PrimaryLoadAxis + 23, 99);
         logger.Clear();
         frmCopyScalar dialog = new frmCopyScalar();
         dialog.Tag = 1;
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         Ok(dialog);
-        Assert.Equal(99, store.method_150(store.Definition.SecondaryLoadAxis + 23));
+        Assert.Equal(99, store.ReadByte(store.Definition.SecondaryLoadAxis + 23));
         Assert.Equal("Copy map scalars", OnlyStep(logger));
     }
 
@@ -262,15 +262,15 @@ public class SetupDialogTests
     {
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
-        store.method_149(store.Definition.SecondaryRpmAxis + 19, 77);
-        store.method_149(store.Definition.SecondaryRpmAxis + 20, 55);
+        store.WriteByte(store.Definition.SecondaryRpmAxis + 19, 77);
+        store.WriteByte(store.Definition.SecondaryRpmAxis + 20, 55);
         frmCopyScalar dialog = new frmCopyScalar();
         dialog.Tag = 2;
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         Find<RadioButton>(dialog, "rbToPrimary").Checked = true;
         Ok(dialog);
-        Assert.Equal(77, store.method_150(store.Definition.PrimaryRpmAxis + 19));
-        Assert.Equal(0, store.method_150(store.Definition.PrimaryRpmAxis + 20));
+        Assert.Equal(77, store.ReadByte(store.Definition.PrimaryRpmAxis + 19));
+        Assert.Equal(0, store.ReadByte(store.Definition.PrimaryRpmAxis + 20));
     }
 
     [Fact]
@@ -278,17 +278,17 @@ public class SetupDialogTests
     {
         LoggerService logger;
         EcuDataStore store = NewStore(out logger);
-        store.method_149(store.Definition.SecondaryFuelLow, 11);
-        store.method_149(store.Definition.SecondaryIgnHigh + 479, 44);
-        store.method_149(store.Definition.SecondaryLoadAxis, 33);
+        store.WriteByte(store.Definition.SecondaryFuelLow, 11);
+        store.WriteByte(store.Definition.SecondaryIgnHigh + 479, 44);
+        store.WriteByte(store.Definition.SecondaryLoadAxis, 33);
         logger.Clear();
         frmCopyMaps dialog = new frmCopyMaps();
-        dialog.method_0(ref store);
+        dialog.Initialize(ref store);
         dialog.Tag = 2;
         Ok(dialog);
-        Assert.Equal(11, store.method_150(store.Definition.PrimaryFuelLow));
-        Assert.Equal(44, store.method_150(store.Definition.PrimaryIgnHigh + 479));
-        Assert.Equal(0, store.method_150(store.Definition.PrimaryLoadAxis));
+        Assert.Equal(11, store.ReadByte(store.Definition.PrimaryFuelLow));
+        Assert.Equal(44, store.ReadByte(store.Definition.PrimaryIgnHigh + 479));
+        Assert.Equal(0, store.ReadByte(store.Definition.PrimaryLoadAxis));
         Assert.Equal("Copy secondary maps to primary", OnlyStep(logger));
     }
 
@@ -299,7 +299,7 @@ public class SetupDialogTests
         EcuDataStore store = NewStore(out logger);
         ConnectionSettings link = NewLink(store);
         frmGearLearn dialog = new frmGearLearn();
-        dialog.method_0(ref store, ref link);
+        dialog.Initialize(ref store, ref link);
         DataGridView grid = Grid(dialog);
         grid.CurrentCell = grid[1, 2];
         Play(link, new byte[] { 60, 0, 0, 0, 0, 0, 100, 0, 0, 0, 0 });

@@ -19,7 +19,7 @@ public class TablesTests : IDisposable
         ConnectionSettings connection = new ConnectionSettings();
         ToolsHelper tools = null;
         CalibrationController calibration = null;
-        this.store.method_0(ref this.logger, ref connection, ref tools);
+        this.store.Initialize(ref this.logger, ref connection, ref tools);
         this.window.Initialize(ref this.store, ref this.config, ref connection, ref calibration, ref this.logger, null);
         this.window.Show();
         this.grid = this.window.ctrlGrid.grid;
@@ -52,7 +52,7 @@ public class TablesTests : IDisposable
 
     private byte Cell(int table, int row, int column)
     {
-        return this.store.method_150(this.store.TableAddress(table) + row * 24 + column);
+        return this.store.ReadByte(this.store.TableAddress(table) + row * 24 + column);
     }
 
     private void Select(params int[] columnRowPairs)
@@ -78,10 +78,10 @@ public class TablesTests : IDisposable
         Assert.Equal(0, this.grid.RowCount);
         this.OpenTune();
         Assert.Equal(20, this.grid.RowCount);
-        Assert.Equal(this.config.method_11(), this.grid.ColumnCount);
+        Assert.Equal(this.config.GetLoadColumnCount(), this.grid.ColumnCount);
         Assert.Equal("12", this.grid[2, 1].FormattedValue);
-        Assert.Equal(this.store.method_163(3).ToString(), this.grid.Columns[3].HeaderText);
-        this.store.method_68();
+        Assert.Equal(this.store.GetLoad(3).ToString(), this.grid.Columns[3].HeaderText);
+        this.store.CloseRom();
         Assert.Equal(0, this.grid.RowCount);
     }
 
@@ -91,7 +91,7 @@ public class TablesTests : IDisposable
         this.OpenTune();
         for (int cell = 0; cell < 20 * 24; cell++)
         {
-            this.store.method_149(this.store.TableAddress(0) + cell, 0);
+            this.store.WriteByte(this.store.TableAddress(0) + cell, 0);
         }
         Control graph = this.window.Controls.Find("ctrlMapGraph3D", true)[0];
         using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(graph.Width, graph.Height))
@@ -119,7 +119,7 @@ public class TablesTests : IDisposable
         this.grid.EditingControl.Text = "77";
         this.grid.EndEdit();
         Assert.Equal(77, this.Cell(0, 2, 3));
-        this.logger.method_4();
+        this.logger.Undo();
         Assert.Equal(23, this.Cell(0, 2, 3));
     }
 
@@ -128,9 +128,9 @@ public class TablesTests : IDisposable
     {
         this.OpenTune();
         this.Select(0, 0, 1, 0, 0, 1, 1, 1);
-        this.window.method_9();
+        this.window.CopySelection();
         this.Select(5, 5);
-        this.window.method_10();
+        this.window.PasteClipboard();
         Assert.Equal(new byte[] { 0, 1, 10, 11 }, new byte[] { this.Cell(0, 5, 5), this.Cell(0, 5, 6), this.Cell(0, 6, 5), this.Cell(0, 6, 6) });
         Assert.Equal(57, this.Cell(0, 5, 7));
     }
@@ -149,7 +149,7 @@ public class TablesTests : IDisposable
     public void QuickAdjustLowersByPercentWhenFuelIsShownAsInjectorTime()
     {
         this.OpenTune();
-        this.store.method_7(FuelDisplayMode.fuelInjDur);
+        this.store.SetFuelDisplayMode(FuelDisplayMode.fuelInjDur);
         this.config.float_1 = 10f;
         this.Select(0, 10);
         this.QuickAdjust(AdjustDirection.Decrease);

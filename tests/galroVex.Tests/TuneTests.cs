@@ -18,9 +18,9 @@ public class TuneTests
     {
         if (this.store.IsModified())
         {
-            this.store.method_69();
+            this.store.Save();
         }
-        this.store.method_62(this.file);
+        this.store.OpenFile(this.file);
     }
 
     [Fact]
@@ -29,14 +29,14 @@ public class TuneTests
         frmBaseMap dialog = new frmBaseMap();
         Directory.CreateDirectory(frmBaseMap.BaseMapFolder);
         File.Copy(MainWindow.TuneFile(), Path.Combine(frmBaseMap.BaseMapFolder, "test.bin"), true);
-        dialog.method_0(ref this.store);
+        dialog.Initialize(ref this.store);
         dialog.Show();
         ListBox list = (ListBox)dialog.Controls["lstBaseMaps"];
         list.SelectedItem = "test";
         ((Button)dialog.Controls["btnOk"]).PerformClick();
         Assert.Equal(DialogResult.OK, dialog.DialogResult);
         Assert.Equal("Untitled", this.store.GetRomName());
-        Assert.Equal(0x5A, this.store.method_150(this.map.long_89 + 100));
+        Assert.Equal(0x5A, this.store.ReadByte(this.map.CalibrationStart + 100));
         dialog.Dispose();
     }
 
@@ -47,9 +47,9 @@ public class TuneTests
         ToolStripMenuItem recent = MainWindow.Get<ToolStripMenuItem>("mruToolStripMenuItem");
         Assert.Equal(this.file, recent.DropDownItems[0].Text);
         string cal = MainWindow.TuneFile(".cal");
-        this.store.method_66(cal);
-        Assert.Equal(0x5A, this.store.method_150(this.map.long_89 + 100));
-        Assert.Equal(0, this.store.method_150(0));
+        this.store.OpenCalFile(cal);
+        Assert.Equal(0x5A, this.store.ReadByte(this.map.CalibrationStart + 100));
+        Assert.Equal(0, this.store.ReadByte(0));
         MainWindow.Click("OpenRecentRomMenuItemClick", recent.DropDownItems[1]);
         Assert.Equal(Path.GetFileName(this.file), this.store.GetRomName());
         Assert.Equal("galroVex PRI edition(datalogger) - " + Path.GetFileName(this.file), MainWindow.Start().Text);
@@ -66,9 +66,9 @@ public class TuneTests
         BitConverter.GetBytes((short)-1000).CopyTo(image, this.map.MapSensorLow);
         BitConverter.GetBytes((short)2550).CopyTo(image, this.map.MapSensorHigh);
         File.WriteAllBytes(this.file, image);
-        this.store.method_62(this.file);
+        this.store.OpenFile(this.file);
         Assert.StartsWith(">Load: Map 1.6 bar", info.Text);
-        Assert.Equal(100, this.store.method_226(this.store.GetMapLoad(100)));
+        Assert.Equal(100, this.store.MbarToLoadByte(this.store.GetMapLoad(100)));
     }
 
     [Fact]
@@ -77,26 +77,26 @@ public class TuneTests
         ToolStripStatusLabel marker = MainWindow.Get<ToolStripStatusLabel>("statusModified");
         MainWindow.Click("saveToolStripButton_Click");
         Assert.False(this.store.IsModified());
-        this.store.method_155("test");
-        this.store.method_149(this.map.long_89 + 1, 7);
-        this.store.method_153();
+        this.store.BeginUndoStep("test");
+        this.store.WriteByte(this.map.CalibrationStart + 1, 7);
+        this.store.EndUndoStep();
         Assert.Equal("Modified", marker.Text);
         MainWindow.Click("saveToolStripButton_Click");
-        Assert.Equal(7, File.ReadAllBytes(this.file)[this.map.long_89 + 1]);
+        Assert.Equal(7, File.ReadAllBytes(this.file)[this.map.CalibrationStart + 1]);
         Assert.NotEqual("Modified", marker.Text);
         string cal = Path.ChangeExtension(this.file, ".cal");
-        this.store.method_73(cal);
-        Assert.Equal(32768 - this.map.long_89, new FileInfo(cal).Length);
+        this.store.WriteCalFile(cal);
+        Assert.Equal(32768 - this.map.CalibrationStart, new FileInfo(cal).Length);
     }
 
     [Fact]
     public void Close_asks_about_unsaved_changes_and_cancel_keeps_the_tune()
     {
-        this.store.method_149(this.map.long_89 + 2, 9);
+        this.store.WriteByte(this.map.CalibrationStart + 2, 9);
         MainWindow.CloseNextMessageBox();
         MainWindow.Click("closeRomToolStripMenuItem_Click");
         Assert.True(this.store.IsRomLoaded());
-        this.store.method_69();
+        this.store.Save();
         MainWindow.Click("closeRomToolStripMenuItem_Click");
         Assert.False(this.store.IsRomLoaded());
         Assert.False(MainWindow.Get<ToolStripButton>("saveToolStripButton").Enabled);
@@ -121,37 +121,37 @@ public class TuneTests
     public void Calibration_import_is_one_undo_step()
     {
         string cal = Path.ChangeExtension(MainWindow.TuneFile(), ".cal");
-        byte[] region = new byte[32768 - this.map.long_89];
+        byte[] region = new byte[32768 - this.map.CalibrationStart];
         region[5] = 0x33;
-        region[this.map.RomVersion - this.map.long_89] = (byte)'N';
+        region[this.map.RomVersion - this.map.CalibrationStart] = (byte)'N';
         File.WriteAllBytes(cal, region);
-        this.store.ImportRegion(cal, this.map.long_89, region.Length, "Import calibration");
-        Assert.Equal(0x33, this.store.method_150(this.map.long_89 + 5));
+        this.store.ImportRegion(cal, this.map.CalibrationStart, region.Length, "Import calibration");
+        Assert.Equal(0x33, this.store.ReadByte(this.map.CalibrationStart + 5));
         Assert.Equal("N", MainWindow.Get<ToolStripStatusLabel>("statusRomVersion").Text);
-        Assert.Equal(0, this.store.method_150(this.map.long_89 + 100));
+        Assert.Equal(0, this.store.ReadByte(this.map.CalibrationStart + 100));
         MainWindow.Click("undoToolStripDorpDown_ButtonClick");
-        Assert.Equal(0x5A, this.store.method_150(this.map.long_89 + 100));
+        Assert.Equal(0x5A, this.store.ReadByte(this.map.CalibrationStart + 100));
     }
 
     [Fact]
     public void Undo_and_redo_follow_the_labelled_history()
     {
         LoggerService logger = MainWindow.Get<LoggerService>("LoggerService");
-        this.store.method_155("first");
-        this.store.method_149(this.map.long_89 + 3, 1);
-        this.store.method_153();
-        this.store.method_155("second");
-        this.store.method_149(this.map.long_89 + 3, 2);
-        this.store.method_149(this.map.long_89 + 4, 2);
-        this.store.method_153();
-        Assert.Equal(new[] { "second", "first" }, logger.method_13().Select(h => h.string_0));
+        this.store.BeginUndoStep("first");
+        this.store.WriteByte(this.map.CalibrationStart + 3, 1);
+        this.store.EndUndoStep();
+        this.store.BeginUndoStep("second");
+        this.store.WriteByte(this.map.CalibrationStart + 3, 2);
+        this.store.WriteByte(this.map.CalibrationStart + 4, 2);
+        this.store.EndUndoStep();
+        Assert.Equal(new[] { "second", "first" }, logger.GetUndoHistory().Select(h => h.Label));
         MainWindow.Click("undoToolStripDorpDown_ButtonClick");
-        Assert.Equal(1, this.store.method_150(this.map.long_89 + 3));
-        Assert.Equal(0, this.store.method_150(this.map.long_89 + 4));
-        Assert.Equal("second", logger.method_14()[0].string_0);
+        Assert.Equal(1, this.store.ReadByte(this.map.CalibrationStart + 3));
+        Assert.Equal(0, this.store.ReadByte(this.map.CalibrationStart + 4));
+        Assert.Equal("second", logger.GetRedoHistory()[0].Label);
         Assert.True(MainWindow.Get<ToolStripSplitButton>("redoToolStripDorpDown").Enabled);
         MainWindow.Click("redoToolStripDorpDown_ButtonClick");
-        Assert.Equal(2, this.store.method_150(this.map.long_89 + 4));
+        Assert.Equal(2, this.store.ReadByte(this.map.CalibrationStart + 4));
         Assert.False(logger.CanRedo());
     }
 
@@ -160,28 +160,28 @@ public class TuneTests
     {
         for (byte i = 1; i <= 4; i++)
         {
-            this.store.method_155("step " + i);
-            this.store.method_149(this.map.long_89 + 3, i);
-            this.store.method_153();
+            this.store.BeginUndoStep("step " + i);
+            this.store.WriteByte(this.map.CalibrationStart + 3, i);
+            this.store.EndUndoStep();
         }
         MainWindow.Click("undoToolStripDorpDown_DropDownOpening");
         MainWindow.Get<ToolStripSplitButton>("undoToolStripDorpDown").DropDownItems[2].PerformClick();
-        Assert.Equal(1, this.store.method_150(this.map.long_89 + 3));
+        Assert.Equal(1, this.store.ReadByte(this.map.CalibrationStart + 3));
         MainWindow.Click("redoToolStripDorpDown_DropDownOpening");
         MainWindow.Get<ToolStripSplitButton>("redoToolStripDorpDown").DropDownItems[1].PerformClick();
-        Assert.Equal(3, this.store.method_150(this.map.long_89 + 3));
+        Assert.Equal(3, this.store.ReadByte(this.map.CalibrationStart + 3));
     }
 
     [Fact]
     public void Snapshot_brings_the_tune_back()
     {
         MainWindow.Click("quickSaveToolStripButton_Click");
-        this.store.method_149(this.map.long_89 + 100, 1);
+        this.store.WriteByte(this.map.CalibrationStart + 100, 1);
         frmQuickSave window = MainWindow.Get<frmQuickSave>("QuickSaveForm");
         ListBox list = (ListBox)window.Controls["lstSnapshots"];
         list.SelectedIndex = list.Items.Count - 1;
         ((Button)window.Controls["btnRestore"]).PerformClick();
-        Assert.Equal(0x5A, this.store.method_150(this.map.long_89 + 100));
+        Assert.Equal(0x5A, this.store.ReadByte(this.map.CalibrationStart + 100));
     }
 
     [Fact]
@@ -190,16 +190,16 @@ public class TuneTests
         ToolStripMenuItem item = MainWindow.Get<ToolStripMenuItem>("show17barTablesToolStripMenuItem");
         item.Checked = false;
         MainWindow.Click("show3barToolStripMenuItem_Click", item);
-        Assert.Equal(16, MainWindow.Get<AppConfig>("AppSettings").method_11());
+        Assert.Equal(16, MainWindow.Get<AppConfig>("AppSettings").GetLoadColumnCount());
         Assert.True(item.Checked);
         this.store.ShownTable = 0;
-        this.store.method_149(this.map.PrimaryRpmAxis, 60);
-        this.store.method_149(this.map.PrimaryFuelLow, 160);
+        this.store.WriteByte(this.map.PrimaryRpmAxis, 60);
+        this.store.WriteByte(this.map.PrimaryFuelLow, 160);
         ToolStripMenuItem duty = MainWindow.Get<ToolStripMenuItem>("estDutyCylceToolStripMenuItem");
         duty.Checked = false;
         MainWindow.Click("estDutyCylceToolStripMenuItem_Click", duty);
-        Assert.Equal(FuelDisplayMode.fuelDuty, this.store.method_6());
-        Assert.Equal(25.0, this.store.method_174(0, 0));
+        Assert.Equal(FuelDisplayMode.fuelDuty, this.store.GetFuelDisplayMode());
+        Assert.Equal(25.0, this.store.GetShownTableValue(0, 0));
     }
 
     [Fact]
@@ -209,14 +209,14 @@ public class TuneTests
         ToolStripMenuItem drain = MainWindow.Get<ToolStripMenuItem>("drainFPtoolStripMenuItem");
         kill.Checked = true;
         MainWindow.Click("killFPtoolStripMenuItem_Click");
-        Assert.Equal(0xFE, this.store.method_150(this.map.long_78));
+        Assert.Equal(0xFE, this.store.ReadByte(this.map.FuelPumpFlag));
         drain.Checked = true;
         MainWindow.Click("drainFPtoolStripMenuItem_Click");
         MainWindow.Click("toolsToolStripMenuItem_DropDownOpening");
         Assert.True(drain.Checked);
         Assert.False(kill.Checked);
         MainWindow.Click("undoToolStripDorpDown_ButtonClick");
-        Assert.Equal(0xFE, this.store.method_150(this.map.long_78));
+        Assert.Equal(0xFE, this.store.ReadByte(this.map.FuelPumpFlag));
     }
 
     [Fact]
@@ -227,8 +227,8 @@ public class TuneTests
         MainWindow.Click("TrialEnableToolStripMenuItem_Click");
         CalibrationController trial = MainWindow.Get<CalibrationController>("CalibrationController");
         ConfigRecord record = new ConfigRecord();
-        record.byte_0 = 27;
-        record.byte_9 = 5;
+        record.Rpm = 27;
+        record.LoadColumn = 5;
         trial.MarkCell(record);
         Assert.True(trial.TrialCells[2, 5]);
         MainWindow.Click("clearToolStripMenuItem_Click");
@@ -240,13 +240,13 @@ public class TuneTests
     [Fact]
     public void A_live_load_column_past_the_table_is_clamped_with_a_warning()
     {
-        this.store.method_149(this.map.LoadMode, 2);
+        this.store.WriteByte(this.map.LoadMode, 2);
         ConfigRecord record = new ConfigRecord();
-        record.byte_9 = 30;
+        record.LoadColumn = 30;
         object[] args = { record };
         MainWindow.CloseNextMessageBox(DialogResult.OK);
         typeof(FrmMain).GetMethod("HandleMapOverflow", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(MainWindow.Start(), args);
-        Assert.Equal(MainWindow.Get<AppConfig>("AppSettings").method_11() - 1, ((ConfigRecord)args[0]).byte_9);
+        Assert.Equal(MainWindow.Get<AppConfig>("AppSettings").GetLoadColumnCount() - 1, ((ConfigRecord)args[0]).LoadColumn);
         Assert.True(MainWindow.Get<bool>("OverflowWarningShown"));
     }
 }

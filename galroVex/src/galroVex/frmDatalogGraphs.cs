@@ -23,13 +23,13 @@ namespace galroVex
          this.InitializeComponent();
       }
 
-      public void method_1(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref ConnectionSettings viewController, FrmMain p4)
+      public void Initialize(ref EcuDataStore tuneManager, ref AppConfig appSettings, ref ConnectionSettings viewController, FrmMain mainForm)
       {
          this.store = tuneManager;
          this.config = appSettings;
          this.viewController = viewController;
-         this.mainForm = p4;
-         this.viewController.Event_1 += this.AddRecord;
+         this.mainForm = mainForm;
+         this.viewController.SampleReceived += this.AddRecord;
       }
 
       private void AddRecord(ConfigRecord record)
@@ -70,7 +70,7 @@ namespace galroVex
 
       private void frmDatalogGraphs_FormClosed(object sender, FormClosedEventArgs e)
       {
-         this.viewController.Event_1 -= this.AddRecord;
+         this.viewController.SampleReceived -= this.AddRecord;
          this.mainForm.DatalogGraphsForm = null;
       }
 

@@ -24,38 +24,38 @@ namespace galroVex.Controls
         {
             this.m_def = def;
             m_def.DataChanged += Definition_OnChanged;
-            m_def.Event_4 += Definition_OnChanged;
+            m_def.RomChanged += Definition_OnChanged;
 
             InitializeComponent();
 
-            ignitionTrimAdvTable.method_19(true);
-            ignitionTrimAdvTable.method_17(true);
-            ignitionTrimAdvTable.method_6(2);
-            ignitionTrimAdvTable.method_4(11);
-            ignitionTrimAdvTable.int_2 = 38;
-            ignitionTrimAdvTable.string_1 = new string[] { "Engine Speed (rpm)", "Ignition" };
-            ignitionTrimAdvTable.Event_2 += validateDataGridCell_2;
-            ignitionTrimAdvTable.Event_0 += newDataGridValueNeeded_4;
-            ignitionTrimAdvTable.Event_1 += newDataGridValueNeeded_3;
+            ignitionTrimAdvTable.SetShowRowHeaders(true);
+            ignitionTrimAdvTable.SetEditable(true);
+            ignitionTrimAdvTable.SetRowCount(2);
+            ignitionTrimAdvTable.SetColumnCount(11);
+            ignitionTrimAdvTable.ColumnWidth = 38;
+            ignitionTrimAdvTable.RowHeaders = new string[] { "Engine Speed (rpm)", "Ignition" };
+            ignitionTrimAdvTable.CellValidating += ignitionTrimAdvTable_CellValidating;
+            ignitionTrimAdvTable.CellValueNeeded += ignitionTrimAdvTable_CellValueNeeded;
+            ignitionTrimAdvTable.CellValuePushed += ignitionTrimAdvTable_CellValuePushed;
 
             // These settings override the designer defaults, which turn graphing off and make the
             // table read-only.
-            fuelTrimAdvTable.method_21(true);
-            fuelTrimAdvTable.method_25(Sensors.rpm);
-            fuelTrimAdvTable.method_23(false);
-            fuelTrimAdvTable.method_19(true);
-            fuelTrimAdvTable.method_17(true);
-            fuelTrimAdvTable.method_6(2);
-            fuelTrimAdvTable.method_4(11);
-            fuelTrimAdvTable.int_2 = 38;
-            fuelTrimAdvTable.string_1 = new string[] { "Engine Speed (rpm)", "Fuel Value" };
-            fuelTrimAdvTable.Event_2 += validateDataGridCell_1;
-            fuelTrimAdvTable.Event_0 += newDataGridValueNeeded_2;
-            fuelTrimAdvTable.Event_1 += newDataGridValueNeeded_1;
+            fuelTrimAdvTable.SetShowGraph(true);
+            fuelTrimAdvTable.SetSensor(Sensors.rpm);
+            fuelTrimAdvTable.SetShowSelection(false);
+            fuelTrimAdvTable.SetShowRowHeaders(true);
+            fuelTrimAdvTable.SetEditable(true);
+            fuelTrimAdvTable.SetRowCount(2);
+            fuelTrimAdvTable.SetColumnCount(11);
+            fuelTrimAdvTable.ColumnWidth = 38;
+            fuelTrimAdvTable.RowHeaders = new string[] { "Engine Speed (rpm)", "Fuel Value" };
+            fuelTrimAdvTable.CellValidating += fuelTrimAdvTable_CellValidating;
+            fuelTrimAdvTable.CellValueNeeded += fuelTrimAdvTable_CellValueNeeded;
+            fuelTrimAdvTable.CellValuePushed += fuelTrimAdvTable_CellValuePushed;
 
-            ignitionTrimAdvTable.method_21(true);
-            ignitionTrimAdvTable.method_25(Sensors.rpm);
-            ignitionTrimAdvTable.method_23(false);
+            ignitionTrimAdvTable.SetShowGraph(true);
+            ignitionTrimAdvTable.SetSensor(Sensors.rpm);
+            ignitionTrimAdvTable.SetShowSelection(false);
 
             // Both tables are loaded only when the calibration supports the GPO 2 output and
             // config addresses. Otherwise the whole group stays disabled and uninitialised.
@@ -64,23 +64,23 @@ namespace galroVex.Controls
             if (groupBox1.Enabled)
             {
                 fuelTrimAdvTable.ResetTable();
-                fuelTrimAdvTable.method_1(ref m_def);
+                fuelTrimAdvTable.Initialize(ref m_def);
 
                 ignitionTrimAdvTable.ResetTable();
-                ignitionTrimAdvTable.method_1(ref m_def);
+                ignitionTrimAdvTable.Initialize(ref m_def);
             }
         }
 
-        private void newDataGridValueNeeded_1(DataGridViewCellValueEventArgs e)
+        private void fuelTrimAdvTable_CellValuePushed(DataGridViewCellValueEventArgs e)
         {
-            // The table is flagged as modified before the buffer write. method_153 runs after
+            // The table is flagged as modified before the buffer write. EndUndoStep runs after
             // the write whichever row was edited, and it also runs for rows outside 0 and 1.
-            m_def.method_155("GPO 2 Fuel Trim", false);
+            m_def.BeginUndoStep("GPO 2 Fuel Trim", false);
             if (e.RowIndex == 0) //rpm
             {
-                // The row 0 rpm break-point is written with method_149, while the fuel value below
+                // The row 0 rpm break-point is written with WriteByte, while the fuel value below
                 // uses WriteBuf.
-                m_def.method_149(m_def.Definition.base_gpo_2_fuel + e.ColumnIndex * 3, m_def.method_217(int.Parse(e.Value.ToString())));
+                m_def.WriteByte(m_def.Definition.base_gpo_2_fuel + e.ColumnIndex * 3, m_def.RpmToByte(int.Parse(e.Value.ToString())));
             }
             else if (e.RowIndex == 1) //fuel
             {
@@ -102,14 +102,14 @@ namespace galroVex.Controls
 
                 m_def.WriteBuf(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1, byte_val);
             }
-            m_def.method_153();
+            m_def.EndUndoStep();
         }
 
-        private void newDataGridValueNeeded_2(DataGridViewCellValueEventArgs e)
+        private void fuelTrimAdvTable_CellValueNeeded(DataGridViewCellValueEventArgs e)
         {
             if (e.RowIndex == 0)
             {
-                e.Value = m_def.method_187(m_def.method_150(m_def.Definition.base_gpo_2_fuel + e.ColumnIndex * 3));
+                e.Value = m_def.ByteToRpm(m_def.ReadByte(m_def.Definition.base_gpo_2_fuel + e.ColumnIndex * 3));
             }
             else if (e.RowIndex == 1)
             {
@@ -137,15 +137,15 @@ namespace galroVex.Controls
             }
         }
 
-        private void validateDataGridCell_1(DataGridViewCellValidatingEventArgs e)
+        private void fuelTrimAdvTable_CellValidating(DataGridViewCellValidatingEventArgs e)
         {
             if (e.RowIndex == 0)
             {
-                e.Cancel = !m_def.method_256(e.FormattedValue.ToString());
+                e.Cancel = !m_def.IsInteger(e.FormattedValue.ToString());
             }
             else
             {
-                e.Cancel = !m_def.method_252(e.FormattedValue.ToString());
+                e.Cancel = !m_def.IsNumber(e.FormattedValue.ToString());
             }
             // A bad entry sets the cell's error text and keeps Cancel, so it stays in the cell to be
             // fixed (or dropped with Esc) and never reaches the push handler's parse.
@@ -159,45 +159,45 @@ namespace galroVex.Controls
             }
         }
 
-        private void newDataGridValueNeeded_3(DataGridViewCellValueEventArgs e)
+        private void ignitionTrimAdvTable_CellValuePushed(DataGridViewCellValueEventArgs e)
         {
-            m_def.method_155("GPO 2 Ign Trim", false);
+            m_def.BeginUndoStep("GPO 2 Ign Trim", false);
             if (e.RowIndex == 0)
             {
                 // Ignition columns are 2 bytes wide: the rpm byte at offset 0 and the timing byte
                 // at offset 1.
-                m_def.method_149(m_def.Definition.base_gpo_2_ign + e.ColumnIndex * 2, m_def.method_217(int.Parse(e.Value.ToString())));
+                m_def.WriteByte(m_def.Definition.base_gpo_2_ign + e.ColumnIndex * 2, m_def.RpmToByte(int.Parse(e.Value.ToString())));
             }
             else if (e.RowIndex == 1)
             {
-                m_def.method_149(m_def.Definition.base_gpo_2_ign + (e.ColumnIndex * 2) + 1, m_def.ValueToDeg(float.Parse(e.Value.ToString())));
+                m_def.WriteByte(m_def.Definition.base_gpo_2_ign + (e.ColumnIndex * 2) + 1, m_def.ValueToDeg(float.Parse(e.Value.ToString())));
             }
-            m_def.method_153();
+            m_def.EndUndoStep();
         }
 
-        private void newDataGridValueNeeded_4(DataGridViewCellValueEventArgs e)
+        private void ignitionTrimAdvTable_CellValueNeeded(DataGridViewCellValueEventArgs e)
         {
             if (e.RowIndex == 0)
             {
-                e.Value = m_def.method_187(m_def.method_150(m_def.Definition.base_gpo_2_ign + e.ColumnIndex * 2));
+                e.Value = m_def.ByteToRpm(m_def.ReadByte(m_def.Definition.base_gpo_2_ign + e.ColumnIndex * 2));
             }
             else if (e.RowIndex == 1)
             {
                 // Timing is always shown with two decimals, while fuel values are returned
                 // unformatted.
-                e.Value = m_def.BitsToDeg(m_def.method_150(m_def.Definition.base_gpo_2_ign + (e.ColumnIndex * 2) + 1)).ToString("0.00");
+                e.Value = m_def.BitsToDeg(m_def.ReadByte(m_def.Definition.base_gpo_2_ign + (e.ColumnIndex * 2) + 1)).ToString("0.00");
             }
         }
 
-        private void validateDataGridCell_2(DataGridViewCellValidatingEventArgs e)
+        private void ignitionTrimAdvTable_CellValidating(DataGridViewCellValidatingEventArgs e)
         {
             if (e.RowIndex == 0)
             {
-                e.Cancel = !m_def.method_256(e.FormattedValue.ToString());
+                e.Cancel = !m_def.IsInteger(e.FormattedValue.ToString());
             }
             else
             {
-                e.Cancel = !m_def.method_252(e.FormattedValue.ToString());
+                e.Cancel = !m_def.IsNumber(e.FormattedValue.ToString());
             }
             if (e.Cancel)
             {
@@ -220,8 +220,8 @@ namespace galroVex.Controls
 
         private void parmGPO2_if_Load(object sender, EventArgs e)
         {
-            fuelTrimAdvTable.method_26();
-            ignitionTrimAdvTable.method_26();
+            fuelTrimAdvTable.RefreshTable();
+            ignitionTrimAdvTable.RefreshTable();
             // The fuel caption explains the signed encoding only for files where negative trims
             // exist.
             if (m_def.LoadedFileVersion() >= 54)
@@ -251,7 +251,7 @@ namespace galroVex.Controls
             if (disposing && components != null)
             {
                 m_def.DataChanged -= Definition_OnChanged;
-                m_def.Event_4 -= Definition_OnChanged;
+                m_def.RomChanged -= Definition_OnChanged;
                 components.Dispose();
             }
             base.Dispose(disposing);
@@ -333,16 +333,16 @@ namespace galroVex.Controls
             // 
             this.fuelTrimAdvTable.SetIncrementAmount(1d);
             this.fuelTrimAdvTable.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.fuelTrimAdvTable.method_4(0);
+            this.fuelTrimAdvTable.SetColumnCount(0);
             this.fuelTrimAdvTable.SetAutoResize(true);
-            this.fuelTrimAdvTable.method_21(false);
-            this.fuelTrimAdvTable.method_23(true);
+            this.fuelTrimAdvTable.SetShowGraph(false);
+            this.fuelTrimAdvTable.SetShowSelection(true);
             this.fuelTrimAdvTable.Location = new Point(6, 19);
             this.fuelTrimAdvTable.Name = "ctrlAdvTableFuel";
-            this.fuelTrimAdvTable.method_6(0);
-            this.fuelTrimAdvTable.method_25(Sensors.rpm);
-            this.fuelTrimAdvTable.method_19(false);
-            this.fuelTrimAdvTable.method_17(false);
+            this.fuelTrimAdvTable.SetRowCount(0);
+            this.fuelTrimAdvTable.SetSensor(Sensors.rpm);
+            this.fuelTrimAdvTable.SetShowRowHeaders(false);
+            this.fuelTrimAdvTable.SetEditable(false);
             this.fuelTrimAdvTable.Size = new Size(558, 43);
             this.fuelTrimAdvTable.TabIndex = 0;
             this.fuelTrimAdvTable.GraphRequested += graphVisable;
@@ -351,16 +351,16 @@ namespace galroVex.Controls
             // 
             this.ignitionTrimAdvTable.SetIncrementAmount(1d);
             this.ignitionTrimAdvTable.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.ignitionTrimAdvTable.method_4(0);
+            this.ignitionTrimAdvTable.SetColumnCount(0);
             this.ignitionTrimAdvTable.SetAutoResize(true);
-            this.ignitionTrimAdvTable.method_21(false);
-            this.ignitionTrimAdvTable.method_23(true);
+            this.ignitionTrimAdvTable.SetShowGraph(false);
+            this.ignitionTrimAdvTable.SetShowSelection(true);
             this.ignitionTrimAdvTable.Location = new Point(6, 19);
             this.ignitionTrimAdvTable.Name = "ctrlAdvTableIgn";
-            this.ignitionTrimAdvTable.method_6(0);
-            this.ignitionTrimAdvTable.method_25(Sensors.rpm);
-            this.ignitionTrimAdvTable.method_19(false);
-            this.ignitionTrimAdvTable.method_17(false);
+            this.ignitionTrimAdvTable.SetRowCount(0);
+            this.ignitionTrimAdvTable.SetSensor(Sensors.rpm);
+            this.ignitionTrimAdvTable.SetShowRowHeaders(false);
+            this.ignitionTrimAdvTable.SetEditable(false);
             this.ignitionTrimAdvTable.Size = new Size(558, 43);
             this.ignitionTrimAdvTable.TabIndex = 0;
             this.ignitionTrimAdvTable.GraphRequested += graphVisable;
