@@ -125,11 +125,11 @@ class DatalogController
 
    private byte Sum(byte[] data, int start, int count)
    {
-      byte b = 0;
+      byte sum = 0;
       for (int i = start; i < start + count; i++)
       {
-         b += data[i];
+         sum += data[i];
       }
-      return b;
+      return sum;
    }
 }
