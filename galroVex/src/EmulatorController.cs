@@ -690,7 +690,7 @@ internal partial class EmulatorController
 		}
 		// The image is always 32768 bytes, and every download loop ends when the address reaches
 		// that size.
-		this.buff = new byte[32768];
+		this.buff = new byte[EcuDataStore.RomSize];
 		this.downloadWorker = new BackgroundWorker();
 		this.downloadWorker.WorkerSupportsCancellation = true;
 		this.downloadWorker.WorkerReportsProgress = true;
@@ -784,13 +784,13 @@ internal partial class EmulatorController
 					failed = true;
 					break;
 				}
-				if (address >= 32768L)
+				if (address >= EcuDataStore.RomSize)
 				{
 					completed = true;
 					break;
 				}
 				// Example: address 8192 reports (8192 / 32768) * 100 = 25 percent.
-				this.downloadWorker.ReportProgress((int)((double)address / 32768.0 * 100.0));
+				this.downloadWorker.ReportProgress((int)((double)address / EcuDataStore.RomSize * 100.0));
 				if (this.config.emulatorMode_0 == EmulatorMode.galroVex_ISR)
 				{
 					this.ResetChecksum();
@@ -1094,7 +1094,7 @@ internal partial class EmulatorController
 			}
 			this.SetState(EmulatorState.Sending_data);
 			this.readbackOnly = true;
-			this.buff = new byte[32768];
+			this.buff = new byte[EcuDataStore.RomSize];
 			this.downloadWorker = new BackgroundWorker();
 			this.downloadWorker.WorkerSupportsCancellation = true;
 			this.downloadWorker.WorkerReportsProgress = true;
@@ -1197,7 +1197,7 @@ internal partial class EmulatorController
 		bool done = false;
 		while (retries != this.config.int_21)
 		{
-			if (address >= 32768L)
+			if (address >= EcuDataStore.RomSize)
 			{
 				if (this.config.emulatorMode_0 == EmulatorMode.const_2)
 				{
@@ -1219,7 +1219,7 @@ internal partial class EmulatorController
 				done = true;
 				break;
 			}
-			this.uploadWorker.ReportProgress((int)((double)address / 32768.0 * 100.0));
+			this.uploadWorker.ReportProgress((int)((double)address / EcuDataStore.RomSize * 100.0));
 			if (this.config.emulatorMode_0 == EmulatorMode.Demon)
 			{
 				if (this.vendorId != 1)
@@ -1704,7 +1704,7 @@ internal partial class EmulatorController
 					failed = true;
 					break;
 				}
-				if (address >= 32768L)
+				if (address >= EcuDataStore.RomSize)
 				{
 					if (this.config.emulatorMode_0 == EmulatorMode.const_2)
 					{
@@ -1727,7 +1727,7 @@ internal partial class EmulatorController
 				}
 				// Progress is relative to the calibration start. Example: start 24576, address
 				// 28672 gives 4096 / 8192 = 50 percent.
-				this.calibrationWorker.ReportProgress((int)((double)(address - this.ecuData.Definition.CalibrationStart) / (double)(32768L - this.ecuData.Definition.CalibrationStart) * 100.0));
+				this.calibrationWorker.ReportProgress((int)((double)(address - this.ecuData.Definition.CalibrationStart) / (EcuDataStore.RomSize - this.ecuData.Definition.CalibrationStart) * 100.0));
 				if (this.config.emulatorMode_0 == EmulatorMode.Demon)
 				{
 					if (this.vendorId != 1 || !this.isLicensed)
@@ -1890,7 +1890,7 @@ internal partial class EmulatorController
 		}
 		this.SetState(EmulatorState.Downloading_data);
 		this.readbackOnly = true;
-		this.buff = new byte[32768];
+		this.buff = new byte[EcuDataStore.RomSize];
 		this.downloadWorker = new BackgroundWorker();
 		this.downloadWorker.WorkerSupportsCancellation = true;
 		this.downloadWorker.WorkerReportsProgress = true;
@@ -1910,7 +1910,7 @@ internal partial class EmulatorController
 			this.progressForm = null;
 		}
 		bool verified = true;
-		for (int i = 0; i < 32768; i++)
+		for (int i = 0; i < EcuDataStore.RomSize; i++)
 		{
 			if (this.buff[i] != this.ecuData.ReadByte(i))
 			{
