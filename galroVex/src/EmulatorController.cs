@@ -3156,12 +3156,12 @@ internal partial class EmulatorController
 	/// </summary>
 	private byte Sum(byte[] data, int start, int count)
 	{
-		byte b = 0;
+		byte sum = 0;
 		for (int i = 0; i < count; i++)
 		{
-			b += data[i];
+			sum += data[i];
 		}
-		return b;
+		return sum;
 	}
 
 	private void SetReadTimeout(int timeout)
