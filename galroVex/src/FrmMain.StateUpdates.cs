@@ -656,23 +656,23 @@ partial class FrmMain : Form
 		this.viewToolStrip.Visible = this.AppSettings.bool_4;
 		if (this.TuneManager.IsRomLoaded())
 		{
-			double num = 0.0;
+			double mapSpanBar;
 			if (this.TuneManager.GetMapLoad(0) < 0.0)
 			{
 				// Negative load at index 0 means the map axis straddles zero, so the span is end
 				// plus start. For example 2550 and -1000 give (2550 + -1000) / 1000 = 1.55, which
 				// rounds to 1.6 bar. For a non-negative start the span is end minus start: 2550
 				// and 100 give 2.45, shown as 2.5.
-				num = System.Math.Round(((double)this.TuneManager.GetMapLoad(255) + (double)this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
+				mapSpanBar = System.Math.Round((this.TuneManager.GetMapLoad(255) + this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
 			}
 			else
 			{
-				num = System.Math.Round(((double)this.TuneManager.GetMapLoad(255) - (double)this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
+				mapSpanBar = System.Math.Round((this.TuneManager.GetMapLoad(255) - this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
 			}
 			this.statusRomInfo.Text = string.Concat(new object[]
 			{
 				">Load: Map ",
-				num.ToString(),
+				mapSpanBar.ToString(),
 				" bar >Final multiplier ",
 				System.Math.Round(this.TuneManager.GetFinalMultiplier(), 2)
 			});
@@ -699,22 +699,22 @@ partial class FrmMain : Form
 		{
             this.statusRomTitle.Text = title;
             this.statusRomVersion.Text = version;
-			double num = 0.0;
+			double mapSpanBar;
 			if (this.TuneManager.GetMapLoad(0) < 0.0)
 			{
 				// This must stay in step with the same load calculation in RefreshRomState,
 				// because either method can write statusRomInfo last. If they differ, the shown
 				// bar value depends on which event fired most recently.
-				num = System.Math.Round(((double)this.TuneManager.GetMapLoad(255) + this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
+				mapSpanBar = System.Math.Round((this.TuneManager.GetMapLoad(255) + this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
 			}
 			else
 			{
-                num = System.Math.Round(((double)this.TuneManager.GetMapLoad(255) - this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
+                mapSpanBar = System.Math.Round((this.TuneManager.GetMapLoad(255) - this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
 			}
             this.statusRomInfo.Text = string.Concat(new object[]
 			{
 				">Load: Map ",
-				num.ToString(),
+				mapSpanBar.ToString(),
 				" bar >Final multiplier ",
 				System.Math.Round(this.TuneManager.GetFinalMultiplier(), 2)
 			});
