@@ -749,8 +749,8 @@ partial class FrmMain : Form
 			// CloseRom returning false (for example, when the user declines to discard changes)
 			// cancels the close. Toolstrip positions are saved before that check, so they persist
 			// even when the close is cancelled.
-			bool flag = e.Cancel = !this.TuneManager.CloseRom();
-			if (flag)
+			e.Cancel = !this.TuneManager.CloseRom();
+			if (e.Cancel)
 			{
 				return;
 			}
