@@ -849,23 +849,21 @@ partial class FrmMain : Form
         //Call web service to get new version
 		try
 		{
-			galroVex.galroVexWeb.Service service = null;
-			service = new galroVex.galroVexWeb.Service();
+			galroVex.galroVexWeb.Service service = new galroVex.galroVexWeb.Service();
 			this.WebService = service;
 			// The timeout is in milliseconds, so 30000 is 30 seconds.
 			service.Timeout = 30000;
-			double num;
-			string text = service.CheckNewVersion();
+			string serverVersionText = service.CheckNewVersion();
 			// The version text is made numeric by dropping dots and spaces and turning "r" into a
 			// decimal point. For example "1.2.3 r45" becomes "123r45" and then 123.45.
 			// double.Parse uses the current culture, so a comma decimal culture parses this
 			// differently; any parse failure lands in the outer catch.
-			string text2 = text.Replace(".", "");
-			text2 = text2.Replace(" ", "");
-			num = (double)double.Parse(text2.Replace("r", "."));
-			string text3 = this.GetVersionString().Replace(".", "");
-			text3 = text3.Replace(" ", "");
-			double num2 = (double)double.Parse(text3.Replace("r", "."));
+			string serverDigits = serverVersionText.Replace(".", "");
+			serverDigits = serverDigits.Replace(" ", "");
+			double serverVersion = double.Parse(serverDigits.Replace("r", "."));
+			string localDigits = this.GetVersionString().Replace(".", "");
+			localDigits = localDigits.Replace(" ", "");
+			double localVersion = double.Parse(localDigits.Replace("r", "."));
 			if (this.WebService != null)
 			{
 				this.WebService.Dispose();
@@ -873,14 +871,14 @@ partial class FrmMain : Form
 			}
 			// Only a strictly higher server number offers the update. Equal or lower numbers show
 			// the up-to-date message.
-			if (num2 < num)
+			if (localVersion < serverVersion)
 			{
 				// This runs inside DoWork on a worker thread, so the message boxes and the exit
 				// run through Invoke on the main window's thread, owned by the main window.
 				DialogResult dialogResult = (DialogResult)base.Invoke(new Func<DialogResult>(() => MessageBox.Show(this, string.Concat(new string[]
 				{
 					"New version(",
-					text,
+					serverVersionText,
 					") avialable.",
 					Environment.NewLine,
 					"Do you want to update?"
@@ -894,7 +892,7 @@ partial class FrmMain : Form
 						processStartInfo.WorkingDirectory = Application.StartupPath;
 						processStartInfo.UseShellExecute = true;
 						// The local version number, not the server one, is passed to the updater.
-						processStartInfo.Arguments = "WebUpdate " + num2;
+						processStartInfo.Arguments = "WebUpdate " + localVersion;
 						Process.Start(processStartInfo);
 						// The application exits whether or not the updater started.
 						base.Invoke(new MethodInvoker(Application.Exit));
