@@ -554,21 +554,18 @@ internal partial class FrmMain : Form
         displayToolStripButton_Click(null, null);
         UpdateToolStripState();
 
-        string text = null;
         // The first element is the executable's own path. Its extension never matches ".bin" or
         // ".cal", so it is skipped.
         string[] commandLineArgs = Environment.GetCommandLineArgs();
-        string[] array = commandLineArgs;
-        foreach (string fileName in array)
+        foreach (string fileName in commandLineArgs)
         {
             FileInfo fileInfo = new FileInfo(fileName);
             // A ".bin" argument needs feature const_6 and an existing file. The loop keeps going
             // afterwards, so every matching ".bin" is loaded in turn.
             if (fileInfo.Extension == ".bin" && LicenseManager.IsFeatureEnabled(FeatureFlag.const_6) && fileInfo.Exists)
             {
-                text = fileInfo.FullName;
                 Settings.Default.romFilePath = fileInfo.Directory.ToString();
-                TuneManager.OpenFile(text);
+                TuneManager.OpenFile(fileInfo.FullName);
             }
             // A ".cal" argument ends the method at once. The open-last step and the Locked dt.cal
             // step below are then skipped.
