@@ -113,10 +113,10 @@ partial class FrmMain : Form
 			// items, because a ToolStripItem can belong to only one dropdown at a time.
 			if (!(files[i] == string.Empty))
 			{
-				ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(files[i], null, this.OpenRecentRomMenuItemClick);
-				ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem(files[i], null, this.OpenRecentRomMenuItemClick);
-				this.mruToolStripMenuItem.DropDownItems.Add(toolStripMenuItem);
-				this.openToolStripButton.DropDownItems.Add(toolStripMenuItem2);
+				ToolStripMenuItem mruItem = new ToolStripMenuItem(files[i], null, this.OpenRecentRomMenuItemClick);
+				ToolStripMenuItem openButtonItem = new ToolStripMenuItem(files[i], null, this.OpenRecentRomMenuItemClick);
+				this.mruToolStripMenuItem.DropDownItems.Add(mruItem);
+				this.openToolStripButton.DropDownItems.Add(openButtonItem);
 			}
 		}
 	}

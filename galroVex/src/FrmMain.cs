@@ -586,14 +586,14 @@ internal partial class FrmMain : Form
         // is enabled whether or not the file exists.
         if (LicenseManager.IsFeatureEnabled(FeatureFlag.Locked))
         {
-            FileInfo fileInfo2 = new FileInfo(Application.StartupPath + "\\settings\\dt.cal");
-            if (fileInfo2.Exists)
+            FileInfo dtCalFile = new FileInfo(Application.StartupPath + "\\settings\\dt.cal");
+            if (dtCalFile.Exists)
             {
                 TuneManager.OpenCalFile(Application.StartupPath + "\\settings\\dt.cal");
                 TuneManager.ShowRomTitle("Saved");
                 TuneManager.ShowRomFileName("Saved");
             }
-            fileInfo2 = null;
+            dtCalFile = null;
             dlConnectToolStripMenuItem.Enabled = true;
             toolDtConnect.Enabled = true;
         }
@@ -732,8 +732,8 @@ internal partial class FrmMain : Form
                         DialogResult dialogResult = MessageBox.Show("Overflow happen on table lookup. Possible cause current mbar is lower then mbar column1." + Environment.NewLine + "Current mbar is " + TuneManager.GetMapLoad(record.ManifoldPressure) + " and colomn 1 load index is " + TuneManager.GetLoad(0) + Environment.NewLine + "Would like to lower column 1 mbar to " + TuneManager.GetMapLoad(record.ManifoldPressure - 3) + "?", "galroVex", MessageBoxButtons.YesNo, MessageBoxIcon.Hand);
                         if (dialogResult == DialogResult.Yes)
                         {
-                            int value = TuneManager.GetMapLoad(record.ManifoldPressure - 3);
-                            TuneManager.SetLoad(0, value);
+                            int column1Load = TuneManager.GetMapLoad(record.ManifoldPressure - 3);
+                            TuneManager.SetLoad(0, column1Load);
                             // After column 1 is changed, RefreshTables is called.
                             TuneManager.RefreshTables();
                         }
@@ -771,14 +771,14 @@ internal partial class FrmMain : Form
             }
             // Each path gets two separate menu items, because one ToolStripItem can belong to only
             // one drop-down at a time.
-            ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem();
-            toolStripMenuItem.Text = AppSettings.string_0[i];
-            toolStripMenuItem.Click += OpenRecentRomMenuItemClick;
-            ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem();
-            toolStripMenuItem2.Text = AppSettings.string_0[i];
-            toolStripMenuItem2.Click += OpenRecentRomMenuItemClick;
-            mruToolStripMenuItem.DropDownItems.Add(toolStripMenuItem);
-            openToolStripButton.DropDownItems.Add(toolStripMenuItem2);
+            ToolStripMenuItem mruItem = new ToolStripMenuItem();
+            mruItem.Text = AppSettings.string_0[i];
+            mruItem.Click += OpenRecentRomMenuItemClick;
+            ToolStripMenuItem openButtonItem = new ToolStripMenuItem();
+            openButtonItem.Text = AppSettings.string_0[i];
+            openButtonItem.Click += OpenRecentRomMenuItemClick;
+            mruToolStripMenuItem.DropDownItems.Add(mruItem);
+            openToolStripButton.DropDownItems.Add(openButtonItem);
         }
     }
 
