@@ -207,7 +207,7 @@ partial class FrmMain : Form
 	{
 		if (this.IsWorking)
 		{
-			FrmMain.EmulatorProgressHandler @delegate = new FrmMain.EmulatorProgressHandler(this.ApplyEmulatorProgress);
+			FrmMain.EmulatorProgressHandler applyProgress = new FrmMain.EmulatorProgressHandler(this.ApplyEmulatorProgress);
 			object[] args = new object[]
 			{
 				percent
@@ -217,7 +217,7 @@ partial class FrmMain : Form
 			// InvalidOperationException; a handle destroyed after the check drops the report.
 			try
 			{
-				base.Invoke(@delegate, args);
+				base.Invoke(applyProgress, args);
 			}
 			catch (InvalidOperationException)
 			{
@@ -261,14 +261,14 @@ partial class FrmMain : Form
 		{
 			try
 			{
-				FrmMain.EmulatorStateHandler @delegate = new FrmMain.EmulatorStateHandler(this.ApplyEmulatorState);
+				FrmMain.EmulatorStateHandler applyState = new FrmMain.EmulatorStateHandler(this.ApplyEmulatorState);
 				object[] args = new object[]
 				{
 					state,
 					remaining,
 					inSync
 				};
-				base.Invoke(@delegate, args);
+				base.Invoke(applyState, args);
 			}
 			catch (Exception)
 			{
@@ -461,14 +461,14 @@ partial class FrmMain : Form
 		{
 			try
 			{
-				FrmMain.ConfigChangedHandler @delegate = new FrmMain.ConfigChangedHandler(this.ApplyPlaybackPosition);
+				FrmMain.ConfigChangedHandler applyPosition = new FrmMain.ConfigChangedHandler(this.ApplyPlaybackPosition);
 				object[] args = new object[]
 				{
 					record
 				};
 				// Invoke blocks the datalogging thread until the UI has applied the position, so
 				// records are shown in order. The menu item is set on the UI thread too.
-				base.Invoke(@delegate, args);
+				base.Invoke(applyPosition, args);
                 base.Invoke(new MethodInvoker(delegate { this.clearDtcToolStripMenuItem.Enabled = this.ViewController.HasTroubleCodes(); }));
 			}
 			catch
@@ -488,7 +488,7 @@ partial class FrmMain : Form
 				// It then prints seven fraction digits, e.g. "00:01:05.1230000", and removing the
 				// last four leaves "00:01:05.123". Whole seconds give "00:01:05", which is 8
 				// characters, so ".000" is appended to keep the width fixed.
-				string position = TimeSpan.FromMilliseconds((double)record.TimestampMs).ToString();
+				string position = TimeSpan.FromMilliseconds(record.TimestampMs).ToString();
                 if (position.Length > 8)
 				{
 					position = position.Remove(position.Length - 4, 4);
