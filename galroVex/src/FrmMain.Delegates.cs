@@ -5,7 +5,7 @@ partial class FrmMain : System.Windows.Forms.Form
     /// record by reference.
     /// </summary>
     private delegate void ConfigChangedHandler(ConfigRecord record);
-    private delegate void EmulatorStateHandler(galroVex.Data.EmulatorState state, int value, bool flag);
+    private delegate void EmulatorStateHandler(galroVex.Data.EmulatorState state, int remaining, bool inSync);
     private delegate void EmulatorProgressHandler(int progress);
     private delegate void ConfigRefHandler(ref ConfigRecord record);
 }
