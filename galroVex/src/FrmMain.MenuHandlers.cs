@@ -197,13 +197,13 @@ using System.Drawing.Imaging;
         {
             // The returned list decides the order of the dropdown items; an empty list leaves the
             // dropdown with no items.
-            List<HistoryEntry> list = this.LoggerService.GetUndoHistory();
+            List<HistoryEntry> history = this.LoggerService.GetUndoHistory();
             this.undoToolStripDorpDown.DropDownItems.Clear();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < history.Count; i++)
             {
                 ToolStripMenuItem item = new ToolStripMenuItem();
-                item.Text = list[i].Label;
-                item.Tag = list[i].Index;
+                item.Text = history[i].Label;
+                item.Tag = history[i].Index;
                 this.undoToolStripDorpDown.DropDownItems.Add(item);
             }
         }
@@ -250,13 +250,13 @@ using System.Drawing.Imaging;
         /// </summary>
         private void redoToolStripDorpDown_DropDownOpening(object sender, EventArgs e)
         {
-            List<HistoryEntry> list = this.LoggerService.GetRedoHistory();
+            List<HistoryEntry> history = this.LoggerService.GetRedoHistory();
             this.redoToolStripDorpDown.DropDownItems.Clear();
-            for (int i = 0; i < list.Count; i++)
+            for (int i = 0; i < history.Count; i++)
             {
                 ToolStripMenuItem item = new ToolStripMenuItem();
-                item.Text = list[i].Label;
-                item.Tag = list[i].Index;
+                item.Text = history[i].Label;
+                item.Tag = history[i].Index;
                 this.redoToolStripDorpDown.DropDownItems.Add(item);
             }
         }
@@ -292,14 +292,14 @@ using System.Drawing.Imaging;
                     {
                         // A control of another type throws InvalidCastException, which the
                         // empty catch absorbs.
-                        SplitContainer activeControl1 = (SplitContainer)activeMdiChild.ActiveControl;
-                        UserControl activeControl2 = (UserControl)activeControl1.ActiveControl;
-                        TextBox activeControl = (TextBox)activeControl2.ActiveControl;
-                        if (activeControl != null)
+                        SplitContainer splitContainer = (SplitContainer)activeMdiChild.ActiveControl;
+                        UserControl userControl = (UserControl)splitContainer.ActiveControl;
+                        TextBox textBox = (TextBox)userControl.ActiveControl;
+                        if (textBox != null)
                         {
                             // SetDataObject is given the selected text; an empty selection passes
                             // an empty string.
-                            Clipboard.SetDataObject(activeControl.SelectedText);
+                            Clipboard.SetDataObject(textBox.SelectedText);
                         }
                     }
                     catch
@@ -327,12 +327,12 @@ using System.Drawing.Imaging;
                 {
                     try
                     {
-                        SplitContainer activeControl1 = (SplitContainer)activeMdiChild.ActiveControl;
-                        UserControl activeControl2 = (UserControl)activeControl1.ActiveControl;
-                        TextBox activeControl = (TextBox)activeControl2.ActiveControl;
-                        if (activeControl != null)
+                        SplitContainer splitContainer = (SplitContainer)activeMdiChild.ActiveControl;
+                        UserControl userControl = (UserControl)splitContainer.ActiveControl;
+                        TextBox textBox = (TextBox)userControl.ActiveControl;
+                        if (textBox != null)
                         {
-                            activeControl.SelectedText = Clipboard.GetText();
+                            textBox.SelectedText = Clipboard.GetText();
                         }
                     }
                     catch
