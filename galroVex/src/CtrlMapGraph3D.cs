@@ -171,14 +171,14 @@ internal class CtrlMapGraph3D : UserControl
 		maxAxisValue = GetRoundedMaxAxisValue();
 		// The origin sits depthFactor of the width in from the left margin. Example: width 400
 		// gives 30 + 0.3 * 400 = 150.
-		originX = marginX + (float)base.ClientRectangle.Width * depthFactor;
-		originY = (float)base.ClientRectangle.Height - marginY - padding;
+		originX = marginX + base.ClientRectangle.Width * depthFactor;
+		originY = base.ClientRectangle.Height - marginY - padding;
 		leftX = marginX;
 		// The left axis rises by slopeFactor for every pixel it runs left of the origin. Example:
 		// originX 150 gives a 45 px rise.
-		leftY = (float)base.ClientRectangle.Height - marginY - padding - originX * slopeFactor;
-		rightX = (float)base.ClientRectangle.Width - marginX - padding;
-		rightY = (float)base.ClientRectangle.Height - marginY - padding - (rightX - originX) * slopeFactor;
+		leftY = base.ClientRectangle.Height - marginY - padding - originX * slopeFactor;
+		rightX = base.ClientRectangle.Width - marginX - padding;
+		rightY = base.ClientRectangle.Height - marginY - padding - (rightX - originX) * slopeFactor;
 		bufferGraphics.DrawLine(Pens.White, originX, originY, leftX, leftY);
 		bufferGraphics.DrawLine(Pens.White, originX, originY, rightX, rightY);
 		rowStepX = leftX - originX;
@@ -191,8 +191,8 @@ internal class CtrlMapGraph3D : UserControl
 			{
 				// The fraction is 0 for the first row and 1 for the last, placing the row along the
 				// left axis.
-				rowFraction = (float)(dataStore.GetLoad((byte)row) - dataStore.GetLoad(0)) / (float)(dataStore.GetLoad((byte)(config.GetLoadColumnCount() - 1)) - dataStore.GetLoad(0));
-				columnFraction = (float)(dataStore.GetRpm((byte)col) - dataStore.GetRpm(0)) / (float)(dataStore.GetRpm((byte)(dataStore.GetRpmRowCount() - 1)) - dataStore.GetRpm(0));
+				rowFraction = (float)(dataStore.GetLoad((byte)row) - dataStore.GetLoad(0)) / (dataStore.GetLoad((byte)(config.GetLoadColumnCount() - 1)) - dataStore.GetLoad(0));
+				columnFraction = (float)(dataStore.GetRpm((byte)col) - dataStore.GetRpm(0)) / (dataStore.GetRpm((byte)(dataStore.GetRpmRowCount() - 1)) - dataStore.GetRpm(0));
 				if (points[row, col] == null)
 				{
 					points[row, col] = new SurfacePoint();
@@ -310,11 +310,11 @@ internal class CtrlMapGraph3D : UserControl
 		double thousands;
 		if (remainder < 500.0)
 		{
-			thousands = Math.Floor((double)maxRpm / 1000.0);
+			thousands = Math.Floor(maxRpm / 1000.0);
 		}
 		else
 		{
-			thousands = Math.Ceiling((double)maxRpm / 1000.0);
+			thousands = Math.Ceiling(maxRpm / 1000.0);
 		}
 		maxRpm = (int)(thousands * 1000.0);
 		return maxRpm;
