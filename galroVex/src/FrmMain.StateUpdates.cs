@@ -113,10 +113,10 @@ partial class FrmMain : Form
 			// items, because a ToolStripItem can belong to only one dropdown at a time.
 			if (!(files[i] == string.Empty))
 			{
-				ToolStripMenuItem toolStripMenuItem = new ToolStripMenuItem(files[i], null, this.OpenRecentRomMenuItemClick);
-				ToolStripMenuItem toolStripMenuItem2 = new ToolStripMenuItem(files[i], null, this.OpenRecentRomMenuItemClick);
-				this.mruToolStripMenuItem.DropDownItems.Add(toolStripMenuItem);
-				this.openToolStripButton.DropDownItems.Add(toolStripMenuItem2);
+				ToolStripMenuItem mruItem = new ToolStripMenuItem(files[i], null, this.OpenRecentRomMenuItemClick);
+				ToolStripMenuItem openButtonItem = new ToolStripMenuItem(files[i], null, this.OpenRecentRomMenuItemClick);
+				this.mruToolStripMenuItem.DropDownItems.Add(mruItem);
+				this.openToolStripButton.DropDownItems.Add(openButtonItem);
 			}
 		}
 	}
@@ -207,7 +207,7 @@ partial class FrmMain : Form
 	{
 		if (this.IsWorking)
 		{
-			FrmMain.EmulatorProgressHandler @delegate = new FrmMain.EmulatorProgressHandler(this.ApplyEmulatorProgress);
+			FrmMain.EmulatorProgressHandler applyProgress = new FrmMain.EmulatorProgressHandler(this.ApplyEmulatorProgress);
 			object[] args = new object[]
 			{
 				percent
@@ -217,7 +217,7 @@ partial class FrmMain : Form
 			// InvalidOperationException; a handle destroyed after the check drops the report.
 			try
 			{
-				base.Invoke(@delegate, args);
+				base.Invoke(applyProgress, args);
 			}
 			catch (InvalidOperationException)
 			{
@@ -261,14 +261,14 @@ partial class FrmMain : Form
 		{
 			try
 			{
-				FrmMain.EmulatorStateHandler @delegate = new FrmMain.EmulatorStateHandler(this.ApplyEmulatorState);
+				FrmMain.EmulatorStateHandler applyState = new FrmMain.EmulatorStateHandler(this.ApplyEmulatorState);
 				object[] args = new object[]
 				{
 					state,
 					remaining,
 					inSync
 				};
-				base.Invoke(@delegate, args);
+				base.Invoke(applyState, args);
 			}
 			catch (Exception)
 			{
@@ -461,14 +461,14 @@ partial class FrmMain : Form
 		{
 			try
 			{
-				FrmMain.ConfigChangedHandler @delegate = new FrmMain.ConfigChangedHandler(this.ApplyPlaybackPosition);
+				FrmMain.ConfigChangedHandler applyPosition = new FrmMain.ConfigChangedHandler(this.ApplyPlaybackPosition);
 				object[] args = new object[]
 				{
 					record
 				};
 				// Invoke blocks the datalogging thread until the UI has applied the position, so
 				// records are shown in order. The menu item is set on the UI thread too.
-				base.Invoke(@delegate, args);
+				base.Invoke(applyPosition, args);
                 base.Invoke(new MethodInvoker(delegate { this.clearDtcToolStripMenuItem.Enabled = this.ViewController.HasTroubleCodes(); }));
 			}
 			catch
@@ -488,7 +488,7 @@ partial class FrmMain : Form
 				// It then prints seven fraction digits, e.g. "00:01:05.1230000", and removing the
 				// last four leaves "00:01:05.123". Whole seconds give "00:01:05", which is 8
 				// characters, so ".000" is appended to keep the width fixed.
-				string position = TimeSpan.FromMilliseconds((double)record.TimestampMs).ToString();
+				string position = TimeSpan.FromMilliseconds(record.TimestampMs).ToString();
                 if (position.Length > 8)
 				{
 					position = position.Remove(position.Length - 4, 4);
@@ -656,23 +656,23 @@ partial class FrmMain : Form
 		this.viewToolStrip.Visible = this.AppSettings.bool_4;
 		if (this.TuneManager.IsRomLoaded())
 		{
-			double num = 0.0;
+			double mapSpanBar;
 			if (this.TuneManager.GetMapLoad(0) < 0.0)
 			{
 				// Negative load at index 0 means the map axis straddles zero, so the span is end
 				// plus start. For example 2550 and -1000 give (2550 + -1000) / 1000 = 1.55, which
 				// rounds to 1.6 bar. For a non-negative start the span is end minus start: 2550
 				// and 100 give 2.45, shown as 2.5.
-				num = System.Math.Round(((double)this.TuneManager.GetMapLoad(255) + (double)this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
+				mapSpanBar = System.Math.Round((this.TuneManager.GetMapLoad(255) + this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
 			}
 			else
 			{
-				num = System.Math.Round(((double)this.TuneManager.GetMapLoad(255) - (double)this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
+				mapSpanBar = System.Math.Round((this.TuneManager.GetMapLoad(255) - this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
 			}
 			this.statusRomInfo.Text = string.Concat(new object[]
 			{
 				">Load: Map ",
-				num.ToString(),
+				mapSpanBar.ToString(),
 				" bar >Final multiplier ",
 				System.Math.Round(this.TuneManager.GetFinalMultiplier(), 2)
 			});
@@ -699,22 +699,22 @@ partial class FrmMain : Form
 		{
             this.statusRomTitle.Text = title;
             this.statusRomVersion.Text = version;
-			double num = 0.0;
+			double mapSpanBar;
 			if (this.TuneManager.GetMapLoad(0) < 0.0)
 			{
 				// This must stay in step with the same load calculation in RefreshRomState,
 				// because either method can write statusRomInfo last. If they differ, the shown
 				// bar value depends on which event fired most recently.
-				num = System.Math.Round(((double)this.TuneManager.GetMapLoad(255) + this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
+				mapSpanBar = System.Math.Round((this.TuneManager.GetMapLoad(255) + this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
 			}
 			else
 			{
-                num = System.Math.Round(((double)this.TuneManager.GetMapLoad(255) - this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
+                mapSpanBar = System.Math.Round((this.TuneManager.GetMapLoad(255) - this.TuneManager.GetMapLoad(0)) / 1000.0, 1);
 			}
             this.statusRomInfo.Text = string.Concat(new object[]
 			{
 				">Load: Map ",
-				num.ToString(),
+				mapSpanBar.ToString(),
 				" bar >Final multiplier ",
 				System.Math.Round(this.TuneManager.GetFinalMultiplier(), 2)
 			});
@@ -749,8 +749,8 @@ partial class FrmMain : Form
 			// CloseRom returning false (for example, when the user declines to discard changes)
 			// cancels the close. Toolstrip positions are saved before that check, so they persist
 			// even when the close is cancelled.
-			bool flag = e.Cancel = !this.TuneManager.CloseRom();
-			if (flag)
+			e.Cancel = !this.TuneManager.CloseRom();
+			if (e.Cancel)
 			{
 				return;
 			}
@@ -849,23 +849,21 @@ partial class FrmMain : Form
         //Call web service to get new version
 		try
 		{
-			galroVex.galroVexWeb.Service service = null;
-			service = new galroVex.galroVexWeb.Service();
+			galroVex.galroVexWeb.Service service = new galroVex.galroVexWeb.Service();
 			this.WebService = service;
 			// The timeout is in milliseconds, so 30000 is 30 seconds.
 			service.Timeout = 30000;
-			double num;
-			string text = service.CheckNewVersion();
+			string serverVersionText = service.CheckNewVersion();
 			// The version text is made numeric by dropping dots and spaces and turning "r" into a
 			// decimal point. For example "1.2.3 r45" becomes "123r45" and then 123.45.
 			// double.Parse uses the current culture, so a comma decimal culture parses this
 			// differently; any parse failure lands in the outer catch.
-			string text2 = text.Replace(".", "");
-			text2 = text2.Replace(" ", "");
-			num = (double)double.Parse(text2.Replace("r", "."));
-			string text3 = this.GetVersionString().Replace(".", "");
-			text3 = text3.Replace(" ", "");
-			double num2 = (double)double.Parse(text3.Replace("r", "."));
+			string serverDigits = serverVersionText.Replace(".", "");
+			serverDigits = serverDigits.Replace(" ", "");
+			double serverVersion = double.Parse(serverDigits.Replace("r", "."));
+			string localDigits = this.GetVersionString().Replace(".", "");
+			localDigits = localDigits.Replace(" ", "");
+			double localVersion = double.Parse(localDigits.Replace("r", "."));
 			if (this.WebService != null)
 			{
 				this.WebService.Dispose();
@@ -873,14 +871,14 @@ partial class FrmMain : Form
 			}
 			// Only a strictly higher server number offers the update. Equal or lower numbers show
 			// the up-to-date message.
-			if (num2 < num)
+			if (localVersion < serverVersion)
 			{
 				// This runs inside DoWork on a worker thread, so the message boxes and the exit
 				// run through Invoke on the main window's thread, owned by the main window.
 				DialogResult dialogResult = (DialogResult)base.Invoke(new Func<DialogResult>(() => MessageBox.Show(this, string.Concat(new string[]
 				{
 					"New version(",
-					text,
+					serverVersionText,
 					") avialable.",
 					Environment.NewLine,
 					"Do you want to update?"
@@ -894,7 +892,7 @@ partial class FrmMain : Form
 						processStartInfo.WorkingDirectory = Application.StartupPath;
 						processStartInfo.UseShellExecute = true;
 						// The local version number, not the server one, is passed to the updater.
-						processStartInfo.Arguments = "WebUpdate " + num2;
+						processStartInfo.Arguments = "WebUpdate " + localVersion;
 						Process.Start(processStartInfo);
 						// The application exits whether or not the updater started.
 						base.Invoke(new MethodInvoker(Application.Exit));
