@@ -75,9 +75,6 @@ internal partial class frmSettings : Form
         }
         else
         {
-            System.Windows.Forms.TextBox textBox;
-            float num;
-            float val;
             // The graph-grid and live-plot tabs share one set of controls, filled in the final
             // else branch below.
             if (this.tabControl1.SelectedTab.Name != this.tabGraphGrid.Name && this.tabControl1.SelectedTab.Name != this.tabLivePlots.Name)
@@ -87,8 +84,7 @@ internal partial class frmSettings : Form
                     this.txtbSeaLevel.Text = this.settingsStore.int_6.ToString();
                     // The vacuum group has a case for inHgG but none for Bar. Any unit without a
                     // case leaves every radio button in the group as it was.
-                    MapSensorUnits mapSensorUnits = this.settingsStore.mapSensorUnits_0;
-                    switch (mapSensorUnits)
+                    switch (this.settingsStore.mapSensorUnits_0)
                     {
                         case MapSensorUnits.mBar:
                             this.rVacumnMbar.Checked = true;
@@ -108,8 +104,7 @@ internal partial class frmSettings : Form
                     }
                     // The boost group has a case for Bar but none for inHgG, the reverse of the
                     // vacuum group above.
-                    mapSensorUnits = this.settingsStore.mapSensorUnits_1;
-                    switch (mapSensorUnits)
+                    switch (this.settingsStore.mapSensorUnits_1)
                     {
                         case MapSensorUnits.mBar:
                             this.rBoostMbar.Checked = true;
@@ -151,8 +146,7 @@ internal partial class frmSettings : Form
                     {
                         this.rPercentage.Checked = true;
                     }
-                    AirFuelUnits airFuelUnits = this.settingsStore.airFuelUnits_0;
-                    switch (airFuelUnits)
+                    switch (this.settingsStore.airFuelUnits_0)
                     {
                         // The primary and secondary AF radios are set together, so both groups
                         // always show the same unit.
@@ -198,8 +192,7 @@ internal partial class frmSettings : Form
                 {
                     // The wideband tab sets only the secondary AF radio. It is driven by the same
                     // airFuelUnits_0 value as on the units tab.
-                    AirFuelUnits airFuelUnits = this.settingsStore.airFuelUnits_0;
-                    switch (airFuelUnits)
+                    switch (this.settingsStore.airFuelUnits_0)
                     {
                         case AirFuelUnits.afr:
                             this.RadioAfrSecondary.Checked = true;
@@ -562,16 +555,12 @@ internal partial class frmSettings : Form
                 this.chkFollowSelect.Checked = this.settingsStore.bool_10;
                 this.chkFollowTrace.Checked = this.settingsStore.bool_11;
                 this.chkSmoothRows.Checked = this.settingsStore.bool_12;
-                textBox = this.txtbSmooth;
                 // float_6 is shown times 10 in the text box and times 1000 on the trackbar. For
                 // example, 0.05 gives "0.50" and 50.
-                num = this.settingsStore.float_6 * 10f;
-                textBox.Text = num.ToString("0.00");
-                System.Windows.Forms.TrackBar trackBar = this.trkSmooth;
-                val = this.settingsStore.float_6 * 1000f;
+                this.txtbSmooth.Text = (this.settingsStore.float_6 * 10f).ToString("0.00");
                 // The cast truncates, so 0.0567 times 1000 gives 56. Value throws if the result
                 // lies outside the trackbar's range.
-                trackBar.Value = (int)float.Parse(val.ToString());
+                this.trkSmooth.Value = (int)float.Parse((this.settingsStore.float_6 * 1000f).ToString());
                 this.chkSelectOnHover.Checked = this.settingsStore.bool_19;
                 this.txtbTimePlotLength.Text = this.settingsStore.int_5.ToString();
                 this.txtbRpmPlotMinTps.Text = this.settingsStore.int_4.ToString();
