@@ -881,11 +881,11 @@ internal partial class frmSettings : System.Windows.Forms.Form
 
         private void txtbGas_Validating(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            TextBox Box = (TextBox)sender;
+            TextBox textBox = (TextBox)sender;
 
-            if (!conversionTools.IsNumber(Box.Text.ToString()))
+            if (!conversionTools.IsNumber(textBox.Text.ToString()))
             {
-                this.inputErrors.SetError(Box, "Invalid input, Interger required");
+                this.inputErrors.SetError(textBox, "Invalid input, Interger required");
                 // Cancelling keeps focus in the box until a valid value is entered.
                 e.Cancel = true;
                 return;
@@ -893,7 +893,7 @@ internal partial class frmSettings : System.Windows.Forms.Form
             else
             {
                 // An empty message removes the error marker.
-                this.inputErrors.SetError(Box, "");
+                this.inputErrors.SetError(textBox, "");
                 return;
             }
 

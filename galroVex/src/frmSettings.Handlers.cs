@@ -11,16 +11,16 @@ internal partial class frmSettings : Form
 
         private void txtbEmuTimeOut_Validating(object sender, CancelEventArgs e)
         {
-            TextBox txt = (TextBox)sender;
+            TextBox textBox = (TextBox)sender;
 
             // Cancelling validation keeps focus in the box until ValidateDouble accepts the text; an
             // empty message clears the error icon.
-            if(!conversionTools.ValidateDouble(txt.Text.ToString()))
+            if(!conversionTools.ValidateDouble(textBox.Text.ToString()))
             {
-                inputErrors.SetError(txt, "Invalid input, double required");
+                inputErrors.SetError(textBox, "Invalid input, double required");
                 e.Cancel = true;
             }
-            else inputErrors.SetError(txt, "");
+            else inputErrors.SetError(textBox, "");
         }
 
         #region emu test
@@ -548,7 +548,7 @@ internal partial class frmSettings : Form
 
         private void cmbGasType_SelectedIndexChanged(object sender, EventArgs e)
         {
-            double num = 0.0;
+            double stoichRatio = 0.0;
             // isDirty is raised while the ratio box is filled in code so txtbGas_TextChanged does
             // not reset the fuel list to index 0 (custom).
             isDirty = true;
@@ -558,54 +558,54 @@ internal partial class frmSettings : Form
             switch (cmbGasType.SelectedIndex)
             {
                 case 1:
-                    num = 14.7;
-                    txtbGas.Text = num.ToString();
+                    stoichRatio = 14.7;
+                    txtbGas.Text = stoichRatio.ToString();
                     break;
 
                 case 2:
-                    num = 14.6;
-                    txtbGas.Text = num.ToString();
+                    stoichRatio = 14.6;
+                    txtbGas.Text = stoichRatio.ToString();
                     break;
 
                 case 3:
-                    num = 1.0;
-                    txtbGas.Text = num.ToString();
+                    stoichRatio = 1.0;
+                    txtbGas.Text = stoichRatio.ToString();
                     break;
 
                 case 4:
-                    num = 6.4;
-                    txtbGas.Text = num.ToString();
+                    stoichRatio = 6.4;
+                    txtbGas.Text = stoichRatio.ToString();
                     break;
 
                 case 5:
-                    num = 9.0;
-                    txtbGas.Text = num.ToString();
+                    stoichRatio = 9.0;
+                    txtbGas.Text = stoichRatio.ToString();
                     break;
 
                 case 6:
-                    num = 11.5;
-                    txtbGas.Text = num.ToString();
+                    stoichRatio = 11.5;
+                    txtbGas.Text = stoichRatio.ToString();
                     break;
 
                 case 7:
-                    num = 11.7;
-                    txtbGas.Text = num.ToString();
+                    stoichRatio = 11.7;
+                    txtbGas.Text = stoichRatio.ToString();
                     break;
 
                 case 8:
-                    num = 12.1;
-                    txtbGas.Text = num.ToString();
+                    stoichRatio = 12.1;
+                    txtbGas.Text = stoichRatio.ToString();
                     break;
 
                 case 9:
-                    num = 13.74;
-                    txtbGas.Text = num.ToString();
+                    stoichRatio = 13.74;
+                    txtbGas.Text = stoichRatio.ToString();
                     break;
             }
             settingsStore.int_9 = cmbGasType.SelectedIndex;
-            if (double.TryParse(txtbGas.Text, out num))
+            if (double.TryParse(txtbGas.Text, out stoichRatio))
             {
-                settingsStore.double_3 = num;
+                settingsStore.double_3 = stoichRatio;
                 LoadTabSettings();
             }
             isDirty = false;
