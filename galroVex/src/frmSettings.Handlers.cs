@@ -283,7 +283,7 @@ internal partial class frmSettings : Form
         private void trkSmooth_ValueChanged(object sender, EventArgs e)
         {
             // The track bar holds hundredths, e.g. 35 is shown as 0.35.
-            txtbSmooth.Text = ((float)(trkSmooth.Value / 100f)).ToString("0.00");
+            txtbSmooth.Text = (trkSmooth.Value / 100f).ToString("0.00");
         }
 
         #endregion
