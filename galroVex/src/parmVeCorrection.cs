@@ -276,7 +276,7 @@ internal class parmVeCorrection : UserControl
         manager.BeginUndoStep("VE Overheat fuel",false);
         if (e.RowIndex == 0)
         {
-            manager.WriteByte(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2, (byte)manager.TemperatureToByte(Double.Parse(e.Value.ToString())));
+            manager.WriteByte(manager.Definition.VeOverheatFuelTemp + e.ColumnIndex * 2, manager.TemperatureToByte(Double.Parse(e.Value.ToString())));
         }
         else if (e.RowIndex==1)
         {
@@ -378,7 +378,7 @@ internal class parmVeCorrection : UserControl
         this.loading = true;
         // 0xFF in veOverheatMode means VE correction is disabled; any other byte means it is
         // enabled.
-        this.chkDisable.Checked = this.manager.ReadByte(this.manager.Definition.veOverheatMode) == (byte)255;
+        this.chkDisable.Checked = this.manager.ReadByte(this.manager.Definition.veOverheatMode) == 255;
         this.txtbMinEct.Text = this.manager.ByteToTemperature(this.manager.ReadByte(this.manager.Definition.veOverheatMinECT)).ToString("0.00");
         this.txtbMinEct.Enabled = !this.chkDisable.Checked;
         this.lblEct.Text = this.manager.AppSettings.temperatureUnits_0.ToString();
