@@ -87,20 +87,20 @@ namespace galroVex.Controls
                 // Each fuel column is 3 bytes: an rpm byte at offset 0, then a 16-bit fuel value
                 // at offset 1. Entered percent is stored in quarter-percent units, so 2.5 becomes
                 // 10; the cast truncates toward zero, so 2.6 also becomes 10.
-                long byte_val = (long)(float.Parse(e.Value.ToString()) * 4);
+                long trimBits = (long)(float.Parse(e.Value.ToString()) * 4);
 
                 // From file version 54 the fuel value is offset by 32768 so that negative trims
                 // fit unsigned. For example, -2.5 gives -10 and is stored as 32758, and +2.5 is
                 // stored as 32778. Both branches give the same result as adding 32768.
                 if (m_def.LoadedFileVersion() >= 54)
                 {
-                    if (byte_val >= 0)
-                        byte_val += 32768;
+                    if (trimBits >= 0)
+                        trimBits += 32768;
                     else
-                        byte_val = 32768 - (byte_val * -1);
+                        trimBits = 32768 - (trimBits * -1);
                 }
 
-                m_def.WriteBuf(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1, byte_val);
+                m_def.WriteBuf(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1, trimBits);
             }
             m_def.EndUndoStep();
         }
@@ -118,21 +118,21 @@ namespace galroVex.Controls
                 // scaled as a percent.
                 if (m_def.LoadedFileVersion() >= 54)
                 {
-                    int byte_val = (int)m_def.ReadBuf16(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1);
-                    if (byte_val >= 32768)
+                    int trimBits = m_def.ReadBuf16(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1);
+                    if (trimBits >= 32768)
                     {
-                        byte_val -= 32768;
-                        e.Value = m_def.BitsToPercent(byte_val);
+                        trimBits -= 32768;
+                        e.Value = m_def.BitsToPercent(trimBits);
                     }
                     else
                     {
-                        byte_val = 32768 - byte_val;
-                        e.Value = m_def.BitsToPercent(byte_val) * -1;
+                        trimBits = 32768 - trimBits;
+                        e.Value = m_def.BitsToPercent(trimBits) * -1;
                     }
                 }
                 else
                 {
-                    e.Value = m_def.BitsToPercent((int)m_def.ReadBuf16(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1));
+                    e.Value = m_def.BitsToPercent(m_def.ReadBuf16(m_def.Definition.base_gpo_2_fuel + (e.ColumnIndex * 3) + 1));
                 }
             }
         }
